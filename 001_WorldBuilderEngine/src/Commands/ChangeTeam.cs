@@ -1,0 +1,34 @@
+namespace WorldBuilderEngine.Commands
+{
+    //< Move a player to a different team.
+    public sealed class ChangeTeam : Command
+    {
+        // Input variables.
+        Map m_pmMap;
+        uint m_uiPlayer;
+        uint m_uiNewTeam;
+
+        // Change variables.
+        uint m_uiOldTeam;
+
+        /** Stuff for CityStates.  m_bCityState is part of identification */
+        /// Are we a city state?
+        bool m_bCityState;
+
+        /// <summary>
+        /// Numbers are shown one-based: player 0 moved to team 2 reads "Player 1 moved to Team 3";
+        /// city states omit their index.
+        /// </summary>
+        protected sealed override string GenerateDescription()
+        {
+            if (m_bCityState)
+            {
+                return string.Format("City State moved to Team {0}", m_uiNewTeam + 1);
+            }
+            else
+            {
+                return string.Format("Player {0} moved to Team {1}", m_uiPlayer + 1, m_uiNewTeam + 1);
+            }
+        }
+    }
+}

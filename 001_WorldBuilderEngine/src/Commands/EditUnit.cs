@@ -1,0 +1,103 @@
+namespace WorldBuilderEngine.Commands
+{
+    /// <summary>
+    /// Undoable edit of a unit's health, facing, experience and state flags, storing both new and
+    /// old values.
+    /// </summary>
+    public sealed class EditUnit : Command
+    {
+        private Map m_pmMap;
+        private uint m_uiUnit;
+        private Data m_kNew;
+        private Data m_kOld;
+
+        protected override string GenerateDescription()
+        {
+            return "Edit Unit";
+        }
+
+        /// <summary>
+        /// Managed snapshot of the editable unit fields, converted to and from the native unit
+        /// record.
+        /// </summary>
+        public struct Data
+        {
+            public float Health;
+            public uint FacingDirection;
+            public uint Experience;
+            public bool Fortified;
+            public bool Embarked;
+            public bool Garrisoned;
+
+            public unsafe Data(UnitInfo kSource)
+            {
+                // Every field starts at zero or false, so a null source unit yields an all-default
+                // snapshot.
+                this = default(Data);
+                CvWorldBuilderMap.Unit* pkUnit = kSource.m_pkUnit;
+                if (pkUnit != (CvWorldBuilderMap.Unit*)0)
+                {
+                    FromUnmanaged(pkUnit);
+                }
+            }
+
+            internal unsafe void ToUnmanaged(CvWorldBuilderMap.Unit* kUnit)
+            {
+                float fHealth = Health;
+                // Health is kept natively as a fixed-point integer scaled by 100000; 0.75 becomes
+                // 75000. The cast truncates toward zero.
+                kUnit->m_iHealth = (uint)((double)fHealth * 100000.0);
+                // Only the low byte survives, so facing values above 255 wrap.
+                kUnit->m_cFacingDirection = (byte)FacingDirection;
+                kUnit->m_iExperience = (int)Experience;
+
+                // Each flag is set or cleared individually so the other bits of this byte stay as
+                // they were.
+                byte* ptr = &kUnit->m_ucFlag;
+                if (Fortified)
+                {
+                    *ptr |= 1;
+                }
+                else
+                {
+                    *ptr &= 254;
+                }
+
+                if (Embarked)
+                {
+                    *ptr |= 2;
+                }
+                else
+                {
+                    *ptr &= 253;
+                }
+
+                if (Garrisoned)
+                {
+                    *ptr |= 4;
+                    return;
+                }
+                else
+                {
+                    *ptr &= 251;
+                    return;
+                }
+            }
+
+            internal unsafe void FromUnmanaged(CvWorldBuilderMap.Unit* kUnit)
+            {
+                // Reverses the fixed-point scaling: 75000 becomes 0.75.
+                float fUnitHealth = kUnit->m_iHealth / 100000.0f;
+                Health = fUnitHealth;
+                FacingDirection = kUnit->m_cFacingDirection;
+                // A negative native experience turns into a large unsigned value here.
+                Experience = (uint)kUnit->m_iExperience;
+                Fortified = ((kUnit->m_ucFlag & 1) != 0);
+                // Bit layout must match ToUnmanaged: bit 0 Fortified, bit 1 Embarked, bit 2
+                // Garrisoned.
+                Embarked = (((uint)kUnit->m_ucFlag >> 1 & 1) != 0);
+                Garrisoned = (((uint)kUnit->m_ucFlag >> 2 & 1) != 0);
+            }
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace WorldBuilderEngine.Commands
+{
+    //< Paint command to set culture on plots.
+    public sealed class PaintCulture : PaintCommand
+    {
+        // Change variables.
+        private struct PlotPaintInfo
+        {
+            public MapLocation Plot;
+            public byte byCulture;
+        }
+
+        /// <summary>
+        /// 255 is used for any culture index outside the allowed range, and by the parameterless
+        /// constructor.
+        /// </summary>
+        byte m_byCulture = 255;
+        CLIVector<PlotPaintInfo> m_pmPlotPaintInfos = new CLIVector<PlotPaintInfo>(1024);
+
+        public PaintCulture() { }
+        public PaintCulture(UInt32 uiCulture, [MarshalAs(UnmanagedType.U1)] bool bCityState)
+        {
+            // Figure out the value to use for the culture
+            m_byCulture = (byte) uiCulture;
+            m_pmPlotPaintInfos = new CLIVector<PlotPaintInfo>(1024);
+            // City-state indices below 64 are shifted up by 32, e.g. 5 becomes 37 and 63 becomes
+            // 95; larger ones become 255.
+            if (bCityState)
+            {
+                if (m_byCulture < 64)
+                {
+                    m_byCulture += 32;
+                }
+                else
+                {
+                    m_byCulture = 255;
+                }
+            }
+            else
+            {
+                // Player indices must be below 32, e.g. 40 becomes 255, which keeps them clear of
+                // the shifted city-state range.
+                if (m_byCulture >= 32)
+                {
+                    m_byCulture = 255;
+                }
+            }
+        }
+
+        protected sealed override string GenerateDescription()
+        {
+            // The format string has no placeholders, so the empty argument array changes nothing.
+            return string.Format("Paint Culture Borders", new object[] {  });
+        }
+    }
+}

@@ -1,0 +1,47 @@
+namespace WorldBuilderEngine.Commands
+{
+    public sealed class PaintFeatures : Commands.PaintCommand
+    {
+        // Change variables. 
+        uint m_uiFeatureType;
+        /// <summary>
+        /// Each painted plot is kept as a full ChangeFeatureType command, so its own Undo reverts
+        /// any coastline and river fixes.
+        /// </summary>
+        CLIVector<Commands.ChangeFeatureType> m_pmSubCommands;
+
+        public PaintFeatures(uint uiFeatureType)
+        {
+            m_uiFeatureType = uiFeatureType;
+            m_pmSubCommands = new CLIVector<Commands.ChangeFeatureType>(1024);
+        }
+
+        internal sealed override void Do(Map pmMap)
+        {
+            // Stash the map object for the next operation.  We need it in AddPlot called by Paint after we've been redone.
+            m_pmMap = pmMap;
+            // Re-do all of our sub-commands.
+            for (int i = 0; i < m_pmSubCommands.Count; ++i)
+            {
+                Commands.ChangeFeatureType pmSubCommand = m_pmSubCommands[i];
+                pmSubCommand.Do(pmMap);
+            }
+        }
+
+        /// <summary>
+        /// Reverse order lets the first recorded state of a repainted plot be restored last;
+        /// base.Undo then stops accepting plots.
+        /// </summary>
+        internal sealed override void Undo()
+        {
+            // Undo each (in reverse order)
+            for (int i = m_pmSubCommands.Count - 1; i >= 0; --i)
+            {
+                Commands.ChangeFeatureType pmSubCommand = m_pmSubCommands[i];
+                pmSubCommand.Undo();
+            }
+
+            base.Undo();
+        }
+    }
+}

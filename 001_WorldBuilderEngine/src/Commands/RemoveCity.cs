@@ -1,0 +1,65 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace WorldBuilderEngine.Commands
+{
+    
+    /// <summary>
+    /// Holds an unmanaged copy of the removed city, freed either by Dispose or by the finalizer.
+    /// </summary>
+    public sealed class RemoveCity : Command, IDisposable
+    {
+        // Input variables.
+        Map m_pmMap;
+        MapLocation m_kPlot;
+
+        // Change variables.
+        unsafe CvWorldBuilderMap.City* m_pkOldCity;
+
+        unsafe private void _Dispose()
+        {
+            if (m_pkOldCity != null)
+            {
+                Module1.delete(m_pkOldCity);
+            }
+        }
+
+        unsafe private void OnFinalize()
+        {
+            if (m_pkOldCity != null)
+            {
+                Module1.delete(m_pkOldCity);
+            }
+        }
+
+        ~RemoveCity()
+        {
+            Dispose(false);
+        }
+
+        protected sealed override string GenerateDescription()
+        {
+            return string.Format("Remove city at {0}", m_kPlot);
+        }
+
+        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
+        {
+            if (bDisposing)
+            {
+                _Dispose();
+            }
+            else
+            {
+                OnFinalize();
+            }
+        }
+        public void Dispose()
+        {
+            Dispose(true);
+            // Suppressing finalization after Dispose stops the finalizer from freeing the same
+            // city again.
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using System.Runtime.CompilerServices;
+
+namespace WorldBuilderEngine.Commands
+{
+    //< Change the influence of a player with a city state.
+    public sealed class SetInfluence : Command
+    {
+        // Input variables.
+        Map m_pmMap;
+        uint m_uiPlayer;
+        uint m_uiCityState;
+        int m_iNewValue;
+
+        // Change variables.
+        int m_iOldValue;
+
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            // Stash the map object for the next operation.
+            m_pmMap = pmMap;
+
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+
+            // Make sure the indices are valid.
+            uint uiInfo = pCvii->uiNumPlayers;
+            uint uiInfCount = pCvii->uiNumCityStates;
+            // Both indices are checked against the current counts; if either is out of range,
+            // nothing is written and m_iOldValue is unchanged.
+            if ((m_uiPlayer < uiInfo) && (m_uiCityState < uiInfCount))
+            {
+                // Each player owns a row of 64 ints, one per city state, whatever the current
+                // city-state count; e.g. player 2 and city state 5 give index 133, byte offset
+                // 4064 + 532 = 4596.
+                int iIndex = (int)(m_uiPlayer * 64 + m_uiCityState);
+                int* piInfluence = (int*)((byte*)pCvii + 4064 + iIndex * 4);
+
+                // Fill in mpiOldInfluence, and set new influence
+                m_iOldValue = *piInfluence;
+                *piInfluence = m_iNewValue;
+            }
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+
+            // Make sure the indices are valid.
+            uint uiInfo = pCvii->uiNumPlayers;
+            uint uiInfCount = pCvii->uiNumCityStates;
+            // Checked again because the counts may have changed between Do and Undo.
+            if ((m_uiPlayer < uiInfo) && (m_uiCityState < uiInfCount))
+            {
+                int iIndex = (int)(m_uiPlayer * 64 + m_uiCityState);
+                int* piInfluence = (int*)((byte*)pCvii + 4064 + iIndex * 4);
+
+                // Set the old value
+                *piInfluence = m_iOldValue;
+            }
+        }
+
+        protected sealed override string GenerateDescription()
+        {
+            return "Change City State Influence";
+        }
+    }
+}

@@ -1,0 +1,60 @@
+namespace WorldBuilderEngine.Commands
+{
+    /// <summary>
+    /// Undoable toggle of world wrap, stored in map flag bit 0.
+    /// </summary>
+    public sealed class SetWorldWrap : Command
+    {
+        private Map m_pmMap;
+        private bool m_bWorldWrap;
+        private bool m_bHadWorldWrap;
+
+        internal override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            RenderableMap* pkMap = pmMap.GetUnmanaged();
+
+            // The old state is read first so Undo can restore it.
+            m_bHadWorldWrap = ((pkMap->m_uiFlags & 1) != 0);
+            if (m_bWorldWrap)
+            {
+                pkMap->m_uiFlags = pkMap->m_uiFlags | 1u;
+            }
+            else
+            {
+                // 4294967294 clears only bit 0.
+                pkMap->m_uiFlags = pkMap->m_uiFlags & 4294967294u;
+            }
+            // Wrap-dependent state is rebuilt after every change to the flag, in both Do and Undo,
+            // so it always matches bit 0.
+            pkMap->InitWorldWrap();
+        }
+
+        internal override unsafe void Undo()
+        {
+            RenderableMap* pkMap = m_pmMap.GetUnmanaged();
+
+            if (m_bHadWorldWrap)
+            {
+                pkMap->m_uiFlags = pkMap->m_uiFlags | 1u;
+            }
+            else
+            {
+                pkMap->m_uiFlags = pkMap->m_uiFlags & 4294967294u;
+            }
+            pkMap->InitWorldWrap();
+        }
+
+        protected override string GenerateDescription()
+        {
+            if (m_bWorldWrap)
+            {
+                return "World Wrap On";
+            }
+            else
+            {
+                return "World Wrap Off";
+            }
+        }
+    }
+}

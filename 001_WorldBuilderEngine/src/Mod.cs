@@ -1,0 +1,521 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using System.Reflection.Emit;
+
+namespace WorldBuilderEngine
+{
+    /// <summary>
+    /// Game content that maps draw on. Native counts are read through m_pkModData, and managed
+    /// lists are set by the loader.
+    /// </summary>
+    public unsafe class Mod
+    {
+        /// <summary>
+        /// Never assigned in the shown code, so the native-backed properties need it set before
+        /// use.
+        /// </summary>
+        ModData* m_pkModData;
+
+        
+        /// <summary>
+        /// Lists rebuilt from native data only when their length no longer matches the native
+        /// count.
+        /// </summary>
+        private struct CachedData
+        {
+            public TerrainInfo[] m_pmaTerrainTypes;
+            public ContinentTypeInfo[] m_pmaContinentTyes;
+            public FeatureInfo[] m_pmaFeatureTypes;
+            public FeatureInfo[] m_pmaNaturalWonderTypes;
+            public ResourceInfo[] m_pmaResourceTypes;
+            public ImprovementInfo[] m_pmaImprovementTypes;
+            public UnitTypeInfo[] m_pmaUnitTypes;
+        };
+
+
+        private CachedData m_kCachedData;
+
+        
+
+        private CivilizationInfo[] m_pmaCivilizationTypes;
+
+        private CivilizationInfo[] m_pmaCityStateTypes;
+
+        private BuildingType[] m_pmaBuildingTypes;
+
+        private TeamColor[] m_pmaTeamColors;
+
+        private Era[] m_pmaEras;
+
+        private HandicapType[] m_pmaHandicapTypes;
+
+        private GameSpeedType[] m_pmaGameSpeedTypes;
+
+        private TechType[] m_pmaTechTypes;
+
+        private PolicyType[] m_pmaPolicyTypes;
+
+        private PromotionType[] m_pmaPromotionTypes;
+
+        private VictoryType[] m_pmaVictoryTypes;
+
+        private GameOption[] m_pmaGameOptions;
+
+        private WorldType[] m_pmaWorldTypes;
+
+        public string StandardHandicap;
+        public string StandardGameSpeed;
+
+        /// <summary>
+        /// Lookup by Type string, rebuilt each time TeamColors is assigned.
+        /// </summary>
+        private Dictionary<string, TeamColor> m_pmTeamColorMap;
+        /// <summary>
+        /// Maps a loc name to a city name; m_pmCityNamesReverseLookup maps the other way.
+        /// </summary>
+        private Dictionary<string, string> m_pmCityNames;
+        private Dictionary<string, string> m_pmCityNamesReverseLookup;
+
+        //Needed for the custom type
+        ModuleBuilder m_pmModuleBuilder;
+
+        public Mod()
+        {
+        }
+
+        public uint MaxPlayers
+        {
+            get
+            {
+                // Stored natively as int; uint values above int.MaxValue wrap when set.
+                return (uint)m_pkModData->m_iMaxPlayers;
+            }
+            set
+            {
+                m_pkModData->m_iMaxPlayers = (int)value;
+            }
+        }
+
+        public uint MaxCityStates
+        {
+            get
+            {
+                return (uint)m_pkModData->m_iMaxCityStates;
+            }
+            set
+            {
+                m_pkModData->m_iMaxCityStates = (int)value;
+            }
+        }
+
+        public uint Coast
+        {
+            get
+            {
+                return (uint)m_pkModData->m_iIndexCoast;
+            }
+            set
+            {
+                m_pkModData->m_iIndexCoast = (int)value;
+            }
+        }
+
+        public ContinentTypeInfo[] ContinentTypes
+        {
+            get
+            {
+                uint uiCount = Module1.GetContinentCount(&m_pkModData->m_kContinentData);
+
+                ContinentTypeInfo[] tm = m_kCachedData.m_pmaContinentTyes;
+                // Only the count is compared, so native entries that change while the count stays
+                // the same keep their stale cached names.
+                if (tm == null || tm.Length != uiCount)
+                {
+                    
+                    m_kCachedData.m_pmaContinentTyes = new ContinentTypeInfo[uiCount];
+
+                    
+                    for (uint ui = 0; ui < uiCount; ++ui)
+                    {
+                        ContinentData.ContinentType* pkType = Module1.GetContinentType(&m_pkModData->m_kContinentData, ui);
+                        string sName = new string(pkType->m_szType);
+                        // Colour parts are floats from 0 to 1 scaled to bytes; 0.5 becomes 127.
+                        // Values outside that range make Color.FromArgb throw.
+                        Color kColor = Color.FromArgb((int)(pkType->m_kColor.m_fX * 255.0), (int)(pkType->m_kColor.m_fY * 255.0), (int)(pkType->m_kColor.m_fZ * 255.0));
+                        m_kCachedData.m_pmaContinentTyes[ui].Set(ui, sName, kColor);
+                    }
+                }
+
+                return m_kCachedData.m_pmaContinentTyes;
+            }
+        }
+
+        public FeatureInfo[] FeatureTypes
+        {
+            get
+            {
+                uint uiCount = Module1.GetFeatureCount(&m_pkModData->m_kFeatureData);
+
+                FeatureInfo[] tm = m_kCachedData.m_pmaFeatureTypes;
+
+                if (tm == null || tm.Length != uiCount)
+                {
+                    
+                    m_kCachedData.m_pmaFeatureTypes = new FeatureInfo[uiCount];
+
+                    for (uint ui = 0; ui < uiCount; ++ui)
+                    {
+                        string sName = new string(Module1.GetFeatureAt(&m_pkModData->m_kFeatureData, ui)->m_szFeatureType);
+                        // Ordinary features are marked as not natural wonders.
+                        m_kCachedData.m_pmaFeatureTypes[ui].Set(ui, sName, false);
+                    }
+
+                }
+
+                return m_kCachedData.m_pmaFeatureTypes;
+            }
+        }
+
+        public FeatureInfo[] NaturalWonderTypes
+        {
+            get
+            {
+                uint uiCount = Module1.GetNaturalWonderCount(&m_pkModData->m_kNaturalWonderData);
+
+                FeatureInfo[] tm = m_kCachedData.m_pmaNaturalWonderTypes;
+
+                if( tm == null || tm.Length != uiCount)
+                {
+
+                    m_kCachedData.m_pmaNaturalWonderTypes = new FeatureInfo[uiCount];
+
+                    for (uint ui = 0; ui < uiCount; ++ui)
+                    {
+                        string sName = new string(Module1.GetNaturalWonderType(&m_pkModData->m_kNaturalWonderData, ui)->m_szNaturalWonderType);
+                        // Natural wonders are marked with the wonder flag set.
+                        m_kCachedData.m_pmaNaturalWonderTypes[ui].Set(ui, sName, true);
+                    }
+                }
+
+                return m_kCachedData.m_pmaNaturalWonderTypes;
+            }
+        }
+
+        public CivilizationInfo[] CivilizationTypes
+        {
+            get
+            {
+                return m_pmaCivilizationTypes;
+            }
+            // Merges this list's city names into the shared maps. Both maps keep entries from
+            // earlier assignments, and when a key repeats the later entry wins.
+            set
+            {
+                m_pmaCivilizationTypes = value;
+
+                if (value != null)
+                {
+                    if (m_pmCityNames == null)
+                        m_pmCityNames = new Dictionary<string, string>();
+
+                    if (m_pmCityNamesReverseLookup == null)
+                        m_pmCityNamesReverseLookup = new Dictionary<string, string>();
+                    
+                    
+                    CivilizationInfo[] aData = m_pmaCivilizationTypes;
+
+                    for (int ui = 0; ui < aData.Length; ++ui)
+                    {
+                        CivilizationInfo pmCiv = aData[ui];
+
+                        string[] pmaCityNames = pmCiv.CityNames;
+                        if (pmaCityNames != null)
+                        {
+                            string[] pmaCityLocNames = pmCiv.CityLocNames;
+
+                            if (pmaCityLocNames != null)
+                            {
+                                // Pairs names by position up to the shorter of the two arrays.
+                                for (int uj = 0; uj < pmaCityNames.Length; ++uj)
+                                {
+                                    if (uj >= pmaCityLocNames.Length)
+                                        break;
+
+                                    m_pmCityNames[pmaCityLocNames[uj]] = pmaCityNames[uj];
+                                    m_pmCityNamesReverseLookup[pmaCityNames[uj]] = pmaCityLocNames[uj];
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        public CivilizationInfo[] CityStateTypes
+        {
+            get
+            {
+                return m_pmaCityStateTypes;
+            }
+            // Fills the same shared city name maps as CivilizationTypes, so the two lists can
+            // overwrite each other's entries.
+            set
+            {
+                m_pmaCityStateTypes = value;
+
+                if (value != null)
+                {
+                    if (m_pmCityNames == null)
+                        m_pmCityNames = new Dictionary<string, string>();
+
+                    if (m_pmCityNamesReverseLookup == null)
+                        m_pmCityNamesReverseLookup = new Dictionary<string, string>();
+
+
+                    CivilizationInfo[] aData = m_pmaCityStateTypes;
+
+                    for (int ui = 0; ui < aData.Length; ++ui)
+                    {
+                        CivilizationInfo pmCiv = aData[ui];
+
+                        string[] pmaCityNames = pmCiv.CityNames;
+                        if (pmaCityNames != null)
+                        {
+                            string[] pmaCityLocNames = pmCiv.CityLocNames;
+
+                            if (pmaCityLocNames != null)
+                            {
+                                for (int uj = 0; uj < pmaCityNames.Length; ++uj)
+                                {
+                                    if (uj >= pmaCityLocNames.Length)
+                                        break;
+
+                                    m_pmCityNames[pmaCityLocNames[uj]] = pmaCityNames[uj];
+                                    m_pmCityNamesReverseLookup[pmaCityNames[uj]] = pmaCityLocNames[uj];
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        public BuildingType[] BuildingTypes
+        {
+            get
+            {
+                return m_pmaBuildingTypes;
+            }
+        }
+
+        public TeamColor[] TeamColors
+        {
+            get
+            {
+                return m_pmaTeamColors;
+            }
+            set
+            {
+                m_pmaTeamColors = value;
+                // Replaced on every set, so a null list clears all lookups.
+                m_pmTeamColorMap = new Dictionary<string, TeamColor>();
+
+                if (m_pmaTeamColors != null)
+                {
+                    for (int i = 0; i < m_pmaTeamColors.Length; i++)
+                    {
+                        // A repeated Type keeps the last entry.
+                        m_pmTeamColorMap[m_pmaTeamColors[i].Type] = m_pmaTeamColors[i];
+                    }
+                }
+
+            }
+        }
+
+        public Era[] Eras
+        {
+            get
+            {
+                return m_pmaEras;
+            }
+            set
+            {
+                m_pmaEras = value;
+            }
+        }
+
+        public HandicapType[] HandicapTypes
+        {
+            get
+            {
+                return m_pmaHandicapTypes;
+            }
+            set
+            {
+                m_pmaHandicapTypes = value;
+            }
+        }
+
+        public GameSpeedType[] GameSpeeds
+        {
+            get
+            {
+                return m_pmaGameSpeedTypes;
+            }
+            set
+            {
+                m_pmaGameSpeedTypes = value;
+            }
+        }
+
+        public TechType[] TechTypes
+        {
+            get
+            {
+                return m_pmaTechTypes;
+            }
+        }
+
+        public PolicyType[] PolicyTypes
+        {
+            get
+            {
+                return m_pmaPolicyTypes;
+            }
+        }
+
+        public PromotionType[] PromotionTypes
+        {
+            get
+            {
+                return m_pmaPromotionTypes;
+            }
+        }
+
+        public VictoryType[] VictoryTypes
+        {
+            get
+            {
+                return m_pmaVictoryTypes;
+            }
+            set
+            {
+                m_pmaVictoryTypes = value;
+            }
+        }
+
+        public GameOption[] GameOptions
+        {
+            get
+            {
+                return m_pmaGameOptions;
+            }
+            set
+            {
+                m_pmaGameOptions = value;
+            }
+        }
+
+        public WorldType[] WorldTypes
+        {
+            get
+            {
+                return m_pmaWorldTypes;
+            }
+            set
+            {
+                m_pmaWorldTypes = value;
+            }
+        }
+
+        public IEnumerable<string> CityNames
+        {
+            get
+            {
+                // Null until a civilization or city-state list has been assigned.
+                if (m_pmCityNames != null)
+                    return m_pmCityNames.Values;
+                else
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// Unknown keys, or no colours loaded, give an empty Type with white primary and black
+        /// secondary.
+        /// </summary>
+        public TeamColor GetTeamColor(string sTeamColor)
+        {
+            TeamColor pmColor = new TeamColor();
+
+            if (m_pmTeamColorMap != null)
+            {
+                if (m_pmTeamColorMap.TryGetValue(sTeamColor, out pmColor))
+                {
+                    return pmColor;
+                }
+            }
+
+            pmColor.Type = string.Empty;
+            pmColor.PrimaryColor = Color.White;
+            pmColor.SecondaryColor = Color.Black;
+            return pmColor;
+        }
+
+        /// <summary>
+        /// Returns null when the name is not found or when no civilization or city-state list has
+        /// been loaded.
+        /// </summary>
+        public string GetCityName(string sLocName)
+        {
+            string sCityName = null;
+
+            if (m_pmCityNames != null)
+            {
+                if (m_pmCityNames.TryGetValue(sLocName, out sCityName))
+                    return sCityName;
+                else
+                    return null;
+            }
+
+            return null;
+        }
+
+        public string GetLocName(string sCityName)
+        {
+            string sLocName = null;
+
+            if (m_pmCityNamesReverseLookup != null)
+            {
+                if (m_pmCityNamesReverseLookup.TryGetValue(sCityName, out sLocName))
+                    return sLocName;
+                else
+                    return null;
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Created on first use and then shared, so every custom type and enum of this mod is
+        /// emitted into one dynamic module.
+        /// </summary>
+        public ModuleBuilder ModuleBuilder
+        {
+            get
+            {
+                if (m_pmModuleBuilder == null)
+                {
+                    AssemblyName assemblyName = new AssemblyName("CustomTypeAssembly");
+                    // RunAndSave makes the assembly both runnable and saveable.
+                    AssemblyBuilder assemblyBuilder = AppDomain.CurrentDomain.DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.RunAndSave);
+                    m_pmModuleBuilder = assemblyBuilder.DefineDynamicModule(assemblyName.Name, assemblyName.Name + ".dll");
+                }
+
+                return m_pmModuleBuilder;
+            }
+        }
+    }
+}

@@ -1,0 +1,1247 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using StdLib;
+
+internal partial class Module1
+{
+    /// <summary>
+    /// Copies records in 204-byte steps from front to back and returns one past the last written
+    /// slot, or _Dest when the range is empty.
+    /// </summary>
+    internal static unsafe ResourceData.ResourceType* CopyResourcesForward(ResourceData.ResourceType* _First, ResourceData.ResourceType* _Last, ResourceData.ResourceType* _Dest, random_access_iterator_tag iteratorCategory, _Nonscalar_ptr_iterator_tag pointerCategory, _Range_checked_iterator_tag rangeChecked)
+    {
+        if (_First != _Last)
+        {
+            do
+            {
+                ctx(_Dest, _First);
+                // Stepping by raw bytes ties this loop to a resource record size of 204; a layout
+                // change must update every such step.
+                _Dest = (ResourceData.ResourceType*)((byte*)_Dest + 204);
+                _First = (ResourceData.ResourceType*)((byte*)_First + 204);
+            }
+            while (_First != _Last);
+        }
+        return _Dest;
+    }
+
+    /// <summary>
+    /// Destroys each resource record in place, leaving its memory allocated.
+    /// </summary>
+    internal static unsafe void DestroyResourceRange(ResourceData.ResourceType* _First, ResourceData.ResourceType* _Last, StreamSwapper* _Al, _Nonscalar_ptr_iterator_tag pointerCategory)
+    {
+        if (_First != _Last)
+        {
+            do
+            {
+                bui(_First);
+                _First = (ResourceData.ResourceType*)((byte*)_First + 204);
+            }
+            while (_First != _Last);
+        }
+    }
+
+    internal static unsafe void FillResourceRange2(ResourceData.ResourceType* _First, ResourceData.ResourceType* _Last, ResourceData.ResourceType* _Val)
+    {
+        if (_First != _Last)
+        {
+            do
+            {
+                ctx(_First, _Val);
+                _First = (ResourceData.ResourceType*)((byte*)_First + 204);
+            }
+            while (_First != _Last);
+        }
+    }
+
+    internal static unsafe _Undefined_move_tag GetUndefinedMoveTag(ResourceData.ResourceType** pointer)
+    {
+        return default(_Undefined_move_tag);
+    }
+
+    /// <summary>
+    /// Copies backward from the end so overlapping ranges where the destination lies past the
+    /// source are not overwritten before they are read; returns the new start of the destination.
+    /// </summary>
+    internal static unsafe ResourceData.ResourceType* MoveResourcesBackward(ResourceData.ResourceType* _First, ResourceData.ResourceType* _Last, ResourceData.ResourceType* _Dest, random_access_iterator_tag _First_dest_cat, _Undefined_move_tag moveCategory, _Range_checked_iterator_tag rangeChecked)
+    {
+        ResourceData.ResourceType* source;
+        ResourceData.ResourceType* target = _Dest;
+        source = _Last;
+        // An empty range leaves the destination unchanged and returns _Dest itself.
+        if (_First != _Last)
+        {
+            do
+            {
+                source = (ResourceData.ResourceType*)((byte*)source - 204);
+                target = (ResourceData.ResourceType*)((byte*)target - 204);
+                ctx(target, source);
+            }
+            while (source != _First);
+        }
+        return target;
+    }
+
+    internal static unsafe void ConstructResourceGuarded(StreamSwapper* allocator, ResourceData.ResourceType* _Ptr, ResourceData.ResourceType* _Val)
+    {
+        ResourceData.ResourceType* target;
+        void* storage = (void*)_Ptr;
+        target = _Ptr;
+        bool constructed = false;
+        // If the copy throws, constructed stays false and the finally block frees the slot; a null
+        // slot counts as done and nothing is built.
+        try
+        {
+            if (_Ptr == null)
+            {
+                constructed = true;
+            }
+            else
+            {
+                buh(_Ptr, _Val);
+                constructed = true;
+            }
+        }
+        finally
+        {
+            if (!constructed)
+            {
+                // Runs only when buh threw, releasing the raw slot so the failure does not leave
+                // half-built memory.
+                delete((void*)target, storage);
+            }
+        }
+    }
+
+    internal static unsafe void DestroyResource(StreamSwapper* allocator, ResourceData.ResourceType* _Ptr)
+    {
+        bui(_Ptr);
+    }
+
+    /// <summary>
+    /// Walks both pointers down in 204-byte steps; _Dest must point one past the last destination
+    /// slot.
+    /// </summary>
+    internal static unsafe ResourceData.ResourceType* CopyResourcesBackward(ResourceData.ResourceType* _First, ResourceData.ResourceType* _Last, ResourceData.ResourceType* _Dest, random_access_iterator_tag iteratorCategory, _Nonscalar_ptr_iterator_tag pointerCategory, _Range_checked_iterator_tag rangeChecked)
+    {
+        if (_First != _Last)
+        {
+            do
+            {
+                _Last = (ResourceData.ResourceType*)((byte*)_Last - 204);
+                _Dest = (ResourceData.ResourceType*)((byte*)_Dest - 204);
+                ctx(_Dest, _Last);
+            }
+            while (_Last != _First);
+        }
+        return _Dest;
+    }
+
+    /// <summary>
+    /// Same guard as the allocator form, without taking the allocator.
+    /// </summary>
+    internal static unsafe void ConstructResourceAt(ResourceData.ResourceType* _Ptr, ResourceData.ResourceType* _Val)
+    {
+        ResourceData.ResourceType* target;
+        void* storage = (void*)_Ptr;
+        target = _Ptr;
+        bool constructed = false;
+        try
+        {
+            if (_Ptr == null)
+            {
+                constructed = true;
+            }
+            else
+            {
+                buh(_Ptr, _Val);
+                constructed = true;
+            }
+        }
+        finally
+        {
+            if (!constructed)
+            {
+                delete((void*)target, storage);
+            }
+        }
+    }
+
+    internal static unsafe void DestroyResourceAt(ResourceData.ResourceType* _Ptr)
+    {
+        bui(_Ptr);
+    }
+
+    /// <summary>
+    /// Always destroys the record; bit 0 of flags decides whether its memory is also freed, and the
+    /// pointer is returned either way.
+    /// </summary>
+    internal static unsafe void* ReleaseResource(ResourceData.ResourceType* resource, uint flags)
+    {
+        bui(resource);
+        if ((flags & 1u) != 0u)
+        {
+            // Only bit 0 of flags is tested; other bits are ignored.
+            delete((void*)resource);
+        }
+        return (void*)resource;
+    }
+
+    /// <summary>
+    /// Setting the byte at offset 52 to 1 stops AddTerrainRecord from notifying.
+    /// </summary>
+    internal static unsafe void MarkTerrainReady(TerrainData* terrain)
+    {
+        *(sbyte*)((byte*)terrain + 52) = 1;
+    }
+
+    internal static unsafe void AddTerrainRecord(TerrainData* terrain, uint uiID, TerrainData.TerrainType* kType)
+    {
+        uw* records = (uw*)((byte*)terrain + 36);
+        // Grows the vector to uiID + 1 records when uiID is past the last used one; the count is
+        // (end - begin) / 168, so with begin 1000 and end 1336 there are 2 records and uiID 2
+        // forces growth to 3.
+        if (uiID >= (uint)((*(int*)((byte*)records + 8) - *(int*)((byte*)records + 4)) / 168))
+        {
+            cws(records, uiID + 1u);
+        }
+        // The slot address is read from offset 40 of the terrain object, which is offset 4 of the
+        // vector at 36, so it must be read after growth, since growth can move the storage.
+        cwm((TerrainData.TerrainType*)((int)(uiID * 168u) + *(int*)((byte*)terrain + 40)), kType);
+        // Listeners are notified only while the ready flag at offset 52 is still zero; once marked
+        // ready, adds are silent.
+        if (*((byte*)terrain + 52) == 0)
+        {
+            clc((MemberEvent0*)((byte*)terrain + 4));
+        }
+    }
+
+    /// <summary>
+    /// Clears the ready flag and then fires the event, so listeners run with the flag already down.
+    /// </summary>
+    internal static unsafe void ResetTerrain(TerrainData* terrain)
+    {
+        *(sbyte*)((byte*)terrain + 52) = 0;
+        clc((MemberEvent0*)((byte*)terrain + 4));
+    }
+
+    /// <summary>
+    /// Only zeros the three pointers and frees nothing, so it is for fresh memory; on a filled
+    /// vector the storage would stay allocated.
+    /// </summary>
+    internal static unsafe uw* ResetTerrainVector(uw* records)
+    {
+        *(int*)((byte*)records + 4) = 0;
+        *(int*)((byte*)records + 8) = 0;
+        *(int*)((byte*)records + 12) = 0;
+        return records;
+    }
+
+    internal static unsafe void ClearTerrainVector(uw* records)
+    {
+        FreeTerrainRecords(records);
+    }
+
+    /// <summary>
+    /// Position 0 is begin; each step adds 168 bytes, and there is no bounds check against end.
+    /// </summary>
+    internal static unsafe TerrainData.TerrainType* GetTerrainRecordAt(uw* records, uint _Pos)
+    {
+        return (TerrainData.TerrainType*)((int)(_Pos * 168u) + *(int*)((byte*)records + 4));
+    }
+
+    internal static unsafe void DisposeTerrainAllocator(acc* allocator)
+    {
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool ReserveTerrainRecords(uw* records, uint _Capacity)
+    {
+        *(int*)((byte*)records + 4) = 0;
+        *(int*)((byte*)records + 8) = 0;
+        *(int*)((byte*)records + 12) = 0;
+        // Zero capacity allocates nothing and reports false with all three pointers left at zero.
+        if (_Capacity == 0u)
+        {
+            return false;
+        }
+        // Requests above 25565281 records go to cxf before allocating; the same cap is what the
+        // max-size getters report, and 25565281 * 168 stays below 2^32.
+        if (25565281u < _Capacity)
+        {
+            cxf();
+        }
+        // The vector fields are cleared first so an allocation failure leaves an empty vector, not
+        // stale pointers.
+        TerrainData.TerrainType* storage = cxi((CursorSwapper*)records, _Capacity);
+        *(int*)((byte*)records + 4) = (int)storage;
+        *(int*)((byte*)records + 8) = (int)storage;
+        *(int*)((byte*)records + 12) = (int)_Capacity * 168 + (int)storage;
+        return true;
+    }
+
+    internal static unsafe void FreeTerrainRecords(uw* records)
+    {
+        TerrainData.TerrainType* current;
+        TerrainData.TerrainType* last;
+        // A zero begin means nothing was ever allocated, so only the fields are reset.
+        uint first = (uint)(*(int*)((byte*)records + 4));
+        if (first != 0u)
+        {
+            last = (TerrainData.TerrainType*)(*(int*)((byte*)records + 8));
+            current = (TerrainData.TerrainType*)first;
+            if (current != last)
+            {
+                do
+                {
+                    bua(current);
+                    current = (TerrainData.TerrainType*)((byte*)current + 168);
+                }
+                while (current != last);
+            }
+            // Begin is read again here, not reused from the local; both hold the same value.
+            delete((void*)(*(int*)((byte*)records + 4)));
+        }
+        *(int*)((byte*)records + 4) = 0;
+        *(int*)((byte*)records + 8) = 0;
+        *(int*)((byte*)records + 12) = 0;
+    }
+
+    internal static unsafe acc* GetTerrainAllocator(acc* allocator, CursorSwapper* _Al)
+    {
+        return allocator;
+    }
+
+    internal static unsafe void DisposeTerrainRange(acd* range)
+    {
+    }
+
+    internal static unsafe CursorSwapper* InitCursorSwapper(CursorSwapper* swapper)
+    {
+        return swapper;
+    }
+
+    [SpecialName]
+    internal static unsafe CursorSwapper* InitCursorSwapper(CursorSwapper* swapper, CursorSwapper* other)
+    {
+        return swapper;
+    }
+
+    internal static unsafe ace* GetTerrainBeginPointer(uw* records, ace* _Dest)
+    {
+        *(int*)_Dest = *(int*)((byte*)records + 4);
+        return _Dest;
+    }
+
+    internal static unsafe ace* GetTerrainEndPointer(uw* records, ace* _Dest)
+    {
+        *(int*)_Dest = *(int*)((byte*)records + 8);
+        return _Dest;
+    }
+
+    internal static unsafe uint GetTerrainMaxSize(uw* records)
+    {
+        return 25565281u;
+    }
+
+    internal static unsafe void DestroyTerrainRange(uw* records, TerrainData.TerrainType* _First, TerrainData.TerrainType* _Last)
+    {
+        TerrainData.TerrainType* current = _First;
+        if (_First != _Last)
+        {
+            do
+            {
+                bua(current);
+                current = (TerrainData.TerrainType*)((byte*)current + 168);
+            }
+            while (current != _Last);
+        }
+    }
+
+    internal static unsafe acd* GetTerrainAllocatorRef(acd* range, CursorSwapper* allocator)
+    {
+        return range;
+    }
+
+    /// <summary>
+    /// The count is ignored; the whole block is freed by its start pointer.
+    /// </summary>
+    internal static unsafe void FreeTerrainStorage(CursorSwapper* allocator, TerrainData.TerrainType* _Ptr, uint count)
+    {
+        delete((void*)_Ptr);
+    }
+
+    internal static unsafe uint GetTerrainCount(uw* records)
+    {
+        uint first = (uint)(*(int*)((byte*)records + 4));
+        int count;
+        if (first == 0u)
+        {
+            count = 0;
+        }
+        else
+        {
+            // This counts up to the capacity mark at offset 12, not the end at offset 8, so it
+            // gives reserved slots, not used ones; zero begin gives 0.
+            count = (*(int*)((byte*)records + 12) - (int)first) / 168;
+        }
+        return (uint)count;
+    }
+
+    internal static unsafe uint GetTerrainAllocatorMaxSize(CursorSwapper* allocator)
+    {
+        return 25565281u;
+    }
+
+    internal static unsafe ace* SetTerrainPointer(ace* pointer, TerrainData.TerrainType* _Ptr)
+    {
+        *(int*)pointer = (int)_Ptr;
+        return pointer;
+    }
+
+    /// <summary>
+    /// The offset counts records, not bytes: an offset of 3 moves 504 bytes.
+    /// </summary>
+    internal static unsafe ace* OffsetTerrainPointer(ace* pointer, int _Off)
+    {
+        *(int*)pointer = *(int*)pointer + _Off * 168;
+        return pointer;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsTerrainPointerNotEqual(abz* iterator, abz* _Right)
+    {
+        return *(int*)iterator != *(int*)_Right;
+    }
+
+    internal static unsafe abz* SetTerrainIterator(abz* iterator, TerrainData.TerrainType* _Ptr)
+    {
+        *(int*)iterator = (int)_Ptr;
+        return iterator;
+    }
+
+    internal static unsafe abz* OffsetTerrainIterator(abz* iterator, int _Off)
+    {
+        *(int*)iterator = *(int*)iterator + _Off * 168;
+        return iterator;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsTerrainIteratorEqual(abz* iterator, abz* _Right)
+    {
+        return *(int*)iterator == *(int*)_Right;
+    }
+
+    internal static unsafe TerrainData.TerrainType* CopyTerrainRange(TerrainData.TerrainType* _First, TerrainData.TerrainType* _Last, TerrainData.TerrainType* _Dest)
+    {
+        TerrainData.TerrainType* source;
+        TerrainData.TerrainType* target = _Dest;
+        source = _First;
+        if (_First != _Last)
+        {
+            do
+            {
+                cwm(target, source);
+                target = (TerrainData.TerrainType*)((byte*)target + 168);
+                source = (TerrainData.TerrainType*)((byte*)source + 168);
+            }
+            while (source != _Last);
+        }
+        return target;
+    }
+
+    internal static unsafe void DestroyTerrainRecords(TerrainData.TerrainType* _First, TerrainData.TerrainType* _Last, CursorSwapper* _Al)
+    {
+        TerrainData.TerrainType* current = _First;
+        if (_First != _Last)
+        {
+            do
+            {
+                bua(current);
+                current = (TerrainData.TerrainType*)((byte*)current + 168);
+            }
+            while (current != _Last);
+        }
+    }
+
+    internal static unsafe void FillTerrainRange(TerrainData.TerrainType* _First, TerrainData.TerrainType* _Last, TerrainData.TerrainType* _Val)
+    {
+        TerrainData.TerrainType* current = _First;
+        if (_First != _Last)
+        {
+            do
+            {
+                cwm(current, _Val);
+                current = (TerrainData.TerrainType*)((byte*)current + 168);
+            }
+            while (current != _Last);
+        }
+    }
+
+    /// <summary>
+    /// Copies from the end backward and returns the start of the written range, so the destination
+    /// may overlap the source's tail.
+    /// </summary>
+    internal static unsafe TerrainData.TerrainType* CopyTerrainRangeBackward(TerrainData.TerrainType* _First, TerrainData.TerrainType* _Last, TerrainData.TerrainType* _Dest)
+    {
+        TerrainData.TerrainType* source;
+        TerrainData.TerrainType* target = _Dest;
+        source = _Last;
+        if (_First != _Last)
+        {
+            do
+            {
+                source = (TerrainData.TerrainType*)((byte*)source - 168);
+                target = (TerrainData.TerrainType*)((byte*)target - 168);
+                cwm(target, source);
+            }
+            while (source != _First);
+        }
+        return target;
+    }
+
+    internal static unsafe random_access_iterator_tag* GetTerrainIteratorTag(random_access_iterator_tag* tag, TerrainData.TerrainType** first, TerrainData.TerrainType** last)
+    {
+        return tag;
+    }
+
+    internal static unsafe _Nonscalar_ptr_iterator_tag GetTerrainPointerTag(TerrainData.TerrainType** first, TerrainData.TerrainType** last)
+    {
+        return default(_Nonscalar_ptr_iterator_tag);
+    }
+
+    internal static unsafe TerrainData.TerrainType* CopyTerrainRangeForward(TerrainData.TerrainType* _First, TerrainData.TerrainType* _Last, TerrainData.TerrainType* _Dest, random_access_iterator_tag iteratorCategory, _Nonscalar_ptr_iterator_tag pointerCategory, _Range_checked_iterator_tag rangeChecked)
+    {
+        if (_First != _Last)
+        {
+            do
+            {
+                cwm(_Dest, _First);
+                _Dest = (TerrainData.TerrainType*)((byte*)_Dest + 168);
+                _First = (TerrainData.TerrainType*)((byte*)_First + 168);
+            }
+            while (_First != _Last);
+        }
+        return _Dest;
+    }
+
+    internal static unsafe void DestroyTerrainRecords(TerrainData.TerrainType* _First, TerrainData.TerrainType* _Last, CursorSwapper* _Al, _Nonscalar_ptr_iterator_tag pointerCategory)
+    {
+        if (_First != _Last)
+        {
+            do
+            {
+                bua(_First);
+                _First = (TerrainData.TerrainType*)((byte*)_First + 168);
+            }
+            while (_First != _Last);
+        }
+    }
+
+    internal static unsafe void FillTerrainValues(TerrainData.TerrainType* _First, TerrainData.TerrainType* _Last, TerrainData.TerrainType* _Val)
+    {
+        if (_First != _Last)
+        {
+            do
+            {
+                cwm(_First, _Val);
+                _First = (TerrainData.TerrainType*)((byte*)_First + 168);
+            }
+            while (_First != _Last);
+        }
+    }
+
+    internal static unsafe _Undefined_move_tag GetTerrainMoveTag(TerrainData.TerrainType** pointer)
+    {
+        return default(_Undefined_move_tag);
+    }
+
+    /// <summary>
+    /// Moves back to front using the copy routine; with an empty range _Dest is returned unchanged.
+    /// </summary>
+    internal static unsafe TerrainData.TerrainType* MoveTerrainRangeBackward(TerrainData.TerrainType* _First, TerrainData.TerrainType* _Last, TerrainData.TerrainType* _Dest, random_access_iterator_tag _First_dest_cat, _Undefined_move_tag moveCategory, _Range_checked_iterator_tag rangeChecked)
+    {
+        TerrainData.TerrainType* source;
+        TerrainData.TerrainType* target = _Dest;
+        source = _Last;
+        if (_First != _Last)
+        {
+            do
+            {
+                source = (TerrainData.TerrainType*)((byte*)source - 168);
+                target = (TerrainData.TerrainType*)((byte*)target - 168);
+                cwm(target, source);
+            }
+            while (source != _First);
+        }
+        return target;
+    }
+
+    internal static unsafe void ConstructTerrainAt(CursorSwapper* allocator, TerrainData.TerrainType* _Ptr, TerrainData.TerrainType* _Val)
+    {
+        cyq(_Ptr, _Val);
+    }
+
+    internal static unsafe void DestroyTerrainAt(CursorSwapper* allocator, TerrainData.TerrainType* _Ptr)
+    {
+        bua(_Ptr);
+    }
+
+    internal static unsafe TerrainData.TerrainType* CopyTerrainBackward(TerrainData.TerrainType* _First, TerrainData.TerrainType* _Last, TerrainData.TerrainType* _Dest, random_access_iterator_tag iteratorCategory, _Nonscalar_ptr_iterator_tag pointerCategory, _Range_checked_iterator_tag rangeChecked)
+    {
+        if (_First != _Last)
+        {
+            do
+            {
+                _Last = (TerrainData.TerrainType*)((byte*)_Last - 168);
+                _Dest = (TerrainData.TerrainType*)((byte*)_Dest - 168);
+                cwm(_Dest, _Last);
+            }
+            while (_Last != _First);
+        }
+        return _Dest;
+    }
+
+    internal static unsafe void DestroyTerrainRecord(TerrainData.TerrainType* _Ptr)
+    {
+        bua(_Ptr);
+    }
+
+    /// <summary>
+    /// Destroys the terrain record and frees it only when bit 0 of flags is set.
+    /// </summary>
+    internal static unsafe void* ReleaseTerrainRecord(TerrainData.TerrainType* record, uint flags)
+    {
+        bua(record);
+        if ((flags & 1u) != 0u)
+        {
+            delete((void*)record);
+        }
+        return (void*)record;
+    }
+
+    /// <summary>
+    /// Setting the byte at offset 48 to 1 stops AddUnitRecord from notifying.
+    /// </summary>
+    internal static unsafe void MarkUnitReady(UnitData* units)
+    {
+        *(sbyte*)((byte*)units + 48) = 1;
+    }
+
+    internal static unsafe void AddUnitRecord(UnitData* units, uint uiID, UnitData.UnitType* kType)
+    {
+        vc* records = (vc*)((byte*)units + 32);
+        // Same growth rule as for terrain: uiID at or past (end - begin) / 168 grows the vector to
+        // uiID + 1 records.
+        if (uiID >= (uint)((*(int*)((byte*)records + 8) - *(int*)((byte*)records + 4)) / 168))
+        {
+            czf(records, uiID + 1u);
+        }
+        // Offset 36 of the unit object is offset 4 of the vector at 32, the storage begin, read
+        // only after any growth so a moved buffer is used.
+        cyz((UnitData.UnitType*)((int)(uiID * 168u) + *(int*)((byte*)units + 36)), kType);
+        // Notification happens only before the ready flag at offset 48 is set.
+        if (*((byte*)units + 48) == 0)
+        {
+            // The event sits at offset 0 of the unit object, unlike terrain where it sits at
+            // offset 4.
+            clc((MemberEvent0*)units);
+        }
+    }
+
+    /// <summary>
+    /// Clears the ready flag before firing, matching the terrain reset order.
+    /// </summary>
+    internal static unsafe void ResetUnits(UnitData* units)
+    {
+        *(sbyte*)((byte*)units + 48) = 0;
+        clc((MemberEvent0*)units);
+    }
+
+    /// <summary>
+    /// Zeros the pointers without freeing; use ClearUnitVector for a vector that holds records.
+    /// </summary>
+    internal static unsafe vc* ResetUnitVector(vc* records)
+    {
+        *(int*)((byte*)records + 4) = 0;
+        *(int*)((byte*)records + 8) = 0;
+        *(int*)((byte*)records + 12) = 0;
+        return records;
+    }
+
+    internal static unsafe void ClearUnitVector(vc* records)
+    {
+        FreeUnitRecords(records);
+    }
+
+    /// <summary>
+    /// No bounds check; position n is begin + n * 168.
+    /// </summary>
+    internal static unsafe UnitData.UnitType* GetUnitRecordAt(vc* records, uint _Pos)
+    {
+        return (UnitData.UnitType*)((int)(_Pos * 168u) + *(int*)((byte*)records + 4));
+    }
+
+    internal static unsafe void DisposeUnitAllocator(acj* allocator)
+    {
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool ReserveUnitRecords(vc* records, uint _Capacity)
+    {
+        *(int*)((byte*)records + 4) = 0;
+        *(int*)((byte*)records + 8) = 0;
+        *(int*)((byte*)records + 12) = 0;
+        if (_Capacity == 0u)
+        {
+            return false;
+        }
+        // Same cap and ordering as for terrain: fields cleared, size checked, then storage set.
+        if (25565281u < _Capacity)
+        {
+            czs();
+        }
+        UnitData.UnitType* storage = czv((HandleSwapper*)records, _Capacity);
+        *(int*)((byte*)records + 4) = (int)storage;
+        *(int*)((byte*)records + 8) = (int)storage;
+        *(int*)((byte*)records + 12) = (int)_Capacity * 168 + (int)storage;
+        return true;
+    }
+
+    internal static unsafe void FreeUnitRecords(vc* records)
+    {
+        UnitData.UnitType* current;
+        UnitData.UnitType* last;
+        uint first = (uint)(*(int*)((byte*)records + 4));
+        if (first != 0u)
+        {
+            last = (UnitData.UnitType*)(*(int*)((byte*)records + 8));
+            current = (UnitData.UnitType*)first;
+            if (current != last)
+            {
+                do
+                {
+                    bum(current);
+                    current = (UnitData.UnitType*)((byte*)current + 168);
+                }
+                while (current != last);
+            }
+            // All live units are destroyed first; begin is read from the vector again for the
+            // free.
+            delete((void*)(*(int*)((byte*)records + 4)));
+        }
+        *(int*)((byte*)records + 4) = 0;
+        *(int*)((byte*)records + 8) = 0;
+        *(int*)((byte*)records + 12) = 0;
+    }
+
+    internal static unsafe acj* GetUnitAllocator(acj* allocator, HandleSwapper* _Al)
+    {
+        return allocator;
+    }
+
+    internal static unsafe void DisposeUnitAllocatorBase(ack* allocator)
+    {
+    }
+
+    internal static unsafe HandleSwapper* InitHandleSwapper(HandleSwapper* swapper)
+    {
+        return swapper;
+    }
+
+    [SpecialName]
+    internal static unsafe HandleSwapper* InitHandleSwapper(HandleSwapper* swapper, HandleSwapper* other)
+    {
+        return swapper;
+    }
+
+    internal static unsafe acl* GetUnitBeginPointer(vc* records, acl* _Dest)
+    {
+        *(int*)_Dest = *(int*)((byte*)records + 4);
+        return _Dest;
+    }
+
+    internal static unsafe acl* GetUnitEndPointer(vc* records, acl* _Dest)
+    {
+        *(int*)_Dest = *(int*)((byte*)records + 8);
+        return _Dest;
+    }
+
+    internal static unsafe uint GetUnitMaxSize(vc* records)
+    {
+        return 25565281u;
+    }
+
+    internal static unsafe void DestroyUnitRange(vc* records, UnitData.UnitType* _First, UnitData.UnitType* _Last)
+    {
+        UnitData.UnitType* current = _First;
+        if (_First != _Last)
+        {
+            do
+            {
+                bum(current);
+                current = (UnitData.UnitType*)((byte*)current + 168);
+            }
+            while (current != _Last);
+        }
+    }
+
+    internal static unsafe ack* GetUnitAllocatorRef(ack* allocator, HandleSwapper* other)
+    {
+        return allocator;
+    }
+
+    /// <summary>
+    /// The count is ignored and the block is freed as a whole.
+    /// </summary>
+    internal static unsafe void FreeUnitStorage(HandleSwapper* allocator, UnitData.UnitType* _Ptr, uint count)
+    {
+        delete((void*)_Ptr);
+    }
+
+    internal static unsafe uint GetUnitCount2(vc* records)
+    {
+        uint first = (uint)(*(int*)((byte*)records + 4));
+        int count;
+        if (first == 0u)
+        {
+            count = 0;
+        }
+        else
+        {
+            // As with terrain, this measures to the capacity mark at offset 12, so it reports
+            // reserved slots.
+            count = (*(int*)((byte*)records + 12) - (int)first) / 168;
+        }
+        return (uint)count;
+    }
+
+    internal static unsafe uint GetUnitAllocatorMaxSize(HandleSwapper* allocator)
+    {
+        return 25565281u;
+    }
+
+    internal static unsafe acl* SetUnitPointer(acl* pointer, UnitData.UnitType* _Ptr)
+    {
+        *(int*)pointer = (int)_Ptr;
+        return pointer;
+    }
+
+    /// <summary>
+    /// The offset counts records, so -1 moves back 168 bytes.
+    /// </summary>
+    internal static unsafe acl* OffsetUnitPointer(acl* pointer, int _Off)
+    {
+        *(int*)pointer = *(int*)pointer + _Off * 168;
+        return pointer;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsUnitPointerNotEqual(acg* iterator, acg* _Right)
+    {
+        return *(int*)iterator != *(int*)_Right;
+    }
+
+    internal static unsafe acg* SetUnitIterator(acg* iterator, UnitData.UnitType* _Ptr)
+    {
+        *(int*)iterator = (int)_Ptr;
+        return iterator;
+    }
+
+    internal static unsafe acg* OffsetUnitIterator(acg* iterator, int _Off)
+    {
+        *(int*)iterator = *(int*)iterator + _Off * 168;
+        return iterator;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsUnitIteratorEqual(acg* iterator, acg* _Right)
+    {
+        return *(int*)iterator == *(int*)_Right;
+    }
+
+    /// <summary>
+    /// Forward copy; the return value is one past the last written unit.
+    /// </summary>
+    internal static unsafe UnitData.UnitType* CopyUnitRange(UnitData.UnitType* _First, UnitData.UnitType* _Last, UnitData.UnitType* _Dest)
+    {
+        UnitData.UnitType* source;
+        UnitData.UnitType* target = _Dest;
+        source = _First;
+        if (_First != _Last)
+        {
+            do
+            {
+                cyz(target, source);
+                target = (UnitData.UnitType*)((byte*)target + 168);
+                source = (UnitData.UnitType*)((byte*)source + 168);
+            }
+            while (source != _Last);
+        }
+        return target;
+    }
+
+    internal static unsafe void DestroyUnitRecords(UnitData.UnitType* _First, UnitData.UnitType* _Last, HandleSwapper* _Al)
+    {
+        UnitData.UnitType* current = _First;
+        if (_First != _Last)
+        {
+            do
+            {
+                bum(current);
+                current = (UnitData.UnitType*)((byte*)current + 168);
+            }
+            while (current != _Last);
+        }
+    }
+
+    internal static unsafe void FillUnitRange(UnitData.UnitType* _First, UnitData.UnitType* _Last, UnitData.UnitType* _Val)
+    {
+        UnitData.UnitType* current = _First;
+        if (_First != _Last)
+        {
+            do
+            {
+                cyz(current, _Val);
+                current = (UnitData.UnitType*)((byte*)current + 168);
+            }
+            while (current != _Last);
+        }
+    }
+
+    internal static unsafe UnitData.UnitType* CopyUnitRangeBackward(UnitData.UnitType* _First, UnitData.UnitType* _Last, UnitData.UnitType* _Dest)
+    {
+        UnitData.UnitType* source;
+        UnitData.UnitType* target = _Dest;
+        source = _Last;
+        if (_First != _Last)
+        {
+            do
+            {
+                source = (UnitData.UnitType*)((byte*)source - 168);
+                target = (UnitData.UnitType*)((byte*)target - 168);
+                cyz(target, source);
+            }
+            while (source != _First);
+        }
+        return target;
+    }
+
+    internal static unsafe random_access_iterator_tag* GetUnitIteratorTag(random_access_iterator_tag* tag, UnitData.UnitType** first, UnitData.UnitType** last)
+    {
+        return tag;
+    }
+
+    internal static unsafe _Nonscalar_ptr_iterator_tag GetUnitPointerTag(UnitData.UnitType** first, UnitData.UnitType** last)
+    {
+        return default(_Nonscalar_ptr_iterator_tag);
+    }
+
+    internal static unsafe UnitData.UnitType* CopyUnitRangeForward(UnitData.UnitType* _First, UnitData.UnitType* _Last, UnitData.UnitType* _Dest, random_access_iterator_tag iteratorCategory, _Nonscalar_ptr_iterator_tag pointerCategory, _Range_checked_iterator_tag rangeChecked)
+    {
+        if (_First != _Last)
+        {
+            do
+            {
+                cyz(_Dest, _First);
+                _Dest = (UnitData.UnitType*)((byte*)_Dest + 168);
+                _First = (UnitData.UnitType*)((byte*)_First + 168);
+            }
+            while (_First != _Last);
+        }
+        return _Dest;
+    }
+
+    internal static unsafe void DestroyUnitRecords(UnitData.UnitType* _First, UnitData.UnitType* _Last, HandleSwapper* _Al, _Nonscalar_ptr_iterator_tag pointerCategory)
+    {
+        if (_First != _Last)
+        {
+            do
+            {
+                bum(_First);
+                _First = (UnitData.UnitType*)((byte*)_First + 168);
+            }
+            while (_First != _Last);
+        }
+    }
+
+    internal static unsafe void FillUnitValues(UnitData.UnitType* _First, UnitData.UnitType* _Last, UnitData.UnitType* _Val)
+    {
+        if (_First != _Last)
+        {
+            do
+            {
+                cyz(_First, _Val);
+                _First = (UnitData.UnitType*)((byte*)_First + 168);
+            }
+            while (_First != _Last);
+        }
+    }
+
+    internal static unsafe _Undefined_move_tag GetUnitMoveTag(UnitData.UnitType** pointer)
+    {
+        return default(_Undefined_move_tag);
+    }
+
+    /// <summary>
+    /// Back-to-front copy of units, safe when the destination overlaps past the source.
+    /// </summary>
+    internal static unsafe UnitData.UnitType* MoveUnitRangeBackward(UnitData.UnitType* _First, UnitData.UnitType* _Last, UnitData.UnitType* _Dest, random_access_iterator_tag _First_dest_cat, _Undefined_move_tag moveCategory, _Range_checked_iterator_tag rangeChecked)
+    {
+        UnitData.UnitType* source;
+        UnitData.UnitType* target = _Dest;
+        source = _Last;
+        if (_First != _Last)
+        {
+            do
+            {
+                source = (UnitData.UnitType*)((byte*)source - 168);
+                target = (UnitData.UnitType*)((byte*)target - 168);
+                cyz(target, source);
+            }
+            while (source != _First);
+        }
+        return target;
+    }
+
+    /// <summary>
+    /// If bul throws, the finally block frees the slot; a null pointer skips construction.
+    /// </summary>
+    internal static unsafe void ConstructUnitGuarded(HandleSwapper* allocator, UnitData.UnitType* _Ptr, UnitData.UnitType* _Val)
+    {
+        UnitData.UnitType* target;
+        void* storage = (void*)_Ptr;
+        target = _Ptr;
+        bool constructed = false;
+        try
+        {
+            if (_Ptr == null)
+            {
+                constructed = true;
+            }
+            else
+            {
+                bul(_Ptr, _Val);
+                constructed = true;
+            }
+        }
+        finally
+        {
+            if (!constructed)
+            {
+                delete((void*)target, storage);
+            }
+        }
+    }
+
+    internal static unsafe void DestroyUnitAt(HandleSwapper* allocator, UnitData.UnitType* _Ptr)
+    {
+        bum(_Ptr);
+    }
+
+    internal static unsafe UnitData.UnitType* CopyUnitBackward(UnitData.UnitType* _First, UnitData.UnitType* _Last, UnitData.UnitType* _Dest, random_access_iterator_tag iteratorCategory, _Nonscalar_ptr_iterator_tag pointerCategory, _Range_checked_iterator_tag rangeChecked)
+    {
+        if (_First != _Last)
+        {
+            do
+            {
+                _Last = (UnitData.UnitType*)((byte*)_Last - 168);
+                _Dest = (UnitData.UnitType*)((byte*)_Dest - 168);
+                cyz(_Dest, _Last);
+            }
+            while (_Last != _First);
+        }
+        return _Dest;
+    }
+
+    /// <summary>
+    /// Same guard without an allocator argument.
+    /// </summary>
+    internal static unsafe void ConstructUnitAt(UnitData.UnitType* _Ptr, UnitData.UnitType* _Val)
+    {
+        UnitData.UnitType* target;
+        void* storage = (void*)_Ptr;
+        target = _Ptr;
+        bool constructed = false;
+        try
+        {
+            if (_Ptr == null)
+            {
+                constructed = true;
+            }
+            else
+            {
+                bul(_Ptr, _Val);
+                constructed = true;
+            }
+        }
+        finally
+        {
+            if (!constructed)
+            {
+                delete((void*)target, storage);
+            }
+        }
+    }
+
+    internal static unsafe void DestroyUnitRecord(UnitData.UnitType* _Ptr)
+    {
+        bum(_Ptr);
+    }
+
+    /// <summary>
+    /// Destroys the unit record and frees it only when bit 0 of flags is set.
+    /// </summary>
+    internal static unsafe void* ReleaseUnitRecord(UnitData.UnitType* record, uint flags)
+    {
+        bum(record);
+        if ((flags & 1u) != 0u)
+        {
+            delete((void*)record);
+        }
+        return (void*)record;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IsDllMainAttachPending()
+    {
+        // uint.MaxValue marks an unset reason; any other value means an entry reason is recorded.
+        return __native_dllmain_reason != uint.MaxValue;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IsDllMainProcessAttach()
+    {
+        // Reason 1 is process attach, in line with the Windows DllMain codes.
+        return __native_dllmain_reason == 1u;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IsDllMainProcessDetach()
+    {
+        // Reason 0 is process detach.
+        return __native_dllmain_reason == 0u;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IsVcclritPending()
+    {
+        return __native_vcclrit_reason != uint.MaxValue;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool ShouldRunNativeShutdown()
+    {
+        // uint.MaxValue here means no entry reason was recorded, so shutdown is not held back.
+        if (__native_dllmain_reason == uint.MaxValue)
+        {
+            return true;
+        }
+        if (__native_vcclrit_reason != uint.MaxValue)
+        {
+            return true;
+        }
+        // With both reasons set, shutdown runs only when the entry reason is neither 1 nor 0;
+        // uint.MaxValue on either field counts as pending and returns true earlier.
+        return __native_dllmain_reason != 1u && __native_dllmain_reason != 0u;
+    }
+
+    internal static unsafe int NativeCookieKeepAlive(void* cookie)
+    {
+        // Keeps a value alive across the call; the cookie is not read and 0 is always returned.
+        GC.KeepAlive(int.MaxValue);
+        return 0;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool ShouldRunNativeStartup()
+    {
+        // Startup should run when the first probe holds and startup has not run, or when the
+        // second probe holds, nothing else has claimed it and the native state is still
+        // uninitialized; && binds tighter than ||, so the state check applies only to the second
+        // branch.
+        return dbo() && !avs || dbp() && !avu && __native_startup_state == __enative_startup_state.__uninitialized;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IsNativeStartupComplete()
+    {
+        return avt;
+    }
+
+    internal static void ResetStartupCounter()
+    {
+        ExitCounter = 0;
+    }
+
+    internal static void ResetStartupIndex()
+    {
+        InitCounter = 0;
+    }
+
+    internal static void ClearStartupFlag()
+    {
+        IsInitialized = false;
+    }
+
+    internal static void ResetStartupStateOne()
+    {
+        ProgressStateC = d.Progress.State.Uninitialized;
+    }
+
+    internal static void ResetStartupStateTwo()
+    {
+        ProgressStateB = d.Progress.State.Uninitialized;
+    }
+
+    internal static void ResetStartupStateThree()
+    {
+        ProgressStateD = d.Progress.State.Uninitialized;
+    }
+
+    internal static void ResetStartupStateFour()
+    {
+        ProgressStateA = d.Progress.State.Uninitialized;
+    }
+
+    internal static unsafe void ReportAppDomainInitFailure(d.LanguageSupport* languageSupport)
+    {
+        // Reports the failure through the language support object before dbs runs.
+        dcr((acn*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        dbs();
+    }
+
+    [DebuggerStepThrough]
+    internal static unsafe void ReportUnloadRegistrationFailure(d.LanguageSupport* languageSupport)
+    {
+        dcr((acn*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
+        // After reporting, dck is still registered as an exit handler so unload cleanup can run.
+        RegisterExitHandler(new EventHandler(dck));
+    }
+
+    internal static void RunAppExitCallback()
+    {
+        _app_exit_callback();
+    }
+
+    internal static unsafe int RunNativeExit(void* cookie)
+    {
+        // The exit callback runs before any flag is cleared, so it still sees the startup flags as
+        // they were.
+        _exit_callback();
+        avs = false;
+        // The C runtime is torn down and the state set back to uninitialized only when this path
+        // owns it, so a second call skips _cexit.
+        if (awd)
+        {
+            _cexit();
+            __native_startup_state = __enative_startup_state.__uninitialized;
+            awd = false;
+        }
+        // Cleared last, after teardown, so a later startup check will not see a half-reset state.
+        avu = false;
+        return 0;
+    }
+}

@@ -1,0 +1,130 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace WorldBuilderEngine
+{
+    public partial class PaintSelectionStyle : SelectionStyle
+    {
+        /// <summary>
+        /// Hover-and-drag selection that shapes the plots with a brush and raises begin, paint and
+        /// end events around a left-button stroke.
+        /// </summary>
+        private MapView m_pmMapView;
+        private IMapBrush m_pmMapBrush;
+        private MapLocation m_kCurrentPlot;
+        private bool m_bMouseDown;
+
+        public IMapBrush MapBrush
+        {
+            get
+            {
+                return m_pmMapBrush;
+            }
+            set
+            {
+                m_pmMapBrush = value;
+            }
+        }
+
+        public PaintEventHandler BeginPaint;
+
+        public PaintEventHandler Paint;
+
+        public PaintEventHandler EndPaint;
+
+        /// <summary>
+        /// Handlers are moved from old view to new one so only one view drives this style.
+        /// </summary>
+        internal override void SetMapView(MapView pmView)
+        {
+            if (m_pmMapView != null)
+            {
+                m_pmMapView.MouseDown -= OnMouseDown;
+                m_pmMapView.MouseUp -= OnMouseUp;
+                m_pmMapView.MouseMove -= OnMouseMove;
+                m_pmMapView.MouseLeave -= OnMouseLeave;
+                m_pmMapView.CameraMoved -= (OnCameraMove);
+            }
+
+            m_pmMapView = pmView;
+
+            if (pmView != null)
+            {
+                m_pmMapView.MouseDown += OnMouseDown;
+                m_pmMapView.MouseUp += OnMouseUp;
+                m_pmMapView.MouseMove += OnMouseMove;
+                m_pmMapView.MouseLeave += OnMouseLeave;
+                m_pmMapView.CameraMoved += (OnCameraMove);
+            }
+        }
+
+        private void OnMouseDown(object pmSender, MouseEventArgs pmEvent)
+        {
+            // Only the left button starts a stroke; BeginPaint always comes before the first
+            // Paint.
+            if (pmEvent.Button == MouseButtons.Left)
+            {
+                m_bMouseDown = true;
+
+                PaintEventHandler pmBegin = BeginPaint;
+                if (pmBegin != null)
+                {
+                    pmBegin(this, EventArgs.Empty);
+                }
+
+                PaintEventHandler pmPaint = Paint;
+                if (pmPaint != null)
+                {
+                    pmPaint(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        private void OnMouseUp(object pmSender, MouseEventArgs pmEvent)
+        {
+            // EndPaint fires only for a stroke begun here, so each BeginPaint is matched by at
+            // most one EndPaint.
+            if (pmEvent.Button == MouseButtons.Left && m_bMouseDown)
+            {
+                m_bMouseDown = false;
+
+                PaintEventHandler pmEnd = EndPaint;
+                if (pmEnd != null)
+                {
+                    pmEnd(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        private void OnMouseMove(object pmSender, MouseEventArgs pmEvent)
+        {
+            Point kPosition = pmEvent.Location;
+            Update(kPosition);
+        }
+
+        private void OnMouseLeave(object pmSender, EventArgs pmEvent)
+        {
+            // Leaving the view ends an active stroke, since the release may happen elsewhere.
+            if (m_bMouseDown)
+            {
+                m_bMouseDown = false;
+
+                PaintEventHandler pmEnd = EndPaint;
+                if (pmEnd != null)
+                {
+                    pmEnd(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        private void OnCameraMove(object pmSender, EventArgs pmEvent)
+        {
+            // Camera events have no location, so the cursor position is taken from the view.
+            Point kPosition = m_pmMapView.CursorPosition;
+            Update(kPosition);
+        }
+
+        public delegate void PaintEventHandler(PaintSelectionStyle pmSender, EventArgs pmArgs);
+    }
+}

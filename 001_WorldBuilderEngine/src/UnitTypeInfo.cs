@@ -1,0 +1,35 @@
+using System.Windows.Forms;
+
+namespace WorldBuilderEngine
+{
+    /// <summary>
+    /// Unit type entry: an ID and its name, filled through Set.
+    /// </summary>
+    public struct UnitTypeInfo
+    {
+        uint m_uiID;
+        string m_sName;
+
+        public uint ID
+        {
+            get
+            {
+                return m_uiID;
+            }
+        }
+
+        public string Name
+        {
+            get
+            {
+                return m_sName;
+            }
+        }
+
+        internal void Set(uint uiID, string sName)
+        {
+            m_uiID = uiID;
+            m_sName = sName;
+        }
+    }
+}
