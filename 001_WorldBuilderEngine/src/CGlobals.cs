@@ -121,6 +121,14 @@ namespace WorldBuilderEngine
 			return GetAt(iIndex);
 		}
 
+		public MapLocation this[int iIndex]
+		{
+			get
+			{
+				return GetAt(iIndex);
+			}
+		}
+
 		/// <summary>
 		/// Reads the backing array directly, so an index at or above Size but below capacity
 		/// returns a stale or default location rather than throwing.

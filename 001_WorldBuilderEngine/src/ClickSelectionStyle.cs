@@ -62,5 +62,25 @@ namespace WorldBuilderEngine
                 m_pmMapView.MouseClick += OnMouseClick;
             }
         }
+
+        /// <summary>
+        /// A left click selects the plot under the cursor; with multi-select it is added to the
+        /// selection, otherwise it replaces it.
+        /// </summary>
+        private void OnMouseClick(object pmSender, MouseEventArgs pmEvent)
+        {
+            MapLocation kPlot;
+            if (pmEvent.Button == MouseButtons.Left && m_pmMapView.GetPlotAt(pmEvent.Location, out kPlot))
+            {
+                PlotSet pmSelection = m_pmMapView.Selection;
+                pmSelection.BeginUpdate();
+                if (!m_bMultiSelect)
+                {
+                    pmSelection.Clear();
+                }
+                pmSelection.Add(kPlot);
+                pmSelection.EndUpdate();
+            }
+        }
     }
 }

@@ -54,5 +54,65 @@ namespace WorldBuilderEngine
             Point kPosition = m_pmMapView.CursorPosition;
             Update(kPosition);
         }
+
+        /// <summary>
+        /// Follows the plot under the point; the selection is recomputed when it changes (or was
+        /// emptied).
+        /// </summary>
+        private void Update(Point kPosition)
+        {
+            MapLocation kPlot;
+            bool bOnMap = m_pmMapView.GetPlotAt(kPosition, out kPlot);
+            if (!kPlot.Equals(m_kCurrentPlot) || (bOnMap && m_pmMapView.Selection.Size == 0))
+            {
+                m_kCurrentPlot = kPlot;
+                Update();
+            }
+        }
+
+        /// <summary>
+        /// Selects the plots connected to the current plot (through the six neighbours, odd rows
+        /// shifted right, columns wrapping with the view) that have its continent.
+        /// </summary>
+        private unsafe void Update()
+        {
+            PlotSet pmSelection = m_pmMapView.Selection;
+            MapSize kSize = m_pmMapView.MapSize;
+            pmSelection.BeginUpdate();
+            pmSelection.Clear();
+            if (m_kCurrentPlot.X < kSize.Width && m_kCurrentPlot.Y < kSize.Height)
+            {
+                RenderableMap* pkMap = m_pmMapView.Map.GetUnmanaged();
+                byte byContinent = pkMap->GetPlot(m_kCurrentPlot.X, m_kCurrentPlot.Y)->m_ucContinent;
+                bool[] abVisited = new bool[kSize.Width * kSize.Height];
+                abVisited[m_kCurrentPlot.Y * kSize.Width + m_kCurrentPlot.X] = true;
+                m_pmToVisit = new CLIVector<MapLocation>(64);
+                m_pmToVisit.PushBack(m_kCurrentPlot);
+                while (m_pmToVisit.Count > 0)
+                {
+                    MapLocation kPlot = m_pmToVisit.PopBack();
+                    pmSelection.Add(kPlot);
+                    int iShift = (int)(kPlot.Y & 1) - 1;
+                    int[] aiDX = { -1, 1, iShift, iShift + 1, iShift, iShift + 1 };
+                    int[] aiDY = { 0, 0, -1, -1, 1, 1 };
+                    for (int i = 0; i < 6; ++i)
+                    {
+                        int iX = (int)kPlot.X + aiDX[i];
+                        int iY = (int)kPlot.Y + aiDY[i];
+                        if (m_pmMapView.WorldWrap)
+                        {
+                            iX = (iX + (int)kSize.Width) % (int)kSize.Width;
+                        }
+                        if (iX >= 0 && iX < kSize.Width && iY >= 0 && iY < kSize.Height && !abVisited[iY * kSize.Width + iX]
+                            && pkMap->GetPlot((uint)iX, (uint)iY)->m_ucContinent == byContinent)
+                        {
+                            abVisited[iY * kSize.Width + iX] = true;
+                            m_pmToVisit.PushBack(new MapLocation((uint)iX, (uint)iY));
+                        }
+                    }
+                }
+            }
+            pmSelection.EndUpdate();
+        }
     }
 }

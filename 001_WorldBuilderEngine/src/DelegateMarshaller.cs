@@ -22,6 +22,32 @@ internal unsafe partial class DelegateMarshaller : IDisposable
 
 	}//	Constructor
 
+	/*	Register()																			*/
+
+	//	A new translator whose first word is a GCHandle to pmDelegate; the marshaller owns it.
+	public DelegateTranslator* Register(Delegate pmDelegate)
+	{
+		DelegateTranslator* pkTranslator = (DelegateTranslator*)Module1.AllocateMemory((uint)sizeof(nint));
+		Module1.AllocDelegateHandle((msclr.DelegateHandle*)pkTranslator, pmDelegate);
+		m_aDelegates[m_uiDelegateCount++] = pkTranslator;
+		return pkTranslator;
+
+	}//	Register()
+
+	/*	Cleanup()																			*/
+
+	//	Destroys and frees every translator.
+	private void Cleanup()
+	{
+		for(uint ui = 0; ui < m_uiDelegateCount; ++ui)
+		{
+			Module1.DestroyDelegateTranslator(m_aDelegates[ui], 1);
+			m_aDelegates[ui] = null;
+		}
+		m_uiDelegateCount = 0;
+
+	}//	Cleanup()
+
 	/*	************************************************************************************************ */
 	/*	Protected virtual method implementations														 	*/
 	/*	************************************************************************************************ */

@@ -13,6 +13,29 @@ namespace WorldBuilderEngine
             return 12;
         }
 
+        /// <summary>
+        /// Starts the graphics engine and the strategic-view renderer that map views draw through;
+        /// the host calls it once before showing a MapView.
+        /// </summary>
+        public static void Startup()
+        {
+            if (!Module1.FGX_IsInitialized())
+            {
+                Module1.FGX_Startup();
+                sm_pkStrategicViewRenderer = (CvStrategicViewRenderer*)Module1.AllocateMemory((uint)sizeof(CvStrategicViewRenderer));
+            }
+        }
+
+        public static void Shutdown()
+        {
+            if (Module1.FGX_IsInitialized())
+            {
+                Module1.DeletingDestroyViewRenderer(sm_pkStrategicViewRenderer, 1u);
+                sm_pkStrategicViewRenderer = null;
+                Module1.FGX_Shutdown();
+            }
+        }
+
         private Engine()
         {
         }

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using System.Reflection.Emit;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -97,7 +100,7 @@ namespace WorldBuilderEngine
 
                 if (pkMap != null)
                 {
-                    Module1.DestroyRenderableMap(pkMap);
+                    Module1.DestroyRenderableMap(pkMap, 0u);
                     Module1.delete(pkMap);
                 }
             }
@@ -107,7 +110,7 @@ namespace WorldBuilderEngine
 
                 if (pkMap != null)
                 {
-                    Module1.DestroyRenderableMap(pkMap);
+                    Module1.DestroyRenderableMap(pkMap, 0u);
                     Module1.delete(pkMap);
                 }
             }
@@ -170,7 +173,7 @@ namespace WorldBuilderEngine
             get
             {
                 // Option bits: 1 is world wrap, 2 random resources, 4 random goodies.
-                return (m_pkMap->m_uiOptions & 1) != 0;
+                return (m_pkMap->m_uiFlags & 1) != 0;
             }
         }
 
@@ -178,7 +181,7 @@ namespace WorldBuilderEngine
         {
             get
             {
-                return (m_pkMap->m_uiOptions & 2) != 0;
+                return (m_pkMap->m_uiFlags & 2) != 0;
             }
         }
 
@@ -186,7 +189,7 @@ namespace WorldBuilderEngine
         {
             get
             {
-                return (m_pkMap->m_uiOptions & 4) != 0;
+                return (m_pkMap->m_uiFlags & 4) != 0;
             }
         }
 
@@ -341,6 +344,103 @@ namespace WorldBuilderEngine
             return this.Save(sFilename, true);
         }
 
+        /// <summary>
+        /// Writes the map to a file of the project's own format: the map version, the native map
+        /// less its pointers, its cities, units and unit names, then the per-plot and global mod
+        /// data, each as its format in the native ModType form and its values. Saving as the map's
+        /// file (bSetFileName) sets FileName and raises Saved; otherwise it writes a copy.
+        /// </summary>
+        public bool Save(string sFilename, bool bSetFileName)
+        {
+            RenderableMap* pkMap = m_pkMap;
+
+            try
+            {
+                using (BinaryWriter kWriter = new BinaryWriter(File.Create(sFilename)))
+                {
+                    kWriter.Write(Engine.GetMapVersion());
+                    // The block up to its three pointers at 2880, then on from the counts at 2904.
+                    WriteBlock(kWriter, pkMap, 2880);
+                    WriteBlock(kWriter, &pkMap->m_uiNumCities, (int)Module1.MapBlockSize - 2904);
+                    WriteBlock(kWriter, pkMap->m_akCities, (int)pkMap->m_uiNumCities * sizeof(CvWorldBuilderMap.City));
+                    WriteBlock(kWriter, pkMap->m_akUnits, (int)pkMap->m_uiNumUnits * sizeof(CvWorldBuilderMap.Unit));
+                    WriteBlock(kWriter, pkMap->m_akUnitNames, (int)pkMap->m_uiNumUnits * sizeof(CvWorldBuilderMap.UnitName));
+                    WriteModData(kWriter, m_pmPlotModDataFormat, m_aPlotModData);
+                    WriteModData(kWriter, m_pmGlobalModDataFormat, m_pmGlobalModData == null ? null : new object[] { m_pmGlobalModData });
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+
+            if (bSetFileName)
+            {
+                m_sFileName = sFilename;
+
+                EventHandler pmEventHandler = Saved;
+                if (pmEventHandler != null)
+                    pmEventHandler(this, EventArgs.Empty);
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Reads a file that Save wrote; a file it cannot read gives false and leaves the map as it
+        /// was.
+        /// </summary>
+        public bool Load(string sFilename)
+        {
+            RenderableMap* pkRead = Module1.ConstructRenderableMap((RenderableMap*)Module1.AllocateMemory(Module1.MapBlockSize));
+            CustomType pmPlotFormat;
+            CustomType pmGlobalFormat;
+            object[] aPlotModData;
+            object[] aGlobalModData;
+
+            try
+            {
+                using (BinaryReader kReader = new BinaryReader(File.OpenRead(sFilename)))
+                {
+                    if (kReader.ReadUInt32() != Engine.GetMapVersion())
+                        return false;
+
+                    ReadBlock(kReader, pkRead, 2880);
+                    ReadBlock(kReader, &pkRead->m_uiNumCities, (int)Module1.MapBlockSize - 2904);
+                    if (pkRead->m_uiNumCities > CvWorldBuilderMap.MaxCities || pkRead->m_uiNumUnits > CvWorldBuilderMap.MaxUnits)
+                        return false;
+
+                    ReadBlock(kReader, pkRead->m_akCities, (int)pkRead->m_uiNumCities * sizeof(CvWorldBuilderMap.City));
+                    ReadBlock(kReader, pkRead->m_akUnits, (int)pkRead->m_uiNumUnits * sizeof(CvWorldBuilderMap.Unit));
+                    ReadBlock(kReader, pkRead->m_akUnitNames, (int)pkRead->m_uiNumUnits * sizeof(CvWorldBuilderMap.UnitName));
+                    pmPlotFormat = ReadModData(kReader, out aPlotModData);
+                    pmGlobalFormat = ReadModData(kReader, out aGlobalModData);
+                }
+
+                m_pkMap->CopyFrom(pkRead);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            finally
+            {
+                Module1.DestroyRenderableMap(pkRead, 1u);
+            }
+
+            m_pmPlotModDataFormat = pmPlotFormat;
+            m_aPlotModData = aPlotModData;
+            m_pmGlobalModDataFormat = pmGlobalFormat;
+            m_pmGlobalModData = aGlobalModData == null ? null : aGlobalModData[0];
+            m_sFileName = sFilename;
+
+            EventHandler pmEventHandler = Loaded;
+            if (pmEventHandler != null)
+                pmEventHandler(this, EventArgs.Empty);
+
+            return true;
+        }
+
         public uint MapWidth
         {
             get
@@ -397,19 +497,19 @@ namespace WorldBuilderEngine
             switch (eDiploType)
             {
                 case DiplomacyType.DIPLO_IN_CONTACT:
-                    return Module1.GetDiplomacyValue(&m_pkMap->m_inContact, uiTeam1, uiTeam2);
+                    return Module1.GetDiplomacyPairFlag(&m_pkMap->m_inContact, uiTeam1, uiTeam2);
                 case DiplomacyType.DIPLO_AT_WAR:
                     // War status uses a triangular bit table, unlike the other relations.
-                    return Module1.GetTriangularBitsValue(&m_pkMap->m_isAtWar, uiTeam1, uiTeam2);
+                    return Module1.GetTriangularPairFlag(&m_pkMap->m_isAtWar, uiTeam1, uiTeam2);
 
                 case DiplomacyType.DIPLO_PERMANENT_WAR_OR_PEACE:
-                    return Module1.GetDiplomacyValue(&m_pkMap->m_isPermanentWarOrPeace, uiTeam1, uiTeam2);
+                    return Module1.GetDiplomacyPairFlag(&m_pkMap->m_isPermanentWarOrPeace, uiTeam1, uiTeam2);
 
                 case DiplomacyType.DIPLO_OPEN_BORDERS:
-                    return Module1.GetDiplomacyValue(&m_pkMap->m_openBorders, uiTeam1, uiTeam2);
+                    return Module1.GetDiplomacyPairFlag(&m_pkMap->m_openBorders, uiTeam1, uiTeam2);
 
                 case DiplomacyType.DIPLO_DEFENSIVE_PACT:
-                    return Module1.GetDiplomacyValue(&m_pkMap->m_defensivePact, uiTeam1, uiTeam2);
+                    return Module1.GetDiplomacyPairFlag(&m_pkMap->m_defensivePact, uiTeam1, uiTeam2);
 
                 // Unknown diplomacy kinds read as false.
                 default:
@@ -427,6 +527,71 @@ namespace WorldBuilderEngine
                 return pkMap->m_iInfluenceOn[uiPlayer * 64u + uiCityState];
             else
                 return 0;
+        }
+
+        /// <summary>
+        /// A player: the major players, then the city states from MaxPlayers on.
+        /// </summary>
+        public PlayerInfo GetPlayer(uint uiPlayer)
+        {
+            PlayerInfo kInfo = new PlayerInfo();
+            kInfo.m_pkPlayer = m_pkMap->GetPlayer(uiPlayer);
+            return kInfo;
+        }
+
+        public PlayerInfo GetCityState(uint uiCityState)
+        {
+            return GetPlayer(CvWorldBuilderMap.MaxPlayers + uiCityState);
+        }
+
+        public TeamInfo GetTeam(uint uiTeam)
+        {
+            TeamInfo kInfo = new TeamInfo();
+            kInfo.m_pkTeam = m_pkMap->GetTeam(uiTeam);
+            return kInfo;
+        }
+
+        /// <summary>
+        /// The city on a plot; not Valid when the plot has none.
+        /// </summary>
+        public CityInfo GetCity(MapLocation plot)
+        {
+            CityInfo kInfo = new CityInfo();
+            kInfo.m_pmMod = m_pmMod;
+
+            for (uint ui = 0; ui < m_pkMap->m_uiNumCities; ++ui)
+            {
+                CvWorldBuilderMap.City* pkCity = m_pkMap->m_akCities + ui;
+                if (pkCity->m_usX == plot.X && pkCity->m_usY == plot.Y)
+                    kInfo.m_pkCity = pkCity;
+            }
+
+            return kInfo;
+        }
+
+        /// <summary>
+        /// A unit by its index, as the unit commands address units.
+        /// </summary>
+        public UnitInfo GetUnit(uint uiUnit)
+        {
+            UnitInfo kInfo = new UnitInfo();
+            kInfo.m_pmMap = this;
+            kInfo.m_pkUnit = m_pkMap->m_akUnits + uiUnit;
+            return kInfo;
+        }
+
+        /// <summary>
+        /// Gives every player the colours of its team colour in the mod.
+        /// </summary>
+        public void RefreshTeamColors()
+        {
+            for (uint ui = 0; ui < CvWorldBuilderMap.MaxPlayers + CvWorldBuilderMap.MaxCityStates; ++ui)
+            {
+                CvWorldBuilderMap.Player* pkPlayer = m_pkMap->GetPlayer(ui);
+                TeamColor kColor = m_pmMod.GetTeamColor(new string((sbyte*)&pkPlayer->m_szTeamColor));
+                pkPlayer->m_uiPrimaryColor = (uint)kColor.PrimaryColor.ToArgb();
+                pkPlayer->m_uiSecondaryColor = (uint)kColor.SecondaryColor.ToArgb();
+            }
         }
 
         public object GetModDataForPlot(MapLocation plot)
@@ -536,6 +701,176 @@ namespace WorldBuilderEngine
             }
 
             return pmType;
+        }
+
+        static void WriteBlock(BinaryWriter kWriter, void* pBlock, int iSize)
+        {
+            byte[] aBytes = new byte[iSize];
+            Marshal.Copy((IntPtr)pBlock, aBytes, 0, iSize);
+            kWriter.Write(aBytes);
+        }
+
+        static void ReadBlock(BinaryReader kReader, void* pBlock, int iSize)
+        {
+            byte[] aBytes = kReader.ReadBytes(iSize);
+            if (aBytes.Length != iSize)
+                throw new EndOfStreamException();
+
+            Marshal.Copy(aBytes, 0, (IntPtr)pBlock, iSize);
+        }
+
+        static ModType.FieldType KindOf(Type kType)
+        {
+            if (kType.IsEnum)
+                return ModType.FieldType.FIELD_ENUM;
+            if (kType == typeof(bool))
+                return ModType.FieldType.FIELD_BOOL;
+            if (kType == typeof(float))
+                return ModType.FieldType.FIELD_FLOAT;
+            return ModType.FieldType.FIELD_STRING;
+        }
+
+        static void CopyText(sbyte* szDest, uint uiSize, string sText)
+        {
+            IntPtr pText = Marshal.StringToHGlobalAnsi(sText);
+            Module1.CopyCString(szDest, uiSize, (sbyte*)pText);
+            Marshal.FreeHGlobal(pText);
+        }
+
+        /// <summary>
+        /// Writes a format (or its absence) as native ModType fields, each enum followed by its
+        /// members, then the values, field by field.
+        /// </summary>
+        static void WriteModData(BinaryWriter kWriter, CustomType pmFormat, object[] aValues)
+        {
+            kWriter.Write(pmFormat != null);
+            if (pmFormat == null)
+                return;
+
+            List<CustomField> pmFields = new List<CustomField>();
+            foreach (string sName in pmFormat.FieldNames)
+                pmFields.Add(pmFormat.GetField(sName));
+
+            kWriter.Write(pmFields.Count);
+            foreach (CustomField pmField in pmFields)
+            {
+                ModType.Field kField = new ModType.Field();
+                CopyText(kField.m_szDescription, 64, pmField.Name);
+                kField.m_eType = KindOf(pmField.FieldType);
+                if (kField.m_eType == ModType.FieldType.FIELD_FLOAT)
+                    kField.m_fDefault = Convert.ToSingle(pmField.DefaultValue);
+                else if (kField.m_eType == ModType.FieldType.FIELD_STRING)
+                    CopyText(kField.m_szName, 256, Convert.ToString(pmField.DefaultValue));
+                else
+                    kField.m_iFlag = Convert.ToInt32(pmField.DefaultValue);
+
+                WriteBlock(kWriter, &kField, sizeof(ModType.Field));
+
+                if (kField.m_eType == ModType.FieldType.FIELD_ENUM)
+                {
+                    string[] asMembers = Enum.GetNames(pmField.FieldType);
+                    kWriter.Write(asMembers.Length);
+                    foreach (string sMember in asMembers)
+                        kWriter.Write(sMember);
+                }
+            }
+
+            kWriter.Write(aValues == null ? 0 : aValues.Length);
+            for (int i = 0; aValues != null && i < aValues.Length; ++i)
+            {
+                foreach (CustomField pmField in pmFields)
+                {
+                    object pmValue = aValues[i].GetType().GetProperty(pmField.Name).GetValue(aValues[i], null);
+                    switch (KindOf(pmField.FieldType))
+                    {
+                        case ModType.FieldType.FIELD_BOOL: kWriter.Write((bool)pmValue); break;
+                        case ModType.FieldType.FIELD_FLOAT: kWriter.Write((float)pmValue); break;
+                        case ModType.FieldType.FIELD_ENUM: kWriter.Write(Convert.ToInt32(pmValue)); break;
+                        default: kWriter.Write(Convert.ToString(pmValue)); break;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads what WriteModData wrote: the format is rebuilt through a native ModType and
+        /// ToManaged; the values are null when there are none.
+        /// </summary>
+        CustomType ReadModData(BinaryReader kReader, out object[] aValues)
+        {
+            aValues = null;
+            if (!kReader.ReadBoolean())
+                return null;
+
+            int iCount = kReader.ReadInt32();
+            ModType.Field[] akFields = new ModType.Field[iCount];
+            ModEnum[] akEnums = new ModEnum[iCount];
+            string[] asNames = new string[iCount];
+            CustomType pmFormat;
+
+            fixed (ModType.Field* pkFields = akFields)
+            fixed (ModEnum* pkEnums = akEnums)
+            {
+                try
+                {
+                    for (int i = 0; i < iCount; ++i)
+                    {
+                        ReadBlock(kReader, pkFields + i, sizeof(ModType.Field));
+                        pkFields[i].m_pkEnum = null;
+                        asNames[i] = new string(pkFields[i].m_szDescription);
+
+                        if (pkFields[i].m_eType == ModType.FieldType.FIELD_ENUM)
+                        {
+                            pkEnums[i].m_uiCount = kReader.ReadUInt32();
+                            pkEnums[i].m_aszNames = (sbyte**)Module1.AllocateClearedBlock(pkEnums[i].m_uiCount * (uint)sizeof(sbyte*));
+                            pkFields[i].m_pkEnum = pkEnums + i;
+                            for (uint uj = 0; uj < pkEnums[i].m_uiCount; ++uj)
+                                pkEnums[i].m_aszNames[uj] = (sbyte*)Marshal.StringToHGlobalAnsi(kReader.ReadString());
+                        }
+                    }
+
+                    ModType kType = new ModType();
+                    kType.m_uiNumFields = (uint)iCount;
+                    kType.m_akFields = pkFields;
+                    pmFormat = ToManaged(&kType);
+                }
+                finally
+                {
+                    for (int i = 0; i < iCount; ++i)
+                    {
+                        if (pkFields[i].m_pkEnum != null)
+                        {
+                            for (uint uj = 0; uj < pkEnums[i].m_uiCount; ++uj)
+                                Marshal.FreeHGlobal((IntPtr)pkEnums[i].m_aszNames[uj]);
+                            Marshal.FreeHGlobal((IntPtr)pkEnums[i].m_aszNames);
+                        }
+                    }
+                }
+            }
+
+            int iValues = kReader.ReadInt32();
+            if (iValues > 0)
+            {
+                Type kType = pmFormat.GenerateType();
+                aValues = new object[iValues];
+                for (int i = 0; i < iValues; ++i)
+                {
+                    aValues[i] = Activator.CreateInstance(kType);
+                    foreach (string sName in asNames)
+                    {
+                        PropertyInfo pmProperty = kType.GetProperty(sName);
+                        switch (KindOf(pmProperty.PropertyType))
+                        {
+                            case ModType.FieldType.FIELD_BOOL: pmProperty.SetValue(aValues[i], kReader.ReadBoolean(), null); break;
+                            case ModType.FieldType.FIELD_FLOAT: pmProperty.SetValue(aValues[i], kReader.ReadSingle(), null); break;
+                            case ModType.FieldType.FIELD_ENUM: pmProperty.SetValue(aValues[i], Enum.ToObject(pmProperty.PropertyType, kReader.ReadInt32()), null); break;
+                            default: pmProperty.SetValue(aValues[i], kReader.ReadString(), null); break;
+                        }
+                    }
+                }
+            }
+
+            return pmFormat;
         }
     }
 }

@@ -57,6 +57,86 @@ namespace WorldBuilderEngine
 			}
 		}
 
+		public MapView()
+		{
+			m_kDelegateMarshaller = new DelegateMarshaller(1);
+			m_pmSelection = new PlotSet(RenderableMap.MaxPlots);
+			m_pmFrameTimer = System.Diagnostics.Stopwatch.StartNew();
+			m_kWorkingState = new MapState(1.0f, 0.0f, 0.0f);
+			m_fWorldViewTransition = 1.0f;
+
+			this.Resize += new EventHandler(this.OnResize);
+			this.KeyDown += new KeyEventHandler(this.OnKeyDown);
+			this.MouseDown += new MouseEventHandler(this.OnMouseDown);
+			this.MouseUp += new MouseEventHandler(this.OnMouseUp);
+			this.MouseMove += new MouseEventHandler(this.OnMouseMove);
+			this.MouseLeave += new EventHandler(this.OnMouseLeave);
+			this.MouseWheel += new MouseEventHandler(this.OnMouseWheel);
+
+			CreateStrategicViewVis();
+		}
+
+		/// <summary>
+		/// A new vis for the renderer, set up from the view's options and map, with the vertex
+		/// callback registered.
+		/// </summary>
+		private void CreateStrategicViewVis()
+		{
+			m_pkMapVis = Module1.NewStrategicView();
+			m_pkMapVis->m_pkVertexCallback = (PlotVertexCallback*)m_kDelegateMarshaller.Register(new PlotVertexDataCallbacks.DelegateType(this.GetVertexRenderData));
+			Module1.SetSelectedPlot(m_pkMapVis, (uint)this.DisplayRectangle.Width, (uint)this.DisplayRectangle.Height);
+
+			this.MapRenderFilter = m_kRenderFilter;
+			m_pkMapVis->m_lFlags |= (m_bWorldWrap ? 0x200000 : 0) | (m_bLargeIcons ? 0 : 0x400000) | (m_bShowRiverWidgets ? 0x4000 : 0);
+			m_pkMapVis->m_lAreaMode = m_bRenderContinentType ? 1 : 0;
+			if (m_pmMap != null)
+			{
+				Module1.SetMap(m_pkMapVis, m_pmMap.GetUnmanaged());
+			}
+		}
+
+		/// <summary>
+		/// One frame: the frame time into FPS, the world-view transition, PreDraw, then the
+		/// selection, team visibility and visibility box handed to the renderer, which draws.
+		/// </summary>
+		protected override void RenderContent()
+		{
+			double dSeconds = m_pmFrameTimer.Elapsed.TotalSeconds;
+			m_pmFrameTimer.Restart();
+			if (dSeconds > 0.0)
+			{
+				m_fFPS = (float)(1.0 / dSeconds);
+			}
+
+			if (m_pkMapVis == null)
+			{
+				return;
+			}
+
+			UpdateWorldViewTransition();
+
+			if (this.PreDraw != null)
+			{
+				this.PreDraw(this, EventArgs.Empty);
+			}
+
+			MapLocation[] akSelection = new MapLocation[m_pmSelection.Size];
+			for (int i = 0; i < akSelection.Length; ++i)
+			{
+				akSelection[i] = m_pmSelection[i];
+			}
+			fixed (MapLocation* pkSelection = akSelection)
+			{
+				Module1.SetSelectedPlots(m_pkMapVis, (CvStrategicViewVis.Location*)pkSelection, (uint)akSelection.Length);
+			}
+
+			m_pkMapVis->m_uiTeamVisibility = m_uiRenderTeamVisibility;
+			m_pkMapVis->m_bVisibilityBox = m_VisibilityBox.HasValue;
+			m_pkMapVis->m_kVisibilityBox = m_VisibilityBox.GetValueOrDefault();
+
+			Module1.RenderStrategicView(Engine.sm_pkStrategicViewRenderer, m_pkMapVis);
+		}
+
 		public Map Map
 		{
 			get { return m_pmMap; }
@@ -98,7 +178,7 @@ namespace WorldBuilderEngine
 				}
 				catch (Exception e)
 				{
-					MessageBox.Show(this, "Error loading " + ((value == null) ? "new map" : value.Filename), e.Message);
+					MessageBox.Show(this, "Error loading " + ((value == null) ? "new map" : value.FileName), e.Message);
 					m_pmMap = null;
 				}
 #endif
@@ -410,7 +490,7 @@ namespace WorldBuilderEngine
 				if (Map != null)
 				{
 					RenderableMap* pkMap = Map.GetUnmanaged();
-					return new MapSize((uint)pkMap->m_iPixelWidth, (uint)pkMap->m_iPixelHeight);
+					return new MapSize((uint)pkMap->m_iGridW, (uint)pkMap->m_iGridH);
 				}
 				else
 				{
@@ -782,6 +862,78 @@ namespace WorldBuilderEngine
 			}
 		}
 
+		private void OnMouseMove(object pmSender, MouseEventArgs pmEvent)
+		{
+			m_kCursorPos = pmEvent.Location;
+		}
+
+		/// <summary>
+		/// The plot under a point of the control, or false and (uint.MaxValue, uint.MaxValue) off
+		/// the map.
+		/// </summary>
+		internal bool GetPlotAt(Point kPoint, out MapLocation kPlot)
+		{
+			return HitTest(kPoint, 128.0f, out kPlot);
+		}
+
+		/// <summary>
+		/// The river point under a point of the control: river point (x, y) is the lowest corner of
+		/// plot (x, y).
+		/// </summary>
+		internal bool GetRiverPointAt(Point kPoint, out MapLocation kRiverPoint)
+		{
+			return HitTest(kPoint, 256.0f, out kRiverPoint);
+		}
+
+		/// <summary>
+		/// From the camera (m_fX, m_fY the world point at the centre of the control, m_fZoom pixels
+		/// a world unit, Y down), the nearest of the points that sit at fOffsetY below the top of
+		/// each plot. Plots are 222 across and 192 a row, 256 high; odd rows are shifted half a plot
+		/// right. With wrap the columns repeat.
+		/// </summary>
+		private bool HitTest(Point kPoint, float fOffsetY, out MapLocation kLocation)
+		{
+			kLocation = new MapLocation(uint.MaxValue, uint.MaxValue);
+			MapSize kSize = this.MapSize;
+			if (m_pkMapVis == null || kSize.Width == 0 || kSize.Height == 0)
+			{
+				return false;
+			}
+
+			float fX = m_pkMapVis->m_fX + (kPoint.X - this.DisplayRectangle.Width * 0.5f) / m_pkMapVis->m_fZoom;
+			float fY = m_pkMapVis->m_fY + (kPoint.Y - this.DisplayRectangle.Height * 0.5f) / m_pkMapVis->m_fZoom;
+
+			// The nearest point lies in one of the two rows around fY.
+			int iRow = (int)System.Math.Floor((fY - fOffsetY) / 192.0f);
+			int iBestX = 0, iBestY = 0;
+			float fBest = float.MaxValue;
+			for (int iY = iRow; iY <= iRow + 1; ++iY)
+			{
+				float fShift = (iY & 1) * 111.0f;
+				int iX = (int)System.Math.Round((fX - 111.0f - fShift) / 222.0f);
+				float fDX = fX - (iX * 222.0f + 111.0f + fShift);
+				float fDY = fY - (iY * 192.0f + fOffsetY);
+				if (fDX * fDX + fDY * fDY < fBest)
+				{
+					fBest = fDX * fDX + fDY * fDY;
+					iBestX = iX;
+					iBestY = iY;
+				}
+			}
+
+			if (m_bWorldWrap)
+			{
+				iBestX = ((iBestX % (int)kSize.Width) + (int)kSize.Width) % (int)kSize.Width;
+			}
+			if (iBestX < 0 || iBestX >= kSize.Width || iBestY < 0 || iBestY >= kSize.Height)
+			{
+				return false;
+			}
+
+			kLocation = new MapLocation((uint)iBestX, (uint)iBestY);
+			return true;
+		}
+
 		private void OnMouseLeave(object pmSender, EventArgs pmEvent)
 		{
 			m_bLMouseDown = false;
@@ -808,11 +960,11 @@ namespace WorldBuilderEngine
 
 			RenderableMap* pkMap = pmMap.GetUnmanaged();
 
-			fX = (uint)pkMap->m_iPixelWidth;
+			fX = (uint)pkMap->m_iGridW;
 			fX *= 222.0f;
 			fX += 68.0f;
 
-			fY = (uint)pkMap->m_iPixelHeight;
+			fY = (uint)pkMap->m_iGridH;
 			fY *= 192.0f;
 			fY += 1024.0f;
 
@@ -1017,6 +1169,8 @@ namespace WorldBuilderEngine
 
 		// cursor position
 		Point m_kCursorPos;
+
+		System.Diagnostics.Stopwatch m_pmFrameTimer;
 
 		PlotSet m_pmSelection;
 		UnitSelection m_pmSelectedUnit;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
 using System.Reflection.Emit;
+using System.Runtime.InteropServices;
 
 namespace WorldBuilderEngine
 {
@@ -12,10 +13,6 @@ namespace WorldBuilderEngine
     /// </summary>
     public unsafe class Mod
     {
-        /// <summary>
-        /// Never assigned in the shown code, so the native-backed properties need it set before
-        /// use.
-        /// </summary>
         ModData* m_pkModData;
 
         
@@ -83,6 +80,7 @@ namespace WorldBuilderEngine
 
         public Mod()
         {
+            m_pkModData = Module1.ConstructModData((ModData*)Marshal.AllocHGlobal(sizeof(ModData)));
         }
 
         public uint MaxPlayers
@@ -119,6 +117,29 @@ namespace WorldBuilderEngine
             set
             {
                 m_pkModData->m_iIndexCoast = (int)value;
+            }
+        }
+
+        public TerrainInfo[] TerrainTypes
+        {
+            get
+            {
+                uint uiCount = Module1.GetTerrainCount(&m_pkModData->m_kTerrainData);
+
+                TerrainInfo[] tm = m_kCachedData.m_pmaTerrainTypes;
+
+                if (tm == null || tm.Length != uiCount)
+                {
+                    m_kCachedData.m_pmaTerrainTypes = new TerrainInfo[uiCount];
+
+                    for (uint ui = 0; ui < uiCount; ++ui)
+                    {
+                        string sName = new string(Module1.GetTerrainType(&m_pkModData->m_kTerrainData, ui)->m_szTerrainType);
+                        m_kCachedData.m_pmaTerrainTypes[ui].Set(ui, sName);
+                    }
+                }
+
+                return m_kCachedData.m_pmaTerrainTypes;
             }
         }
 
@@ -201,6 +222,186 @@ namespace WorldBuilderEngine
 
                 return m_kCachedData.m_pmaNaturalWonderTypes;
             }
+        }
+
+        public ResourceInfo[] ResourceTypes
+        {
+            get
+            {
+                uint uiCount = Module1.GetResourceCount(&m_pkModData->m_kResourceData);
+
+                ResourceInfo[] tm = m_kCachedData.m_pmaResourceTypes;
+
+                if (tm == null || tm.Length != uiCount)
+                {
+                    m_kCachedData.m_pmaResourceTypes = new ResourceInfo[uiCount];
+
+                    for (uint ui = 0; ui < uiCount; ++ui)
+                    {
+                        ResourceData.ResourceType* pkType = Module1.GetResourceTypeById(&m_pkModData->m_kResourceData, ui);
+                        m_kCachedData.m_pmaResourceTypes[ui].Set(ui, new string(pkType->m_szResourceType), (ResourceInfo.ResourceClass)pkType->m_iResourceClass);
+                    }
+                }
+
+                return m_kCachedData.m_pmaResourceTypes;
+            }
+        }
+
+        public ImprovementInfo[] ImprovementTypes
+        {
+            get
+            {
+                uint uiCount = Module1.GetImprovementTableCount(&m_pkModData->m_kImprovementData);
+
+                ImprovementInfo[] tm = m_kCachedData.m_pmaImprovementTypes;
+
+                if (tm == null || tm.Length != uiCount)
+                {
+                    m_kCachedData.m_pmaImprovementTypes = new ImprovementInfo[uiCount];
+
+                    for (uint ui = 0; ui < uiCount; ++ui)
+                    {
+                        string sName = new string(Module1.GetImprovementTypeById(&m_pkModData->m_kImprovementData, ui)->m_szImprovementType);
+                        m_kCachedData.m_pmaImprovementTypes[ui].Set(ui, sName);
+                    }
+                }
+
+                return m_kCachedData.m_pmaImprovementTypes;
+            }
+        }
+
+        public UnitTypeInfo[] UnitTypes
+        {
+            get
+            {
+                uint uiCount = Module1.GetUnitCount(&m_pkModData->m_kUnitData);
+
+                UnitTypeInfo[] tm = m_kCachedData.m_pmaUnitTypes;
+
+                if (tm == null || tm.Length != uiCount)
+                {
+                    m_kCachedData.m_pmaUnitTypes = new UnitTypeInfo[uiCount];
+
+                    for (uint ui = 0; ui < uiCount; ++ui)
+                    {
+                        string sName = new string(Module1.GetUnitType(&m_pkModData->m_kUnitData, ui)->m_szUnitType);
+                        m_kCachedData.m_pmaUnitTypes[ui].Set(ui, sName);
+                    }
+                }
+
+                return m_kCachedData.m_pmaUnitTypes;
+            }
+        }
+
+        /// <summary>
+        /// Each Add member appends one entry to its catalogue, with the next ID.
+        /// </summary>
+        public void AddTerrainType(TerrainCreationInfo kInfo)
+        {
+            TerrainData.TerrainType kType = default(TerrainData.TerrainType);
+            CopyText(kType.m_szTerrainType, kInfo.Type);
+            CopyText(kType.m_szTexture, kInfo.Texture);
+            kType.m_bWater = kInfo.Water;
+            Module1.AddTerrainRecord(&m_pkModData->m_kTerrainData, Module1.GetTerrainCount(&m_pkModData->m_kTerrainData), &kType);
+        }
+
+        public void AddFeatureType(FeatureCreationInfo kInfo)
+        {
+            FeatureData.FeatureType kType = default(FeatureData.FeatureType);
+            CopyText(kType.m_szFeatureType, kInfo.Type);
+            CopyText(kType.m_szTexture, kInfo.Texture);
+            kType.m_ulTerrains = ToBits(kInfo.TerrainBooleans);
+            kType.m_bNoCoast = kInfo.bNoCoast;
+            kType.m_bRequiresFlatLand = kInfo.bRequiresFlatLand;
+            kType.m_bNoAdjacent = kInfo.bNoAdjacent;
+            kType.m_bNoRiver = kInfo.bNoRiver;
+            kType.m_bRequiresRiver = kInfo.bRequiresRiver;
+            Module1.SetFeatureType(&m_pkModData->m_kFeatureData, Module1.GetFeatureCount(&m_pkModData->m_kFeatureData), &kType);
+        }
+
+        public void AddNaturalWonderType(FeatureCreationInfo kInfo)
+        {
+            NaturalWonderData.NaturalWonderType kType = default(NaturalWonderData.NaturalWonderType);
+            CopyText(kType.m_szNaturalWonderType, kInfo.Type);
+            CopyText(kType.m_szTexture, kInfo.Texture);
+            kType.m_ulTerrains = ToBits(kInfo.TerrainBooleans);
+            kType.m_bNoCoast = kInfo.bNoCoast;
+            kType.m_bRequiresFlatLand = kInfo.bRequiresFlatLand;
+            kType.m_bNoAdjacent = kInfo.bNoAdjacent;
+            kType.m_bNoRiver = kInfo.bNoRiver;
+            kType.m_bRequiresRiver = kInfo.bRequiresRiver;
+            Module1.AddNaturalWonder(&m_pkModData->m_kNaturalWonderData, Module1.GetNaturalWonderCount(&m_pkModData->m_kNaturalWonderData), &kType);
+        }
+
+        public void AddResourceType(ResourceCreationInfo kInfo)
+        {
+            ResourceData.ResourceType kType = default(ResourceData.ResourceType);
+            CopyText(kType.m_szResourceType, kInfo.Type);
+            CopyText(kType.m_szTexture, kInfo.Texture);
+            kType.m_iResourceClass = kInfo.ResourceClass;
+            kType.m_ulTerrains = ToBits(kInfo.TerrainBooleans);
+            kType.m_ulFeatures = ToBits(kInfo.FeatureBooleans);
+            kType.m_ulFeatureTerrains = ToBits(kInfo.FeatureTerrainBooleans);
+            Module1.AddResourceRecord(&m_pkModData->m_kResourceData, Module1.GetResourceCount(&m_pkModData->m_kResourceData), &kType);
+        }
+
+        public void AddImprovementType(ImprovementCreationInfo kInfo)
+        {
+            ImprovementData.ImprovementType kType = default(ImprovementData.ImprovementType);
+            CopyText(kType.m_szImprovementType, kInfo.Type);
+            CopyText(kType.m_szTexture, kInfo.Texture);
+            kType.m_bWater = kInfo.WaterImprovement;
+            kType.m_ulResources = ToBits(kInfo.ResourceBooleans);
+            kType.m_ulTerrains = ToBits(kInfo.TerrainBooleans);
+            Module1.AddImprovementRecord(&m_pkModData->m_kImprovementData, Module1.GetImprovementTableCount(&m_pkModData->m_kImprovementData), &kType);
+        }
+
+        public void AddUnitType(UnitTypeCreationInfo kInfo)
+        {
+            UnitData.UnitType kType = default(UnitData.UnitType);
+            CopyText(kType.m_szUnitType, kInfo.Type);
+            CopyText(kType.m_szTexture, kInfo.Texture);
+            kType.m_bMilitary = kInfo.Military;
+            kType.m_bLandUnit = kInfo.LandUnit;
+            Module1.AddUnitRecord(&m_pkModData->m_kUnitData, Module1.GetUnitCount(&m_pkModData->m_kUnitData), &kType);
+        }
+
+        /// <summary>
+        /// The colour is kept as floats from 0 to 1, as ContinentTypes reads it.
+        /// </summary>
+        public void AddContinentType(string sName, Color kColor)
+        {
+            ContinentData.ContinentType kType = default(ContinentData.ContinentType);
+            CopyText(kType.m_szType, sName);
+            kType.m_kColor.m_fX = kColor.R / 255f;
+            kType.m_kColor.m_fY = kColor.G / 255f;
+            kType.m_kColor.m_fZ = kColor.B / 255f;
+            Module1.AddContinentType(&m_pkModData->m_kContinentData, &kType);
+        }
+
+        /// <summary>
+        /// Writes sText into a 64-byte record field as a C string, cut to fit; null writes an
+        /// empty one.
+        /// </summary>
+        static void CopyText(sbyte* szDest, string sText)
+        {
+            IntPtr pText = Marshal.StringToHGlobalAnsi(sText ?? string.Empty);
+            Module1.CopyCString(szDest, 64, (sbyte*)pText);
+            Marshal.FreeHGlobal(pText);
+        }
+
+        /// <summary>
+        /// Bit i is set when entry i is true; entries past 63 are not kept.
+        /// </summary>
+        static ulong ToBits(bool[] abValues)
+        {
+            ulong ulBits = 0;
+            for (int i = 0; abValues != null && i < abValues.Length && i < 64; ++i)
+            {
+                if (abValues[i])
+                    ulBits |= 1UL << i;
+            }
+            return ulBits;
         }
 
         public CivilizationInfo[] CivilizationTypes
@@ -308,6 +509,10 @@ namespace WorldBuilderEngine
             {
                 return m_pmaBuildingTypes;
             }
+            set
+            {
+                m_pmaBuildingTypes = value;
+            }
         }
 
         public TeamColor[] TeamColors
@@ -376,6 +581,10 @@ namespace WorldBuilderEngine
             {
                 return m_pmaTechTypes;
             }
+            set
+            {
+                m_pmaTechTypes = value;
+            }
         }
 
         public PolicyType[] PolicyTypes
@@ -384,6 +593,10 @@ namespace WorldBuilderEngine
             {
                 return m_pmaPolicyTypes;
             }
+            set
+            {
+                m_pmaPolicyTypes = value;
+            }
         }
 
         public PromotionType[] PromotionTypes
@@ -391,6 +604,10 @@ namespace WorldBuilderEngine
             get
             {
                 return m_pmaPromotionTypes;
+            }
+            set
+            {
+                m_pmaPromotionTypes = value;
             }
         }
 

@@ -640,12 +640,12 @@ internal partial class Module1
 
 	internal unsafe static uint GetNaturalWonderCount(StdLib.NaturalWonderList* wonders)
 	{
-		return (uint)((*(int*)((nint)wonders + 8) - *(int*)((nint)wonders + 4)) / 180);
+		return (uint)((*(nint*)((nint)wonders + 16) - *(nint*)((nint)wonders + 8)) / 180);
 	}
 
 	internal unsafe static NaturalWonderData.NaturalWonderType* GetNaturalWonderAt(StdLib.NaturalWonderList* wonders, uint _Pos)
 	{
-		return (NaturalWonderData.NaturalWonderType*)((int)(_Pos * 180u) + *(int*)((nint)wonders + 4));
+		return (NaturalWonderData.NaturalWonderType*)((nint)(_Pos * 180u) + *(nint*)((nint)wonders + 8));
 	}
 
 	internal unsafe static uint GetResourceCount(StdLib.ResourceList* resources)

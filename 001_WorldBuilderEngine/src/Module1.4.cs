@@ -183,7 +183,7 @@ internal partial class Module1
    /// value.
    /// </summary>
    internal static unsafe msclr.DelegateHandle* AllocDelegateHandle(msclr.DelegateHandle* self, Delegate _ptr) {
-      *(int*)self = (int)GCHandle.ToIntPtr(GCHandle.Alloc(_ptr)).ToPointer(); return self; }
+      *(nint*)self = GCHandle.ToIntPtr(GCHandle.Alloc(_ptr)); return self; }
    internal static unsafe msclr.DelegateHandle* ReplaceDelegate(msclr.DelegateHandle* self, Delegate _right) {
       SetDelegateTarget(self, _right); return self; }
    /// <summary>
@@ -191,14 +191,14 @@ internal partial class Module1
    /// InvalidCastException, and a null target throws on Invoke.
    /// </summary>
    internal static unsafe void InvokePlotDataCallback(PlotDataCallback* self, CvStrategicViewPlotRange* arg0, CvStrategicViewPlotData* arg1) {
-      GCHandle kGCHandle = (GCHandle)new IntPtr(*(int*)self);
+      GCHandle kGCHandle = (GCHandle)new IntPtr(*(nint*)self);
       ((PlotDataCallbacks.DelegateType)(kGCHandle.Target)).Invoke(arg0, arg1); }
    /// <summary>
    /// The handle target must be a PlotVertexDataCallbacks.DelegateType. Any other type throws on
    /// the cast.
    /// </summary>
    internal static unsafe void InvokePlotVertexCallback(PlotVertexCallback* self, CvStrategicViewPlotRange* arg0, CvStrategicViewPlotVertexData* arg1) {
-      GCHandle kGCHandle = (GCHandle)new IntPtr(*(int*)self);
+      GCHandle kGCHandle = (GCHandle)new IntPtr(*(nint*)self);
       ((PlotVertexDataCallbacks.DelegateType)(kGCHandle.Target)).Invoke(arg0, arg1); }
    internal static unsafe msclr.DelegateHandle* SetDelegate(msclr.DelegateHandle* self, Delegate _right) {
       SetDelegateTarget(self, _right); return self; }
@@ -324,9 +324,9 @@ internal partial class Module1
    /// address instead of failing.
    /// </summary>
    internal static unsafe TerrainData.TerrainType* GetTerrainType(TerrainData* self, uint uiID) {
-      if(uiID < (uint)((*(int*)((byte*)self + 36 + 8) - *(int*)((byte*)self + 36 + 4)) / 168)) {
-         return (TerrainData.TerrainType*)((uiID * 168) + *(int*)((byte*)self + 40)); }
-      return (TerrainData.TerrainType*)*(int*)((byte*)self + 40); }
+      if(uiID < (uint)((*(nint*)((byte*)self + 40 + 16) - *(nint*)((byte*)self + 40 + 8)) / 168)) {
+         return (TerrainData.TerrainType*)((uiID * 168) + *(nint*)((byte*)self + 48)); }
+      return (TerrainData.TerrainType*)*(nint*)((byte*)self + 48); }
    internal static unsafe void ReleaseBufferRangeA(StdLib.BufferRangeA* self) {
       ReleaseBufferRangeB((StdLib.BufferRangeB*)self);
    }
@@ -334,15 +334,15 @@ internal partial class Module1
    /// For example, a span of 504 bytes gives 3 units.
    /// </summary>
    internal static unsafe uint GetUnitCount(UnitData* self) {
-      return (uint)((*(int*)((byte*)self + 32 + 8) - *(int*)((byte*)self + 32 + 4)) / 168); }
+      return (uint)((*(nint*)((byte*)self + 32 + 16) - *(nint*)((byte*)self + 32 + 8)) / 168); }
    /// <summary>
    /// Same rule as GetTerrainType: elements are 168 bytes and an out-of-range ID yields the first
    /// element.
    /// </summary>
    internal static unsafe UnitData.UnitType* GetUnitType(UnitData* self, uint uiID) {
-      if(uiID < (uint)((*(int*)((byte*)self + 32 + 8) - *(int*)((byte*)self + 32 + 4)) / 168)) {
-         return (UnitData.UnitType*)((uiID * 168) + *(int*)((byte*)self + 36)); }
-      return (UnitData.UnitType*)*(int*)((byte*)self + 36); }
+      if(uiID < (uint)((*(nint*)((byte*)self + 32 + 16) - *(nint*)((byte*)self + 32 + 8)) / 168)) {
+         return (UnitData.UnitType*)((uiID * 168) + *(nint*)((byte*)self + 40)); }
+      return (UnitData.UnitType*)*(nint*)((byte*)self + 40); }
    internal static unsafe void ReleaseMapNodeRange(stdext.MapNodeRange* self) {
       ReleaseHashMapTable((stdext.HashMapTable*)self);
    }

@@ -378,32 +378,32 @@ internal partial class Module1 {
     /// entries.
     /// </summary>
     internal static unsafe uint GetTerrainCount(TerrainData* pData) {
-        return (uint)((*(int*)((nint)pData + 36 + 8) - *(int*)((nint)pData + 36 + 4)) / 168);
+        return (uint)((*(nint*)((nint)pData + 40 + 16) - *(nint*)((nint)pData + 40 + 8)) / 168);
     }
     internal static unsafe uint GetResourceCount(ResourceData* pData) {
-        return (uint)((*(int*)((nint)pData + 32 + 8) - *(int*)((nint)pData + 32 + 4)) / 204);
+        return (uint)((*(nint*)((nint)pData + 32 + 16) - *(nint*)((nint)pData + 32 + 8)) / 204);
     }
     /// <summary>
-    /// An id at or beyond the 204-byte-entry count gets the element pointer read from offset 36
+    /// An id at or beyond the 204-byte-entry count gets the element pointer read from offset 40
     /// instead of null, so callers cannot detect a bad id from the result.
     /// </summary>
     internal static unsafe ResourceData.ResourceType* GetResourceTypeById(ResourceData* pData, uint uiID) {
-        if (uiID < (uint)((*(int*)((nint)pData + 32 + 8) - *(int*)((nint)pData + 32 + 4)) / 204)) {
-            return (ResourceData.ResourceType*)((int)(uiID * 204u) + *(int*)((nint)pData + 36));
+        if (uiID < (uint)((*(nint*)((nint)pData + 32 + 16) - *(nint*)((nint)pData + 32 + 8)) / 204)) {
+            return (ResourceData.ResourceType*)((nint)(uiID * 204u) + *(nint*)((nint)pData + 40));
         }
-        return (ResourceData.ResourceType*)(*(int*)((nint)pData + 36));
+        return (ResourceData.ResourceType*)(*(nint*)((nint)pData + 40));
     }
     internal static unsafe uint GetImprovementTableCount(ImprovementData* pData) {
-        return (uint)((*(int*)((nint)pData + 32 + 8) - *(int*)((nint)pData + 32 + 4)) / 192);
+        return (uint)((*(nint*)((nint)pData + 32 + 16) - *(nint*)((nint)pData + 32 + 8)) / 192);
     }
     /// <summary>
-    /// Same rule with 192-byte improvement entries: an out-of-range id gets the offset-36 pointer.
+    /// Same rule with 192-byte improvement entries: an out-of-range id gets the offset-40 pointer.
     /// </summary>
     internal static unsafe ImprovementData.ImprovementType* GetImprovementTypeById(ImprovementData* pData, uint uiID) {
-        if (uiID < (uint)((*(int*)((nint)pData + 32 + 8) - *(int*)((nint)pData + 32 + 4)) / 192)) {
-            return (ImprovementData.ImprovementType*)((int)(uiID * 192u) + *(int*)((nint)pData + 36));
+        if (uiID < (uint)((*(nint*)((nint)pData + 32 + 16) - *(nint*)((nint)pData + 32 + 8)) / 192)) {
+            return (ImprovementData.ImprovementType*)((nint)(uiID * 192u) + *(nint*)((nint)pData + 40));
         }
-        return (ImprovementData.ImprovementType*)(*(int*)((nint)pData + 36));
+        return (ImprovementData.ImprovementType*)(*(nint*)((nint)pData + 40));
     }
     /// <summary>
     /// Sets the byte at offset 48 to 1, which stops SetFeatureType from raising change events.
@@ -413,15 +413,15 @@ internal partial class Module1 {
     }
     /// <summary>
     /// Grows the table to uiID + 1 entries when needed, so any id can be assigned. The changed
-    /// event fires only while byte 48 is zero.
+    /// event fires only while byte 64 is zero.
     /// </summary>
     internal static unsafe void SetFeatureType(FeatureData* pData, uint uiID, FeatureData.FeatureType* kType) {
         StdLib.FeatureVector* pTypes = (StdLib.FeatureVector*)((nint)pData + 32);
-        if (uiID >= (uint)((*(int*)((nint)pTypes + 8) - *(int*)((nint)pTypes + 4)) / 180)) {
+        if (uiID >= (uint)((*(nint*)((nint)pTypes + 16) - *(nint*)((nint)pTypes + 8)) / 180)) {
             ResizeFeatures(pTypes, uiID + 1u);
         }
-        AssignFeatureType((FeatureData.FeatureType*)((int)(uiID * 180u) + *(int*)((nint)pData + 36)), kType);
-        if (*(byte*)((nint)pData + 48) == 0) {
+        AssignFeatureType((FeatureData.FeatureType*)((nint)(uiID * 180u) + *(nint*)((nint)pData + 40)), kType);
+        if (*(byte*)((nint)pData + 64) == 0) {
             RaiseChangedEvent((MemberEvent0*)pData);
         }
     }
@@ -445,9 +445,6 @@ internal partial class Module1 {
     }
     internal static unsafe void ReleaseFeatureVector(StdLib.FeatureVector* pVector) {
         ClearFeatures(pVector);
-    }
-    internal static unsafe FeatureData.FeatureType* GetFeatureAt(StdLib.FeatureVector* pVector, uint _Pos) {
-        return (FeatureData.FeatureType*)((int)(_Pos * 180u) + *(int*)((nint)pVector + 4));
     }
     internal static unsafe void DestroyAllocatorNoOp(StdLib.FeatureAllocatorRef* pAllocator) {
     }
@@ -532,7 +529,7 @@ internal partial class Module1 {
     internal static unsafe void DeallocateFeatures(StdLib.PointerSwapper* pAllocator, FeatureData.FeatureType* _Ptr, uint uiCount) {
         delete((void*)_Ptr);
     }
-    internal static unsafe uint GetFeatureCount(StdLib.FeatureVector* pVector) {
+    internal static unsafe uint GetFeatureCapacity(StdLib.FeatureVector* pVector) {
         uint uiFirst = (uint)(*(int*)((nint)pVector + 4));
         if (uiFirst == 0u) {
             return 0u;
@@ -738,9 +735,6 @@ internal partial class Module1 {
     }
     internal static unsafe void ReleaseImprovementVector(StdLib.ImprovementVector* pVector) {
         ClearImprovements(pVector);
-    }
-    internal static unsafe ImprovementData.ImprovementType* GetImprovementAt(StdLib.ImprovementVector* pVector, uint _Pos) {
-        return (ImprovementData.ImprovementType*)((int)(_Pos * 192u) + *(int*)((nint)pVector + 4));
     }
     internal static unsafe void DestroyImprovementAllocatorRef(StdLib.ImprovementAllocatorRef* pAllocator) {
     }

@@ -232,8 +232,8 @@ internal partial class Module1 {
 
     /// <summary>
     /// Stores a copy of kType at slot uiID of the wonder list at offset 32 and grows the list when
-    /// needed. Slots are 180 bytes, and the list keeps its first element at +4 and its end of
-    /// elements at +8.
+    /// needed. Slots are 180 bytes, and the list keeps its first element at +8 and its end of
+    /// elements at +16.
     /// </summary>
     internal static unsafe void AddNaturalWonder(NaturalWonderData* data, uint uiID, NaturalWonderData.NaturalWonderType* kType) {
         NaturalWonderData* wonders;
@@ -242,17 +242,17 @@ internal partial class Module1 {
         // The element count is (last - first) / 180. For an index at or past it, the list grows to
         // uiID + 1 entries, so an id of 5 on a list of 3 gives 6 entries. The gap slots are filled
         // by the resize.
-        if (uiID >= (uint)((*(int*)((nint)wonders + 8) - *(int*)((nint)wonders + 4)) / 180)) {
+        if (uiID >= (uint)((*(nint*)((nint)wonders + 16) - *(nint*)((nint)wonders + 8)) / 180)) {
             ResizeNaturalWonders((StdLib.NaturalWonderList*)wonders, uiID + 1u);
         }
 
-        wondersFirst = (NaturalWonderData*)((nint)wonders + 4);
+        wondersFirst = (NaturalWonderData*)((nint)wonders + 8);
         // The address is first + uiID * 180. This is done only after the resize, because growing
         // can move the storage and the first pointer has to be read again.
-        AssignNaturalWonder((NaturalWonderData.NaturalWonderType*)((int)(uiID * 180u) + *(int*)wondersFirst), kType);
-        // Listeners are told only while the flag at offset 48 is zero. While
+        AssignNaturalWonder((NaturalWonderData.NaturalWonderType*)((nint)(uiID * 180u) + *(nint*)wondersFirst), kType);
+        // Listeners are told only while the flag at offset 64 is zero. While
         // MarkNaturalWondersDirty is in effect, the add happens without an event.
-        if (*(byte*)((nint)data + 48) == 0) {
+        if (*(byte*)((nint)data + 64) == 0) {
             RaiseMemberEvent((MemberEvent0*)data);
         }
     }
@@ -279,12 +279,6 @@ internal partial class Module1 {
 
     internal static unsafe void ReleaseNaturalWonderList(StdLib.NaturalWonderList* list) {
         FreeNaturalWonderList(list);
-    }
-
-    internal static unsafe NaturalWonderData.NaturalWonderType* GetNaturalWonderAt(StdLib.NaturalWonderList* list, uint _Pos) {
-        // No bounds check is made here. _Pos must be below the element count, and the address is
-        // first + _Pos * 180.
-        return (NaturalWonderData.NaturalWonderType*)((int)(_Pos * 180u) + *(int*)((nint)list + 4));
     }
 
     internal static unsafe void InitNaturalWonderAllocatorTag(StdLib.NaturalWonderAllocatorTag* tag) {
@@ -385,7 +379,7 @@ internal partial class Module1 {
     /// A list with a null first pointer reports zero. Otherwise the result is measured from first
     /// to the pointer at offset 12.
     /// </summary>
-    internal static unsafe uint GetNaturalWonderCount(StdLib.NaturalWonderList* list) {
+    internal static unsafe uint GetNaturalWonderCapacity(StdLib.NaturalWonderList* list) {
         uint _Size;
         _Size = (uint)(*(int*)((nint)list + 4));
         if (_Size == 0u) {
@@ -676,9 +670,9 @@ internal partial class Module1 {
         FeatureData* featuresLast;
         FeatureData* featuresFirst;
         features = (FeatureData*)((nint)data + 32);
-        featuresFirst = (FeatureData*)((nint)features + 4);
-        featuresLast = (FeatureData*)((nint)features + 8);
-        return (uint)((*(int*)featuresLast - *(int*)featuresFirst) / 180);
+        featuresFirst = (FeatureData*)((nint)features + 8);
+        featuresLast = (FeatureData*)((nint)features + 16);
+        return (uint)((*(nint*)featuresLast - *(nint*)featuresFirst) / 180);
     }
 
     /// <summary>
@@ -689,12 +683,12 @@ internal partial class Module1 {
         FeatureData* features;
         FeatureData* featuresFirst;
         features = (FeatureData*)((nint)data + 32);
-        featuresFirst = (FeatureData*)((nint)features + 4);
+        featuresFirst = (FeatureData*)((nint)features + 8);
         // The count is (last - first) / 180 from the feature list at offset 32.
-        if (uiID < (uint)((*(int*)((nint)features + 8) - *(int*)((nint)features + 4)) / 180)) {
-            return (FeatureData.FeatureType*)((int)(uiID * 180u) + *(int*)featuresFirst);
+        if (uiID < (uint)((*(nint*)((nint)features + 16) - *(nint*)((nint)features + 8)) / 180)) {
+            return (FeatureData.FeatureType*)((nint)(uiID * 180u) + *(nint*)featuresFirst);
         } else {
-            return (FeatureData.FeatureType*)(*(int*)featuresFirst);
+            return (FeatureData.FeatureType*)(*(nint*)featuresFirst);
         }
     }
 
@@ -735,11 +729,6 @@ internal partial class Module1 {
 
     internal static unsafe void ReleaseResourceList(StdLib.ResourceList* list) {
         FreeResourceList(list);
-    }
-
-    internal static unsafe ResourceData.ResourceType* GetResourceAt(StdLib.ResourceList* list, uint _Pos) {
-        // Unchecked: the address is first + _Pos * 204, and the caller must keep _Pos in range.
-        return (ResourceData.ResourceType*)((int)(_Pos * 204u) + *(int*)((nint)list + 4));
     }
 
     internal static unsafe void InitResourceAllocatorTraits(StdLib.ResourceAllocatorTraits* traits) {
@@ -839,7 +828,7 @@ internal partial class Module1 {
     /// A null first pointer gives zero. Otherwise the result is measured from first to offset 12,
     /// divided by 204.
     /// </summary>
-    internal static unsafe uint GetResourceCount(StdLib.ResourceList* list) {
+    internal static unsafe uint GetResourceCapacity(StdLib.ResourceList* list) {
         uint _Size;
         _Size = (uint)(*(int*)((nint)list + 4));
         if (_Size == 0u) {

@@ -199,22 +199,22 @@ internal partial class Module1
 
     internal static unsafe void AddTerrainRecord(TerrainData* terrain, uint uiID, TerrainData.TerrainType* kType)
     {
-        uw* records = (uw*)((byte*)terrain + 36);
+        uw* records = (uw*)((byte*)terrain + 40);
         // Grows the vector to uiID + 1 records when uiID is past the last used one; the count is
         // (end - begin) / 168, so with begin 1000 and end 1336 there are 2 records and uiID 2
         // forces growth to 3.
-        if (uiID >= (uint)((*(int*)((byte*)records + 8) - *(int*)((byte*)records + 4)) / 168))
+        if (uiID >= (uint)((*(nint*)((byte*)records + 16) - *(nint*)((byte*)records + 8)) / 168))
         {
             cws(records, uiID + 1u);
         }
-        // The slot address is read from offset 40 of the terrain object, which is offset 4 of the
-        // vector at 36, so it must be read after growth, since growth can move the storage.
-        cwm((TerrainData.TerrainType*)((int)(uiID * 168u) + *(int*)((byte*)terrain + 40)), kType);
-        // Listeners are notified only while the ready flag at offset 52 is still zero; once marked
+        // The slot address is read from offset 48 of the terrain object, which is offset 8 of the
+        // vector at 40, so it must be read after growth, since growth can move the storage.
+        cwm((TerrainData.TerrainType*)((nint)(uiID * 168u) + *(nint*)((byte*)terrain + 48)), kType);
+        // Listeners are notified only while the ready flag at offset 72 is still zero; once marked
         // ready, adds are silent.
-        if (*((byte*)terrain + 52) == 0)
+        if (*((byte*)terrain + 72) == 0)
         {
-            clc((MemberEvent0*)((byte*)terrain + 4));
+            clc((MemberEvent0*)((byte*)terrain + 8));
         }
     }
 
@@ -635,18 +635,18 @@ internal partial class Module1
         vc* records = (vc*)((byte*)units + 32);
         // Same growth rule as for terrain: uiID at or past (end - begin) / 168 grows the vector to
         // uiID + 1 records.
-        if (uiID >= (uint)((*(int*)((byte*)records + 8) - *(int*)((byte*)records + 4)) / 168))
+        if (uiID >= (uint)((*(nint*)((byte*)records + 16) - *(nint*)((byte*)records + 8)) / 168))
         {
             czf(records, uiID + 1u);
         }
-        // Offset 36 of the unit object is offset 4 of the vector at 32, the storage begin, read
+        // Offset 40 of the unit object is offset 8 of the vector at 32, the storage begin, read
         // only after any growth so a moved buffer is used.
-        cyz((UnitData.UnitType*)((int)(uiID * 168u) + *(int*)((byte*)units + 36)), kType);
-        // Notification happens only before the ready flag at offset 48 is set.
-        if (*((byte*)units + 48) == 0)
+        cyz((UnitData.UnitType*)((nint)(uiID * 168u) + *(nint*)((byte*)units + 40)), kType);
+        // Notification happens only before the ready flag at offset 64 is set.
+        if (*((byte*)units + 64) == 0)
         {
             // The event sits at offset 0 of the unit object, unlike terrain where it sits at
-            // offset 4.
+            // offset 8.
             clc((MemberEvent0*)units);
         }
     }

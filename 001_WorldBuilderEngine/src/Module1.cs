@@ -847,11 +847,6 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe void FreeAlignedBlock(void* pBlock)
-	{
-		FireFreeAlignedNoTracking(pBlock);
-	}
-
 	/// <summary>
 	/// Scalar deleting destructor: the view is always released, and the memory is freed only when
 	/// bit 0 of flags is set, such as 1 for a heap delete and 0 for an in-place destroy. Returns

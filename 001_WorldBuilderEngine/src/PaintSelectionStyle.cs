@@ -125,6 +125,36 @@ namespace WorldBuilderEngine
             Update(kPosition);
         }
 
+        /// <summary>
+        /// When the plot under the point changes (or the selection was emptied), Selection is
+        /// refilled from the brush around it, and Paint is raised while the button is down.
+        /// </summary>
+        private void Update(Point kPosition)
+        {
+            MapLocation kPlot;
+            bool bOnMap = m_pmMapView.GetPlotAt(kPosition, out kPlot);
+            PlotSet pmSelection = m_pmMapView.Selection;
+            if (kPlot.Equals(m_kCurrentPlot) && (pmSelection.Size != 0 || !bOnMap))
+            {
+                return;
+            }
+
+            m_kCurrentPlot = kPlot;
+            pmSelection.BeginUpdate();
+            pmSelection.Clear();
+            if (bOnMap && m_pmMapBrush != null)
+            {
+                m_pmMapBrush.GetPlots(m_pmMapView.MapSize, kPlot, m_pmMapView.WorldWrap, pmSelection);
+            }
+            pmSelection.EndUpdate();
+
+            PaintEventHandler pmPaint = Paint;
+            if (bOnMap && m_bMouseDown && pmPaint != null)
+            {
+                pmPaint(this, EventArgs.Empty);
+            }
+        }
+
         public delegate void PaintEventHandler(PaintSelectionStyle pmSender, EventArgs pmArgs);
     }
 }

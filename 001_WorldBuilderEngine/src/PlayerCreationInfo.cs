@@ -37,6 +37,24 @@ namespace WorldBuilderEngine
 			Playable = pkPlayer->m_ucPlayable != 0;
 		}
 
+		/// <summary>
+		/// Writes every field into the native player record; its team is left as it is.
+		/// </summary>
+		internal unsafe void ToUnmanaged(CvWorldBuilderMap.Player* pkPlayer)
+		{
+			pkPlayer->m_szLeaderName.Set(LeaderName);
+			pkPlayer->m_szCivName.Set(CivName);
+			pkPlayer->m_szCivType.Set(CivType);
+			pkPlayer->m_szTeamColor.Set(TeamColor);
+			pkPlayer->m_szEra.Set(Era);
+			pkPlayer->m_szHandicap.Set(Handicap);
+			pkPlayer->m_iGold = (int)Gold;
+			pkPlayer->m_iCulture = (int)Culture;
+			pkPlayer->m_iStartPosX = (int)StartLocation.X;
+			pkPlayer->m_iStartPosY = (int)StartLocation.Y;
+			pkPlayer->m_ucPlayable = Playable ? (byte)1 : (byte)0;
+		}
+
 		public string LeaderName;
 		public string CivName;
 		public string CivType;

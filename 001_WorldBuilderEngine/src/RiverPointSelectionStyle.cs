@@ -27,5 +27,17 @@ namespace WorldBuilderEngine
                 m_pmMapView.MouseClick += OnMouseClick;
             }
         }
+
+        /// <summary>
+        /// A left click selects the river point under the cursor.
+        /// </summary>
+        private void OnMouseClick(object pmSender, MouseEventArgs pmEvent)
+        {
+            MapLocation kRiverPoint;
+            if (pmEvent.Button == MouseButtons.Left && m_pmMapView.GetRiverPointAt(pmEvent.Location, out kRiverPoint))
+            {
+                m_pmMapView.RiverPointSelection = kRiverPoint;
+            }
+        }
     }
 }

@@ -645,6 +645,48 @@ namespace Valve {
             return p;
         }
 
+        // Each of these starts a call and returns its handle, for the response of the same name.
+
+        public unsafe ulong FileShare(string fileName) {
+            return GetRemoteStorage()->FileShare(fileName);
+        }
+
+        public unsafe ulong PublishWorkshopFile(string file, string previewFile, string title, string description, string[] tags, RemoteStoragePublishedFileVisibility visibility) {
+            return GetRemoteStorage()->PublishWorkshopFile(file, previewFile, title, description, tags, (int)visibility);
+        }
+
+        public unsafe ulong DeletePublishedFile(ulong publishedFileId) {
+            return GetRemoteStorage()->DeletePublishedFile(publishedFileId);
+        }
+
+        public unsafe ulong SubscribePublishedFile(ulong publishedFileId) {
+            return GetRemoteStorage()->SubscribePublishedFile(publishedFileId);
+        }
+
+        public unsafe ulong UnsubscribePublishedFile(ulong publishedFileId) {
+            return GetRemoteStorage()->UnsubscribePublishedFile(publishedFileId);
+        }
+
+        public unsafe ulong UpdatePublishedFile(ulong publishedFileId, string file, string previewFile, string title, string description, string[] tags, RemoteStoragePublishedFileVisibility visibility) {
+            return GetRemoteStorage()->UpdatePublishedFile(publishedFileId, file, previewFile, title, description, tags, (int)visibility);
+        }
+
+        public unsafe ulong EnumerateUserPublishedFiles(uint startIndex) {
+            return GetRemoteStorage()->EnumerateUserPublishedFiles(startIndex);
+        }
+
+        public unsafe ulong EnumerateUserSubscribedFiles(uint startIndex) {
+            return GetRemoteStorage()->EnumerateUserSubscribedFiles(startIndex);
+        }
+
+        public unsafe ulong DownloadUgc(ulong contentHandle) {
+            return GetRemoteStorage()->DownloadUGC(contentHandle);
+        }
+
+        public unsafe ulong GetPublishedFileDetails(ulong publishedFileId) {
+            return GetRemoteStorage()->GetPublishedFileDetails(publishedFileId);
+        }
+
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool d) {
             if (d)
                 CleanUp();

@@ -11,6 +11,37 @@ namespace WorldBuilderEngine.Commands
         PlayerCreationInfo m_kPlayer;
         bool m_bCityState;
 
+        public AddPlayer(PlayerCreationInfo kPlayer, bool bCityState)
+        {
+            m_kPlayer = kPlayer;
+            m_bCityState = bCityState;
+        }
+
+        /// <summary>
+        /// The player comes after the others of its kind, on a new team of its own; nothing is
+        /// added when the counts would reach 32 players, 64 city states or 96 teams.
+        /// </summary>
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+
+            m_uiOldPlayerCount = pCvii->GetPlayerCount(m_bCityState);
+            m_uiOldTeamCount = pCvii->m_uiNumTeams;
+            if (m_uiOldPlayerCount + 1 < (m_bCityState ? 64u : 32u) && m_uiOldTeamCount + 1 < 96)
+            {
+                CvWorldBuilderMap.Player* pkPlayer = pCvii->GetPlayer(m_uiOldPlayerCount, m_bCityState);
+                m_kPlayer.ToUnmanaged(pkPlayer);
+                pkPlayer->m_ucTeam = (byte)m_uiOldTeamCount;
+
+                if (m_bCityState)
+                    Module1.SetMinorPlayerCount(pCvii, (byte)(m_uiOldPlayerCount + 1));
+                else
+                    Module1.SetMajorPlayerCount(pCvii, (byte)(m_uiOldPlayerCount + 1));
+                Module1.SetTeamCount(pCvii, (byte)(m_uiOldTeamCount + 1));
+            }
+        }
+
         internal sealed override unsafe void Undo()
         {
             CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
@@ -21,20 +52,20 @@ namespace WorldBuilderEngine.Commands
             {
                 if ((byte)m_uiOldPlayerCount < 64)
                 {
-                    pCvii->uiNumCityStates = (byte) m_uiOldPlayerCount;
+                    pCvii->m_uiNumCityStates = (byte) m_uiOldPlayerCount;
                 }
             }
             else
             {
                 if ((byte)m_uiOldPlayerCount < 32)
                 {  
-                    pCvii->uiNumPlayers = (byte)m_uiOldPlayerCount;
+                    pCvii->m_uiNumPlayers = (byte)m_uiOldPlayerCount;
                 }
             }
 
 			if ( (byte)m_uiOldTeamCount < 96 )
             {
-                pCvii->uiNumTeams = (byte)m_uiOldTeamCount;
+                pCvii->m_uiNumTeams = (byte)m_uiOldTeamCount;
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.CompilerServices;
 
 namespace WorldBuilderEngine.Commands
@@ -28,6 +29,31 @@ namespace WorldBuilderEngine.Commands
             m_kPlot = kPlot;
             m_byNewType = byType;
         }
+
+        /// <summary>
+        /// Continents are land's: a water plot, or one off the map, keeps what it has (Undo then
+        /// writes back the same value).
+        /// </summary>
+        public unsafe void Do(Map pmMap)
+        {
+            RenderableMap* pkMap = pmMap.GetUnmanaged();
+            if (!PlotRules.IsOnMap(pkMap, m_kPlot))
+                return;
+
+            CvWorldBuilderMap.PlotMapData* pkPlot = PlotRules.GetPlot(pkMap, m_kPlot);
+            m_byOldType = pkPlot->m_ucContinent;
+            if (!PlotRules.IsWater(pmMap.Mod, pkPlot->m_ucTerrain))
+                pkPlot->m_ucContinent = m_byNewType;
+        }
+
+        public unsafe void Undo(Map pmMap)
+        {
+            RenderableMap* pkMap = pmMap.GetUnmanaged();
+            if (!PlotRules.IsOnMap(pkMap, m_kPlot))
+                return;
+
+            PlotRules.GetPlot(pkMap, m_kPlot)->m_ucContinent = m_byOldType;
+        }
     };
 
     
@@ -36,6 +62,23 @@ namespace WorldBuilderEngine.Commands
     {
         Map m_pmMap;
         ChangeContinentTypeSubCommand[] m_pmaSubCommands;
+
+        public ChangeContinentType(MapLocation kPlot, byte byContinentType)
+        {
+            m_pmaSubCommands = new ChangeContinentTypeSubCommand[] { new ChangeContinentTypeSubCommand(kPlot, byContinentType) };
+        }
+
+        /// <summary>
+        /// Every plot of the set, as a continent selection gives them.
+        /// </summary>
+        public ChangeContinentType(PlotSet pmPlots, byte byContinentType)
+        {
+            m_pmaSubCommands = new ChangeContinentTypeSubCommand[pmPlots.Size];
+            for (int i = 0; i < pmPlots.Size; ++i)
+            {
+                m_pmaSubCommands[i] = new ChangeContinentTypeSubCommand(pmPlots[i], byContinentType);
+            }
+        }
 
         /// <summary>
         /// The map is stored because Undo takes no map argument.
@@ -62,6 +105,13 @@ namespace WorldBuilderEngine.Commands
             {
                 m_pmaSubCommands[i].Undo(m_pmMap);
             }
+        }
+
+        protected sealed override string GenerateDescription()
+        {
+            if (m_pmaSubCommands.Length > 0)
+                return String.Format("Change continent type to {0}", m_pmaSubCommands[0].NewContinentType);
+            return "Change continent type";
         }
     }
 }

@@ -16,6 +16,14 @@ namespace WorldBuilderEngine.Commands
         // Change variables.
         bool m_bOldValue;
 
+        public ChangeDiplomacy(DiplomacyType eDiploType, uint uiTeam1, uint uiTeam2, bool bNewValue)
+        {
+            m_eDiploType = eDiploType;
+            m_uiTeam1 = uiTeam1;
+            m_uiTeam2 = uiTeam2;
+            m_bNewValue = bNewValue;
+        }
+
         /// <summary>
         /// Both team indices must be below the current team count; otherwise nothing changes and
         /// m_bOldValue keeps its previous value.
@@ -27,15 +35,15 @@ namespace WorldBuilderEngine.Commands
 
             CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
 
-            uint uiNumTeams = pCvii->uiNumTeams;
+            uint uiNumTeams = pCvii->m_uiNumTeams;
             if (m_uiTeam1 < uiNumTeams && m_uiTeam2 < uiNumTeams)
             {
                 switch (m_eDiploType)
                 {
                     case (DiplomacyType.DIPLO_IN_CONTACT):
                         {
-                            DiplomacyTable* abInContact_1 = &pCvii->abInContact_1;
-                            m_bOldValue = Module1.GetTriangularBit(abInContact_1, m_uiTeam1, m_uiTeam2);
+                            DiplomacyTable* abInContact_1 = &pCvii->m_inContact;
+                            m_bOldValue = Module1.GetDiplomacyPairFlag(abInContact_1, m_uiTeam1, m_uiTeam2);
                             Module1.SetTriangularBit(abInContact_1, m_uiTeam1, m_uiTeam2, m_bNewValue);
                             break;
                         }
@@ -43,8 +51,8 @@ namespace WorldBuilderEngine.Commands
                     // accessors; every other relation uses the plain ones.
                     case (DiplomacyType.DIPLO_AT_WAR):
                         {
-                            TriangularBitsB* abAtWar = &pCvii->abAtWar;
-                            m_bOldValue = Module1.GetTriangularBitAlt(abAtWar, m_uiTeam1, m_uiTeam2);
+                            TriangularBitsB* abAtWar = &pCvii->m_isAtWar;
+                            m_bOldValue = Module1.GetTriangularPairFlag(abAtWar, m_uiTeam1, m_uiTeam2);
                             Module1.SetTriangularBitAlt(abAtWar, m_uiTeam1, m_uiTeam2, m_bNewValue);
 
                             // Set open borders and defensive pact to false.
@@ -53,8 +61,8 @@ namespace WorldBuilderEngine.Commands
                                 // Declaring war on a pair that was at peace clears open borders
                                 // and any defensive pact through sub-commands, which record their
                                 // own old values for undo.
-                                bool bOpenBorder = Module1.GetTriangularBit(&pCvii->abOpenBorders, m_uiTeam1, m_uiTeam2);
-                                bool bDefPact = Module1.GetTriangularBit(&pCvii->abDefensivePacts, m_uiTeam1, m_uiTeam2);
+                                bool bOpenBorder = Module1.GetDiplomacyPairFlag(&pCvii->m_openBorders, m_uiTeam1, m_uiTeam2);
+                                bool bDefPact = Module1.GetDiplomacyPairFlag(&pCvii->m_defensivePact, m_uiTeam1, m_uiTeam2);
                                 if (bOpenBorder == true || bDefPact == true)
                                 {
                                     // A fresh list is made on each Do that needs side effects.
@@ -80,19 +88,19 @@ namespace WorldBuilderEngine.Commands
                         }
                     case (DiplomacyType.DIPLO_PERMANENT_WAR_OR_PEACE):
                         {
-                            DiplomacyTable* abAtPermanentWar = &pCvii->abAtPermanentWar;
-                            m_bOldValue = Module1.GetTriangularBit(abAtPermanentWar, m_uiTeam1, m_uiTeam2);
+                            DiplomacyTable* abAtPermanentWar = &pCvii->m_isPermanentWarOrPeace;
+                            m_bOldValue = Module1.GetDiplomacyPairFlag(abAtPermanentWar, m_uiTeam1, m_uiTeam2);
                             Module1.SetTriangularBit(abAtPermanentWar, m_uiTeam1, m_uiTeam2, m_bNewValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_OPEN_BORDERS):
                         {
-                            DiplomacyTable* abOpenBorders = &pCvii->abOpenBorders;
-                            m_bOldValue = Module1.GetTriangularBit(abOpenBorders, m_uiTeam1, m_uiTeam2);
+                            DiplomacyTable* abOpenBorders = &pCvii->m_openBorders;
+                            m_bOldValue = Module1.GetDiplomacyPairFlag(abOpenBorders, m_uiTeam1, m_uiTeam2);
                             Module1.SetTriangularBit(abOpenBorders, m_uiTeam1, m_uiTeam2, m_bNewValue);
 
                             // Do not allow open borders and at war at the same time, so as to make map playable.
-                            if (m_bNewValue == true && m_bOldValue == false && Module1.GetTriangularBitAlt(&pCvii->abAtWar, m_uiTeam1, m_uiTeam2))
+                            if (m_bNewValue == true && m_bOldValue == false && Module1.GetTriangularPairFlag(&pCvii->m_isAtWar, m_uiTeam1, m_uiTeam2))
                             {
                                 // Peace is made through a sub-command so that undo brings the war
                                 // back.
@@ -105,12 +113,12 @@ namespace WorldBuilderEngine.Commands
                         }
                     case (DiplomacyType.DIPLO_DEFENSIVE_PACT):
                         {
-                            DiplomacyTable* abDefensivePacts = &pCvii->abDefensivePacts;
-                            m_bOldValue = Module1.GetTriangularBit(abDefensivePacts, m_uiTeam1, m_uiTeam2);
+                            DiplomacyTable* abDefensivePacts = &pCvii->m_defensivePact;
+                            m_bOldValue = Module1.GetDiplomacyPairFlag(abDefensivePacts, m_uiTeam1, m_uiTeam2);
                             Module1.SetTriangularBit(abDefensivePacts, m_uiTeam1, m_uiTeam2, m_bNewValue);
 
                             // Do not allow defensive pact and at war at the same time, so as to make map playable.
-                            if (m_bNewValue == true && m_bOldValue == false && Module1.GetTriangularBitAlt(&pCvii->abAtWar, m_uiTeam1, m_uiTeam2))
+                            if (m_bNewValue == true && m_bOldValue == false && Module1.GetTriangularPairFlag(&pCvii->m_isAtWar, m_uiTeam1, m_uiTeam2))
                             {
                                 // As with open borders, peace is made through a sub-command so
                                 // that undo brings the war back.
@@ -131,7 +139,7 @@ namespace WorldBuilderEngine.Commands
 
             // The bounds check is repeated because the team count may have changed since Do; if it
             // fails, neither the bit nor the side effects are undone.
-            uint uiNumTeams = pCvii->uiNumTeams;
+            uint uiNumTeams = pCvii->m_uiNumTeams;
             if (m_uiTeam1 < uiNumTeams && m_uiTeam2 < uiNumTeams)
             {
                 uint uiTeam1 = m_uiTeam1;
@@ -140,27 +148,27 @@ namespace WorldBuilderEngine.Commands
                 {
                     case (DiplomacyType.DIPLO_IN_CONTACT):
                         {
-                            Module1.SetTriangularBit(&pCvii->abInContact_1, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBit(&pCvii->m_inContact, uiTeam1, uiTeam2, m_bOldValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_AT_WAR):
                         {
-                            Module1.SetTriangularBitAlt(&pCvii->abAtWar, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBitAlt(&pCvii->m_isAtWar, uiTeam1, uiTeam2, m_bOldValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_PERMANENT_WAR_OR_PEACE):
                         {
-                            Module1.SetTriangularBit(&pCvii->abAtPermanentWar, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBit(&pCvii->m_isPermanentWarOrPeace, uiTeam1, uiTeam2, m_bOldValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_OPEN_BORDERS):
                         {
-                            Module1.SetTriangularBit(&pCvii->abOpenBorders, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBit(&pCvii->m_openBorders, uiTeam1, uiTeam2, m_bOldValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_DEFENSIVE_PACT):
                         {
-                            Module1.SetTriangularBit(&pCvii->abDefensivePacts, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBit(&pCvii->m_defensivePact, uiTeam1, uiTeam2, m_bOldValue);
                             break;
                         }
                 }

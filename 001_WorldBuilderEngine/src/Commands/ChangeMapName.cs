@@ -13,6 +13,29 @@ namespace WorldBuilderEngine.Commands
 
         // Change variables.
         String m_sOldName;
+        // The 64 bytes of the old name, so that Undo puts back exactly what was stored.
+        byte[] m_abyOldName;
+
+        public ChangeMapName(String sName)
+        {
+            m_sName = sName;
+        }
+
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            RenderableMap* pkMap = pmMap.GetUnmanaged();
+
+            m_sOldName = pmMap.MapName;
+            m_abyOldName = NativeString.Save(pkMap->m_szMapName, 64);
+            NativeString.Write(pkMap->m_szMapName, 64, m_sName);
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            NativeString.Restore(m_pmMap.GetUnmanaged()->m_szMapName, m_abyOldName);
+        }
+
         protected sealed override string GenerateDescription()
         {
             return "Change Map Name";

@@ -11,6 +11,48 @@ namespace WorldBuilderEngine.Commands
         private MapLocation m_kPlot;
         private uint m_uiNewHeight;
         private PlotData m_kOldPlotData;
+        // False when the plot is off the map, or is water and the height is not flat.
+        private bool m_bApplied;
+
+        /// <summary>
+        /// 0 flat, 1 hills, 2 (or more) mountains.
+        /// </summary>
+        public ChangePlotHeight(MapLocation kPlot, uint uiNewHeight)
+        {
+            m_kPlot = kPlot;
+            m_uiNewHeight = uiNewHeight;
+        }
+
+        /// <summary>
+        /// True once Do has changed the map; false when water refused a height.
+        /// </summary>
+        public bool Applied
+        {
+            get { return m_bApplied; }
+        }
+
+        /// <summary>
+        /// Water is always flat. On land the height changes, and what the new height no longer
+        /// allows (a feature that needs flat land) is taken away.
+        /// </summary>
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            RenderableMap* pkMap = pmMap.GetUnmanaged();
+            m_bApplied = false;
+            if (!PlotRules.IsOnMap(pkMap, m_kPlot))
+                return;
+
+            m_bApplied = PlotRules.SetHeight(pmMap.Mod, pkMap, m_kPlot.X, m_kPlot.Y, m_uiNewHeight, out m_kOldPlotData);
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            if (!m_bApplied)
+                return;
+
+            m_kOldPlotData.ToUnmanaged(PlotRules.GetPlot(m_pmMap.GetUnmanaged(), m_kPlot));
+        }
 
         protected override string GenerateDescription()
         {

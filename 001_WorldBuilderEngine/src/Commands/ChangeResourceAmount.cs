@@ -12,6 +12,38 @@ namespace WorldBuilderEngine.Commands
         private uint m_uiNewAmount;
         private uint m_uiOldAmount;
 
+        public ChangeResourceAmount(MapLocation kPlot, uint uiNewAmount)
+        {
+            m_kPlot = kPlot;
+            m_uiNewAmount = uiNewAmount;
+        }
+
+        /// <summary>
+        /// The amount is kept in a byte: 255 at most.
+        /// </summary>
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            RenderableMap* pkMap = pmMap.GetUnmanaged();
+            if (!PlotRules.IsOnMap(pkMap, m_kPlot))
+            {
+                m_pmMap = null;
+                return;
+            }
+
+            CvWorldBuilderMap.PlotMapData* pkPlot = PlotRules.GetPlot(pkMap, m_kPlot);
+            m_uiOldAmount = pkPlot->m_ucResourceAmount;
+            pkPlot->m_ucResourceAmount = (byte)Math.Min(m_uiNewAmount, 255u);
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            if (m_pmMap == null)
+                return;
+
+            PlotRules.GetPlot(m_pmMap.GetUnmanaged(), m_kPlot)->m_ucResourceAmount = (byte)m_uiOldAmount;
+        }
+
         protected override string GenerateDescription()
         {
             return String.Format("Change resource amount at {0}", m_kPlot.ToString());

@@ -16,6 +16,65 @@ namespace WorldBuilderEngine.Commands
         byte m_byOwner;
         byte m_byOldOwner;
 
+        /// <summary>
+        /// Marks (or unmarks) the plot as the start position of a player, numbered as owners are
+        /// (city states from 32); the plot's culture goes to byOwner.
+        /// </summary>
+        public ChangeStartPositionStatus(MapLocation kPlot, bool bStartPosition, byte byOwner)
+        {
+            m_kPlot = kPlot;
+            m_bStartPosition = bStartPosition;
+            m_byOwner = byOwner;
+        }
+
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+
+            CvWorldBuilderMap.PlotScenarioData* pkData = pCvii->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y);
+            m_bOldStartPosition = (pkData->m_ucFlags & (byte)CvWorldBuilderMap.PlotScenarioData.Flags.StartPosition) != 0;
+            m_byOldOwner = pkData->m_ucCultureOwner;
+            SetPlot(pkData, m_bStartPosition, m_byOwner);
+
+            if (pCvii->IsPlayer(m_byOwner))
+            {
+                CvWorldBuilderMap.Player* pkPlayer = pCvii->GetPlayer(m_byOwner);
+                m_kOldPlayerStartPosition = new MapLocation((uint)pkPlayer->m_iStartPosX, (uint)pkPlayer->m_iStartPosY);
+                if (m_bStartPosition)
+                {
+                    pkPlayer->m_iStartPosX = (int)m_kPlot.X;
+                    pkPlayer->m_iStartPosY = (int)m_kPlot.Y;
+                }
+                else if (m_kOldPlayerStartPosition.Equals(m_kPlot))
+                {
+                    // Unmarking the player's own start leaves it with none.
+                    pkPlayer->m_iStartPosX = -1;
+                    pkPlayer->m_iStartPosY = -1;
+                }
+            }
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+
+            SetPlot(pCvii->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y), m_bOldStartPosition, m_byOldOwner);
+            if (pCvii->IsPlayer(m_byOwner))
+            {
+                CvWorldBuilderMap.Player* pkPlayer = pCvii->GetPlayer(m_byOwner);
+                pkPlayer->m_iStartPosX = (int)m_kOldPlayerStartPosition.X;
+                pkPlayer->m_iStartPosY = (int)m_kOldPlayerStartPosition.Y;
+            }
+        }
+
+        static unsafe void SetPlot(CvWorldBuilderMap.PlotScenarioData* pkData, bool bStartPosition, byte byOwner)
+        {
+            byte byFlag = (byte)CvWorldBuilderMap.PlotScenarioData.Flags.StartPosition;
+            pkData->m_ucFlags = (byte)(bStartPosition ? pkData->m_ucFlags | byFlag : pkData->m_ucFlags & ~byFlag);
+            pkData->m_ucCultureOwner = byOwner;
+        }
+
         protected sealed override string GenerateDescription()
         {
             return string.Format("Changed start position at {0}", m_kPlot);

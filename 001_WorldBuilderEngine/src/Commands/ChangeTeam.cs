@@ -15,6 +15,36 @@ namespace WorldBuilderEngine.Commands
         /// Are we a city state?
         bool m_bCityState;
 
+        public ChangeTeam(uint uiPlayer, bool bCityState, uint uiNewTeam)
+        {
+            m_uiPlayer = uiPlayer;
+            m_bCityState = bCityState;
+            m_uiNewTeam = uiNewTeam;
+        }
+
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+
+            if (m_uiPlayer < pCvii->GetPlayerCount(m_bCityState) && m_uiNewTeam < pCvii->m_uiNumTeams)
+            {
+                CvWorldBuilderMap.Player* pkPlayer = pCvii->GetPlayer(m_uiPlayer, m_bCityState);
+                m_uiOldTeam = pkPlayer->m_ucTeam;
+                pkPlayer->m_ucTeam = (byte)m_uiNewTeam;
+            }
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+
+            if (m_uiPlayer < pCvii->GetPlayerCount(m_bCityState) && m_uiNewTeam < pCvii->m_uiNumTeams)
+            {
+                pCvii->GetPlayer(m_uiPlayer, m_bCityState)->m_ucTeam = (byte)m_uiOldTeam;
+            }
+        }
+
         /// <summary>
         /// Numbers are shown one-based: player 0 moved to team 2 reads "Player 1 moved to Team 3";
         /// city states omit their index.

@@ -14,6 +14,45 @@ namespace WorldBuilderEngine.Commands
         private PlotData m_kOldPlotData;
         private PlotData m_kOldScenarioData;
 
+        public ClearPlot(MapLocation kPlot)
+        {
+            m_kPlot = kPlot;
+            m_pmRemoveCity = new RemoveCity(kPlot);
+            m_pmClearUnits = new ClearUnits(kPlot);
+        }
+
+        /// <summary>
+        /// Takes the city and the units off the plot and clears its data: a plot with nothing on it,
+        /// owned by no one.
+        /// </summary>
+        internal override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            RenderableMap* pkMap = pmMap.GetUnmanaged();
+
+            m_pmRemoveCity.Do(pmMap);
+            m_pmClearUnits.Do(pmMap);
+
+            CvWorldBuilderMap.PlotMapData* pkPlot = pkMap->GetPlot(m_kPlot.X, m_kPlot.Y);
+            CvWorldBuilderMap.PlotScenarioData* pkData = pkMap->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y);
+            m_kOldPlotData.FromUnmanaged(pkPlot);
+            m_kOldScenarioData.FromUnmanaged(pkData);
+            *pkPlot = default(CvWorldBuilderMap.PlotMapData);
+            *pkData = default(CvWorldBuilderMap.PlotScenarioData);
+            pkData->m_ucCultureOwner = 0xFF;
+            pkData->m_ucRouteOwner = 0xFF;
+        }
+
+        internal override unsafe void Undo()
+        {
+            RenderableMap* pkMap = m_pmMap.GetUnmanaged();
+
+            m_kOldPlotData.ToUnmanaged(pkMap->GetPlot(m_kPlot.X, m_kPlot.Y));
+            m_kOldScenarioData.ToUnmanaged(pkMap->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y));
+            m_pmClearUnits.Undo();
+            m_pmRemoveCity.Undo();
+        }
+
         protected override string GenerateDescription()
         {
             return "Clear Plot";

@@ -10,6 +10,32 @@ namespace WorldBuilderEngine.Commands
         private Data m_kNew;
         private Data m_kOld;
 
+        public EditCity(MapLocation kPlot, Data kNew)
+        {
+            m_kPlot = kPlot;
+            m_kNew = kNew;
+        }
+
+        internal override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            CvWorldBuilderMap.City* pkCity = pmMap.GetUnmanaged()->GetCity(m_kPlot.X, m_kPlot.Y);
+            if (pkCity != null)
+            {
+                m_kOld.FromUnmanaged(pkCity);
+                m_kNew.ToUnmanaged(pkCity);
+            }
+        }
+
+        internal override unsafe void Undo()
+        {
+            CvWorldBuilderMap.City* pkCity = m_pmMap.GetUnmanaged()->GetCity(m_kPlot.X, m_kPlot.Y);
+            if (pkCity != null)
+            {
+                m_kOld.ToUnmanaged(pkCity);
+            }
+        }
+
         protected override string GenerateDescription()
         {
             return "Edit City";
@@ -46,11 +72,21 @@ namespace WorldBuilderEngine.Commands
                 // Health uses the same 100000 fixed-point scale as units: 50000 reads as 0.5.
                 float fCityHealth = kUnit->m_iHealth / 100000.0f;
                 Health = fCityHealth;
-                Population = kUnit->m_usPopulation;
+                Population = (uint)kUnit->m_sPopulation;
                 // Bit 0 NameLocalized, bit 1 PuppetState, bit 2 Occupied.
-                NameLocalized = ((kUnit->m_ucFlag & 1) != 0);
-                PuppetState = (((uint)kUnit->m_ucFlag >> 1 & 1) != 0);
-                Occupied = (((uint)kUnit->m_ucFlag >> 2 & 1) != 0);
+                NameLocalized = ((kUnit->m_ucFlags & 1) != 0);
+                PuppetState = (((uint)kUnit->m_ucFlags >> 1 & 1) != 0);
+                Occupied = (((uint)kUnit->m_ucFlags >> 2 & 1) != 0);
+            }
+
+            internal unsafe void ToUnmanaged(CvWorldBuilderMap.City* pkCity)
+            {
+                pkCity->m_szName.Set(Name);
+                pkCity->m_iHealth = (int)((double)Health * 100000.0);
+                pkCity->m_sPopulation = (short)Population;
+                // Bits 0 to 2 as FromUnmanaged reads them; the other bits stay as they were.
+                int iFlags = (NameLocalized ? 1 : 0) | (PuppetState ? 2 : 0) | (Occupied ? 4 : 0);
+                pkCity->m_ucFlags = (byte)((pkCity->m_ucFlags & ~7) | iFlags);
             }
         }
     }

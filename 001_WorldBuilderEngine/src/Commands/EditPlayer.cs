@@ -19,6 +19,36 @@ namespace WorldBuilderEngine.Commands
         /// Are we a city state?
         bool m_bCityState;
 
+        public EditPlayer(uint uiPlayer, bool bCityState, PlayerCreationInfo kNew)
+        {
+            m_uiPlayer = uiPlayer;
+            m_bCityState = bCityState;
+            m_kNew = kNew;
+        }
+
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+
+            if (m_uiPlayer < pCvii->GetPlayerCount(m_bCityState))
+            {
+                CvWorldBuilderMap.Player* pkPlayer = pCvii->GetPlayer(m_uiPlayer, m_bCityState);
+                m_kOld.FromUnmanaged(pkPlayer);
+                m_kNew.ToUnmanaged(pkPlayer);
+            }
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+
+            if (m_uiPlayer < pCvii->GetPlayerCount(m_bCityState))
+            {
+                m_kOld.ToUnmanaged(pCvii->GetPlayer(m_uiPlayer, m_bCityState));
+            }
+        }
+
         protected sealed override string GenerateDescription()
         {
             if (m_bCityState)

@@ -14,6 +14,30 @@ namespace WorldBuilderEngine.Commands
         byte m_byOldOwner;
         byte m_byNewOwner;
 
+        public EditRoute(MapLocation kPlot, byte byRoute, byte byOwner)
+        {
+            m_kPlot = kPlot;
+            m_byNewRoute = byRoute;
+            m_byNewOwner = byOwner;
+        }
+
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            CvWorldBuilderMap.PlotScenarioData* pkData = pmMap.GetUnmanaged()->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y);
+            m_byOldRoute = pkData->m_ucRoute;
+            m_byOldOwner = pkData->m_ucRouteOwner;
+            pkData->m_ucRoute = m_byNewRoute;
+            pkData->m_ucRouteOwner = m_byNewOwner;
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            CvWorldBuilderMap.PlotScenarioData* pkData = m_pmMap.GetUnmanaged()->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y);
+            pkData->m_ucRoute = m_byOldRoute;
+            pkData->m_ucRouteOwner = m_byOldOwner;
+        }
+
         protected sealed override string GenerateDescription()
         {
             return string.Format("Edit Route at {0}", m_kPlot);

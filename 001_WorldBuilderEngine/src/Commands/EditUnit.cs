@@ -11,6 +11,32 @@ namespace WorldBuilderEngine.Commands
         private Data m_kNew;
         private Data m_kOld;
 
+        public EditUnit(uint uiUnit, Data kNew)
+        {
+            m_uiUnit = uiUnit;
+            m_kNew = kNew;
+        }
+
+        internal override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            RenderableMap* pkMap = pmMap.GetUnmanaged();
+            if (m_uiUnit < pkMap->m_uiNumUnits)
+            {
+                m_kOld.FromUnmanaged(pkMap->m_akUnits + m_uiUnit);
+                m_kNew.ToUnmanaged(pkMap->m_akUnits + m_uiUnit);
+            }
+        }
+
+        internal override unsafe void Undo()
+        {
+            RenderableMap* pkMap = m_pmMap.GetUnmanaged();
+            if (m_uiUnit < pkMap->m_uiNumUnits)
+            {
+                m_kOld.ToUnmanaged(pkMap->m_akUnits + m_uiUnit);
+            }
+        }
+
         protected override string GenerateDescription()
         {
             return "Edit Unit";
@@ -46,14 +72,14 @@ namespace WorldBuilderEngine.Commands
                 float fHealth = Health;
                 // Health is kept natively as a fixed-point integer scaled by 100000; 0.75 becomes
                 // 75000. The cast truncates toward zero.
-                kUnit->m_iHealth = (uint)((double)fHealth * 100000.0);
+                kUnit->m_iHealth = (int)((double)fHealth * 100000.0);
                 // Only the low byte survives, so facing values above 255 wrap.
-                kUnit->m_cFacingDirection = (byte)FacingDirection;
+                kUnit->m_ucFacingDirection = (byte)FacingDirection;
                 kUnit->m_iExperience = (int)Experience;
 
                 // Each flag is set or cleared individually so the other bits of this byte stay as
                 // they were.
-                byte* ptr = &kUnit->m_ucFlag;
+                byte* ptr = &kUnit->m_ucBase;
                 if (Fortified)
                 {
                     *ptr |= 1;
@@ -89,14 +115,14 @@ namespace WorldBuilderEngine.Commands
                 // Reverses the fixed-point scaling: 75000 becomes 0.75.
                 float fUnitHealth = kUnit->m_iHealth / 100000.0f;
                 Health = fUnitHealth;
-                FacingDirection = kUnit->m_cFacingDirection;
+                FacingDirection = kUnit->m_ucFacingDirection;
                 // A negative native experience turns into a large unsigned value here.
                 Experience = (uint)kUnit->m_iExperience;
-                Fortified = ((kUnit->m_ucFlag & 1) != 0);
+                Fortified = ((kUnit->m_ucBase & 1) != 0);
                 // Bit layout must match ToUnmanaged: bit 0 Fortified, bit 1 Embarked, bit 2
                 // Garrisoned.
-                Embarked = (((uint)kUnit->m_ucFlag >> 1 & 1) != 0);
-                Garrisoned = (((uint)kUnit->m_ucFlag >> 2 & 1) != 0);
+                Embarked = (((uint)kUnit->m_ucBase >> 1 & 1) != 0);
+                Garrisoned = (((uint)kUnit->m_ucBase >> 2 & 1) != 0);
             }
         }
     }

@@ -44,6 +44,11 @@ namespace WorldBuilderEngine.Commands
             base.End();
         }
 
+        protected sealed override string GenerateDescription()
+        {
+            return string.Format("Paint continent type {0}", m_byType);
+        }
+
         /// <summary>
         /// Each plot is changed at once and then recorded, so the stroke shows as it is drawn and
         /// Undo has the sub-command to reverse.

@@ -51,6 +51,48 @@ namespace WorldBuilderEngine.Commands
             }
         }
 
+        /// <summary>
+        /// Redo paints every recorded plot again.
+        /// </summary>
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            for (int i = 0; i < m_pmPlotPaintInfos.Count; ++i)
+            {
+                MapLocation kPlot = m_pmPlotPaintInfos[i].Plot;
+                pCvii->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucCultureOwner = m_byCulture;
+            }
+        }
+
+        /// <summary>
+        /// In reverse order, so a plot painted twice gets the culture it had before the first.
+        /// </summary>
+        internal sealed override unsafe void Undo()
+        {
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            for (int i = m_pmPlotPaintInfos.Count - 1; i >= 0; --i)
+            {
+                MapLocation kPlot = m_pmPlotPaintInfos[i].Plot;
+                pCvii->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucCultureOwner = m_pmPlotPaintInfos[i].byCulture;
+            }
+
+            base.Undo();
+        }
+
+        protected sealed override unsafe void AddPlot(MapLocation kPlot)
+        {
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+
+            PlotPaintInfo kPlotPaintInfo = new PlotPaintInfo();
+            kPlotPaintInfo.Plot = kPlot;
+            CvWorldBuilderMap.PlotScenarioData* pkData = pCvii->GetPlotScenarioData(kPlot.X, kPlot.Y);
+            kPlotPaintInfo.byCulture = pkData->m_ucCultureOwner;
+            pkData->m_ucCultureOwner = m_byCulture;
+
+            m_pmPlotPaintInfos.PushBack(kPlotPaintInfo);
+        }
+
         protected sealed override string GenerateDescription()
         {
             // The format string has no placeholders, so the empty argument array changes nothing.

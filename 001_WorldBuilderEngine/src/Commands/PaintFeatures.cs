@@ -43,5 +43,26 @@ namespace WorldBuilderEngine.Commands
 
             base.Undo();
         }
+
+        /// <summary>
+        /// Each plot is one ChangeFeatureType, done at once so the stroke shows as it is drawn;
+        /// a plot the feature may not go on is left as it is, and not kept.
+        /// </summary>
+        protected sealed override void AddPlot(MapLocation kPlot)
+        {
+            Commands.ChangeFeatureType pmSubCommand = new Commands.ChangeFeatureType(kPlot, m_uiFeatureType, false);
+            pmSubCommand.Do(m_pmMap);
+            if (pmSubCommand.Applied)
+            {
+                m_pmSubCommands.PushBack(pmSubCommand);
+            }
+        }
+
+        protected sealed override string GenerateDescription()
+        {
+            if (m_uiFeatureType >= PlotRules.NoType)
+                return "Erase features";
+            return "Paint features";
+        }
     }
 }

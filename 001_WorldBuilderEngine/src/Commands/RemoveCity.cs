@@ -17,6 +17,40 @@ namespace WorldBuilderEngine.Commands
         // Change variables.
         unsafe CvWorldBuilderMap.City* m_pkOldCity;
 
+        public RemoveCity(MapLocation kPlot)
+        {
+            m_kPlot = kPlot;
+        }
+
+        /// <summary>
+        /// The copy is made on the first Do and kept for the redos.
+        /// </summary>
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            RenderableMap* pkMap = pmMap.GetUnmanaged();
+
+            CvWorldBuilderMap.City* pkCity = pkMap->GetCity(m_kPlot.X, m_kPlot.Y);
+            if (pkCity != null)
+            {
+                if (m_pkOldCity == null)
+                {
+                    m_pkOldCity = (CvWorldBuilderMap.City*)Module1.AllocateRawBuffer((uint)sizeof(CvWorldBuilderMap.City));
+                }
+                *m_pkOldCity = *pkCity;
+                pkMap->RemoveCity(pkCity);
+            }
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            CvWorldBuilderMap.City* pkCity = m_pkOldCity != null ? m_pmMap.GetUnmanaged()->AddCity() : null;
+            if (pkCity != null)
+            {
+                *pkCity = *m_pkOldCity;
+            }
+        }
+
         unsafe private void _Dispose()
         {
             if (m_pkOldCity != null)

@@ -9,7 +9,7 @@ namespace WorldBuilderEngine.Commands
         Map m_pmMap;
         uint m_uiPlayer;
         uint m_uiOldTeamCount;
-        PlayerCreationInfo m_kPlayer;
+        CvWorldBuilderMap.Player m_kPlayer;
 
         /// <summary>
         /// Removed cities and units are kept as their own commands, each holding unmanaged copies
@@ -23,6 +23,135 @@ namespace WorldBuilderEngine.Commands
         /** Stuff for CityStates.  m_bCityState is part of identification */
         /// Are we a city state?
         bool m_bCityState;
+
+        public RemovePlayer(uint uiPlayer, bool bCityState)
+        {
+            m_uiPlayer = uiPlayer;
+            m_bCityState = bCityState;
+        }
+
+        /// <summary>
+        /// Removes the player's cities and units, clears its culture and routes, and moves the
+        /// later players of its kind down one place. Its team goes too when it is the last team and
+        /// no one else is on it.
+        /// </summary>
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+
+            uint uiCount = pCvii->GetPlayerCount(m_bCityState);
+            if (m_uiPlayer >= uiCount)
+            {
+                return;
+            }
+
+            uint uiIndex = (m_bCityState ? (uint)CvWorldBuilderMap.MaxPlayers : 0) + m_uiPlayer;
+            m_kPlayer = *pCvii->GetPlayer(uiIndex);
+            m_uiOldTeamCount = pCvii->m_uiNumTeams;
+            m_pmCities = new List<RemoveCity>();
+            m_pmUnits = new List<RemoveUnit>();
+            m_pmOwnedPlots = new List<MapLocation>();
+            m_pmOwnedRoutes = new List<MapLocation>();
+
+            for (uint ui = pCvii->m_uiNumCities; ui-- > 0;)
+            {
+                CvWorldBuilderMap.City* pkCity = pCvii->m_akCities + ui;
+                if (pkCity->m_ucOwner == uiIndex)
+                {
+                    RemoveCity pmCity = new RemoveCity(new MapLocation(pkCity->m_usX, pkCity->m_usY));
+                    pmCity.Do(pmMap);
+                    m_pmCities.Add(pmCity);
+                }
+            }
+            for (uint ui = pCvii->m_uiNumUnits; ui-- > 0;)
+            {
+                if (pCvii->m_akUnits[ui].m_ucOwner == uiIndex)
+                {
+                    RemoveUnit pmUnit = new RemoveUnit(ui);
+                    pmUnit.Do(pmMap);
+                    m_pmUnits.Add(pmUnit);
+                }
+            }
+            for (uint y = 0; y < pCvii->m_iGridH; ++y)
+            {
+                for (uint x = 0; x < pCvii->m_iGridW; ++x)
+                {
+                    CvWorldBuilderMap.PlotScenarioData* pkData = pCvii->GetPlotScenarioData(x, y);
+                    if (pkData->m_ucCultureOwner == uiIndex)
+                    {
+                        pkData->m_ucCultureOwner = 0xFF;
+                        m_pmOwnedPlots.Add(new MapLocation(x, y));
+                    }
+                    if (pkData->m_ucRouteOwner == uiIndex)
+                    {
+                        pkData->m_ucRouteOwner = 0xFF;
+                        m_pmOwnedRoutes.Add(new MapLocation(x, y));
+                    }
+                }
+            }
+
+            // The player moves to the end of its kind, which the count then leaves out.
+            uint uiLast = uiIndex - m_uiPlayer + uiCount - 1;
+            for (uint ui = uiIndex; ui < uiLast; ++ui)
+            {
+                pCvii->SwapPlayers(ui, ui + 1);
+            }
+            if (m_bCityState)
+                pCvii->m_uiNumCityStates--;
+            else
+                pCvii->m_uiNumPlayers--;
+
+            bool bTeamUsed = false;
+            for (uint ui = 0; ui < CvWorldBuilderMap.MaxPlayers + CvWorldBuilderMap.MaxCityStates; ++ui)
+            {
+                bTeamUsed |= pCvii->IsPlayer(ui) && pCvii->GetPlayer(ui)->m_ucTeam == m_kPlayer.m_ucTeam;
+            }
+            if (!bTeamUsed && m_kPlayer.m_ucTeam + 1 == pCvii->m_uiNumTeams)
+            {
+                pCvii->m_uiNumTeams--;
+            }
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+
+            if (m_pmCities == null)
+            {
+                return;
+            }
+
+            uint uiIndex = (m_bCityState ? (uint)CvWorldBuilderMap.MaxPlayers : 0) + m_uiPlayer;
+            pCvii->m_uiNumTeams = (byte)m_uiOldTeamCount;
+            if (m_bCityState)
+                pCvii->m_uiNumCityStates++;
+            else
+                pCvii->m_uiNumPlayers++;
+
+            for (uint ui = uiIndex - m_uiPlayer + pCvii->GetPlayerCount(m_bCityState) - 1; ui > uiIndex; --ui)
+            {
+                pCvii->SwapPlayers(ui - 1, ui);
+            }
+            *pCvii->GetPlayer(uiIndex) = m_kPlayer;
+
+            foreach (MapLocation kPlot in m_pmOwnedPlots)
+            {
+                pCvii->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucCultureOwner = (byte)uiIndex;
+            }
+            foreach (MapLocation kPlot in m_pmOwnedRoutes)
+            {
+                pCvii->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucRouteOwner = (byte)uiIndex;
+            }
+            for (int i = m_pmUnits.Count - 1; i >= 0; --i)
+            {
+                m_pmUnits[i].Undo();
+            }
+            for (int i = m_pmCities.Count - 1; i >= 0; --i)
+            {
+                m_pmCities[i].Undo();
+            }
+        }
 
         protected sealed override string GenerateDescription()
         {

@@ -19,6 +19,44 @@ namespace WorldBuilderEngine.Commands
         private unsafe CvWorldBuilderMap.Unit* m_pkOldUnit;
         private unsafe CvWorldBuilderMap.UnitName* m_pkOldUnitName;
 
+        public RemoveUnit(uint uiUnit)
+        {
+            m_uiUnit = uiUnit;
+        }
+
+        /// <summary>
+        /// The copies are made on the first Do and kept for the redos; the later units' ids drop
+        /// by one.
+        /// </summary>
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            RenderableMap* pkMap = pmMap.GetUnmanaged();
+            if (m_uiUnit < pkMap->m_uiNumUnits)
+            {
+                if (m_pkOldUnit == null)
+                {
+                    m_pkOldUnit = (CvWorldBuilderMap.Unit*)Module1.AllocateRawBuffer((uint)sizeof(CvWorldBuilderMap.Unit));
+                    m_pkOldUnitName = (CvWorldBuilderMap.UnitName*)Module1.AllocateRawBuffer((uint)sizeof(CvWorldBuilderMap.UnitName));
+                }
+                *m_pkOldUnit = pkMap->m_akUnits[m_uiUnit];
+                *m_pkOldUnitName = pkMap->m_akUnitNames[m_uiUnit];
+                m_kPlot = new MapLocation(m_pkOldUnit->m_usX, m_pkOldUnit->m_usY);
+                pkMap->RemoveUnit(m_uiUnit);
+            }
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            RenderableMap* pkMap = m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap.Unit* pkUnit = m_pkOldUnit != null ? pkMap->InsertUnit(m_uiUnit) : null;
+            if (pkUnit != null)
+            {
+                *pkUnit = *m_pkOldUnit;
+                pkMap->m_akUnitNames[m_uiUnit] = *m_pkOldUnitName;
+            }
+        }
+
         private void OnDispose()
         {
             UninitializeMemory();

@@ -14,6 +14,35 @@ namespace WorldBuilderEngine.Commands
         // Change variables.
         String m_sOldName;
 
+        public RenameTeam(uint uiTeam, String sName)
+        {
+            m_uiTeam = uiTeam;
+            m_sName = sName;
+        }
+
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+
+            if (m_uiTeam < pCvii->m_uiNumTeams)
+            {
+                CvWorldBuilderMap.Team* pkTeam = pCvii->GetTeam(m_uiTeam);
+                m_sOldName = new String((sbyte*)&pkTeam->m_szName);
+                pkTeam->m_szName.Set(m_sName);
+            }
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+
+            if (m_uiTeam < pCvii->m_uiNumTeams)
+            {
+                pCvii->GetTeam(m_uiTeam)->m_szName.Set(m_sOldName);
+            }
+        }
+
         protected sealed override string GenerateDescription()
         {
             // The history entry shows the new name, not the team index.

@@ -11,6 +11,36 @@ namespace WorldBuilderEngine.Commands
         private bool m_bHasBuilding;
         private bool m_bHadBuilding;
 
+        public SetCityBuilding(MapLocation kPlot, uint uiBuilding, bool bHasBuilding)
+        {
+            m_kPlot = kPlot;
+            m_uiBuilding = uiBuilding;
+            m_bHasBuilding = bHasBuilding;
+        }
+
+        /// <summary>
+        /// Buildings from 512 on, past the city's bit set, are left alone, as CityInfo reads them.
+        /// </summary>
+        internal override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            CvWorldBuilderMap.City* pkCity = pmMap.GetUnmanaged()->GetCity(m_kPlot.X, m_kPlot.Y);
+            if (pkCity != null && m_uiBuilding < 512)
+            {
+                m_bHadBuilding = Module1.IsBitSetWide(&pkCity->m_bitBuildings, m_uiBuilding);
+                Module1.SetBitAtLarge(&pkCity->m_bitBuildings, m_uiBuilding, m_bHasBuilding);
+            }
+        }
+
+        internal override unsafe void Undo()
+        {
+            CvWorldBuilderMap.City* pkCity = m_pmMap.GetUnmanaged()->GetCity(m_kPlot.X, m_kPlot.Y);
+            if (pkCity != null && m_uiBuilding < 512)
+            {
+                Module1.SetBitAtLarge(&pkCity->m_bitBuildings, m_uiBuilding, m_bHadBuilding);
+            }
+        }
+
         protected override string GenerateDescription()
         {
             // Label reflects the requested state of the building.

@@ -11,6 +11,51 @@ namespace WorldBuilderEngine.Commands
         private string m_sOption;
         private bool m_bOn;
         private bool m_bWasOn;
+        // The option's place in the mod's list, which is its bit in the map's game options; -1
+        // when the mod has no such option, and then nothing changes.
+        private int m_iIndex;
+
+        public SetGameOption(string sOption, bool bOn)
+        {
+            m_sOption = sOption;
+            m_bOn = bOn;
+            m_iIndex = -1;
+        }
+
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            m_iIndex = -1;
+
+            GameOption[] pmaOptions = (pmMap.Mod != null) ? pmMap.Mod.GameOptions : null;
+            if (pmaOptions != null)
+            {
+                for (int i = 0; i < pmaOptions.Length && i < 512; ++i)
+                {
+                    if (pmaOptions[i].Type == m_sOption)
+                    {
+                        m_iIndex = i;
+                        break;
+                    }
+                }
+            }
+
+            if (m_iIndex >= 0)
+            {
+                uint* puiBits = (uint*)&pmMap.GetUnmanaged()->m_bitGameOptions;
+                m_bWasOn = PlotRules.GetBit(puiBits, m_iIndex);
+                PlotRules.SetBit(puiBits, m_iIndex, m_bOn);
+            }
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            if (m_iIndex >= 0)
+            {
+                uint* puiBits = (uint*)&m_pmMap.GetUnmanaged()->m_bitGameOptions;
+                PlotRules.SetBit(puiBits, m_iIndex, m_bWasOn);
+            }
+        }
 
         protected override string GenerateDescription()
         {

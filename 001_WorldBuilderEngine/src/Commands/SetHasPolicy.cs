@@ -14,6 +14,39 @@ namespace WorldBuilderEngine.Commands
         // Change variables.
         bool m_bHadPolicy;
 
+        public SetHasPolicy(uint uiPlayer, uint uiPolicy, bool bHasPolicy)
+        {
+            m_uiPlayer = uiPlayer;
+            m_uiPolicy = uiPolicy;
+            m_bHasPolicy = bHasPolicy;
+        }
+
+        /// <summary>
+        /// For a major player; a policy index of 256 or more throws, as the bit set does.
+        /// </summary>
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+
+            if (m_uiPlayer < pCvii->m_uiNumPlayers)
+            {
+                StdLib.BitSetNarrow* pkPolicies = &pCvii->GetPlayer(m_uiPlayer)->m_bitPolicies;
+                m_bHadPolicy = Module1.IsBitSetNarrow(pkPolicies, m_uiPolicy);
+                Module1.SetBitAt(pkPolicies, m_uiPolicy, m_bHasPolicy);
+            }
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+
+            if (m_uiPlayer < pCvii->m_uiNumPlayers)
+            {
+                Module1.SetBitAt(&pCvii->GetPlayer(m_uiPlayer)->m_bitPolicies, m_uiPolicy, m_bHadPolicy);
+            }
+        }
+
         protected sealed override string GenerateDescription()
         {
             // Fixed text; the empty array fills no placeholder, and neither player nor policy

@@ -14,6 +14,39 @@ namespace WorldBuilderEngine.Commands
         // Change variables.
         bool m_bHadTech;
 
+        public SetHasTech(uint uiTeam, uint uiTech, bool bHasTech)
+        {
+            m_uiTeam = uiTeam;
+            m_uiTech = uiTech;
+            m_bHasTech = bHasTech;
+        }
+
+        /// <summary>
+        /// A tech index of 256 or more throws, as the bit set does.
+        /// </summary>
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+
+            if (m_uiTeam < pCvii->m_uiNumTeams)
+            {
+                StdLib.BitSetNarrow* pkTechs = &pCvii->GetTeam(m_uiTeam)->m_bitTechs;
+                m_bHadTech = Module1.IsBitSetNarrow(pkTechs, m_uiTech);
+                Module1.SetBitAt(pkTechs, m_uiTech, m_bHasTech);
+            }
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+
+            if (m_uiTeam < pCvii->m_uiNumTeams)
+            {
+                Module1.SetBitAt(&pCvii->GetTeam(m_uiTeam)->m_bitTechs, m_uiTech, m_bHadTech);
+            }
+        }
+
         protected sealed override string GenerateDescription()
         {
             // Fixed text; neither team nor tech appears in the entry.

@@ -14,6 +14,13 @@ namespace WorldBuilderEngine.Commands
         // Change variables.
         int m_iOldValue;
 
+        public SetInfluence(uint uiPlayer, uint uiCityState, int iNewValue)
+        {
+            m_uiPlayer = uiPlayer;
+            m_uiCityState = uiCityState;
+            m_iNewValue = iNewValue;
+        }
+
         internal sealed override unsafe void Do(Map pmMap)
         {
             // Stash the map object for the next operation.
@@ -22,8 +29,8 @@ namespace WorldBuilderEngine.Commands
             CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
 
             // Make sure the indices are valid.
-            uint uiInfo = pCvii->uiNumPlayers;
-            uint uiInfCount = pCvii->uiNumCityStates;
+            uint uiInfo = pCvii->m_uiNumPlayers;
+            uint uiInfCount = pCvii->m_uiNumCityStates;
             // Both indices are checked against the current counts; if either is out of range,
             // nothing is written and m_iOldValue is unchanged.
             if ((m_uiPlayer < uiInfo) && (m_uiCityState < uiInfCount))
@@ -45,8 +52,8 @@ namespace WorldBuilderEngine.Commands
             CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
 
             // Make sure the indices are valid.
-            uint uiInfo = pCvii->uiNumPlayers;
-            uint uiInfCount = pCvii->uiNumCityStates;
+            uint uiInfo = pCvii->m_uiNumPlayers;
+            uint uiInfCount = pCvii->m_uiNumCityStates;
             // Checked again because the counts may have changed between Do and Undo.
             if ((m_uiPlayer < uiInfo) && (m_uiCityState < uiInfCount))
             {

@@ -9,6 +9,11 @@ namespace WorldBuilderEngine.Commands
         private uint m_uiMax;
         private uint m_uiOldMax;
 
+        public SetMaxTurns(uint uiMax)
+        {
+            m_uiMax = uiMax;
+        }
+
         internal override unsafe void Do(Map pmMap)
         {
             // The map is kept so Undo can reach it without being passed it again.

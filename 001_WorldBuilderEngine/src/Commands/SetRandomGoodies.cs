@@ -11,6 +11,11 @@ namespace WorldBuilderEngine.Commands
         private bool m_bRandomGoodies;
         private bool m_bHadRandomGoodies;
 
+        public SetRandomGoodies(bool bRandomGoodies)
+        {
+            m_bRandomGoodies = bRandomGoodies;
+        }
+
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;

@@ -11,6 +11,11 @@ namespace WorldBuilderEngine.Commands
         private bool m_bRandomResources;
         private bool m_bHadRandomResources;
 
+        public SetRandomResources(bool bRandomResources)
+        {
+            m_bRandomResources = bRandomResources;
+        }
+
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;

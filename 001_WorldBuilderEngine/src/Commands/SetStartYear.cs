@@ -9,6 +9,11 @@ namespace WorldBuilderEngine.Commands
         private int m_iYear;
         private int m_iOldYear;
 
+        public SetStartYear(int iYear)
+        {
+            m_iYear = iYear;
+        }
+
         internal override unsafe void Do(Map pmMap)
         {
             // Kept for Undo, which receives no map argument.

@@ -11,6 +11,51 @@ namespace WorldBuilderEngine.Commands
         private string m_sVictoryType;
         private bool m_bEnabled;
         private bool m_bWasEnabled;
+        // The victory type's place in the mod's list, which is its bit in the map's victory
+        // types; -1 when the mod has no such type, and then nothing changes.
+        private int m_iIndex;
+
+        public SetVictoryType(string sVictoryType, bool bEnabled)
+        {
+            m_sVictoryType = sVictoryType;
+            m_bEnabled = bEnabled;
+            m_iIndex = -1;
+        }
+
+        internal sealed override unsafe void Do(Map pmMap)
+        {
+            m_pmMap = pmMap;
+            m_iIndex = -1;
+
+            VictoryType[] pmaTypes = (pmMap.Mod != null) ? pmMap.Mod.VictoryTypes : null;
+            if (pmaTypes != null)
+            {
+                for (int i = 0; i < pmaTypes.Length && i < 256; ++i)
+                {
+                    if (pmaTypes[i].Type == m_sVictoryType)
+                    {
+                        m_iIndex = i;
+                        break;
+                    }
+                }
+            }
+
+            if (m_iIndex >= 0)
+            {
+                uint* puiBits = (uint*)&pmMap.GetUnmanaged()->m_bitVictoryTypes;
+                m_bWasEnabled = PlotRules.GetBit(puiBits, m_iIndex);
+                PlotRules.SetBit(puiBits, m_iIndex, m_bEnabled);
+            }
+        }
+
+        internal sealed override unsafe void Undo()
+        {
+            if (m_iIndex >= 0)
+            {
+                uint* puiBits = (uint*)&m_pmMap.GetUnmanaged()->m_bitVictoryTypes;
+                PlotRules.SetBit(puiBits, m_iIndex, m_bWasEnabled);
+            }
+        }
 
         protected override string GenerateDescription()
         {

@@ -9,6 +9,11 @@ namespace WorldBuilderEngine.Commands
         private bool m_bWorldWrap;
         private bool m_bHadWorldWrap;
 
+        public SetWorldWrap(bool bWorldWrap)
+        {
+            m_bWorldWrap = bWorldWrap;
+        }
+
         internal override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;

@@ -8,6 +8,12 @@ namespace WorldBuilderEngine.Commands
         uint m_uiPlayer1;
         uint m_uiPlayer2;
 
+        public SwapPlayers(uint uiPlayer1, uint uiPlayer2)
+        {
+            m_uiPlayer1 = uiPlayer1;
+            m_uiPlayer2 = uiPlayer2;
+        }
+
         internal sealed override unsafe void Do(Map pmMap)
         {
             // Stash the map object for the next operation.
@@ -15,7 +21,7 @@ namespace WorldBuilderEngine.Commands
 
             CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
 
-            uint uiInfo = pCvii->uiNumPlayers;
+            uint uiInfo = pCvii->m_uiNumPlayers;
             // Only the player count is checked, not the city-state count; equal or out-of-range
             // indices leave the map as it is.
             if (m_uiPlayer1 < uiInfo && m_uiPlayer2 < uiInfo)
@@ -23,7 +29,7 @@ namespace WorldBuilderEngine.Commands
                 if (m_uiPlayer1 != m_uiPlayer2)
                 {
                     // Swap!
-                    Module1.SetMapBorder(pCvii, (byte)m_uiPlayer1, (byte)m_uiPlayer2);
+                    pCvii->SwapPlayers(m_uiPlayer1, m_uiPlayer2);
                     // Team colours are refreshed after the swap so the display follows the new
                     // order.
                     m_pmMap.RefreshTeamColors();

@@ -1,0 +1,4 @@
+public struct BasicCivIVMapConverterListener
+{
+	public enum UpdateFlags : int { }
+}

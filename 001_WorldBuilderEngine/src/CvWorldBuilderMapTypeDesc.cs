@@ -1,0 +1,5 @@
+public struct CvWorldBuilderMapTypeDesc
+{
+	public struct String { }
+	public struct TypeMap { }
+}

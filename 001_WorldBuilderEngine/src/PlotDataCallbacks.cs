@@ -1,0 +1,4 @@
+public struct PlotDataCallbacks
+{
+	public unsafe delegate void DelegateType(CvStrategicViewPlotRange* pkRange, CvStrategicViewPlotData* pkData);
+}

@@ -1,0 +1,4 @@
+public struct PlotVertexDataCallbacks
+{
+	public unsafe delegate void DelegateType(CvStrategicViewPlotRange* pkRange, CvStrategicViewPlotVertexData* pkData);
+}

@@ -1,0 +1,7 @@
+using System;
+
+namespace Valve {
+    public class RemoteStorageSubscriptionEventArgs : EventArgs {
+        public ulong PublishedFileId { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// The buffer an EnumerateUserPublishedFilesResponse reads. The id vector keeps its 16-byte slot.
+/// </summary>
+[StructLayout(LayoutKind.Explicit, Size = 64)]
+struct UnmanagedEnumerateUserPublishedFilesResponse {
+    [FieldOffset(0)] public bool m_bResponded;
+    [FieldOffset(4)] public int m_eResult;
+    [FieldOffset(8)] public int m_nTotalResultCount;
+    [FieldOffset(12)] public std.UInt64Vector m_PublishedFileIds;
+}

@@ -1,0 +1,10 @@
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// The buffer a UnsubscribePublishedFileResponse reads: the result only.
+/// </summary>
+[StructLayout(LayoutKind.Explicit, Size = 40)]
+struct UnmanagedUnsubscribePublishedFileResponse {
+    [FieldOffset(0)] public bool m_bResponded;
+    [FieldOffset(4)] public int m_eResult;
+}

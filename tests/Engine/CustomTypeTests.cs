@@ -1,0 +1,75 @@
+using System;
+using System.Reflection;
+using System.Reflection.Emit;
+using WorldBuilderEngine;
+using Xunit;
+
+public class CustomTypeTests
+{
+	static readonly ModuleBuilder s_module = AppDomain.CurrentDomain
+		.DefineDynamicAssembly(new AssemblyName("CustomTypeTests"), AssemblyBuilderAccess.Run)
+		.DefineDynamicModule("CustomTypeTests");
+
+	static object Get(object instance, string sName)
+	{
+		return instance.GetType().GetProperty(sName).GetValue(instance, null);
+	}
+
+	static void Set(object instance, string sName, object value)
+	{
+		instance.GetType().GetProperty(sName).SetValue(instance, value, null);
+	}
+
+	static Type Enum(params string[] members)
+	{
+		CustomEnum pmEnum = new CustomEnum(s_module);
+		pmEnum.Members.AddRange(members);
+		return pmEnum.GenerateType();
+	}
+
+	[Fact]
+	public void GeneratedTypeStartsWithTheDefaults()
+	{
+		CustomType format = new CustomType(s_module);
+		Assert.True(format.Empty);
+		format.AddField(new CustomField(typeof(bool), "Flooded", true));
+		format.AddField(new CustomField(typeof(float), "Height", 2.5f));
+		format.AddField(new CustomField(typeof(string), "Label", "none"));
+		format.AddField(new CustomField(Enum("Low", "High"), "Level", 1));
+
+		object instance = Activator.CreateInstance(format.GenerateType());
+		format.Initialize(instance);
+
+		Assert.Equal(true, Get(instance, "Flooded"));
+		Assert.Equal(2.5f, Get(instance, "Height"));
+		Assert.Equal("none", Get(instance, "Label"));
+		Assert.Equal("High", Get(instance, "Level").ToString());
+	}
+
+	[Fact]
+	public void ConvertCarriesChangedValuesIntoTheNewFormat()
+	{
+		CustomType oldFormat = new CustomType(s_module);
+		oldFormat.AddField(new CustomField(typeof(float), "Height", 1f));
+		oldFormat.AddField(new CustomField(typeof(string), "Label", "none"));
+		oldFormat.AddField(new CustomField(Enum("Low", "Mid", "High"), "Level", 0));
+		object oldInstance = Activator.CreateInstance(oldFormat.GenerateType());
+		oldFormat.Initialize(oldInstance);
+		Set(oldInstance, "Height", 7f);
+		Set(oldInstance, "Level", System.Enum.Parse(oldInstance.GetType().GetProperty("Level").PropertyType, "High"));
+
+		CustomType newFormat = new CustomType(oldFormat);
+		newFormat.RemoveField("Label");
+		newFormat.RemoveField("Level");
+		newFormat.AddField(new CustomField(Enum("High", "Low"), "Level", 1));
+		newFormat.AddField(new CustomField(typeof(bool), "Flooded", true));
+		object newInstance = Activator.CreateInstance(newFormat.GenerateType());
+		newFormat.Initialize(newInstance);
+
+		newFormat.Convert(oldFormat, oldInstance, newInstance);
+
+		Assert.Equal(7f, Get(newInstance, "Height"));
+		Assert.Equal("High", Get(newInstance, "Level").ToString());
+		Assert.Equal(true, Get(newInstance, "Flooded"));
+	}
+}
