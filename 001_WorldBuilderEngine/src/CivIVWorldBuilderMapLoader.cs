@@ -41,15 +41,112 @@ namespace WorldBuilderEngine
         /// </summary>
         public System.Windows.Forms.Control InvokeTarget = null;
 
+        /// <summary>
+        /// Starts importing a file of the older text format into a new map of the mod. The
+        /// converter reads it on a thread of its own; the timer passes on what it reports through
+        /// the events (on InvokeTarget's thread when one is set), until LoadComplete.
+        /// </summary>
+        public unsafe void Load(string sFilename, Mod pmMod)
+        {
+            m_pmMap = new Map(pmMod);
+            m_pkUpdateLock = (FCriticalSection*)Module1.AllocateClearedBlock((uint)sizeof(IntPtr));
+            m_pkListener = (BasicCivIVMapConverterListener*)Module1.AllocateClearedBlock((uint)sizeof(BasicCivIVMapConverterListener));
+            m_pkConverter = CivIVMapConverter.Start(sFilename, m_pmMap.Mod, m_pmMap.GetUnmanaged(), m_pkListener, m_pkUpdateLock);
+
+            m_pmUpdateTimer = new System.Timers.Timer(UpdateInterval);
+            m_pmUpdateTimer.AutoReset = false;
+            m_pmUpdateTimer.SynchronizingObject = InvokeTarget;
+            m_pmUpdateTimer.Elapsed += OnUpdate;
+            m_pmUpdateTimer.Start();
+        }//	Load()
+
+        /// <summary>
+        /// Takes what the converter reported since the last tick under the lock, raises the events
+        /// for it, and runs the timer again until the converter is done. Only a load that succeeds
+        /// hands its map out.
+        /// </summary>
+        private unsafe void OnUpdate(object pmSender, ElapsedEventArgs pmArgs)
+        {
+            BasicCivIVMapConverterListener.UpdateFlags eFlags;
+            ProgressMessageArgs pmMessageArgs = new ProgressMessageArgs();
+            ProgressArgs pmProgressArgs = new ProgressArgs();
+            LoadCompleteArgs pmCompleteArgs = new LoadCompleteArgs();
+
+            lock(pmSender)
+            {
+                // A tick that comes after Cleanup stopped the timer would find the listener freed.
+                if(m_pmUpdateTimer == null)
+                {
+                    return;
+                }//if()
+
+                nint kScope;
+                Module1.ConstructScopedSection((FScopedCriticalSection*)&kScope, m_pkUpdateLock);
+                eFlags = Module1.GetUpdateFlags(m_pkListener);
+                pmMessageArgs.ProgressMessage = new string(Module1.GetListenerMessage(m_pkListener));
+                pmProgressArgs.Progress = Module1.GetListenerProgress(m_pkListener);
+                if((eFlags & BasicCivIVMapConverterListener.UpdateFlags.Error) != 0)
+                {
+                    pmCompleteArgs.Error = new string(Module1.GetListenerError(m_pkListener));
+                }
+                else if((eFlags & BasicCivIVMapConverterListener.UpdateFlags.Done) != 0)
+                {
+                    pmCompleteArgs.Success = true;
+                    pmCompleteArgs.Map = m_pmMap;
+                    m_pmMap = null;
+                }//if()
+                Module1.ClearUpdateFlags(m_pkListener);
+                Module1.ReleaseScopedSection((FScopedCriticalSection*)&kScope);
+            }//lock()
+
+            if((eFlags & BasicCivIVMapConverterListener.UpdateFlags.Message) != 0 && ProgressMessage != null)
+            {
+                ProgressMessage(this, pmMessageArgs);
+            }//if()
+            if((eFlags & BasicCivIVMapConverterListener.UpdateFlags.Progress) != 0 && ProgressUpdated != null)
+            {
+                ProgressUpdated(this, pmProgressArgs);
+            }//if()
+            if((eFlags & BasicCivIVMapConverterListener.UpdateFlags.Done) != 0 && LoadComplete != null)
+            {
+                LoadComplete(this, pmCompleteArgs);
+            }//if()
+
+            lock(pmSender)
+            {
+                if(m_pmUpdateTimer != null && (eFlags & BasicCivIVMapConverterListener.UpdateFlags.Done) == 0)
+                {
+                    m_pmUpdateTimer.Start();
+                }//if()
+            }//lock()
+        }//	OnUpdate()
+
         private unsafe void Cleanup()
         {
+            // The timer stops first, so that no tick reads the listener or the lock once freed.
+            System.Timers.Timer pmTimer = m_pmUpdateTimer;
+            if(pmTimer != null)
+            {
+                lock(pmTimer)
+                {
+                    pmTimer.Dispose();
+                    m_pmUpdateTimer = null;
+                }//lock()
+            }//if()
+
             // The converter is joined before it is deleted so its worker finishes before the
             // listener and lock it may use are freed.
             if(m_pkConverter != null)
             {
                 Module1.CivIVMapConverter_join(m_pkConverter);
 
-                Module1.delete(m_pkConverter);
+                Module1.DestroyCivIVMapConverter(m_pkConverter, 1u);
+            }//if()
+
+            // A map that LoadComplete did not hand out goes with the loader.
+            if(m_pmMap != null)
+            {
+                m_pmMap.Dispose();
             }//if()
 
             Module1.delete(m_pkListener);
@@ -81,6 +178,8 @@ namespace WorldBuilderEngine
             }//	if()
 
         }//	Dispose()
+
+        private const double UpdateInterval = 100;
 
         private Map m_pmMap = null;
         private System.Timers.Timer m_pmUpdateTimer = null;

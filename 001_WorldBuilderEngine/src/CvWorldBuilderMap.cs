@@ -72,6 +72,20 @@ public unsafe struct CvWorldBuilderMap
 		}
 	}
 
+	/// <summary>
+	/// Makes a plot blank: the first terrain, flat, with no feature, natural wonder, resource,
+	/// improvement, route or owner.
+	/// </summary>
+	public void ClearPlot(uint x, uint y)
+	{
+		PlotMapData* pkPlot = GetPlot(x, y);
+		PlotScenarioData* pkData = GetPlotScenarioData(x, y);
+		*pkPlot = default(PlotMapData);
+		*pkData = default(PlotScenarioData);
+		pkPlot->m_ucFeature = pkPlot->m_ucNaturalWonder = pkPlot->m_ucResource = WorldBuilderEngine.Commands.PlotRules.NoType;
+		pkData->m_ucImprovement = pkData->m_ucCultureOwner = pkData->m_ucRouteOwner = WorldBuilderEngine.Commands.PlotRules.NoType;
+	}
+
 	public PlotScenarioData* GetPlotScenarioData(uint x, uint y)
 	{
 		fixed (PlotScenarioData* akData = &m_akPlotScenarioData)

@@ -124,6 +124,7 @@ namespace WorldBuilderEngine
                 {
                     uint uiFromX = (uint)(uiX - iLeft);
                     uint uiFromY = (uint)(uiY - iTop);
+                    pkDest->ClearPlot(uiX, uiY);
                     if (uiFromX < pkSource->m_iGridW && uiFromY < pkSource->m_iGridH)
                     {
                         *pkDest->GetPlot(uiX, uiY) = *pkSource->GetPlot(uiFromX, uiFromY);

@@ -83,6 +83,14 @@ namespace WorldBuilderEngine
             m_pkModData = Module1.ConstructModData((ModData*)Marshal.AllocHGlobal(sizeof(ModData)));
         }
 
+        /// <summary>
+        /// The native game data, for the commands that check placement against its records.
+        /// </summary>
+        internal ModData* GetUnmanaged()
+        {
+            return m_pkModData;
+        }
+
         public uint MaxPlayers
         {
             get

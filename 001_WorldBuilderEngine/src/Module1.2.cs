@@ -743,12 +743,12 @@ internal unsafe partial class Module1
 
 	internal static sbyte* GetListenerMessage(BasicCivIVMapConverterListener* listener)
 	{
-		return *(sbyte**)((byte*)listener + 4);
+		return *(sbyte**)((byte*)listener + 24);
 	}
 
 	internal static sbyte* GetListenerError(BasicCivIVMapConverterListener* listener)
 	{
-		return *(sbyte**)((byte*)listener + 8);
+		return *(sbyte**)((byte*)listener + 32);
 	}
 
 	internal static float GetListenerProgress(BasicCivIVMapConverterListener* listener)
@@ -835,7 +835,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void SetListenerMessage(BasicCivIVMapConverterListener* listener, sbyte* message)
 	{
-		*(sbyte**)((byte*)listener + 4) = message;
+		*(sbyte**)((byte*)listener + 24) = message;
 		*(int*)((byte*)listener + 16) |= 1;
 	}
 
@@ -847,7 +847,7 @@ internal unsafe partial class Module1
 
 	internal static void SetListenerError(BasicCivIVMapConverterListener* listener, sbyte* error)
 	{
-		*(sbyte**)((byte*)listener + 8) = error;
+		*(sbyte**)((byte*)listener + 32) = error;
 		*(int*)((byte*)listener + 16) |= 4;
 	}
 

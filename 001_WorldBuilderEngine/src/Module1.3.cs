@@ -143,13 +143,13 @@ internal partial class Module1
 
 	internal unsafe static void ReleaseScopedSection(FScopedCriticalSection* scopedSection)
 	{
-		LockSection((FCriticalSection*)(*(int*)scopedSection));
+		UnlockSection((FCriticalSection*)(*(nint*)scopedSection));
 	}
 
 	internal unsafe static FScopedCriticalSection* ConstructScopedSection(FScopedCriticalSection* scopedSection, FCriticalSection* kCriticalSection)
 	{
-		*(int*)scopedSection = (int)kCriticalSection;
-		UnlockSection(kCriticalSection);
+		*(nint*)scopedSection = (nint)kCriticalSection;
+		LockSection(kCriticalSection);
 		return scopedSection;
 	}
 

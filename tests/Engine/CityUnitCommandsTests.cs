@@ -19,7 +19,7 @@ public unsafe class CityUnitCommandsTests
 		CvWorldBuilderMap.PlotScenarioData* pkData = MapTests.Native(map)->GetPlotScenarioData(1, 2);
 		PlayerCommandsTests.DoUndoRedo(map, new AddCity(Plot, "Rome", 0x21), "Add Rome at (1, 2)",
 			() => Assert.Equal(("Rome", 1u, true, 1u, 1f, (byte)0x21), (map.GetCity(Plot).Name, map.GetCity(Plot).Owner, map.GetCity(Plot).CityState, map.GetCity(Plot).Population, map.GetCity(Plot).Health, pkData->m_ucCultureOwner)),
-			() => Assert.Equal((false, (byte)0), (map.GetCity(Plot).Valid, pkData->m_ucCultureOwner)));
+			() => Assert.Equal((false, (byte)0xFF), (map.GetCity(Plot).Valid, pkData->m_ucCultureOwner)));
 		PlayerCommandsTests.DoUndoRedo(map, new AddCity(Plot, "Oslo", 2), "Add Oslo at (1, 2)",
 			() => Assert.Equal(("Oslo", 1u, (byte)2), (map.GetCity(Plot).Name, MapTests.Native(map)->m_uiNumCities, pkData->m_ucCultureOwner)),
 			() => Assert.Equal(("Rome", 1u, (byte)0x21), (map.GetCity(Plot).Name, MapTests.Native(map)->m_uiNumCities, pkData->m_ucCultureOwner)));
@@ -109,6 +109,25 @@ public unsafe class CityUnitCommandsTests
 			() => Assert.Equal((1u, 2u), (MapTests.Native(map)->m_uiNumUnits, (uint)MapTests.Native(map)->m_akUnits[0].m_usType)),
 			() => Assert.Equal((2u, 1u), (MapTests.Native(map)->m_uiNumUnits, (uint)MapTests.Native(map)->m_akUnits[0].m_usType)));
 		PlayerCommandsTests.DoUndoRedo(map, new EditRoute(Plot, 3, 0x22), "Edit Route at (1, 2)",
-			() => Assert.Equal(((byte)3, (byte)0x22), (pkData->m_ucRoute, pkData->m_ucRouteOwner)), () => Assert.Equal(((byte)0, (byte)0), (pkData->m_ucRoute, pkData->m_ucRouteOwner)));
+			() => Assert.Equal(((byte)3, (byte)0x22), (pkData->m_ucRoute, pkData->m_ucRouteOwner)), () => Assert.Equal(((byte)0, (byte)0xFF), (pkData->m_ucRoute, pkData->m_ucRouteOwner)));
+	}
+
+	[Fact]
+	public void PaintCultureGivesThePaintedPlotsToItsOwner()
+	{
+		Map map = MapTests.Sized(4, 3);
+		CvWorldBuilderMap* pkMap = MapTests.Native(map);
+		PlotSet plots = new PlotSet(2);
+		plots.Add(Plot);
+		plots.Add(0, 0);
+		PaintCulture paint = new PaintCulture(2, true);
+		map.CommandManager.BeginContinuousCommand(paint);
+		paint.Paint(plots);
+		map.CommandManager.EndContinuousCommand(paint);
+		Assert.Equal(("Paint Culture Borders", (byte)34, (byte)34), (map.CommandManager.DescribeUndoStack()[0], pkMap->GetPlotScenarioData(1, 2)->m_ucCultureOwner, pkMap->GetPlotScenarioData(0, 0)->m_ucCultureOwner));
+		map.CommandManager.Undo();
+		Assert.Equal(((byte)0xFF, (byte)0xFF), (pkMap->GetPlotScenarioData(1, 2)->m_ucCultureOwner, pkMap->GetPlotScenarioData(0, 0)->m_ucCultureOwner));
+		map.CommandManager.Redo();
+		Assert.Equal(((byte)34, (byte)34), (pkMap->GetPlotScenarioData(1, 2)->m_ucCultureOwner, pkMap->GetPlotScenarioData(0, 0)->m_ucCultureOwner));
 	}
 }

@@ -10,7 +10,9 @@ public unsafe class MapResizerTests
 		Map map = MapTests.Sized(5, 3);
 
 		Assert.Equal((5u, 3u, 15u), (map.MapWidth, map.MapHeight, map.PlotCount));
-		Assert.Equal(0, MapTests.Native(map)->GetPlot(4, 2)->m_ucTerrain);
+		CvWorldBuilderMap.PlotMapData* pkPlot = MapTests.Native(map)->GetPlot(4, 2);
+		// A blank plot has the first terrain and no feature, resource or owner.
+		Assert.Equal((0, 0xFF, 0xFF, 0xFF), (pkPlot->m_ucTerrain, pkPlot->m_ucFeature, pkPlot->m_ucResource, MapTests.Native(map)->GetPlotScenarioData(4, 2)->m_ucCultureOwner));
 	}
 
 	[Fact]

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Windows.Forms;
 using WorldBuilderEngine;
+using WorldBuilderEngine.Commands;
 using Xunit;
 
 public unsafe class MapViewTests : IDisposable
@@ -47,9 +48,10 @@ public unsafe class MapViewTests : IDisposable
 	}
 
 	// Shows the map at zoom 1 with world point (0, 0) at the centre of the view.
-	Map Show(int iWidth, int iHeight)
+	Map Show(int iWidth, int iHeight, Mod mod = null)
 	{
-		Map map = MapTests.Sized(iWidth, iHeight);
+		Map map = new Map(mod);
+		new MapResizer { SourceMap = new Map(mod), DestinationMap = map, Options = new MapResizer.ResizeOptions { RightExpansion = iWidth, BottomExpansion = iHeight } };
 		m_pmView.Map = map;
 		m_pmView.Zoom = 1.0f;
 		m_pmView.CenterCamera(PointF.Empty);
@@ -136,6 +138,32 @@ public unsafe class MapViewTests : IDisposable
 		m_pmView.WorldWrap = true;
 		m_pmView.ClickAt(At(-1, 0));
 		Assert.Equal(new List<(uint, uint)> { (0, 0), (3, 2), (5, 0) }, Selection());
+	}
+
+	[Fact]
+	public void ADragPaintsTerrainUnderTheBrushThroughAPaintCommand()
+	{
+		Mod mod = new Mod();
+		mod.AddTerrainType(new TerrainCreationInfo { Type = "TERRAIN_GRASS" });
+		mod.AddTerrainType(new TerrainCreationInfo { Type = "TERRAIN_PLAINS" });
+		Map map = Show(6, 4, mod);
+		PaintSelectionStyle pmStyle = new PaintSelectionStyle { MapBrush = new HexBrush { Size = 1 } };
+		PaintTerrain pmCommand = null;
+		pmStyle.BeginPaint += (s, e) => map.CommandManager.BeginContinuousCommand(pmCommand = new PaintTerrain(1));
+		pmStyle.Paint += (s, e) => pmCommand.Paint(m_pmView.Selection);
+		pmStyle.EndPaint += (s, e) => map.CommandManager.EndContinuousCommand(pmCommand);
+		m_pmView.SelectionStyle = pmStyle;
+
+		m_pmView.MoveTo(At(1, 1));
+		Assert.Equal(new List<(uint, uint)> { (1, 1) }, Selection());
+		m_pmView.Press(At(1, 1));
+		m_pmView.MoveTo(At(2, 1));
+		m_pmView.Release(At(2, 1));
+		m_pmView.MoveTo(At(3, 1));
+
+		CvWorldBuilderMap* pkMap = MapTests.Native(map);
+		Assert.Equal((1, 1, 0), (pkMap->GetPlot(1, 1)->m_ucTerrain, pkMap->GetPlot(2, 1)->m_ucTerrain, pkMap->GetPlot(3, 1)->m_ucTerrain));
+		Assert.False(pmCommand.Active);
 	}
 
 	[Fact]

@@ -37,10 +37,7 @@ namespace WorldBuilderEngine.Commands
             CvWorldBuilderMap.PlotScenarioData* pkData = pkMap->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y);
             m_kOldPlotData.FromUnmanaged(pkPlot);
             m_kOldScenarioData.FromUnmanaged(pkData);
-            *pkPlot = default(CvWorldBuilderMap.PlotMapData);
-            *pkData = default(CvWorldBuilderMap.PlotScenarioData);
-            pkData->m_ucCultureOwner = 0xFF;
-            pkData->m_ucRouteOwner = 0xFF;
+            pkMap->ClearPlot(m_kPlot.X, m_kPlot.Y);
         }
 
         internal override unsafe void Undo()

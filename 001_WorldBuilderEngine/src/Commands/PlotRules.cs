@@ -178,8 +178,8 @@ namespace WorldBuilderEngine.Commands
         }
 
         /// <summary>
-        /// The continent type most land neighbours have (the lowest on a tie); 0 when no
-        /// neighbour is land.
+        /// The continent type other than 0 (none) that most land neighbours have, the lowest on
+        /// a tie; 0 when no land neighbour is on a continent.
         /// </summary>
         public static byte NeighborContinentType(Mod pmMod, RenderableMap* pkMap, uint x, uint y)
         {
@@ -190,6 +190,7 @@ namespace WorldBuilderEngine.Commands
                 if (GetNeighbor(pkMap, x, y, iDirection, out uiX, out uiY) && !IsWaterPlot(pmMod, pkMap, uiX, uiY))
                     ++auiWeights[pkMap->GetPlot(uiX, uiY)->m_ucContinent];
             }
+            auiWeights[0] = 0;
             return HeaviestType(auiWeights);
         }
 
