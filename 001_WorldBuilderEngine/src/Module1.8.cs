@@ -217,74 +217,44 @@ internal partial class Module1
 
 	// vector::resize for the record vectors. A vector is a proxy word, then its first, last and end
 	// pointers. Growing moves the records to a block half as large again (at least the new size);
-	// new records are copies of a default (zeroed) record; shrinking destroys the tail.
+	// new records are zeroed. The records own no memory, so they move as bytes.
+
+	internal static unsafe void ResizeRecordVector(byte** v, uint uiRecordSize, uint _Newsize)
+	{
+		uint size = (uint)((v[2] - v[1]) / uiRecordSize);
+		uint capacity = (uint)((v[3] - v[1]) / uiRecordSize);
+		if (_Newsize > capacity)
+		{
+			capacity = Math.Max(_Newsize, capacity + capacity / 2u);
+			byte* block = (byte*)AllocateMemory(capacity * uiRecordSize);
+			Buffer.MemoryCopy(v[1], block, size * uiRecordSize, size * uiRecordSize);
+			delete(v[1]);
+			v[1] = block;
+			v[3] = block + capacity * uiRecordSize;
+		}
+		if (_Newsize > size)
+		{
+			ClearBlock(v[1] + size * uiRecordSize, (_Newsize - size) * uiRecordSize);
+		}
+		v[2] = v[1] + _Newsize * uiRecordSize;
+	}
 
 	internal static unsafe void ResizeFeatures(StdLib.FeatureVector* pVector, uint _Newsize)
 	{
-		FeatureData.FeatureType** v = (FeatureData.FeatureType**)pVector;
-		uint size = (uint)(v[2] - v[1]);
-		uint capacity = (uint)(v[3] - v[1]);
-		if (_Newsize > capacity)
+		if (_Newsize > GetFeatureMaxSize(pVector))
 		{
-			if (_Newsize > GetFeatureMaxSize(pVector))
-			{
-				ThrowFeatureLengthError();
-			}
-			capacity = Math.Max(_Newsize, capacity + capacity / 2u);
-			FeatureData.FeatureType* block = AllocateFeatures((StdLib.PointerSwapper*)pVector, capacity);
-			for (uint i = 0u; i < size; i++)
-			{
-				CopyConstructFeatureType(block + i, v[1] + i);
-				DestroyFeatureType(v[1] + i);
-			}
-			delete(v[1]);
-			v[1] = block;
-			v[3] = block + capacity;
+			ThrowFeatureLengthError();
 		}
-		FeatureData.FeatureType kDefault = default(FeatureData.FeatureType);
-		for (uint i = size; i < _Newsize; i++)
-		{
-			CopyConstructFeatureType(v[1] + i, &kDefault);
-		}
-		for (uint i = _Newsize; i < size; i++)
-		{
-			DestroyFeatureType(v[1] + i);
-		}
-		v[2] = v[1] + _Newsize;
+		ResizeRecordVector((byte**)pVector, (uint)sizeof(FeatureData.FeatureType), _Newsize);
 	}
 
 	internal static unsafe void ResizeNaturalWonders(StdLib.NaturalWonderList* list, uint _Newsize)
 	{
-		NaturalWonderData.NaturalWonderType** v = (NaturalWonderData.NaturalWonderType**)list;
-		uint size = (uint)(v[2] - v[1]);
-		uint capacity = (uint)(v[3] - v[1]);
-		if (_Newsize > capacity)
+		if (_Newsize > GetNaturalWonderMaxSize(list))
 		{
-			if (_Newsize > GetNaturalWonderMaxSize(list))
-			{
-				ThrowNaturalWonderLengthError();
-			}
-			capacity = Math.Max(_Newsize, capacity + capacity / 2u);
-			NaturalWonderData.NaturalWonderType* block = AllocateNaturalWonders((StdLib.BufferSwapper*)list, capacity);
-			for (uint i = 0u; i < size; i++)
-			{
-				CopyConstructNaturalWonder(block + i, v[1] + i);
-				DestructNaturalWonder(v[1] + i);
-			}
-			delete(v[1]);
-			v[1] = block;
-			v[3] = block + capacity;
+			ThrowNaturalWonderLengthError();
 		}
-		NaturalWonderData.NaturalWonderType kDefault = default(NaturalWonderData.NaturalWonderType);
-		for (uint i = size; i < _Newsize; i++)
-		{
-			CopyConstructNaturalWonder(v[1] + i, &kDefault);
-		}
-		for (uint i = _Newsize; i < size; i++)
-		{
-			DestructNaturalWonder(v[1] + i);
-		}
-		v[2] = v[1] + _Newsize;
+		ResizeRecordVector((byte**)list, (uint)sizeof(NaturalWonderData.NaturalWonderType), _Newsize);
 	}
 
 	/// <summary>
@@ -292,36 +262,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void cws(uw* records, uint _Newsize)
 	{
-		TerrainData.TerrainType** v = (TerrainData.TerrainType**)records;
-		uint size = (uint)(v[2] - v[1]);
-		uint capacity = (uint)(v[3] - v[1]);
-		if (_Newsize > capacity)
+		if (_Newsize > GetTerrainMaxSize(records))
 		{
-			if (_Newsize > GetTerrainMaxSize(records))
-			{
-				cxf();
-			}
-			capacity = Math.Max(_Newsize, capacity + capacity / 2u);
-			TerrainData.TerrainType* block = cxi((CursorSwapper*)records, capacity);
-			for (uint i = 0u; i < size; i++)
-			{
-				cyq(block + i, v[1] + i);
-				bua(v[1] + i);
-			}
-			delete(v[1]);
-			v[1] = block;
-			v[3] = block + capacity;
+			cxf();
 		}
-		TerrainData.TerrainType kDefault = default(TerrainData.TerrainType);
-		for (uint i = size; i < _Newsize; i++)
-		{
-			cyq(v[1] + i, &kDefault);
-		}
-		for (uint i = _Newsize; i < size; i++)
-		{
-			bua(v[1] + i);
-		}
-		v[2] = v[1] + _Newsize;
+		ResizeRecordVector((byte**)records, (uint)sizeof(TerrainData.TerrainType), _Newsize);
 	}
 
 	/// <summary>
@@ -329,36 +274,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void czf(vc* records, uint _Newsize)
 	{
-		UnitData.UnitType** v = (UnitData.UnitType**)records;
-		uint size = (uint)(v[2] - v[1]);
-		uint capacity = (uint)(v[3] - v[1]);
-		if (_Newsize > capacity)
+		if (_Newsize > GetUnitMaxSize(records))
 		{
-			if (_Newsize > GetUnitMaxSize(records))
-			{
-				czs();
-			}
-			capacity = Math.Max(_Newsize, capacity + capacity / 2u);
-			UnitData.UnitType* block = czv((HandleSwapper*)records, capacity);
-			for (uint i = 0u; i < size; i++)
-			{
-				bul(block + i, v[1] + i);
-				bum(v[1] + i);
-			}
-			delete(v[1]);
-			v[1] = block;
-			v[3] = block + capacity;
+			czs();
 		}
-		UnitData.UnitType kDefault = default(UnitData.UnitType);
-		for (uint i = size; i < _Newsize; i++)
-		{
-			bul(v[1] + i, &kDefault);
-		}
-		for (uint i = _Newsize; i < size; i++)
-		{
-			bum(v[1] + i);
-		}
-		v[2] = v[1] + _Newsize;
+		ResizeRecordVector((byte**)records, (uint)sizeof(UnitData.UnitType), _Newsize);
 	}
 
 	// Member events. An event is a fast list of listeners, laid out as InsertFastListNode and

@@ -154,74 +154,23 @@ internal partial class Module1
 		}
 	}
 
-	// vector::resize for resources and improvements, as ResizeFeatures.
 
 	internal static unsafe void ResizeResources(StdLib.ResourceList* list, uint _Newsize)
 	{
-		ResourceData.ResourceType** v = (ResourceData.ResourceType**)list;
-		uint size = (uint)(v[2] - v[1]);
-		uint capacity = (uint)(v[3] - v[1]);
-		if (_Newsize > capacity)
+		if (_Newsize > GetResourceMaxSize(list))
 		{
-			if (_Newsize > GetResourceMaxSize(list))
-			{
-				ThrowResourceLengthError();
-			}
-			capacity = Math.Max(_Newsize, capacity + capacity / 2u);
-			ResourceData.ResourceType* block = AllocateResources((StdLib.StreamSwapper*)list, capacity);
-			for (uint i = 0u; i < size; i++)
-			{
-				buh(block + i, v[1] + i);
-				bui(v[1] + i);
-			}
-			delete(v[1]);
-			v[1] = block;
-			v[3] = block + capacity;
+			ThrowResourceLengthError();
 		}
-		ResourceData.ResourceType kDefault = default(ResourceData.ResourceType);
-		for (uint i = size; i < _Newsize; i++)
-		{
-			buh(v[1] + i, &kDefault);
-		}
-		for (uint i = _Newsize; i < size; i++)
-		{
-			bui(v[1] + i);
-		}
-		v[2] = v[1] + _Newsize;
+		ResizeRecordVector((byte**)list, (uint)sizeof(ResourceData.ResourceType), _Newsize);
 	}
 
 	internal static unsafe void ResizeImprovements(StdLib.ImprovementVector* pVector, uint _Newsize)
 	{
-		ImprovementData.ImprovementType** v = (ImprovementData.ImprovementType**)pVector;
-		uint size = (uint)(v[2] - v[1]);
-		uint capacity = (uint)(v[3] - v[1]);
-		if (_Newsize > capacity)
+		if (_Newsize > GetImprovementMaxSize(pVector))
 		{
-			if (_Newsize > GetImprovementMaxSize(pVector))
-			{
-				ThrowImprovementLengthError();
-			}
-			capacity = Math.Max(_Newsize, capacity + capacity / 2u);
-			ImprovementData.ImprovementType* block = AllocateImprovements((StdLib.RangeSwapper*)pVector, capacity);
-			for (uint i = 0u; i < size; i++)
-			{
-				CopyConstructImprovement(block + i, v[1] + i);
-				DestructImprovement(v[1] + i);
-			}
-			delete(v[1]);
-			v[1] = block;
-			v[3] = block + capacity;
+			ThrowImprovementLengthError();
 		}
-		ImprovementData.ImprovementType kDefault = default(ImprovementData.ImprovementType);
-		for (uint i = size; i < _Newsize; i++)
-		{
-			CopyConstructImprovement(v[1] + i, &kDefault);
-		}
-		for (uint i = _Newsize; i < size; i++)
-		{
-			DestructImprovement(v[1] + i);
-		}
-		v[2] = v[1] + _Newsize;
+		ResizeRecordVector((byte**)pVector, (uint)sizeof(ImprovementData.ImprovementType), _Newsize);
 	}
 
 	internal static unsafe uint GetModTypeSize(ModType* kType)
