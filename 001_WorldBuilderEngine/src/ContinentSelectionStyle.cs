@@ -72,7 +72,7 @@ namespace WorldBuilderEngine
 
         /// <summary>
         /// Selects the plots connected to the current plot (through the six neighbours, odd rows
-        /// shifted right, columns wrapping with the view) that have its continent.
+        /// shifted right, columns wrapping with the map) that have its continent.
         /// </summary>
         private unsafe void Update()
         {
@@ -92,22 +92,14 @@ namespace WorldBuilderEngine
                 {
                     MapLocation kPlot = m_pmToVisit.PopBack();
                     pmSelection.Add(kPlot);
-                    int iShift = (int)(kPlot.Y & 1) - 1;
-                    int[] aiDX = { -1, 1, iShift, iShift + 1, iShift, iShift + 1 };
-                    int[] aiDY = { 0, 0, -1, -1, 1, 1 };
-                    for (int i = 0; i < 6; ++i)
+                    for (int i = 0; i < Commands.PlotRules.NumDirections; ++i)
                     {
-                        int iX = (int)kPlot.X + aiDX[i];
-                        int iY = (int)kPlot.Y + aiDY[i];
-                        if (m_pmMapView.WorldWrap)
+                        uint uiX, uiY;
+                        if (Commands.PlotRules.GetNeighbor(pkMap, kPlot.X, kPlot.Y, i, out uiX, out uiY) && !abVisited[uiY * kSize.Width + uiX]
+                            && pkMap->GetPlot(uiX, uiY)->m_ucContinent == byContinent)
                         {
-                            iX = (iX + (int)kSize.Width) % (int)kSize.Width;
-                        }
-                        if (iX >= 0 && iX < kSize.Width && iY >= 0 && iY < kSize.Height && !abVisited[iY * kSize.Width + iX]
-                            && pkMap->GetPlot((uint)iX, (uint)iY)->m_ucContinent == byContinent)
-                        {
-                            abVisited[iY * kSize.Width + iX] = true;
-                            m_pmToVisit.PushBack(new MapLocation((uint)iX, (uint)iY));
+                            abVisited[uiY * kSize.Width + uiX] = true;
+                            m_pmToVisit.PushBack(new MapLocation(uiX, uiY));
                         }
                     }
                 }

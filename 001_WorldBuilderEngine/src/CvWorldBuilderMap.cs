@@ -474,12 +474,10 @@ public unsafe struct CvWorldBuilderMap
 		/// </summary>
 		public void Set(string sText)
 		{
-			IntPtr pText = Marshal.StringToHGlobalAnsi(sText ?? string.Empty);
 			fixed (Name* pkName = &this)
 			{
-				Module1.CopyCString((sbyte*)pkName, (uint)sizeof(Name), (sbyte*)pText);
+				WorldBuilderEngine.Commands.NativeString.Write((sbyte*)pkName, sizeof(Name), sText);
 			}
-			Marshal.FreeHGlobal(pText);
 		}
 	}
 

@@ -83,21 +83,6 @@ namespace WorldBuilderEngine.Commands
             return kData;
         }
 
-        // ---- Bits -------------------------------------------------------------------------------
-
-        public static bool GetBit(uint* puiBits, int iBit)
-        {
-            return (puiBits[iBit >> 5] & (1u << (iBit & 31))) != 0;
-        }
-
-        public static void SetBit(uint* puiBits, int iBit, bool bValue)
-        {
-            if (bValue)
-                puiBits[iBit >> 5] |= 1u << (iBit & 31);
-            else
-                puiBits[iBit >> 5] &= ~(1u << (iBit & 31));
-        }
-
         // ---- Rivers -----------------------------------------------------------------------------
 
         /// <summary>

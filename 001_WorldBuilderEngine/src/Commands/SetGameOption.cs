@@ -42,9 +42,9 @@ namespace WorldBuilderEngine.Commands
 
             if (m_iIndex >= 0)
             {
-                uint* puiBits = (uint*)&pmMap.GetUnmanaged()->m_bitGameOptions;
-                m_bWasOn = PlotRules.GetBit(puiBits, m_iIndex);
-                PlotRules.SetBit(puiBits, m_iIndex, m_bOn);
+                StdLib.BitSetWide* pkBits = &pmMap.GetUnmanaged()->m_bitGameOptions;
+                m_bWasOn = Module1.IsBitSetWide(pkBits, (uint)m_iIndex);
+                Module1.SetBitAtLarge(pkBits, (uint)m_iIndex, m_bOn);
             }
         }
 
@@ -52,8 +52,7 @@ namespace WorldBuilderEngine.Commands
         {
             if (m_iIndex >= 0)
             {
-                uint* puiBits = (uint*)&m_pmMap.GetUnmanaged()->m_bitGameOptions;
-                PlotRules.SetBit(puiBits, m_iIndex, m_bWasOn);
+                Module1.SetBitAtLarge(&m_pmMap.GetUnmanaged()->m_bitGameOptions, (uint)m_iIndex, m_bWasOn);
             }
         }
 

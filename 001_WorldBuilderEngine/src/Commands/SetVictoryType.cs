@@ -42,9 +42,9 @@ namespace WorldBuilderEngine.Commands
 
             if (m_iIndex >= 0)
             {
-                uint* puiBits = (uint*)&pmMap.GetUnmanaged()->m_bitVictoryTypes;
-                m_bWasEnabled = PlotRules.GetBit(puiBits, m_iIndex);
-                PlotRules.SetBit(puiBits, m_iIndex, m_bEnabled);
+                StdLib.BitSetNarrow* pkBits = &pmMap.GetUnmanaged()->m_bitVictoryTypes;
+                m_bWasEnabled = Module1.IsBitSetNarrow(pkBits, (uint)m_iIndex);
+                Module1.SetBitAt(pkBits, (uint)m_iIndex, m_bEnabled);
             }
         }
 
@@ -52,8 +52,7 @@ namespace WorldBuilderEngine.Commands
         {
             if (m_iIndex >= 0)
             {
-                uint* puiBits = (uint*)&m_pmMap.GetUnmanaged()->m_bitVictoryTypes;
-                PlotRules.SetBit(puiBits, m_iIndex, m_bWasEnabled);
+                Module1.SetBitAt(&m_pmMap.GetUnmanaged()->m_bitVictoryTypes, (uint)m_iIndex, m_bWasEnabled);
             }
         }
 
