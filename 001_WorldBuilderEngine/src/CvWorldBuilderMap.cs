@@ -37,6 +37,8 @@ public unsafe struct CvWorldBuilderMap
 	[FieldOffset(2976)] public fixed sbyte m_szWorldTypeType[64];
 	[FieldOffset(3040)] public StdLib.BitSetWide m_bitGameOptions;
 	[FieldOffset(3104)] public StdLib.BitSetNarrow m_bitVictoryTypes;
+	// The map's mod, which tells water terrain from land.
+	[FieldOffset(3136)] public GCHandleModPtr m_kModHandle;
 
 	// Influence of each major player on each city state, player * 64 + city state.
 	[FieldOffset(4064)] public fixed int m_iInfluenceOn[MaxPlayers * MaxCityStates];
@@ -252,14 +254,15 @@ public unsafe struct CvWorldBuilderMap
 	}
 
 	/// <summary>
-	/// Copies another map into this one; each keeps its own blocks of cities, units and unit
-	/// names, into which the other's are copied.
+	/// Copies another map into this one; each keeps its own mod and its own blocks of cities,
+	/// units and unit names, into which the other's are copied.
 	/// </summary>
 	public void CopyFrom(CvWorldBuilderMap* pkSource)
 	{
 		City* akCities = m_akCities;
 		Unit* akUnits = m_akUnits;
 		UnitName* akUnitNames = m_akUnitNames;
+		GCHandleModPtr kModHandle = m_kModHandle;
 
 		fixed (CvWorldBuilderMap* pkMap = &this)
 		{
@@ -269,6 +272,7 @@ public unsafe struct CvWorldBuilderMap
 		m_akCities = akCities;
 		m_akUnits = akUnits;
 		m_akUnitNames = akUnitNames;
+		m_kModHandle = kModHandle;
 		Buffer.MemoryCopy(pkSource->m_akCities, akCities, MaxCities * sizeof(City), MaxCities * sizeof(City));
 		Buffer.MemoryCopy(pkSource->m_akUnits, akUnits, MaxUnits * sizeof(Unit), MaxUnits * sizeof(Unit));
 		Buffer.MemoryCopy(pkSource->m_akUnitNames, akUnitNames, MaxUnits * sizeof(UnitName), MaxUnits * sizeof(UnitName));

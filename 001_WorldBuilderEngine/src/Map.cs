@@ -86,6 +86,9 @@ namespace WorldBuilderEngine
             // A null mod is replaced so that Mod and ToManaged can always reach a ModuleBuilder.
             if (m_pmMod == null)
                 m_pmMod = new Mod();
+
+            if (m_pkMap != null)
+                Module1.InitGCHandleModPtr(&m_pkMap->m_kModHandle, m_pmMod);
         }
 
         /// <summary>
@@ -407,6 +410,8 @@ namespace WorldBuilderEngine
 
                     ReadBlock(kReader, pkRead, 2880);
                     ReadBlock(kReader, &pkRead->m_uiNumCities, (int)Module1.MapBlockSize - 2904);
+                    // A saved handle to a mod means nothing now; the map keeps its own.
+                    pkRead->m_kModHandle = default(GCHandleModPtr);
                     if (pkRead->m_uiNumCities > CvWorldBuilderMap.MaxCities || pkRead->m_uiNumUnits > CvWorldBuilderMap.MaxUnits)
                         return false;
 

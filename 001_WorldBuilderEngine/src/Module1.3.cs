@@ -8,9 +8,9 @@ internal partial class Module1
 {
 	internal static unsafe Mod GetModFromHandle(GCHandleModPtr* modHandle)
 	{
-		// The handle slot holds a 32-bit GCHandle value, and Target returns the managed Mod it
-		// keeps alive.
-		return (Mod)GCHandle.FromIntPtr(new IntPtr(*(int*)modHandle)).Target;
+		// The handle slot holds a GCHandle value, and Target returns the managed Mod it keeps
+		// alive.
+		return (Mod)GCHandle.FromIntPtr(new IntPtr(*(void**)modHandle)).Target;
 	}
 
 	internal unsafe static StdLib.BitSetNarrow.reference* ConstructBitReferenceNarrow(StdLib.BitSetNarrow.reference* reference, StdLib.BitSetNarrow* _Bitset, uint _Pos)

@@ -640,18 +640,19 @@ internal partial class Module1
 		map->m_akCities = null;
 		map->m_akUnits = null;
 		map->m_akUnitNames = null;
+		if (*(void**)&map->m_kModHandle != null)
+		{
+			FreeGCHandleModPtr(&map->m_kModHandle);
+		}
 	}
 
 	/// <summary>
-	/// Whether the plot is land. Nothing the code reveals tells water terrain from land: a plot
-	/// holds only a terrain index, the mod's terrain records have no known water field (only
-	/// TerrainCreationInfo.Water, which nothing fills), and the map keeps no link to the mod. Until
-	/// that is known every plot on the map counts as land, and a plot off the map does not.
+	/// Whether the plot is on the map and of a land terrain of the map's mod.
 	/// </summary>
-	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool EdgeIsLand(RenderableMap* self, uint x, uint y)
 	{
-		return x < GetMapWidth((CvWorldBuilderMap*)self) && y < GetMapHeight((CvWorldBuilderMap*)self);
+		return x < GetMapWidth((CvWorldBuilderMap*)self) && y < GetMapHeight((CvWorldBuilderMap*)self)
+			&& !WorldBuilderEngine.Commands.PlotRules.IsWaterPlot(GetModFromHandle(&self->m_kModHandle), self, x, y);
 	}
 
 	/// <summary>

@@ -96,7 +96,7 @@ namespace WorldBuilderEngine.Commands
         /// <summary>
         /// True once Do has changed the map; false when the rules refused the feature.
         /// </summary>
-        public bool Applied
+        internal bool Applied
         {
             get { return m_bApplied; }
         }

@@ -46,13 +46,6 @@ public sealed class ChangeNaturalWonderType : Command
       m_bForceCompatibility = bForceCompatibility;
    }
 
-   /// <summary>
-   /// True once Do has changed the map; false when the rules refused the wonder.
-   /// </summary>
-   public bool Applied
-   {
-      get { return m_bApplied; }
-   }
 
    /// <summary>
    /// Sets the wonder where the mod's rules allow it. Forcing compatibility first takes the same

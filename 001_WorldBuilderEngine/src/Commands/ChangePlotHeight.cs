@@ -23,13 +23,6 @@ namespace WorldBuilderEngine.Commands
             m_uiNewHeight = uiNewHeight;
         }
 
-        /// <summary>
-        /// True once Do has changed the map; false when water refused a height.
-        /// </summary>
-        public bool Applied
-        {
-            get { return m_bApplied; }
-        }
 
         /// <summary>
         /// Water is always flat. On land the height changes, and what the new height no longer

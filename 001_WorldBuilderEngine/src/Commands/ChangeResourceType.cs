@@ -41,13 +41,6 @@ public sealed class ChangeResourceType : Command
       m_bForceCompatibility = bForceCompatibility;
    }
 
-   /// <summary>
-   /// True once Do has changed the map; false when the rules refused the resource.
-   /// </summary>
-   public bool Applied
-   {
-      get { return m_bApplied; }
-   }
 
    /// <summary>
    /// Sets the resource where the mod's rules allow it. Forcing compatibility first makes the
