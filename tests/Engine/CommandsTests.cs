@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using WorldBuilderEngine;
 using WorldBuilderEngine.Commands;
@@ -17,19 +16,13 @@ public unsafe class CommandsTests
 {
 	const byte None = 0xFF;
 
-	internal static CvWorldBuilderMap* Native(Map map)
-	{
-		MethodInfo kGet = typeof(Map).GetMethod("GetUnmanaged", BindingFlags.NonPublic | BindingFlags.Instance);
-		return (CvWorldBuilderMap*)Pointer.Unbox(kGet.Invoke(map, null));
-	}
-
 	/// <summary>
 	/// A map of 8 x 6 plots of terrain 0 and nothing else on them.
 	/// </summary>
 	internal static Map NewMap(Mod mod)
 	{
 		Map map = new Map(mod);
-		CvWorldBuilderMap* pkMap = Native(map);
+		CvWorldBuilderMap* pkMap = MapTests.Native(map);
 		pkMap->m_iGridW = 8;
 		pkMap->m_iGridH = 6;
 		for (uint y = 0; y < 6; ++y)
@@ -48,13 +41,13 @@ public unsafe class CommandsTests
 
 	internal static CvWorldBuilderMap.PlotMapData* Plot(Map map, uint x, uint y)
 	{
-		return Native(map)->GetPlot(x, y);
+		return MapTests.Native(map)->GetPlot(x, y);
 	}
 
 	static byte[] Bytes(Map map)
 	{
 		byte[] abyMap = new byte[sizeof(CvWorldBuilderMap)];
-		Marshal.Copy((IntPtr)Native(map), abyMap, 0, abyMap.Length);
+		Marshal.Copy((IntPtr)MapTests.Native(map), abyMap, 0, abyMap.Length);
 		return abyMap;
 	}
 
@@ -127,9 +120,9 @@ public unsafe class CommandsTests
 			DoUndoRedo(map, new SetDefaultGameSpeed("GAMESPEED_QUICK"), () => Assert.Equal("GAMESPEED_QUICK", map.DefaultGameSpeed), "Change Game Speed");
 
 			// Options and victory types are bits of the native map, in the order of the mod's lists.
-			uint* puiOptions = (uint*)&Native(map)->m_bitGameOptions;
+			uint* puiOptions = (uint*)&MapTests.Native(map)->m_bitGameOptions;
 			DoUndoRedo(map, new SetGameOption("GAMEOPTION_B", true), () => Assert.Equal(2u, puiOptions[0]), "Option B");
-			uint* puiVictories = (uint*)&Native(map)->m_bitVictoryTypes;
+			uint* puiVictories = (uint*)&MapTests.Native(map)->m_bitVictoryTypes;
 			DoUndoRedo(map, new SetVictoryType("VICTORY_SPACE", true), () => Assert.Equal(2u, puiVictories[0]), "Enabled Space Victory");
 			DoUndoRedo(map, new SetVictoryType("VICTORY_SPACE", false), () => Assert.Equal(0u, puiVictories[0]), "Disabled Space Victory");
 
@@ -145,7 +138,7 @@ public unsafe class CommandsTests
 				using (Map loaded = new Map(mod))
 				{
 					Assert.True(loaded.Load(sFile));
-					Assert.Equal(2u, ((uint*)&Native(loaded)->m_bitGameOptions)[0]);
+					Assert.Equal(2u, ((uint*)&MapTests.Native(loaded)->m_bitGameOptions)[0]);
 					Assert.Equal("Pangaea", loaded.MapName);
 				}
 			}
@@ -217,7 +210,7 @@ public unsafe class CommandsTests
 			MapLocation[] akPlots = { At(1, 1), At(2, 1), At(1, 1) };
 			PaintUndoRedo(map, new PaintPlotHeight(2), akPlots, () => Assert.Equal(CvWorldBuilderMap.PlotMapData.PlotHeight.Mountains, Plot(map, 2, 1)->m_eHeight), "Paint mountains");
 			PaintUndoRedo(map, new PaintContinentType(2), akPlots, () => Assert.Equal(2, Plot(map, 1, 1)->m_ucContinent), "Paint continent type 2");
-			PaintUndoRedo(map, new PaintVisibility(3, true), akPlots, () => Assert.True(Native(map)->getVisibility(2, 1, 3)), "Paint visibility for team 4");
+			PaintUndoRedo(map, new PaintVisibility(3, true), akPlots, () => Assert.True(MapTests.Native(map)->getVisibility(2, 1, 3)), "Paint visibility for team 4");
 		}
 	}
 

@@ -150,7 +150,7 @@ public unsafe class MapTests
 		Map loaded = new Map(null);
 		int iLoaded = 0;
 		loaded.Loaded += (s, e) => ++iLoaded;
-		((Stack<CommandBase>)typeof(CommandManager).GetField("m_undoStack", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(loaded.CommandManager)).Push(null);
+		loaded.CommandManager.Do(new SetMaxTurns(5));
 		Assert.True(loaded.Load(sCopy));
 		Assert.Equal((1, 0, sCopy), (iLoaded, loaded.CommandManager.UndoStackSize, loaded.FileName));
 		File.Delete(sPath);

@@ -83,7 +83,7 @@ public unsafe class PlacementTests
 				for (int i = 0; i < 8; ++i)
 				{
 					aby[((y * 8 + x) * 8) + i] = ((byte*)Plot(map, x, y))[i];
-					aby[384 + ((y * 8 + x) * 8) + i] = ((byte*)Native(map)->GetPlotScenarioData(x, y))[i];
+					aby[384 + ((y * 8 + x) * 8) + i] = ((byte*)MapTests.Native(map)->GetPlotScenarioData(x, y))[i];
 				}
 			}
 		}
@@ -271,8 +271,8 @@ public unsafe class PlacementTests
 			Plot(map, 1, 0)->m_ucResource = (byte)Fish;
 			Plot(map, 5, 5)->m_ucTerrain = (byte)Tundra;
 
-			DoUndoRedo(map, new ChangeImprovementType(At(3, 3), Farm, false), () => Assert.Equal(Farm, Native(map)->GetPlotScenarioData(3, 3)->m_ucImprovement), "Change improvement at (3, 3)");
-			DoUndoRedo(map, new ChangeImprovementType(At(1, 0), FishingBoats, false), () => Assert.Equal(FishingBoats, Native(map)->GetPlotScenarioData(1, 0)->m_ucImprovement), "Change improvement at (1, 0)");
+			DoUndoRedo(map, new ChangeImprovementType(At(3, 3), Farm, false), () => Assert.Equal(Farm, MapTests.Native(map)->GetPlotScenarioData(3, 3)->m_ucImprovement), "Change improvement at (3, 3)");
+			DoUndoRedo(map, new ChangeImprovementType(At(1, 0), FishingBoats, false), () => Assert.Equal(FishingBoats, MapTests.Native(map)->GetPlotScenarioData(1, 0)->m_ucImprovement), "Change improvement at (1, 0)");
 
 			// Refused: boats with no fish, a farm on water even when forced, a farm on tundra.
 			AssertUnchangedBy(map, new ChangeImprovementType(At(0, 0), FishingBoats, false));
@@ -283,7 +283,7 @@ public unsafe class PlacementTests
 			DoUndoRedo(map, new ChangeImprovementType(At(5, 5), Farm, true), () =>
 			{
 				Assert.Equal(Grass, Plot(map, 5, 5)->m_ucTerrain);
-				Assert.Equal(Farm, Native(map)->GetPlotScenarioData(5, 5)->m_ucImprovement);
+				Assert.Equal(Farm, MapTests.Native(map)->GetPlotScenarioData(5, 5)->m_ucImprovement);
 			}, "Change improvement at (5, 5)");
 		}
 	}
