@@ -1,5 +1,7 @@
 // Stand-in for the strategic-view renderer, outside code that is not part of this project.
-// Only the types and members the engine names are declared; the native types are opaque.
+// Only the types and members the engine names are declared. It keeps what the view hands it
+// (the map, the camera, the flags, the viewport, the callbacks) and on each frame asks the
+// callbacks for the visible plots; it draws nothing.
 
 public struct CvStrategicViewCamera { }
 public struct CvStrategicViewPlotData { }
