@@ -133,9 +133,7 @@ public unsafe struct CivIVMapConverter
 
 		static sbyte* SetText(sbyte* szText, string sText)
 		{
-			IntPtr pText = Marshal.StringToHGlobalAnsi(sText);
-			Module1.CopyCString(szText, TextSize, (sbyte*)pText);
-			Marshal.FreeHGlobal(pText);
+			NativeString.Write(szText, (int)TextSize, sText);
 			return szText;
 		}
 

@@ -59,7 +59,6 @@ public unsafe struct CvWorldBuilderMap
 	[FieldOffset(275520)] public PlotScenarioData m_akPlotScenarioData;
 	[FieldOffset(537664)] public Team m_akTeams;
 
-	[FieldOffset(584640)] public fixed sbyte m_szMapLabel[64];
 	// Visibility bits, (height * team + y) * width + x.
 	[FieldOffset(584704)] public gp m_kVisibility;
 

@@ -26,16 +26,6 @@ namespace WorldBuilderEngine
             }
         }
 
-        public static void Shutdown()
-        {
-            if (Module1.FGX_IsInitialized())
-            {
-                Module1.DeletingDestroyViewRenderer(sm_pkStrategicViewRenderer, 1u);
-                sm_pkStrategicViewRenderer = null;
-                Module1.FGX_Shutdown();
-            }
-        }
-
         private Engine()
         {
         }

@@ -563,14 +563,7 @@ namespace WorldBuilderEngine
         {
             CityInfo kInfo = new CityInfo();
             kInfo.m_pmMod = m_pmMod;
-
-            for (uint ui = 0; ui < m_pkMap->m_uiNumCities; ++ui)
-            {
-                CvWorldBuilderMap.City* pkCity = m_pkMap->m_akCities + ui;
-                if (pkCity->m_usX == plot.X && pkCity->m_usY == plot.Y)
-                    kInfo.m_pkCity = pkCity;
-            }
-
+            kInfo.m_pkCity = m_pkMap->GetCity(plot.X, plot.Y);
             return kInfo;
         }
 
@@ -735,13 +728,6 @@ namespace WorldBuilderEngine
             return ModType.FieldType.FIELD_STRING;
         }
 
-        static void CopyText(sbyte* szDest, uint uiSize, string sText)
-        {
-            IntPtr pText = Marshal.StringToHGlobalAnsi(sText);
-            Module1.CopyCString(szDest, uiSize, (sbyte*)pText);
-            Marshal.FreeHGlobal(pText);
-        }
-
         /// <summary>
         /// Writes a format (or its absence) as native ModType fields, each enum followed by its
         /// members, then the values, field by field.
@@ -760,12 +746,12 @@ namespace WorldBuilderEngine
             foreach (CustomField pmField in pmFields)
             {
                 ModType.Field kField = new ModType.Field();
-                CopyText(kField.m_szDescription, 64, pmField.Name);
+                Commands.NativeString.Write(kField.m_szDescription, 64, pmField.Name);
                 kField.m_eType = KindOf(pmField.FieldType);
                 if (kField.m_eType == ModType.FieldType.FIELD_FLOAT)
                     kField.m_fDefault = Convert.ToSingle(pmField.DefaultValue);
                 else if (kField.m_eType == ModType.FieldType.FIELD_STRING)
-                    CopyText(kField.m_szName, 256, Convert.ToString(pmField.DefaultValue));
+                    Commands.NativeString.Write(kField.m_szName, 256, Convert.ToString(pmField.DefaultValue));
                 else
                     kField.m_iFlag = Convert.ToInt32(pmField.DefaultValue);
 

@@ -158,6 +158,7 @@ namespace WorldBuilderEngine
                     uint uiFromY = uiY * uiSourceHeight / m_uiDestinationHeight;
                     CvWorldBuilderMap.PlotMapData* pkFrom = pkSource->GetPlot(uiFromX, uiFromY);
                     CvWorldBuilderMap.PlotMapData* pkTo = pkDest->GetPlot(uiX, uiY);
+                    pkDest->ClearPlot(uiX, uiY);
 
                     pkTo->m_ucTerrain = pkFrom->m_ucTerrain;
                     pkTo->m_ucContinent = pkFrom->m_ucContinent;

@@ -307,8 +307,8 @@ namespace WorldBuilderEngine
         public void AddTerrainType(TerrainCreationInfo kInfo)
         {
             TerrainData.TerrainType kType = default(TerrainData.TerrainType);
-            CopyText(kType.m_szTerrainType, kInfo.Type);
-            CopyText(kType.m_szTexture, kInfo.Texture);
+            Commands.NativeString.Write(kType.m_szTerrainType, 64, kInfo.Type);
+            Commands.NativeString.Write(kType.m_szTexture, 64, kInfo.Texture);
             kType.m_bWater = kInfo.Water;
             Module1.AddTerrainRecord(&m_pkModData->m_kTerrainData, Module1.GetTerrainCount(&m_pkModData->m_kTerrainData), &kType);
         }
@@ -316,8 +316,8 @@ namespace WorldBuilderEngine
         public void AddFeatureType(FeatureCreationInfo kInfo)
         {
             FeatureData.FeatureType kType = default(FeatureData.FeatureType);
-            CopyText(kType.m_szFeatureType, kInfo.Type);
-            CopyText(kType.m_szTexture, kInfo.Texture);
+            Commands.NativeString.Write(kType.m_szFeatureType, 64, kInfo.Type);
+            Commands.NativeString.Write(kType.m_szTexture, 64, kInfo.Texture);
             kType.m_ulTerrains = ToBits(kInfo.TerrainBooleans);
             kType.m_bNoCoast = kInfo.bNoCoast;
             kType.m_bRequiresFlatLand = kInfo.bRequiresFlatLand;
@@ -330,8 +330,8 @@ namespace WorldBuilderEngine
         public void AddNaturalWonderType(FeatureCreationInfo kInfo)
         {
             NaturalWonderData.NaturalWonderType kType = default(NaturalWonderData.NaturalWonderType);
-            CopyText(kType.m_szNaturalWonderType, kInfo.Type);
-            CopyText(kType.m_szTexture, kInfo.Texture);
+            Commands.NativeString.Write(kType.m_szNaturalWonderType, 64, kInfo.Type);
+            Commands.NativeString.Write(kType.m_szTexture, 64, kInfo.Texture);
             kType.m_ulTerrains = ToBits(kInfo.TerrainBooleans);
             kType.m_bNoCoast = kInfo.bNoCoast;
             kType.m_bRequiresFlatLand = kInfo.bRequiresFlatLand;
@@ -344,8 +344,8 @@ namespace WorldBuilderEngine
         public void AddResourceType(ResourceCreationInfo kInfo)
         {
             ResourceData.ResourceType kType = default(ResourceData.ResourceType);
-            CopyText(kType.m_szResourceType, kInfo.Type);
-            CopyText(kType.m_szTexture, kInfo.Texture);
+            Commands.NativeString.Write(kType.m_szResourceType, 64, kInfo.Type);
+            Commands.NativeString.Write(kType.m_szTexture, 64, kInfo.Texture);
             kType.m_iResourceClass = kInfo.ResourceClass;
             kType.m_ulTerrains = ToBits(kInfo.TerrainBooleans);
             kType.m_ulFeatures = ToBits(kInfo.FeatureBooleans);
@@ -356,8 +356,8 @@ namespace WorldBuilderEngine
         public void AddImprovementType(ImprovementCreationInfo kInfo)
         {
             ImprovementData.ImprovementType kType = default(ImprovementData.ImprovementType);
-            CopyText(kType.m_szImprovementType, kInfo.Type);
-            CopyText(kType.m_szTexture, kInfo.Texture);
+            Commands.NativeString.Write(kType.m_szImprovementType, 64, kInfo.Type);
+            Commands.NativeString.Write(kType.m_szTexture, 64, kInfo.Texture);
             kType.m_bWater = kInfo.WaterImprovement;
             kType.m_ulResources = ToBits(kInfo.ResourceBooleans);
             kType.m_ulTerrains = ToBits(kInfo.TerrainBooleans);
@@ -367,8 +367,8 @@ namespace WorldBuilderEngine
         public void AddUnitType(UnitTypeCreationInfo kInfo)
         {
             UnitData.UnitType kType = default(UnitData.UnitType);
-            CopyText(kType.m_szUnitType, kInfo.Type);
-            CopyText(kType.m_szTexture, kInfo.Texture);
+            Commands.NativeString.Write(kType.m_szUnitType, 64, kInfo.Type);
+            Commands.NativeString.Write(kType.m_szTexture, 64, kInfo.Texture);
             kType.m_bMilitary = kInfo.Military;
             kType.m_bLandUnit = kInfo.LandUnit;
             Module1.AddUnitRecord(&m_pkModData->m_kUnitData, Module1.GetUnitCount(&m_pkModData->m_kUnitData), &kType);
@@ -380,7 +380,7 @@ namespace WorldBuilderEngine
         public void AddContinentType(string sName, Color kColor)
         {
             ContinentData.ContinentType kType = default(ContinentData.ContinentType);
-            CopyText(kType.m_szType, sName);
+            Commands.NativeString.Write(kType.m_szType, 64, sName);
             kType.m_kColor.m_fX = kColor.R / 255f;
             kType.m_kColor.m_fY = kColor.G / 255f;
             kType.m_kColor.m_fZ = kColor.B / 255f;
@@ -391,13 +391,6 @@ namespace WorldBuilderEngine
         /// Writes sText into a 64-byte record field as a C string, cut to fit; null writes an
         /// empty one.
         /// </summary>
-        static void CopyText(sbyte* szDest, string sText)
-        {
-            IntPtr pText = Marshal.StringToHGlobalAnsi(sText ?? string.Empty);
-            Module1.CopyCString(szDest, 64, (sbyte*)pText);
-            Marshal.FreeHGlobal(pText);
-        }
-
         /// <summary>
         /// Bit i is set when entry i is true; entries past 63 are not kept.
         /// </summary>

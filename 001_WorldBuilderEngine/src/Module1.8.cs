@@ -5,8 +5,9 @@ using System.Threading;
 /// <summary>
 /// The engine's own native logic that the other Module1 files call: the mod's record copies and
 /// vectors, member events and the fast lists under them, the containers, the map's destructor, the
-/// importer's destructor and the critical sections. Layouts holding pointers give each pointer (and
-/// each size beside it) a pointer's width, which is the offsets the other files use on 32 bits.
+/// importer's destructor and join, and the critical sections. Layouts holding pointers give each
+/// pointer (and each size beside it) a pointer's width, which is the offsets the other files use on
+/// 32 bits.
 /// </summary>
 internal partial class Module1
 {
@@ -661,6 +662,16 @@ internal partial class Module1
 	internal static unsafe void DestructCivIVMapConverter(CivIVMapConverter* converter)
 	{
 		ReleaseTempBuffer(converter);
+	}
+
+	/// <summary>
+	/// Waits for the converter's thread to finish its file and lets its handle go.
+	/// </summary>
+	internal static unsafe void CivIVMapConverter_join(CivIVMapConverter* converter)
+	{
+		GCHandle kThread = GCHandle.FromIntPtr(converter->m_hThread);
+		((Thread)kThread.Target).Join();
+		kThread.Free();
 	}
 
 	// A critical section holds, in its first word, a GCHandle of the object Monitor locks on. The

@@ -180,29 +180,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Gives the string exactly the room for its text or for uiCapacity bytes, whichever is more
-	/// (0 shrinks it to fit). A fixed or shared block that already has the room is kept.
+	/// A capacity request: the stand-in keeps the string's block as it is.
 	/// </summary>
 	internal static unsafe void ReserveAnsiString(FStringA* text, uint uiCapacity)
 	{
-		byte* old = *(byte**)text - 12;
-		int length = *(int*)(old + 4);
-		int wanted = System.Math.Max(length, (int)uiCapacity);
-		bool keep = *(ushort*)(old + 10) != 0;
-		if (*(int*)old == wanted || keep && *(int*)old >= wanted)
-		{
-			return;
-		}
-		byte* data = (byte*)System.Runtime.InteropServices.Marshal.AllocHGlobal(13 + wanted);
-		*(int*)data = wanted;
-		*(int*)(data + 4) = length;
-		*(int*)(data + 8) = 0;
-		System.Buffer.MemoryCopy(old + 12, data + 12, wanted + 1, length + 1);
-		*(byte**)text = data + 12;
-		if (!keep)
-		{
-			FreeRawBlock2(old);
-		}
 	}
 
 	/// <summary>
@@ -280,11 +261,6 @@ internal unsafe partial class Module1
 	internal static void FGX_Startup()
 	{
 		s_bFGXInitialized = true;
-	}
-
-	internal static void FGX_Shutdown()
-	{
-		s_bFGXInitialized = false;
 	}
 
 	internal static bool FGX_IsInitialized()

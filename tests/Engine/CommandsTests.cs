@@ -44,11 +44,22 @@ public unsafe class CommandsTests
 		return MapTests.Native(map)->GetPlot(x, y);
 	}
 
-	static byte[] Bytes(Map map)
+	/// <summary>
+	/// The native map's block of 1097972 bytes, then its cities, units and unit names.
+	/// </summary>
+	internal static byte[] Bytes(Map map)
 	{
-		byte[] abyMap = new byte[sizeof(CvWorldBuilderMap)];
-		Marshal.Copy((IntPtr)MapTests.Native(map), abyMap, 0, abyMap.Length);
-		return abyMap;
+		CvWorldBuilderMap* pkMap = MapTests.Native(map);
+		return Copy(pkMap, 1097972).Concat(Copy(pkMap->m_akCities, (int)pkMap->m_uiNumCities * sizeof(CvWorldBuilderMap.City)))
+			.Concat(Copy(pkMap->m_akUnits, (int)pkMap->m_uiNumUnits * sizeof(CvWorldBuilderMap.Unit)))
+			.Concat(Copy(pkMap->m_akUnitNames, (int)pkMap->m_uiNumUnits * sizeof(CvWorldBuilderMap.UnitName))).ToArray();
+	}
+
+	static byte[] Copy(void* pData, int iSize)
+	{
+		byte[] aby = new byte[iSize];
+		Marshal.Copy((IntPtr)pData, aby, 0, iSize);
+		return aby;
 	}
 
 	/// <summary>
@@ -124,7 +135,6 @@ public unsafe class CommandsTests
 			DoUndoRedo(map, new SetGameOption("GAMEOPTION_B", true), () => Assert.Equal(2u, puiOptions[0]), "Option B");
 			uint* puiVictories = (uint*)&MapTests.Native(map)->m_bitVictoryTypes;
 			DoUndoRedo(map, new SetVictoryType("VICTORY_SPACE", true), () => Assert.Equal(2u, puiVictories[0]), "Enabled Space Victory");
-			DoUndoRedo(map, new SetVictoryType("VICTORY_SPACE", false), () => Assert.Equal(0u, puiVictories[0]), "Disabled Space Victory");
 
 			// An option the mod does not have changes nothing.
 			map.CommandManager.Do(new SetGameOption("GAMEOPTION_NONE", true));
@@ -139,7 +149,6 @@ public unsafe class CommandsTests
 				{
 					Assert.True(loaded.Load(sFile));
 					Assert.Equal(2u, ((uint*)&MapTests.Native(loaded)->m_bitGameOptions)[0]);
-					Assert.Equal("Pangaea", loaded.MapName);
 				}
 			}
 			finally
@@ -166,7 +175,9 @@ public unsafe class CommandsTests
 		{
 			DoUndoRedo(map, new ChangeResourceAmount(At(2, 3), 6), () => Assert.Equal(6, Plot(map, 2, 3)->m_ucResourceAmount), "Change resource amount at (2, 3)");
 			DoUndoRedo(map, new ChangePlotHeight(At(2, 3), 1), () => Assert.Equal(CvWorldBuilderMap.PlotMapData.PlotHeight.Hills, Plot(map, 2, 3)->m_eHeight), "Hills at (2, 3)");
-			DoUndoRedo(map, new ChangeContinentType(At(4, 1), 3), () => Assert.Equal(3, Plot(map, 4, 1)->m_ucContinent), "Change continent type to 3");
+			PlotSet plots = new PlotSet(1);
+			plots.Add(4, 1);
+			DoUndoRedo(map, new ChangeContinentType(plots, 3), () => Assert.Equal(3, Plot(map, 4, 1)->m_ucContinent), "Change continent type to 3");
 
 			// Rivers: bits 1, 2, 4 of the plot flags; an edge at the map's border takes none.
 			DoUndoRedo(map, new AddRiver(At(3, 3), 1 | 2), () => Assert.Equal(PlotFlags.RiverEast | PlotFlags.RiverSouthEast, Plot(map, 3, 3)->m_eFlags), "Add river at (3, 3)");

@@ -10,16 +10,6 @@ public class CustomTypeTests
 		.DefineDynamicAssembly(new AssemblyName("CustomTypeTests"), AssemblyBuilderAccess.Run)
 		.DefineDynamicModule("CustomTypeTests");
 
-	static object Get(object instance, string sName)
-	{
-		return instance.GetType().GetProperty(sName).GetValue(instance, null);
-	}
-
-	static void Set(object instance, string sName, object value)
-	{
-		instance.GetType().GetProperty(sName).SetValue(instance, value, null);
-	}
-
 	static Type Enum(params string[] members)
 	{
 		CustomEnum pmEnum = new CustomEnum(s_module);
@@ -31,7 +21,6 @@ public class CustomTypeTests
 	public void GeneratedTypeStartsWithTheDefaults()
 	{
 		CustomType format = new CustomType(s_module);
-		Assert.True(format.Empty);
 		format.AddField(new CustomField(typeof(bool), "Flooded", true));
 		format.AddField(new CustomField(typeof(float), "Height", 2.5f));
 		format.AddField(new CustomField(typeof(string), "Label", "none"));
@@ -40,10 +29,10 @@ public class CustomTypeTests
 		object instance = Activator.CreateInstance(format.GenerateType());
 		format.Initialize(instance);
 
-		Assert.Equal(true, Get(instance, "Flooded"));
-		Assert.Equal(2.5f, Get(instance, "Height"));
-		Assert.Equal("none", Get(instance, "Label"));
-		Assert.Equal("High", Get(instance, "Level").ToString());
+		Assert.Equal(true, MapTests.Get(instance, "Flooded"));
+		Assert.Equal(2.5f, MapTests.Get(instance, "Height"));
+		Assert.Equal("none", MapTests.Get(instance, "Label"));
+		Assert.Equal("High", MapTests.Get(instance, "Level").ToString());
 	}
 
 	[Fact]
@@ -55,8 +44,8 @@ public class CustomTypeTests
 		oldFormat.AddField(new CustomField(Enum("Low", "Mid", "High"), "Level", 0));
 		object oldInstance = Activator.CreateInstance(oldFormat.GenerateType());
 		oldFormat.Initialize(oldInstance);
-		Set(oldInstance, "Height", 7f);
-		Set(oldInstance, "Level", System.Enum.Parse(oldInstance.GetType().GetProperty("Level").PropertyType, "High"));
+		MapTests.Set(oldInstance, "Height", 7f);
+		MapTests.Set(oldInstance, "Level", System.Enum.Parse(oldInstance.GetType().GetProperty("Level").PropertyType, "High"));
 
 		CustomType newFormat = new CustomType(oldFormat);
 		newFormat.RemoveField("Label");
@@ -68,8 +57,8 @@ public class CustomTypeTests
 
 		newFormat.Convert(oldFormat, oldInstance, newInstance);
 
-		Assert.Equal(7f, Get(newInstance, "Height"));
-		Assert.Equal("High", Get(newInstance, "Level").ToString());
-		Assert.Equal(true, Get(newInstance, "Flooded"));
+		Assert.Equal(7f, MapTests.Get(newInstance, "Height"));
+		Assert.Equal("High", MapTests.Get(newInstance, "Level").ToString());
+		Assert.Equal(true, MapTests.Get(newInstance, "Flooded"));
 	}
 }

@@ -36,7 +36,7 @@ public unsafe class MapResizerTests
 		CustomType format = new CustomType(source.Mod.ModuleBuilder);
 		format.AddField(new CustomField(typeof(float), "Depth", 0f));
 		source.PlotModDataFormat = format;
-		source.GetModDataForPlot(new MapLocation(1, 1)).GetType().GetProperty("Depth").SetValue(source.GetModDataForPlot(new MapLocation(1, 1)), 2f, null);
+		MapTests.Set(source.GetModDataForPlot(new MapLocation(1, 1)), "Depth", 2f);
 		Map map = new Map(null);
 
 		// One column added on the left, two cut on the right, the top row cut, two rows added below.
@@ -47,7 +47,7 @@ public unsafe class MapResizerTests
 		Assert.Equal(new byte[] { 0, 11, 12, 0, 21, 22, 0, 0 }, new[] { pkMap->GetPlot(0, 0)->m_ucTerrain, pkMap->GetPlot(1, 0)->m_ucTerrain, pkMap->GetPlot(2, 0)->m_ucTerrain,
 			pkMap->GetPlot(0, 1)->m_ucTerrain, pkMap->GetPlot(1, 1)->m_ucTerrain, pkMap->GetPlot(2, 1)->m_ucTerrain, pkMap->GetPlot(1, 2)->m_ucTerrain, pkMap->GetPlot(2, 3)->m_ucTerrain });
 		Assert.True(pkMap->getVisibility(2, 0, 2));
-		Assert.Equal(2f, map.GetModDataForPlot(new MapLocation(2, 0)).GetType().GetProperty("Depth").GetValue(map.GetModDataForPlot(new MapLocation(2, 0)), null));
+		Assert.Equal(2f, MapTests.Get(map.GetModDataForPlot(new MapLocation(2, 0)), "Depth"));
 		Assert.Equal((1u, 2, 1), (pkMap->m_uiNumUnits, (int)pkMap->m_akUnits[0].m_usX, (int)pkMap->m_akUnits[0].m_usY));
 		Assert.Equal((1u, 1, 1), (pkMap->m_uiNumCities, (int)pkMap->m_akCities[0].m_usX, (int)pkMap->m_akCities[0].m_usY));
 		Assert.Equal(new MapLocation(2, 0), map.GetPlayer(0).StartPosition);

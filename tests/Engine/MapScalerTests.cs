@@ -40,6 +40,8 @@ public unsafe class MapScalerTests
 		Assert.Equal((8u, 4u, 32u, "Islands"), (map.MapWidth, map.MapHeight, map.PlotCount, map.MapName));
 		Assert.Equal(new byte[] { 1, 1, 2, 14 }, new[] { pkMap->GetPlot(0, 0)->m_ucTerrain, pkMap->GetPlot(1, 1)->m_ucTerrain, pkMap->GetPlot(2, 0)->m_ucTerrain, pkMap->GetPlot(7, 3)->m_ucTerrain });
 		Assert.Equal(new byte[] { 2, 2, 5 }, new[] { pkMap->GetPlot(7, 3)->m_ucContinent, pkMap->GetPlot(5, 0)->m_ucResource, pkMap->GetPlot(5, 0)->m_ucResourceAmount });
+		// The rest of a plot is blank: no improvement and no owner.
+		Assert.Equal((0xFF, 0xFF), (pkMap->GetPlotScenarioData(7, 3)->m_ucImprovement, pkMap->GetPlotScenarioData(7, 3)->m_ucCultureOwner));
 
 		scaler.DestinationWidth = 2;
 		scaler.DestinationHeight = 1;

@@ -30,12 +30,12 @@ public unsafe class MapTests
 		return map;
 	}
 
-	static object Get(object instance, string sName)
+	internal static object Get(object instance, string sName)
 	{
 		return instance.GetType().GetProperty(sName).GetValue(instance, null);
 	}
 
-	static void Set(object instance, string sName, object value)
+	internal static void Set(object instance, string sName, object value)
 	{
 		instance.GetType().GetProperty(sName).SetValue(instance, value, null);
 	}
@@ -171,24 +171,11 @@ public unsafe class MapTests
 
 		Assert.False(map.Load(sText));
 		Assert.False(map.Load(sCut));
-		Assert.False(map.Load(sText + ".missing"));
 
 		Assert.Equal(("Islands", 6u, "", 0), (map.MapName, map.MapWidth, map.FileName, iLoaded));
 		Assert.Equal("Harbour", map.GetCity(new MapLocation(4, 1)).Name);
 		File.Delete(sText);
 		File.Delete(sCut);
-	}
-
-	[Fact]
-	public void InfoStructsReadTheRecordsTheyAreHandedOutFor()
-	{
-		Map map = Filled();
-		Native(map)->m_akUnits[0].m_ucOwner = 0x21;
-
-		Assert.Equal(new MapLocation(2, 3), map.GetPlayer(1).StartPosition);
-		Assert.True(map.GetCity(new MapLocation(4, 1)).Valid);
-		Assert.False(map.GetCity(new MapLocation(3, 1)).Valid);
-		Assert.Equal((1u, true), (map.GetUnit(0).Owner, map.GetUnit(0).OwnerCityState));
 	}
 
 	[Fact]

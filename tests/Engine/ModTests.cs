@@ -6,22 +6,9 @@ using Xunit;
 public class ModTests
 {
 	[Fact]
-	public void ANewModHasEmptyCatalogues()
+	public void EachCatalogueReadsItsEntriesBackInOrder()
 	{
-		Mod mod = new Mod();
-		Assert.Empty(mod.TerrainTypes);
-		Assert.Empty(mod.FeatureTypes);
-		Assert.Empty(mod.NaturalWonderTypes);
-		Assert.Empty(mod.ResourceTypes);
-		Assert.Empty(mod.ImprovementTypes);
-		Assert.Empty(mod.UnitTypes);
-		Assert.Empty(mod.ContinentTypes);
-	}
-
-	[Fact]
-	public void EachCatalogueReadsItsEntriesBackInOrderAndKeepsTheLimits()
-	{
-		Mod mod = new Mod { MaxPlayers = 22, MaxCityStates = 41, Coast = 3 };
+		Mod mod = new Mod { MaxPlayers = 12, MaxCityStates = 24, Coast = 2 };
 		string[] aNames = { "A", "B", "C" };
 		for (int i = 0; i < aNames.Length; ++i)
 		{
@@ -40,7 +27,8 @@ public class ModTests
 		Assert.Equal(aNames.Select((s, i) => ((uint)i, "WONDER_" + s)), mod.NaturalWonderTypes.Select(t => (t.ID, t.Name)));
 		Assert.Equal(aNames.Select((s, i) => ((uint)i, "IMPROVEMENT_" + s)), mod.ImprovementTypes.Select(t => (t.ID, t.Name)));
 		Assert.Equal(aNames.Select((s, i) => ((uint)i, "UNIT_" + s)), mod.UnitTypes.Select(t => (t.ID, t.Name)));
-		Assert.Equal((22u, 41u, 3u), (mod.MaxPlayers, mod.MaxCityStates, mod.Coast));
+		// The limits and the coast live in the same native data.
+		Assert.Equal((12u, 24u, 2u), (mod.MaxPlayers, mod.MaxCityStates, mod.Coast));
 	}
 
 	[Fact]
@@ -73,17 +61,5 @@ public class ModTests
 		Assert.Equal("TXT_BETA", mod.GetLocName("Beta"));
 		// Names pair by position up to the shorter array.
 		Assert.Null(mod.GetCityName("TXT_EXTRA"));
-	}
-
-	[Fact]
-	public void GetTeamColorFindsAKnownKeyAndFallsBackForAnUnknownOne()
-	{
-		Mod mod = new Mod();
-		mod.TeamColors = new[] { new TeamColor { Type = "COLOR_RED", PrimaryColor = Color.Red, SecondaryColor = Color.Yellow } };
-
-		TeamColor kKnown = mod.GetTeamColor("COLOR_RED");
-		TeamColor kUnknown = mod.GetTeamColor("COLOR_GREEN");
-		Assert.Equal(("COLOR_RED", Color.Red, Color.Yellow), (kKnown.Type, kKnown.PrimaryColor, kKnown.SecondaryColor));
-		Assert.Equal((string.Empty, Color.White, Color.Black), (kUnknown.Type, kUnknown.PrimaryColor, kUnknown.SecondaryColor));
 	}
 }

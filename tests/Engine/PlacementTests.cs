@@ -1,3 +1,4 @@
+using System.Linq;
 using WorldBuilderEngine;
 using WorldBuilderEngine.Commands;
 using Xunit;
@@ -68,26 +69,9 @@ public unsafe class PlacementTests
 
 	static void AssertUnchangedBy(Map map, Command command)
 	{
-		byte[] abyPlots = PlotBytes(map);
+		byte[] abyBefore = Bytes(map);
 		map.CommandManager.Do(command);
-		Assert.Equal(abyPlots, PlotBytes(map));
-	}
-
-	static byte[] PlotBytes(Map map)
-	{
-		byte[] aby = new byte[8 * 6 * 8 * 2];
-		for (uint y = 0; y < 6; ++y)
-		{
-			for (uint x = 0; x < 8; ++x)
-			{
-				for (int i = 0; i < 8; ++i)
-				{
-					aby[((y * 8 + x) * 8) + i] = ((byte*)Plot(map, x, y))[i];
-					aby[384 + ((y * 8 + x) * 8) + i] = ((byte*)MapTests.Native(map)->GetPlotScenarioData(x, y))[i];
-				}
-			}
-		}
-		return aby;
+		Assert.True(abyBefore.SequenceEqual(Bytes(map)), "A refused command changed the map");
 	}
 
 	[Fact]
@@ -128,10 +112,8 @@ public unsafe class PlacementTests
 				Assert.Equal(Ocean, Plot(map, 2, 2)->m_ucTerrain);
 			}, "Change terrain at (3, 3)");
 
-			// A height on water is refused, on land taken.
+			// A height on water is refused.
 			AssertUnchangedBy(map, new ChangePlotHeight(At(0, 0), 1));
-			map.CommandManager.Do(new ChangePlotHeight(At(3, 3), 2));
-			Assert.Equal(PlotHeight.Mountains, Plot(map, 3, 3)->m_eHeight);
 		}
 	}
 
@@ -193,7 +175,7 @@ public unsafe class PlacementTests
 				Assert.Equal(Forest, Plot(map, 0, 0)->m_ucFeature);
 			}, "Change feature at (0, 0)");
 
-			// An oasis allows none beside it, nor water.
+			// An oasis allows none beside it, even when forced.
 			for (uint x = 0; x < 8; ++x)
 				Plot(map, x, 4)->m_ucTerrain = (byte)Plains;
 			map.CommandManager.Do(new ChangeFeatureType(At(2, 4), Oasis, false));

@@ -82,7 +82,6 @@ static class Program
 			System.Windows.Forms.Form form = new System.Windows.Forms.Form { Text = loaded.FileName, ClientSize = new Size(800, 600) };
 			form.Controls.Add(view);
 			System.Windows.Forms.Application.Run(form);
-			Engine.Shutdown();
 		}
 		return 0;
 	}

@@ -10,6 +10,10 @@ namespace WorldBuilderEngine.Commands
         uint m_uiOldTeamCount;
         PlayerCreationInfo m_kPlayer;
         bool m_bCityState;
+        // The slots the player and its team take, as they were: one removed or undone before may
+        // still be there.
+        CvWorldBuilderMap.Player m_kOldPlayer;
+        CvWorldBuilderMap.Team m_kOldTeam;
 
         public AddPlayer(PlayerCreationInfo kPlayer, bool bCityState)
         {
@@ -19,7 +23,8 @@ namespace WorldBuilderEngine.Commands
 
         /// <summary>
         /// The player comes after the others of its kind, on a new team of its own; nothing is
-        /// added when the counts would reach 32 players, 64 city states or 96 teams.
+        /// added when the counts would reach 32 players, 64 city states or 96 teams. Both records
+        /// start cleared, so nothing of an earlier occupant (policies, techs) carries over.
         /// </summary>
         internal sealed override unsafe void Do(Map pmMap)
         {
@@ -31,13 +36,21 @@ namespace WorldBuilderEngine.Commands
             if (m_uiOldPlayerCount + 1 < (m_bCityState ? 64u : 32u) && m_uiOldTeamCount + 1 < 96)
             {
                 CvWorldBuilderMap.Player* pkPlayer = pCvii->GetPlayer(m_uiOldPlayerCount, m_bCityState);
+                m_kOldPlayer = *pkPlayer;
+                m_kOldTeam = *pCvii->GetTeam(m_uiOldTeamCount);
+                *pkPlayer = default(CvWorldBuilderMap.Player);
+                *pCvii->GetTeam(m_uiOldTeamCount) = default(CvWorldBuilderMap.Team);
                 m_kPlayer.ToUnmanaged(pkPlayer);
                 pkPlayer->m_ucTeam = (byte)m_uiOldTeamCount;
 
                 if (m_bCityState)
+                {
                     Module1.SetMinorPlayerCount(pCvii, (byte)(m_uiOldPlayerCount + 1));
+                }
                 else
+                {
                     Module1.SetMajorPlayerCount(pCvii, (byte)(m_uiOldPlayerCount + 1));
+                }
                 Module1.SetTeamCount(pCvii, (byte)(m_uiOldTeamCount + 1));
             }
         }
@@ -45,6 +58,12 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Undo()
         {
             CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+
+            if (pCvii->GetPlayerCount(m_bCityState) > m_uiOldPlayerCount)
+            {
+                *pCvii->GetPlayer(m_uiOldPlayerCount, m_bCityState) = m_kOldPlayer;
+                *pCvii->GetTeam(m_uiOldTeamCount) = m_kOldTeam;
+            }
 
             // Counts are restored only when the old value is in range: below 64 city states, 32
             // players or 96 teams; otherwise the current count stays.

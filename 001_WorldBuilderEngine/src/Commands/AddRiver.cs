@@ -32,23 +32,29 @@ namespace WorldBuilderEngine.Commands
             RenderableMap* pkMap = pmMap.GetUnmanaged();
             m_bOnMap = PlotRules.IsOnMap(pkMap, m_kPlot);
             if (!m_bOnMap)
+            {
                 return;
+            }
 
-            CvWorldBuilderMap.PlotMapData* pkPlot = PlotRules.GetPlot(pkMap, m_kPlot);
+            CvWorldBuilderMap.PlotMapData* pkPlot = pkMap->GetPlot(m_kPlot.X, m_kPlot.Y);
             m_eOldFlags = pkPlot->m_eFlags;
             foreach (PlotFlags eFlag in PlotRules.RiverFlags)
             {
                 if ((m_uiRiverFlag & (uint)eFlag) != 0 && PlotRules.CanHaveRiver(pmMap.Mod, pkMap, m_kPlot.X, m_kPlot.Y, eFlag))
+                {
                     Module1.SetPlotFlag(pkPlot, eFlag);
+                }
             }
         }
 
         internal sealed override unsafe void Undo()
         {
             if (!m_bOnMap)
+            {
                 return;
+            }
 
-            PlotRules.GetPlot(m_pmMap.GetUnmanaged(), m_kPlot)->m_eFlags = m_eOldFlags;
+            m_pmMap.GetUnmanaged()->GetPlot(m_kPlot.X, m_kPlot.Y)->m_eFlags = m_eOldFlags;
         }
 
         protected override string GenerateDescription()

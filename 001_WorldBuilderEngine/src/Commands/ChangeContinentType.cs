@@ -38,21 +38,27 @@ namespace WorldBuilderEngine.Commands
         {
             RenderableMap* pkMap = pmMap.GetUnmanaged();
             if (!PlotRules.IsOnMap(pkMap, m_kPlot))
+            {
                 return;
+            }
 
-            CvWorldBuilderMap.PlotMapData* pkPlot = PlotRules.GetPlot(pkMap, m_kPlot);
+            CvWorldBuilderMap.PlotMapData* pkPlot = pkMap->GetPlot(m_kPlot.X, m_kPlot.Y);
             m_byOldType = pkPlot->m_ucContinent;
             if (!PlotRules.IsWater(pmMap.Mod, pkPlot->m_ucTerrain))
+            {
                 pkPlot->m_ucContinent = m_byNewType;
+            }
         }
 
         public unsafe void Undo(Map pmMap)
         {
             RenderableMap* pkMap = pmMap.GetUnmanaged();
             if (!PlotRules.IsOnMap(pkMap, m_kPlot))
+            {
                 return;
+            }
 
-            PlotRules.GetPlot(pkMap, m_kPlot)->m_ucContinent = m_byOldType;
+            pkMap->GetPlot(m_kPlot.X, m_kPlot.Y)->m_ucContinent = m_byOldType;
         }
     };
 
@@ -63,13 +69,8 @@ namespace WorldBuilderEngine.Commands
         Map m_pmMap;
         ChangeContinentTypeSubCommand[] m_pmaSubCommands;
 
-        public ChangeContinentType(MapLocation kPlot, byte byContinentType)
-        {
-            m_pmaSubCommands = new ChangeContinentTypeSubCommand[] { new ChangeContinentTypeSubCommand(kPlot, byContinentType) };
-        }
-
         /// <summary>
-        /// Every plot of the set, as a continent selection gives them.
+        /// Every plot of the set, as a selection gives them.
         /// </summary>
         public ChangeContinentType(PlotSet pmPlots, byte byContinentType)
         {
@@ -110,7 +111,9 @@ namespace WorldBuilderEngine.Commands
         protected sealed override string GenerateDescription()
         {
             if (m_pmaSubCommands.Length > 0)
+            {
                 return String.Format("Change continent type to {0}", m_pmaSubCommands[0].NewContinentType);
+            }
             return "Change continent type";
         }
     }

@@ -45,12 +45,16 @@ namespace WorldBuilderEngine.Commands
             if (!PlotRules.CanPlaceFeature(pmMap.Mod, pkMap, x, y, m_uiNewType, false))
             {
                 if (!bForceCompatibility || !PlotRules.ApplyFeature(pmMap.Mod, pkMap, x, y, m_uiNewType, false, ref kRivers))
+                {
                     return false;
+                }
             }
 
             pkPlot->m_ucFeature = (byte)m_uiNewType;
             if (bForceCompatibility)
+            {
                 PlotRules.RemoveMisfits(pmMap.Mod, pkMap, x, y);
+            }
             return true;
         }
 
@@ -62,7 +66,9 @@ namespace WorldBuilderEngine.Commands
         public string GenerateDescription()
         {
             if (m_uiNewType >= PlotRules.NoType)
+            {
                 return String.Format("Remove feature at {0}", m_kPlot);
+            }
             return String.Format("Change feature at {0}", m_kPlot);
         }
     }
@@ -115,7 +121,9 @@ namespace WorldBuilderEngine.Commands
             m_kCoastlineValidator.Reset();
             m_bApplied = false;
             if (!PlotRules.IsOnMap(pkMap, kPlot))
+            {
                 return;
+            }
 
             if (!m_kSubCommand.Do(pmMap, m_bForceCompatibility, ref m_kRiverValidator))
             {
@@ -139,7 +147,9 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Undo()
         {
             if (!m_bApplied)
+            {
                 return;
+            }
 
             // Fix up our coastlines
             if (m_bForceCompatibility)

@@ -48,7 +48,9 @@ namespace WorldBuilderEngine.Commands
             if (!PlotRules.CanPlaceImprovement(pmMap.Mod, pkMap, x, y, m_uiNewType))
             {
                 if (!bForceCompatibility || !PlotRules.ApplyImprovement(pmMap.Mod, pkMap, x, y, m_uiNewType))
+                {
                     return false;
+                }
             }
 
             pkScenario->m_ucImprovement = (byte)m_uiNewType;
@@ -65,7 +67,9 @@ namespace WorldBuilderEngine.Commands
         public string GenerateDescription()
         {
             if (m_uiNewType >= PlotRules.NoType)
+            {
                 return String.Format("Remove improvement at {0}", m_kPlot);
+            }
             return String.Format("Change improvement at {0}", m_kPlot);
         }
     }
@@ -102,13 +106,17 @@ namespace WorldBuilderEngine.Commands
             }
 
             if (!m_kSubCommand.Do(pmMap, m_bForceCompatibility))
+            {
                 m_kSubCommand.Undo(pmMap);
+            }
         }
 
         internal sealed override unsafe void Undo()
         {
             if (m_pmMap == null)
+            {
                 return;
+            }
 
             // Undo the subcommand.
             m_kSubCommand.Undo(m_pmMap);

@@ -13,8 +13,6 @@ namespace WorldBuilderEngine.Commands
 
         // Change variables.
         String m_sOldDescription;
-        // The 1024 bytes of the old text, so that Undo puts back exactly what was stored.
-        byte[] m_abyOldDescription;
 
         public ChangeMapDescription(String sDescription)
         {
@@ -24,16 +22,13 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
-            RenderableMap* pkMap = pmMap.GetUnmanaged();
-
             m_sOldDescription = pmMap.Description;
-            m_abyOldDescription = NativeString.Save(pkMap->m_szDescription, 1024);
-            NativeString.Write(pkMap->m_szDescription, 1024, m_sDescription);
+            NativeString.Write(pmMap.GetUnmanaged()->m_szDescription, 1024, m_sDescription);
         }
 
         internal sealed override unsafe void Undo()
         {
-            NativeString.Restore(m_pmMap.GetUnmanaged()->m_szDescription, m_abyOldDescription);
+            NativeString.Write(m_pmMap.GetUnmanaged()->m_szDescription, 1024, m_sOldDescription);
         }
 
         protected sealed override string GenerateDescription()

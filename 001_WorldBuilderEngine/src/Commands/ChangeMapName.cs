@@ -13,8 +13,6 @@ namespace WorldBuilderEngine.Commands
 
         // Change variables.
         String m_sOldName;
-        // The 64 bytes of the old name, so that Undo puts back exactly what was stored.
-        byte[] m_abyOldName;
 
         public ChangeMapName(String sName)
         {
@@ -24,16 +22,13 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
-            RenderableMap* pkMap = pmMap.GetUnmanaged();
-
             m_sOldName = pmMap.MapName;
-            m_abyOldName = NativeString.Save(pkMap->m_szMapName, 64);
-            NativeString.Write(pkMap->m_szMapName, 64, m_sName);
+            NativeString.Write(pmMap.GetUnmanaged()->m_szMapName, 64, m_sName);
         }
 
         internal sealed override unsafe void Undo()
         {
-            NativeString.Restore(m_pmMap.GetUnmanaged()->m_szMapName, m_abyOldName);
+            NativeString.Write(m_pmMap.GetUnmanaged()->m_szMapName, 64, m_sOldName);
         }
 
         protected sealed override string GenerateDescription()

@@ -46,7 +46,6 @@ public sealed class ChangeNaturalWonderType : Command
       m_bForceCompatibility = bForceCompatibility;
    }
 
-
    /// <summary>
    /// Sets the wonder where the mod's rules allow it. Forcing compatibility first takes the same
    /// wonder off the neighbours when it allows none adjacent, then makes the plot fit (terrain,
@@ -64,7 +63,9 @@ public sealed class ChangeNaturalWonderType : Command
       m_kValidateCoastines.Reset();
       m_bApplied = false;
       if (!PlotRules.IsOnMap(pkMap, m_kPlot))
+      {
          return;
+      }
 
       m_kOldPlotData = PlotRules.Snapshot(pkMap, x, y);
       m_pmaOldNeighbors = new PlotData[PlotRules.NumDirections];
@@ -72,7 +73,9 @@ public sealed class ChangeNaturalWonderType : Command
       {
          uint uiX, uiY;
          if (PlotRules.GetNeighbor(pkMap, x, y, iDirection, out uiX, out uiY))
+         {
             m_pmaOldNeighbors[iDirection] = PlotRules.Snapshot(pkMap, uiX, uiY);
+         }
       }
 
       m_bApplied = true;
@@ -126,7 +129,9 @@ public sealed class ChangeNaturalWonderType : Command
    internal sealed override unsafe void Undo()
    {
       if (!m_bApplied)
+      {
          return;
+      }
 
       RenderableMap* pkMap = m_pmMap.GetUnmanaged();
       m_kValidateCoastines.Undo(pkMap);
@@ -136,7 +141,9 @@ public sealed class ChangeNaturalWonderType : Command
       {
          uint uiX, uiY;
          if (PlotRules.GetNeighbor(pkMap, m_kPlot.X, m_kPlot.Y, iDirection, out uiX, out uiY))
+         {
             m_pmaOldNeighbors[iDirection].ToUnmanaged(pkMap->GetPlot(uiX, uiY));
+         }
       }
       m_kOldPlotData.ToUnmanaged(pkMap->GetPlot(m_kPlot.X, m_kPlot.Y));
    }
@@ -144,7 +151,9 @@ public sealed class ChangeNaturalWonderType : Command
    protected sealed override string GenerateDescription()
    {
       if (m_uiNewType >= PlotRules.NoType)
+      {
          return String.Format("Remove natural wonder at {0}", m_kPlot);
+      }
       return String.Format("Change natural wonder at {0}", m_kPlot);
    }
 }

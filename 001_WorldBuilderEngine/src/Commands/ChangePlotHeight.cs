@@ -23,7 +23,6 @@ namespace WorldBuilderEngine.Commands
             m_uiNewHeight = uiNewHeight;
         }
 
-
         /// <summary>
         /// Water is always flat. On land the height changes, and what the new height no longer
         /// allows (a feature that needs flat land) is taken away.
@@ -34,7 +33,9 @@ namespace WorldBuilderEngine.Commands
             RenderableMap* pkMap = pmMap.GetUnmanaged();
             m_bApplied = false;
             if (!PlotRules.IsOnMap(pkMap, m_kPlot))
+            {
                 return;
+            }
 
             m_bApplied = PlotRules.SetHeight(pmMap.Mod, pkMap, m_kPlot.X, m_kPlot.Y, m_uiNewHeight, out m_kOldPlotData);
         }
@@ -42,9 +43,11 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Undo()
         {
             if (!m_bApplied)
+            {
                 return;
+            }
 
-            m_kOldPlotData.ToUnmanaged(PlotRules.GetPlot(m_pmMap.GetUnmanaged(), m_kPlot));
+            m_kOldPlotData.ToUnmanaged(m_pmMap.GetUnmanaged()->GetPlot(m_kPlot.X, m_kPlot.Y));
         }
 
         protected override string GenerateDescription()

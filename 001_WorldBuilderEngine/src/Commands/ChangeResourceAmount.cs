@@ -31,7 +31,7 @@ namespace WorldBuilderEngine.Commands
                 return;
             }
 
-            CvWorldBuilderMap.PlotMapData* pkPlot = PlotRules.GetPlot(pkMap, m_kPlot);
+            CvWorldBuilderMap.PlotMapData* pkPlot = pkMap->GetPlot(m_kPlot.X, m_kPlot.Y);
             m_uiOldAmount = pkPlot->m_ucResourceAmount;
             pkPlot->m_ucResourceAmount = (byte)Math.Min(m_uiNewAmount, 255u);
         }
@@ -39,9 +39,11 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Undo()
         {
             if (m_pmMap == null)
+            {
                 return;
+            }
 
-            PlotRules.GetPlot(m_pmMap.GetUnmanaged(), m_kPlot)->m_ucResourceAmount = (byte)m_uiOldAmount;
+            m_pmMap.GetUnmanaged()->GetPlot(m_kPlot.X, m_kPlot.Y)->m_ucResourceAmount = (byte)m_uiOldAmount;
         }
 
         protected override string GenerateDescription()

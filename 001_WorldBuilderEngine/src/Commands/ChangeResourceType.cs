@@ -41,7 +41,6 @@ public sealed class ChangeResourceType : Command
       m_bForceCompatibility = bForceCompatibility;
    }
 
-
    /// <summary>
    /// Sets the resource where the mod's rules allow it. Forcing compatibility first makes the
    /// plot fit (no natural wonder, a feature the resource takes or none, a terrain it allows),
@@ -59,7 +58,9 @@ public sealed class ChangeResourceType : Command
       m_kCoastlineValidator.Reset();
       m_bApplied = false;
       if (!PlotRules.IsOnMap(pkMap, m_kPlot))
+      {
          return;
+      }
 
       m_kOldPlotData = PlotRules.Snapshot(pkMap, x, y);
       m_bApplied = true;
@@ -94,7 +95,9 @@ public sealed class ChangeResourceType : Command
    internal sealed override unsafe void Undo()
    {
       if (!m_bApplied)
+      {
          return;
+      }
 
       RenderableMap* pkMap = m_pmMap.GetUnmanaged();
       m_kCoastlineValidator.Undo(pkMap);
@@ -105,7 +108,9 @@ public sealed class ChangeResourceType : Command
    protected sealed override string GenerateDescription()
    {
       if (m_uiNewType >= PlotRules.NoType)
+      {
          return String.Format("Remove resource at {0}", m_kPlot);
+      }
       return String.Format("Change resource at {0}", m_kPlot);
    }
 }

@@ -42,7 +42,9 @@ namespace WorldBuilderEngine.Commands
             bool bWasWater = PlotRules.IsWaterPlot(pmMod, pkMap, x, y);
             PlotRules.SetTerrain(pmMod, pkMap, x, y, m_byNewType);
             if (iContinentType >= 0 && bWasWater && !PlotRules.IsWater(pmMod, m_byNewType))
+            {
                 pkMap->GetPlot(x, y)->m_ucContinent = (byte)iContinentType;
+            }
 
             PlotRules.RemoveMisfits(pmMod, pkMap, x, y);
             PlotRules.RemoveImprovementMisfit(pmMod, pkMap, x, y);
@@ -97,13 +99,15 @@ namespace WorldBuilderEngine.Commands
             m_kCoastlineValidation.Reset();
             m_bApplied = PlotRules.IsOnMap(pkMap, kPlot) && m_kSubCommand.NewType < ModRules.TerrainCount(pmMap.Mod);
             if (!m_bApplied)
+            {
                 return;
+            }
 
             if (m_bFirstTime)
             {
-                m_byOldContinentType = PlotRules.GetPlot(pkMap, kPlot)->m_ucContinent;
+                m_byOldContinentType = pkMap->GetPlot(kPlot.X, kPlot.Y)->m_ucContinent;
                 m_kSubCommand.Do(pmMap.Mod, pkMap);
-                m_byNewContinentType = PlotRules.GetPlot(pkMap, kPlot)->m_ucContinent;
+                m_byNewContinentType = pkMap->GetPlot(kPlot.X, kPlot.Y)->m_ucContinent;
                 m_bFirstTime = false;
             }
             else
@@ -118,7 +122,9 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Undo()
         {
             if (!m_bApplied)
+            {
                 return;
+            }
 
             RenderableMap* pkMap = m_pmMap.GetUnmanaged();
             m_kCoastlineValidation.Undo(pkMap);

@@ -36,7 +36,9 @@ namespace WorldBuilderEngine.Commands
                 for (uint ui = 0; ui < pkMap->m_uiNumUnits; ++ui)
                 {
                     if (pkMap->m_akUnits[ui].m_usX == m_kPlot.X && pkMap->m_akUnits[ui].m_usY == m_kPlot.Y)
+                    {
                         pmUnits.Add(ui);
+                    }
                 }
                 m_auiOldUnits = pmUnits.ToArray();
                 m_uiUnitCount = (uint)m_auiOldUnits.Length;

@@ -1,10 +1,9 @@
 namespace WorldBuilderEngine.Commands
 {
     /// <summary>
-    /// The placement rules as the mod's records keep them, read for the plot commands: which
-    /// terrains are water, which is the coast, and a feature's, natural wonder's, resource's or
-    /// improvement's allowances, handed back in the creation info that stored them (each
-    /// allowance list 64 entries long, as the records keep 64 bits).
+    /// The mod's records that the placement rules read: a terrain, feature, natural wonder,
+    /// resource or improvement (null when the mod has no such type), and which terrain is the
+    /// coast.
     /// </summary>
     internal static unsafe class ModRules
     {
@@ -19,15 +18,9 @@ namespace WorldBuilderEngine.Commands
             return (pkData != null) ? Module1.GetTerrainCount(&pkData->m_kTerrainData) : 0;
         }
 
-        /// <summary>
-        /// A terrain the mod does not have is land.
-        /// </summary>
-        public static bool IsWaterTerrain(Mod pmMod, uint uiTerrain)
+        public static TerrainData.TerrainType* GetTerrain(Mod pmMod, uint uiTerrain)
         {
-            ModData* pkData = Data(pmMod);
-            if (pkData == null || uiTerrain >= Module1.GetTerrainCount(&pkData->m_kTerrainData))
-                return false;
-            return Module1.GetTerrainType(&pkData->m_kTerrainData, uiTerrain)->m_bWater;
+            return (uiTerrain < TerrainCount(pmMod)) ? Module1.GetTerrainType(&Data(pmMod)->m_kTerrainData, uiTerrain) : null;
         }
 
         /// <summary>
@@ -37,80 +30,36 @@ namespace WorldBuilderEngine.Commands
         {
             ModData* pkData = Data(pmMod);
             uiCoast = (pkData != null) ? (uint)pkData->m_iIndexCoast : 0;
-            return pkData != null && IsWaterTerrain(pmMod, uiCoast);
+            return PlotRules.IsWater(pmMod, uiCoast);
         }
 
-        public static bool GetFeature(Mod pmMod, uint uiType, bool bNaturalWonder, out FeatureCreationInfo kInfo)
+        /// <summary>
+        /// A natural wonder's record is laid out as a feature's, so both are read as one.
+        /// </summary>
+        public static FeatureData.FeatureType* GetFeature(Mod pmMod, uint uiType, bool bNaturalWonder)
         {
-            kInfo = new FeatureCreationInfo();
             ModData* pkData = Data(pmMod);
             if (pkData == null)
-                return false;
-
+                return null;
             if (bNaturalWonder)
-            {
-                if (uiType >= Module1.GetNaturalWonderCount(&pkData->m_kNaturalWonderData))
-                    return false;
-                NaturalWonderData.NaturalWonderType* pkType = Module1.GetNaturalWonderType(&pkData->m_kNaturalWonderData, uiType);
-                kInfo.TerrainBooleans = ToBooleans(pkType->m_ulTerrains);
-                kInfo.bNoCoast = pkType->m_bNoCoast;
-                kInfo.bRequiresFlatLand = pkType->m_bRequiresFlatLand;
-                kInfo.bNoAdjacent = pkType->m_bNoAdjacent;
-                kInfo.bNoRiver = pkType->m_bNoRiver;
-                kInfo.bRequiresRiver = pkType->m_bRequiresRiver;
-            }
-            else
-            {
-                if (uiType >= Module1.GetFeatureCount(&pkData->m_kFeatureData))
-                    return false;
-                FeatureData.FeatureType* pkType = Module1.GetFeatureAt(&pkData->m_kFeatureData, uiType);
-                kInfo.TerrainBooleans = ToBooleans(pkType->m_ulTerrains);
-                kInfo.bNoCoast = pkType->m_bNoCoast;
-                kInfo.bRequiresFlatLand = pkType->m_bRequiresFlatLand;
-                kInfo.bNoAdjacent = pkType->m_bNoAdjacent;
-                kInfo.bNoRiver = pkType->m_bNoRiver;
-                kInfo.bRequiresRiver = pkType->m_bRequiresRiver;
-            }
-            return true;
+                return (uiType < Module1.GetNaturalWonderCount(&pkData->m_kNaturalWonderData)) ? (FeatureData.FeatureType*)Module1.GetNaturalWonderType(&pkData->m_kNaturalWonderData, uiType) : null;
+            return (uiType < Module1.GetFeatureCount(&pkData->m_kFeatureData)) ? Module1.GetFeatureAt(&pkData->m_kFeatureData, uiType) : null;
         }
 
-        public static bool GetResource(Mod pmMod, uint uiType, out ResourceCreationInfo kInfo)
+        public static ResourceData.ResourceType* GetResource(Mod pmMod, uint uiType)
         {
-            kInfo = new ResourceCreationInfo();
             ModData* pkData = Data(pmMod);
             if (pkData == null || uiType >= Module1.GetResourceCount(&pkData->m_kResourceData))
-                return false;
-
-            ResourceData.ResourceType* pkType = Module1.GetResourceTypeById(&pkData->m_kResourceData, uiType);
-            kInfo.ResourceClass = pkType->m_iResourceClass;
-            kInfo.TerrainBooleans = ToBooleans(pkType->m_ulTerrains);
-            kInfo.FeatureBooleans = ToBooleans(pkType->m_ulFeatures);
-            kInfo.FeatureTerrainBooleans = ToBooleans(pkType->m_ulFeatureTerrains);
-            return true;
+                return null;
+            return Module1.GetResourceTypeById(&pkData->m_kResourceData, uiType);
         }
 
-        public static bool GetImprovement(Mod pmMod, uint uiType, out ImprovementCreationInfo kInfo)
+        public static ImprovementData.ImprovementType* GetImprovement(Mod pmMod, uint uiType)
         {
-            kInfo = new ImprovementCreationInfo();
             ModData* pkData = Data(pmMod);
             if (pkData == null || uiType >= Module1.GetImprovementTableCount(&pkData->m_kImprovementData))
-                return false;
-
-            ImprovementData.ImprovementType* pkType = Module1.GetImprovementTypeById(&pkData->m_kImprovementData, uiType);
-            kInfo.WaterImprovement = pkType->m_bWater;
-            kInfo.ResourceBooleans = ToBooleans(pkType->m_ulResources);
-            kInfo.TerrainBooleans = ToBooleans(pkType->m_ulTerrains);
-            return true;
-        }
-
-        static bool[] ToBooleans(ulong ulBits)
-        {
-            bool[] abValues = new bool[64];
-            for (int i = 0; i < 64; ++i)
-            {
-                abValues[i] = ((ulBits >> i) & 1UL) != 0;
-            }
-            return abValues;
+                return null;
+            return Module1.GetImprovementTypeById(&pkData->m_kImprovementData, uiType);
         }
     }
 }

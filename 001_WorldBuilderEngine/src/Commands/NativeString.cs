@@ -4,8 +4,9 @@ using System.Text;
 namespace WorldBuilderEngine.Commands
 {
     /// <summary>
-    /// Reads and writes the map's fixed-size C strings for the commands that change them. Text is
-    /// written as UTF-8, cut at a whole character so that it fits with its terminator.
+    /// Writes the map's fixed-size C strings for the commands that change them. Text is written as
+    /// UTF-8, cut at a whole character so that it fits with its terminator; the rest of the buffer
+    /// is zeroed, as a cleared map keeps it.
     /// </summary>
     internal static unsafe class NativeString
     {
@@ -26,27 +27,6 @@ namespace WorldBuilderEngine.Commands
             for (int i = iLength; i < iSize; ++i)
             {
                 szDest[i] = 0;
-            }
-        }
-
-        /// <summary>
-        /// The whole buffer, so that Restore gives back exactly the bytes that were there.
-        /// </summary>
-        public static byte[] Save(sbyte* szSource, int iSize)
-        {
-            byte[] abyData = new byte[iSize];
-            for (int i = 0; i < iSize; ++i)
-            {
-                abyData[i] = (byte)szSource[i];
-            }
-            return abyData;
-        }
-
-        public static void Restore(sbyte* szDest, byte[] abyData)
-        {
-            for (int i = 0; i < abyData.Length; ++i)
-            {
-                szDest[i] = (sbyte)abyData[i];
             }
         }
     }

@@ -61,7 +61,9 @@ namespace WorldBuilderEngine.Commands
         protected sealed override string GenerateDescription()
         {
             if (m_uiFeatureType >= PlotRules.NoType)
+            {
                 return "Erase features";
+            }
             return "Paint features";
         }
     }

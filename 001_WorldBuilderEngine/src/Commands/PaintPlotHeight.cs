@@ -40,7 +40,7 @@ namespace WorldBuilderEngine.Commands
             for (int i = m_pmPlotPaintInfos.Count - 1; i >= 0; --i)
             {
                 PlotPaintInfo kInfo = m_pmPlotPaintInfos[i];
-                kInfo.OldData.ToUnmanaged(PlotRules.GetPlot(pkMap, kInfo.Plot));
+                kInfo.OldData.ToUnmanaged(pkMap->GetPlot(kInfo.Plot.X, kInfo.Plot.Y));
             }
 
             base.Undo();
@@ -52,8 +52,10 @@ namespace WorldBuilderEngine.Commands
         protected sealed override unsafe void AddPlot(MapLocation kPlot)
         {
             RenderableMap* pkMap = m_pmMap.GetUnmanaged();
-            if (!PlotRules.IsOnMap(pkMap, kPlot) || (uint)PlotRules.GetPlot(pkMap, kPlot)->m_eHeight == m_uiPlotHeight)
+            if (!PlotRules.IsOnMap(pkMap, kPlot) || (uint)pkMap->GetPlot(kPlot.X, kPlot.Y)->m_eHeight == m_uiPlotHeight)
+            {
                 return;
+            }
 
             PlotPaintInfo kInfo = new PlotPaintInfo();
             kInfo.Plot = kPlot;

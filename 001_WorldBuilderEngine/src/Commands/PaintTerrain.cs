@@ -62,7 +62,6 @@ public sealed class PaintTerrain : PaintCommand
       m_pmSubCommands = new CLIVector<ChangeTerrainTypeSubCommand>(1024);
       m_pmaContinentTypeWeights = new uint[256];
       m_pmToVisit = new CLIVector<MapLocation>(256);
-      m_pmOldContinentTypes = new CLIVector<ContinentTypeEntry>(16);
       m_pmRiverMarks = new List<int>();
       m_pmCoastMarks = new List<int>();
       m_bFirst = true;
@@ -122,9 +121,13 @@ public sealed class PaintTerrain : PaintCommand
       RenderableMap* pkMap = m_pmMap.GetUnmanaged();
       Mod pmMod = m_pmMap.Mod;
       if (!PlotRules.IsOnMap(pkMap, kPlot) || m_uiTerrainType >= ModRules.TerrainCount(pmMod))
+      {
          return;
-      if (PlotRules.GetPlot(pkMap, kPlot)->m_ucTerrain == m_uiTerrainType)
+      }
+      if (pkMap->GetPlot(kPlot.X, kPlot.Y)->m_ucTerrain == m_uiTerrainType)
+      {
          return;
+      }
 
       m_bWater = PlotRules.IsWater(pmMod, m_uiTerrainType);
       if (m_bFirst && !m_bWater && PlotRules.IsWaterPlot(pmMod, pkMap, kPlot.X, kPlot.Y))
@@ -159,7 +162,6 @@ public sealed class PaintTerrain : PaintCommand
       int iHeight = pkMap->m_iGridH;
       m_pmaVisitedPlots = new bool[iWidth, iHeight];
       Array.Clear(m_pmaContinentTypeWeights, 0, m_pmaContinentTypeWeights.Length);
-      m_pmToVisit = new CLIVector<MapLocation>(256);
 
       m_pmaVisitedPlots[kStart.X, kStart.Y] = true;
       m_pmToVisit.PushBack(kStart);
@@ -170,10 +172,14 @@ public sealed class PaintTerrain : PaintCommand
          {
             uint uiX, uiY;
             if (!PlotRules.GetNeighbor(pkMap, kPlot.X, kPlot.Y, iDirection, out uiX, out uiY) || m_pmaVisitedPlots[uiX, uiY])
+            {
                continue;
+            }
             m_pmaVisitedPlots[uiX, uiY] = true;
             if (PlotRules.IsWaterPlot(pmMod, pkMap, uiX, uiY))
+            {
                continue;
+            }
 
             ++m_pmaContinentTypeWeights[pkMap->GetPlot(uiX, uiY)->m_ucContinent];
             m_pmToVisit.PushBack(new MapLocation(uiX, uiY));

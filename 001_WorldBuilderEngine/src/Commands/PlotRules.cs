@@ -71,11 +71,6 @@ namespace WorldBuilderEngine.Commands
             return kPlot.X < (uint)pkMap->m_iGridW && kPlot.Y < (uint)pkMap->m_iGridH;
         }
 
-        public static CvWorldBuilderMap.PlotMapData* GetPlot(RenderableMap* pkMap, MapLocation kPlot)
-        {
-            return pkMap->GetPlot(kPlot.X, kPlot.Y);
-        }
-
         public static PlotData Snapshot(RenderableMap* pkMap, uint x, uint y)
         {
             PlotData kData = new PlotData();
@@ -89,13 +84,13 @@ namespace WorldBuilderEngine.Commands
         /// The three river bits a plot keeps, each with the direction of the edge it lies on.
         /// </summary>
         public static readonly PlotFlags[] RiverFlags = { PlotFlags.RiverEast, PlotFlags.RiverSouthEast, PlotFlags.RiverSouthWest };
-        public static readonly int[] RiverDirections = { East, SouthEast, SouthWest };
+        static readonly int[] RiverDirections = { East, SouthEast, SouthWest };
 
         /// <summary>
         /// A river on any of the plot's six edges: its own three, and the edges its west,
         /// north-west and north-east neighbours keep toward it.
         /// </summary>
-        public static bool HasRiver(RenderableMap* pkMap, uint x, uint y)
+        static bool HasRiver(RenderableMap* pkMap, uint x, uint y)
         {
             if ((pkMap->GetPlot(x, y)->m_eFlags & PlotFlags.Rivers) != 0)
                 return true;
@@ -130,9 +125,13 @@ namespace WorldBuilderEngine.Commands
 
         // ---- Terrain ----------------------------------------------------------------------------
 
+        /// <summary>
+        /// A terrain the mod does not have is land.
+        /// </summary>
         public static bool IsWater(Mod pmMod, uint uiTerrain)
         {
-            return ModRules.IsWaterTerrain(pmMod, uiTerrain);
+            TerrainData.TerrainType* pkType = ModRules.GetTerrain(pmMod, uiTerrain);
+            return pkType != null && pkType->m_bWater;
         }
 
         public static bool IsWaterPlot(Mod pmMod, RenderableMap* pkMap, uint x, uint y)
@@ -140,23 +139,12 @@ namespace WorldBuilderEngine.Commands
             return IsWater(pmMod, pkMap->GetPlot(x, y)->m_ucTerrain);
         }
 
-        public static bool HasWaterNeighbor(Mod pmMod, RenderableMap* pkMap, uint x, uint y)
+        public static bool HasNeighbor(Mod pmMod, RenderableMap* pkMap, uint x, uint y, bool bWater)
         {
             for (int iDirection = 0; iDirection < NumDirections; ++iDirection)
             {
                 uint uiX, uiY;
-                if (GetNeighbor(pkMap, x, y, iDirection, out uiX, out uiY) && IsWaterPlot(pmMod, pkMap, uiX, uiY))
-                    return true;
-            }
-            return false;
-        }
-
-        public static bool HasLandNeighbor(Mod pmMod, RenderableMap* pkMap, uint x, uint y)
-        {
-            for (int iDirection = 0; iDirection < NumDirections; ++iDirection)
-            {
-                uint uiX, uiY;
-                if (GetNeighbor(pkMap, x, y, iDirection, out uiX, out uiY) && !IsWaterPlot(pmMod, pkMap, uiX, uiY))
+                if (GetNeighbor(pkMap, x, y, iDirection, out uiX, out uiY) && IsWaterPlot(pmMod, pkMap, uiX, uiY) == bWater)
                     return true;
             }
             return false;
@@ -166,7 +154,7 @@ namespace WorldBuilderEngine.Commands
         /// The continent type other than 0 (none) that most land neighbours have, the lowest on
         /// a tie; 0 when no land neighbour is on a continent.
         /// </summary>
-        public static byte NeighborContinentType(Mod pmMod, RenderableMap* pkMap, uint x, uint y)
+        static byte NeighborContinentType(Mod pmMod, RenderableMap* pkMap, uint x, uint y)
         {
             uint[] auiWeights = new uint[256];
             for (int iDirection = 0; iDirection < NumDirections; ++iDirection)
@@ -194,14 +182,12 @@ namespace WorldBuilderEngine.Commands
         /// The first terrain the allowances take, water or land as asked when there is one such;
         /// -1 when none is allowed.
         /// </summary>
-        public static int FirstAllowedTerrain(Mod pmMod, bool[] abTerrains, bool bPreferWater)
+        static int FirstAllowedTerrain(Mod pmMod, ulong ulTerrains, bool bPreferWater)
         {
-            if (abTerrains == null)
-                return -1;
             int iOther = -1;
-            for (int i = 0; i < abTerrains.Length && i < NoType; ++i)
+            for (int i = 0; i < 64; ++i)
             {
-                if (!abTerrains[i])
+                if (!Allows(ulTerrains, (uint)i))
                     continue;
                 if (IsWater(pmMod, (uint)i) == bPreferWater)
                     return i;
@@ -211,10 +197,12 @@ namespace WorldBuilderEngine.Commands
             return iOther;
         }
 
-        static bool Allows(bool[] abAllowed, uint uiIndex)
+        /// <summary>
+        /// Bit i of a record's 64-bit allowance allows type i.
+        /// </summary>
+        static bool Allows(ulong ulAllowed, uint uiIndex)
         {
-            // A record with no allowance list puts no limit of that kind.
-            return abAllowed == null || (uiIndex < abAllowed.Length && abAllowed[uiIndex]);
+            return uiIndex < 64 && ((ulAllowed >> (int)uiIndex) & 1UL) != 0;
         }
 
         // ---- Features and natural wonders -------------------------------------------------------
@@ -226,28 +214,24 @@ namespace WorldBuilderEngine.Commands
         /// </summary>
         public static bool CanPlaceFeature(Mod pmMod, RenderableMap* pkMap, uint x, uint y, uint uiType, bool bNaturalWonder)
         {
-            FeatureCreationInfo kInfo;
-            if (!ModRules.GetFeature(pmMod, uiType, bNaturalWonder, out kInfo))
+            FeatureData.FeatureType* pkType = ModRules.GetFeature(pmMod, uiType, bNaturalWonder);
+            if (pkType == null)
                 return false;
 
             CvWorldBuilderMap.PlotMapData* pkPlot = pkMap->GetPlot(x, y);
-            if (!Allows(kInfo.TerrainBooleans, pkPlot->m_ucTerrain))
+            if (!Allows(pkType->m_ulTerrains, pkPlot->m_ucTerrain))
                 return false;
-            if (kInfo.bRequiresFlatLand && (pkPlot->m_eHeight != PlotHeight.Flat || IsWater(pmMod, pkPlot->m_ucTerrain)))
+            if (pkType->m_bRequiresFlatLand && (pkPlot->m_eHeight != PlotHeight.Flat || IsWater(pmMod, pkPlot->m_ucTerrain)))
                 return false;
-            if (kInfo.bNoCoast && HasWaterNeighbor(pmMod, pkMap, x, y))
+            if (pkType->m_bNoCoast && HasNeighbor(pmMod, pkMap, x, y, true))
                 return false;
-            if (kInfo.bNoAdjacent && HasAdjacentFeature(pkMap, x, y, uiType, bNaturalWonder))
+            if (pkType->m_bNoAdjacent && HasAdjacentFeature(pkMap, x, y, uiType, bNaturalWonder))
                 return false;
             bool bRiver = HasRiver(pkMap, x, y);
-            if (kInfo.bNoRiver && bRiver)
-                return false;
-            if (kInfo.bRequiresRiver && !bRiver)
-                return false;
-            return true;
+            return !(pkType->m_bNoRiver && bRiver) && !(pkType->m_bRequiresRiver && !bRiver);
         }
 
-        public static bool HasAdjacentFeature(RenderableMap* pkMap, uint x, uint y, uint uiType, bool bNaturalWonder)
+        static bool HasAdjacentFeature(RenderableMap* pkMap, uint x, uint y, uint uiType, bool bNaturalWonder)
         {
             for (int iDirection = 0; iDirection < NumDirections; ++iDirection)
             {
@@ -262,37 +246,31 @@ namespace WorldBuilderEngine.Commands
             return false;
         }
 
-        public static bool FeatureRequiresRiver(Mod pmMod, uint uiType, bool bNaturalWonder)
-        {
-            FeatureCreationInfo kInfo;
-            return ModRules.GetFeature(pmMod, uiType, bNaturalWonder, out kInfo) && kInfo.bRequiresRiver;
-        }
-
         /// <summary>
         /// Makes the plot itself take the feature, as forcing compatibility asks: a terrain the
         /// feature allows (water or land as the plot was, where the feature allows one), flat
         /// land when it needs it, and no river on its edges when it takes none (the rivers
-        /// removed through pkRivers, so that they are undone with it). False when the plot
+        /// removed through kRivers, so that they are undone with it). False when the plot
         /// cannot be made to fit: the feature wants a river, no coast or no like neighbour, or
         /// allows no terrain.
         /// </summary>
         public static bool ApplyFeature(Mod pmMod, RenderableMap* pkMap, uint x, uint y, uint uiType, bool bNaturalWonder, ref ValidateRivers kRivers)
         {
-            FeatureCreationInfo kInfo;
-            if (!ModRules.GetFeature(pmMod, uiType, bNaturalWonder, out kInfo))
+            FeatureData.FeatureType* pkType = ModRules.GetFeature(pmMod, uiType, bNaturalWonder);
+            if (pkType == null)
                 return false;
 
             CvWorldBuilderMap.PlotMapData* pkPlot = pkMap->GetPlot(x, y);
-            if (!Allows(kInfo.TerrainBooleans, pkPlot->m_ucTerrain))
+            if (!Allows(pkType->m_ulTerrains, pkPlot->m_ucTerrain))
             {
-                int iTerrain = FirstAllowedTerrain(pmMod, kInfo.TerrainBooleans, IsWater(pmMod, pkPlot->m_ucTerrain));
+                int iTerrain = FirstAllowedTerrain(pmMod, pkType->m_ulTerrains, IsWater(pmMod, pkPlot->m_ucTerrain));
                 if (iTerrain < 0)
                     return false;
                 SetTerrain(pmMod, pkMap, x, y, (byte)iTerrain);
             }
-            if (kInfo.bRequiresFlatLand)
+            if (pkType->m_bRequiresFlatLand)
                 pkPlot->m_eHeight = PlotHeight.Flat;
-            if (kInfo.bNoRiver)
+            if (pkType->m_bNoRiver)
                 kRivers.RemoveAround(pkMap, x, y);
 
             return CanPlaceFeature(pmMod, pkMap, x, y, uiType, bNaturalWonder);
@@ -371,16 +349,16 @@ namespace WorldBuilderEngine.Commands
         /// </summary>
         public static bool CanPlaceResource(Mod pmMod, RenderableMap* pkMap, uint x, uint y, uint uiType)
         {
-            ResourceCreationInfo kInfo;
-            if (!ModRules.GetResource(pmMod, uiType, out kInfo))
+            ResourceData.ResourceType* pkType = ModRules.GetResource(pmMod, uiType);
+            if (pkType == null)
                 return false;
 
             CvWorldBuilderMap.PlotMapData* pkPlot = pkMap->GetPlot(x, y);
             if (pkPlot->m_ucNaturalWonder != NoType)
                 return false;
             if (pkPlot->m_ucFeature != NoType)
-                return Allows(kInfo.FeatureBooleans, pkPlot->m_ucFeature) && Allows(kInfo.FeatureTerrainBooleans, pkPlot->m_ucTerrain);
-            return Allows(kInfo.TerrainBooleans, pkPlot->m_ucTerrain);
+                return Allows(pkType->m_ulFeatures, pkPlot->m_ucFeature) && Allows(pkType->m_ulFeatureTerrains, pkPlot->m_ucTerrain);
+            return Allows(pkType->m_ulTerrains, pkPlot->m_ucTerrain);
         }
 
         /// <summary>
@@ -390,20 +368,19 @@ namespace WorldBuilderEngine.Commands
         /// </summary>
         public static bool ApplyResource(Mod pmMod, RenderableMap* pkMap, uint x, uint y, uint uiType)
         {
-            ResourceCreationInfo kInfo;
-            if (!ModRules.GetResource(pmMod, uiType, out kInfo))
+            ResourceData.ResourceType* pkType = ModRules.GetResource(pmMod, uiType);
+            if (pkType == null)
                 return false;
 
             CvWorldBuilderMap.PlotMapData* pkPlot = pkMap->GetPlot(x, y);
             pkPlot->m_ucNaturalWonder = NoType;
-            if (pkPlot->m_ucFeature != NoType &&
-                !(Allows(kInfo.FeatureBooleans, pkPlot->m_ucFeature) && Allows(kInfo.FeatureTerrainBooleans, pkPlot->m_ucTerrain)))
+            if (pkPlot->m_ucFeature != NoType && !CanPlaceResource(pmMod, pkMap, x, y, uiType))
             {
                 pkPlot->m_ucFeature = NoType;
             }
-            if (pkPlot->m_ucFeature == NoType && !Allows(kInfo.TerrainBooleans, pkPlot->m_ucTerrain))
+            if (pkPlot->m_ucFeature == NoType && !Allows(pkType->m_ulTerrains, pkPlot->m_ucTerrain))
             {
-                int iTerrain = FirstAllowedTerrain(pmMod, kInfo.TerrainBooleans, IsWater(pmMod, pkPlot->m_ucTerrain));
+                int iTerrain = FirstAllowedTerrain(pmMod, pkType->m_ulTerrains, IsWater(pmMod, pkPlot->m_ucTerrain));
                 if (iTerrain < 0)
                     return false;
                 SetTerrain(pmMod, pkMap, x, y, (byte)iTerrain);
@@ -420,19 +397,14 @@ namespace WorldBuilderEngine.Commands
         /// </summary>
         public static bool CanPlaceImprovement(Mod pmMod, RenderableMap* pkMap, uint x, uint y, uint uiType)
         {
-            ImprovementCreationInfo kInfo;
-            if (!ModRules.GetImprovement(pmMod, uiType, out kInfo))
+            ImprovementData.ImprovementType* pkType = ModRules.GetImprovement(pmMod, uiType);
+            if (pkType == null)
                 return false;
 
+            // A resource of 255 (none) is past the 64 bits, so it allows nothing.
             CvWorldBuilderMap.PlotMapData* pkPlot = pkMap->GetPlot(x, y);
-            if (kInfo.WaterImprovement != IsWater(pmMod, pkPlot->m_ucTerrain))
-                return false;
-            if (kInfo.TerrainBooleans == null && kInfo.ResourceBooleans == null)
-                return true;
-            if (kInfo.TerrainBooleans != null && pkPlot->m_ucTerrain < kInfo.TerrainBooleans.Length && kInfo.TerrainBooleans[pkPlot->m_ucTerrain])
-                return true;
-            return pkPlot->m_ucResource != NoType && kInfo.ResourceBooleans != null &&
-                pkPlot->m_ucResource < kInfo.ResourceBooleans.Length && kInfo.ResourceBooleans[pkPlot->m_ucResource];
+            return pkType->m_bWater == IsWater(pmMod, pkPlot->m_ucTerrain) &&
+                (Allows(pkType->m_ulTerrains, pkPlot->m_ucTerrain) || Allows(pkType->m_ulResources, pkPlot->m_ucResource));
         }
 
         /// <summary>
@@ -442,17 +414,17 @@ namespace WorldBuilderEngine.Commands
         /// </summary>
         public static bool ApplyImprovement(Mod pmMod, RenderableMap* pkMap, uint x, uint y, uint uiType)
         {
-            ImprovementCreationInfo kInfo;
-            if (!ModRules.GetImprovement(pmMod, uiType, out kInfo))
+            ImprovementData.ImprovementType* pkType = ModRules.GetImprovement(pmMod, uiType);
+            if (pkType == null)
                 return false;
 
             CvWorldBuilderMap.PlotMapData* pkPlot = pkMap->GetPlot(x, y);
             bool bWater = IsWater(pmMod, pkPlot->m_ucTerrain);
-            if (kInfo.WaterImprovement != bWater)
+            if (pkType->m_bWater != bWater)
                 return false;
             if (!CanPlaceImprovement(pmMod, pkMap, x, y, uiType))
             {
-                int iTerrain = FirstAllowedTerrain(pmMod, kInfo.TerrainBooleans, bWater);
+                int iTerrain = FirstAllowedTerrain(pmMod, pkType->m_ulTerrains, bWater);
                 if (iTerrain < 0 || IsWater(pmMod, (uint)iTerrain) != bWater)
                     return false;
                 pkPlot->m_ucTerrain = (byte)iTerrain;

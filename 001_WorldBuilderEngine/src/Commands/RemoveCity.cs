@@ -16,6 +16,7 @@ namespace WorldBuilderEngine.Commands
 
         // Change variables.
         unsafe CvWorldBuilderMap.City* m_pkOldCity;
+        uint m_uiOldIndex;
 
         public RemoveCity(MapLocation kPlot)
         {
@@ -38,15 +39,24 @@ namespace WorldBuilderEngine.Commands
                     m_pkOldCity = (CvWorldBuilderMap.City*)Module1.AllocateRawBuffer((uint)sizeof(CvWorldBuilderMap.City));
                 }
                 *m_pkOldCity = *pkCity;
+                m_uiOldIndex = (uint)(pkCity - pkMap->m_akCities);
                 pkMap->RemoveCity(pkCity);
             }
         }
 
+        /// <summary>
+        /// The city goes back to its place in the list; the later ones move up again.
+        /// </summary>
         internal sealed override unsafe void Undo()
         {
-            CvWorldBuilderMap.City* pkCity = m_pkOldCity != null ? m_pmMap.GetUnmanaged()->AddCity() : null;
+            RenderableMap* pkMap = m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap.City* pkCity = m_pkOldCity != null ? pkMap->AddCity() : null;
             if (pkCity != null)
             {
+                for (; pkCity > pkMap->m_akCities + m_uiOldIndex; --pkCity)
+                {
+                    pkCity[0] = pkCity[-1];
+                }
                 *pkCity = *m_pkOldCity;
             }
         }

@@ -98,9 +98,13 @@ namespace WorldBuilderEngine.Commands
                 pCvii->SwapPlayers(ui, ui + 1);
             }
             if (m_bCityState)
+            {
                 pCvii->m_uiNumCityStates--;
+            }
             else
+            {
                 pCvii->m_uiNumPlayers--;
+            }
 
             bool bTeamUsed = false;
             for (uint ui = 0; ui < CvWorldBuilderMap.MaxPlayers + CvWorldBuilderMap.MaxCityStates; ++ui)
@@ -125,9 +129,13 @@ namespace WorldBuilderEngine.Commands
             uint uiIndex = (m_bCityState ? (uint)CvWorldBuilderMap.MaxPlayers : 0) + m_uiPlayer;
             pCvii->m_uiNumTeams = (byte)m_uiOldTeamCount;
             if (m_bCityState)
+            {
                 pCvii->m_uiNumCityStates++;
+            }
             else
+            {
                 pCvii->m_uiNumPlayers++;
+            }
 
             for (uint ui = uiIndex - m_uiPlayer + pCvii->GetPlayerCount(m_bCityState) - 1; ui > uiIndex; --ui)
             {

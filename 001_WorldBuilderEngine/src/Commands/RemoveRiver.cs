@@ -30,9 +30,11 @@ namespace WorldBuilderEngine.Commands
             RenderableMap* pkMap = pmMap.GetUnmanaged();
             m_bRiverRemoved = false;
             if (!PlotRules.IsOnMap(pkMap, m_kPlot))
+            {
                 return;
+            }
 
-            CvWorldBuilderMap.PlotMapData* pkPlot = PlotRules.GetPlot(pkMap, m_kPlot);
+            CvWorldBuilderMap.PlotMapData* pkPlot = pkMap->GetPlot(m_kPlot.X, m_kPlot.Y);
             PlotFlags eFlags = (PlotFlags)(m_uiRiverFlag & (uint)PlotFlags.Rivers);
             m_eOldFlags = pkPlot->m_eFlags;
             if ((pkPlot->m_eFlags & eFlags) != 0)
@@ -46,7 +48,7 @@ namespace WorldBuilderEngine.Commands
         {
             if (m_bRiverRemoved)
             {
-                PlotRules.GetPlot(m_pmMap.GetUnmanaged(), m_kPlot)->m_eFlags = m_eOldFlags;
+                m_pmMap.GetUnmanaged()->GetPlot(m_kPlot.X, m_kPlot.Y)->m_eFlags = m_eOldFlags;
             }
         }
 

@@ -8,8 +8,6 @@ namespace WorldBuilderEngine.Commands
         private Map m_pmMap;
         private string m_sGameSpeed;
         private string m_sOldGameSpeed;
-        // The 64 bytes stored before, so that Undo puts back exactly what was there.
-        private byte[] m_abyOldGameSpeed;
 
         public SetDefaultGameSpeed(string sGameSpeed)
         {
@@ -19,16 +17,13 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
-            RenderableMap* pkMap = pmMap.GetUnmanaged();
-
             m_sOldGameSpeed = pmMap.DefaultGameSpeed;
-            m_abyOldGameSpeed = NativeString.Save(pkMap->m_szDefaultGameSpeedType, 64);
-            NativeString.Write(pkMap->m_szDefaultGameSpeedType, 64, m_sGameSpeed);
+            NativeString.Write(pmMap.GetUnmanaged()->m_szDefaultGameSpeedType, 64, m_sGameSpeed);
         }
 
         internal sealed override unsafe void Undo()
         {
-            NativeString.Restore(m_pmMap.GetUnmanaged()->m_szDefaultGameSpeedType, m_abyOldGameSpeed);
+            NativeString.Write(m_pmMap.GetUnmanaged()->m_szDefaultGameSpeedType, 64, m_sOldGameSpeed);
         }
 
         /// <summary>

@@ -10,8 +10,6 @@ namespace WorldBuilderEngine.Commands
         private string m_kWorldType;
         private string m_kPrevWorldType;
         private Map m_pmMap;
-        // The 64 bytes stored before, so that Undo puts back exactly what was there.
-        private byte[] m_abyPrevWorldType;
 
         public SetWorldType(string kWorldType)
         {
@@ -21,16 +19,16 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
-            RenderableMap* pkMap = pmMap.GetUnmanaged();
-
             m_kPrevWorldType = pmMap.WorldType;
-            m_abyPrevWorldType = NativeString.Save(pkMap->m_szWorldTypeType, 64);
             pmMap.WorldType = m_kWorldType ?? string.Empty;
         }
 
+        /// <summary>
+        /// Written whole, so that no tail of the newer type stays behind the older one.
+        /// </summary>
         internal sealed override unsafe void Undo()
         {
-            NativeString.Restore(m_pmMap.GetUnmanaged()->m_szWorldTypeType, m_abyPrevWorldType);
+            NativeString.Write(m_pmMap.GetUnmanaged()->m_szWorldTypeType, 64, m_kPrevWorldType);
         }
 
         protected override string GenerateDescription()

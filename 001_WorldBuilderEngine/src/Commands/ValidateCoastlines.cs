@@ -35,14 +35,18 @@ internal unsafe struct ValidateCoastlines
    {
       uint uiCoast;
       if (!ModRules.GetCoast(pmMod, out uiCoast))
+      {
          return;
+      }
 
       ValidatePlot(pmMod, pkMap, x, y, uiCoast);
       for (int iDirection = 0; iDirection < PlotRules.NumDirections; ++iDirection)
       {
          uint uiX, uiY;
          if (PlotRules.GetNeighbor(pkMap, x, y, iDirection, out uiX, out uiY))
+         {
             ValidatePlot(pmMod, pkMap, uiX, uiY, uiCoast);
+         }
       }
    }
 
@@ -51,10 +55,12 @@ internal unsafe struct ValidateCoastlines
       CvWorldBuilderMap.PlotMapData* pkPlot = pkMap->GetPlot(x, y);
       if (pkPlot->m_ucTerrain != uiCoast &&
           PlotRules.IsWater(pmMod, pkPlot->m_ucTerrain) &&
-          PlotRules.HasLandNeighbor(pmMod, pkMap, x, y))
+          PlotRules.HasNeighbor(pmMod, pkMap, x, y, false))
       {
          if (m_pmPlots == null)
+         {
             Reset();
+         }
 
          ModifiedPlot kPlot = new ModifiedPlot();
          kPlot.Location = new MapLocation(x, y);

@@ -41,7 +41,9 @@ internal unsafe struct ValidateRivers
       {
          uint uiX, uiY;
          if (PlotRules.GetNeighbor(pkMap, x, y, iDirection, out uiX, out uiY))
+         {
             ValidatePlot(pmMod, pkMap, uiX, uiY);
+         }
       }
    }
 
@@ -53,7 +55,9 @@ internal unsafe struct ValidateRivers
       {
          PlotFlags eFlag = PlotRules.RiverFlags[i];
          if ((pkPlot->m_eFlags & eFlag) != 0 && !PlotRules.CanHaveRiver(pmMod, pkMap, x, y, eFlag))
+         {
             eRemove |= eFlag;
+         }
       }
 
       if (eRemove != PlotFlags.None)
@@ -72,11 +76,17 @@ internal unsafe struct ValidateRivers
 
       uint uiX, uiY;
       if (PlotRules.GetNeighbor(pkMap, x, y, PlotRules.West, out uiX, out uiY))
+      {
          ClearFlags(pkMap, uiX, uiY, PlotFlags.RiverEast);
+      }
       if (PlotRules.GetNeighbor(pkMap, x, y, PlotRules.NorthWest, out uiX, out uiY))
+      {
          ClearFlags(pkMap, uiX, uiY, PlotFlags.RiverSouthEast);
+      }
       if (PlotRules.GetNeighbor(pkMap, x, y, PlotRules.NorthEast, out uiX, out uiY))
+      {
          ClearFlags(pkMap, uiX, uiY, PlotFlags.RiverSouthWest);
+      }
    }
 
    void ClearFlags(RenderableMap* pkMap, uint x, uint y, PlotFlags eFlags)
@@ -92,7 +102,9 @@ internal unsafe struct ValidateRivers
    void Record(RenderableMap* pkMap, uint x, uint y)
    {
       if (m_pmPlots == null)
+      {
          Reset();
+      }
 
       ModifiedPlot kPlot = new ModifiedPlot();
       kPlot.Location = new MapLocation(x, y);
