@@ -315,6 +315,21 @@ namespace WorldBuilderEngine
 
         public void AddFeatureType(FeatureCreationInfo kInfo)
         {
+            FeatureData.FeatureType kType = ToFeatureRecord(kInfo);
+            Module1.SetFeatureType(&m_pkModData->m_kFeatureData, Module1.GetFeatureCount(&m_pkModData->m_kFeatureData), &kType);
+        }
+
+        /// <summary>
+        /// A natural wonder's record has the feature record's layout.
+        /// </summary>
+        public void AddNaturalWonderType(FeatureCreationInfo kInfo)
+        {
+            FeatureData.FeatureType kType = ToFeatureRecord(kInfo);
+            Module1.AddNaturalWonder(&m_pkModData->m_kNaturalWonderData, Module1.GetNaturalWonderCount(&m_pkModData->m_kNaturalWonderData), (NaturalWonderData.NaturalWonderType*)&kType);
+        }
+
+        static FeatureData.FeatureType ToFeatureRecord(FeatureCreationInfo kInfo)
+        {
             FeatureData.FeatureType kType = default(FeatureData.FeatureType);
             Commands.NativeString.Write(kType.m_szFeatureType, 64, kInfo.Type);
             Commands.NativeString.Write(kType.m_szTexture, 64, kInfo.Texture);
@@ -324,21 +339,7 @@ namespace WorldBuilderEngine
             kType.m_bNoAdjacent = kInfo.bNoAdjacent;
             kType.m_bNoRiver = kInfo.bNoRiver;
             kType.m_bRequiresRiver = kInfo.bRequiresRiver;
-            Module1.SetFeatureType(&m_pkModData->m_kFeatureData, Module1.GetFeatureCount(&m_pkModData->m_kFeatureData), &kType);
-        }
-
-        public void AddNaturalWonderType(FeatureCreationInfo kInfo)
-        {
-            NaturalWonderData.NaturalWonderType kType = default(NaturalWonderData.NaturalWonderType);
-            Commands.NativeString.Write(kType.m_szNaturalWonderType, 64, kInfo.Type);
-            Commands.NativeString.Write(kType.m_szTexture, 64, kInfo.Texture);
-            kType.m_ulTerrains = ToBits(kInfo.TerrainBooleans);
-            kType.m_bNoCoast = kInfo.bNoCoast;
-            kType.m_bRequiresFlatLand = kInfo.bRequiresFlatLand;
-            kType.m_bNoAdjacent = kInfo.bNoAdjacent;
-            kType.m_bNoRiver = kInfo.bNoRiver;
-            kType.m_bRequiresRiver = kInfo.bRequiresRiver;
-            Module1.AddNaturalWonder(&m_pkModData->m_kNaturalWonderData, Module1.GetNaturalWonderCount(&m_pkModData->m_kNaturalWonderData), &kType);
+            return kType;
         }
 
         public void AddResourceType(ResourceCreationInfo kInfo)
@@ -387,10 +388,6 @@ namespace WorldBuilderEngine
             Module1.AddContinentType(&m_pkModData->m_kContinentData, &kType);
         }
 
-        /// <summary>
-        /// Writes sText into a 64-byte record field as a C string, cut to fit; null writes an
-        /// empty one.
-        /// </summary>
         /// <summary>
         /// Bit i is set when entry i is true; entries past 63 are not kept.
         /// </summary>
