@@ -1,11 +1,8 @@
-using System;
-using System.Runtime.InteropServices;
-
 namespace Valve {
     public partial class DeletePublishedFileResponse {
         private unsafe void ReleaseResponse() {
-            // Frees the buffer that the constructor allocated.
-            Marshal.FreeHGlobal(new IntPtr(m_Response));
+            // Stops the pending completion, then frees the buffer that the constructor allocated.
+            Native.ReleaseResponse(m_Response);
         }
     }
 }

@@ -12,43 +12,43 @@ using Valve;
 static unsafe class Native {
     public static UnmanagedFileShareResponse* FileSharePublishResponseThing(UnmanagedFileShareResponse* r, ulong hResult) {
         *r = default;
-        OnlineService.OnCompleted(hResult, c => { r->m_eResult = c.Result; r->m_hFile = c.Id; r->m_bResponded = true; });
+        OnlineService.OnCompleted(hResult, r, c => { r->m_eResult = c.Result; r->m_hFile = c.Id; r->m_bResponded = true; });
         return r;
     }
 
     public static UnmanagedPublishWorkshopFileResponse* PublishWorkshopFilePublishThing(UnmanagedPublishWorkshopFileResponse* r, ulong hResult) {
         *r = default;
-        OnlineService.OnCompleted(hResult, c => { r->m_eResult = c.Result; r->m_nPublishedFileId = c.Id; r->m_bResponded = true; });
+        OnlineService.OnCompleted(hResult, r, c => { r->m_eResult = c.Result; r->m_nPublishedFileId = c.Id; r->m_bResponded = true; });
         return r;
     }
 
     public static UnmanagedDeletePublishedFileResponse* FileShareDeleteResponseThing(UnmanagedDeletePublishedFileResponse* r, ulong hResult) {
         *r = default;
-        OnlineService.OnCompleted(hResult, c => { r->m_eResult = c.Result; r->m_nPublishedFileId = c.Id; r->m_bResponded = true; });
+        OnlineService.OnCompleted(hResult, r, c => { r->m_eResult = c.Result; r->m_nPublishedFileId = c.Id; r->m_bResponded = true; });
         return r;
     }
 
     public static UnmanagedUpdatePublishedFileResponse* UpdatePublishedFileResponseThing(UnmanagedUpdatePublishedFileResponse* r, ulong hResult) {
         *r = default;
-        OnlineService.OnCompleted(hResult, c => { r->m_eResult = c.Result; r->m_nPublishedFileId = c.Id; r->m_bResponded = true; });
+        OnlineService.OnCompleted(hResult, r, c => { r->m_eResult = c.Result; r->m_nPublishedFileId = c.Id; r->m_bResponded = true; });
         return r;
     }
 
     public static UnmanagedSubscribePublishedFileResponse* SubscribePublishedFileResponseThing(UnmanagedSubscribePublishedFileResponse* r, ulong hResult) {
         *r = default;
-        OnlineService.OnCompleted(hResult, c => { r->m_eResult = c.Result; r->m_bResponded = true; });
+        OnlineService.OnCompleted(hResult, r, c => { r->m_eResult = c.Result; r->m_bResponded = true; });
         return r;
     }
 
     public static UnmanagedUnsubscribePublishedFileResponse* FileShareUnsubscribeThing(UnmanagedUnsubscribePublishedFileResponse* r, ulong hResult) {
         *r = default;
-        OnlineService.OnCompleted(hResult, c => { r->m_eResult = c.Result; r->m_bResponded = true; });
+        OnlineService.OnCompleted(hResult, r, c => { r->m_eResult = c.Result; r->m_bResponded = true; });
         return r;
     }
 
     public static UnmanagedEnumerateUserPublishedFilesResponse* EnumerateUserPublishedFilesResponseThing(UnmanagedEnumerateUserPublishedFilesResponse* r, ulong hResult) {
         *r = default;
-        OnlineService.OnCompleted(hResult, c => {
+        OnlineService.OnCompleted(hResult, r, c => {
             r->m_eResult = c.Result;
             r->m_nTotalResultCount = c.Total;
             r->m_PublishedFileIds.assign(c.Ids);
@@ -59,7 +59,7 @@ static unsafe class Native {
 
     public static UnmanagedEnumerateUserSubscribedFilesResponse* EnumerateUserSubscribedFilesResponseThing(UnmanagedEnumerateUserSubscribedFilesResponse* r, ulong hResult) {
         *r = default;
-        OnlineService.OnCompleted(hResult, c => {
+        OnlineService.OnCompleted(hResult, r, c => {
             r->m_eResult = c.Result;
             r->m_nTotalResultCount = c.Total;
             r->m_PublishedFileIds.assign(c.Ids);
@@ -71,7 +71,7 @@ static unsafe class Native {
 
     public static UnmanagedDownloadUGCResponse* FileShareDownloadThing(UnmanagedDownloadUGCResponse* r, ulong hResult) {
         *r = default;
-        OnlineService.OnCompleted(hResult, c => {
+        OnlineService.OnCompleted(hResult, r, c => {
             r->m_eResult = c.Result;
             r->m_hFile = c.Id;
             if (c.File != null) {
@@ -87,7 +87,7 @@ static unsafe class Native {
 
     public static UnmanagedGetPublishedFileDetailsResponse* FileShareDetailsThing(UnmanagedGetPublishedFileDetailsResponse* r, ulong hResult) {
         *r = default;
-        OnlineService.OnCompleted(hResult, c => {
+        OnlineService.OnCompleted(hResult, r, c => {
             r->m_eResult = c.Result;
             r->m_nPublishedFileId = c.Id;
             PublishedItem item = c.Item;
@@ -119,11 +119,19 @@ static unsafe class Native {
         return b.Length > size - 1;
     }
 
+    /// <summary>Stops the pending completion of a response and frees its buffer.</summary>
+    public static void ReleaseResponse(void* r) {
+        OnlineService.Cancel(r);
+        Marshal.FreeHGlobal((IntPtr)r);
+    }
+
     public static void DestroyEnumerateUserPublishedFilesResponse(UnmanagedEnumerateUserPublishedFilesResponse* r) {
+        OnlineService.Cancel(r);
         r->m_PublishedFileIds.Destroy();
     }
 
     public static void DestroyEnumerateUserSubscribedFilesResponse(UnmanagedEnumerateUserSubscribedFilesResponse* r) {
+        OnlineService.Cancel(r);
         r->m_PublishedFileIds.Destroy();
         r->m_TimesSubscribed.Destroy();
     }

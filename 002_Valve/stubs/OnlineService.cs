@@ -21,7 +21,7 @@ public static unsafe class OnlineService {
     internal static readonly List<PublishedItem> Items = new List<PublishedItem>();
     internal static readonly Dictionary<ulong, uint> Subscriptions = new Dictionary<ulong, uint>();
     static readonly List<Action> s_pending = new List<Action>();
-    static readonly Dictionary<ulong, Action<CompletedCall>> s_waiting = new Dictionary<ulong, Action<CompletedCall>>();
+    static readonly Dictionary<ulong, (nint Response, Action<CompletedCall> Completed)> s_waiting = new Dictionary<ulong, (nint, Action<CompletedCall>)>();
     static readonly Dictionary<nint, Listener> s_listeners = new Dictionary<nint, Listener>();
     static readonly ISteamRemoteStorage* s_remoteStorage = (ISteamRemoteStorage*)Marshal.AllocHGlobal(1);
     static ulong s_lastId;
@@ -36,8 +36,14 @@ public static unsafe class OnlineService {
             a();
     }
 
-    /// <summary>Registers what to do when the call completes.</summary>
-    internal static void OnCompleted(ulong call, Action<CompletedCall> completed) => s_waiting[call] = completed;
+    /// <summary>Registers what to do for the response when the call completes.</summary>
+    internal static void OnCompleted(ulong call, void* response, Action<CompletedCall> completed) => s_waiting[call] = ((nint)response, completed);
+
+    /// <summary>Drops the pending completions of a response that is being released.</summary>
+    internal static void Cancel(void* response) {
+        foreach (ulong call in s_waiting.Where(w => w.Value.Response == (nint)response).Select(w => w.Key).ToArray())
+            s_waiting.Remove(call);
+    }
 
     internal static void Listen(nint listener, Action<ulong> subscribed, Action<ulong> unsubscribed, SyncProgressCallback progress) => s_listeners[listener] = (subscribed, unsubscribed, progress);
 
@@ -49,13 +55,16 @@ public static unsafe class OnlineService {
 
     internal static PublishedItem Find(ulong publishedFileId) => Items.Find(i => i.Id == publishedFileId);
 
+    /// <summary>True if both files of an item are there to upload.</summary>
+    internal static bool Found(string file, string preview) => File.Exists(file) && File.Exists(preview);
+
     /// <summary>Returns a new call handle; the call completes with ResultOK if ok, else ResultFail.</summary>
     internal static ulong Start(bool ok, CompletedCall call) {
         ulong handle = NewId();
         call.Result = ok ? ResultOK : ResultFail;
         s_pending.Add(() => {
-            if (s_waiting.TryGetValue(handle, out Action<CompletedCall> completed) && s_waiting.Remove(handle))
-                completed(call);
+            if (s_waiting.TryGetValue(handle, out (nint Response, Action<CompletedCall> Completed) waiting) && s_waiting.Remove(handle))
+                waiting.Completed(call);
         });
         return handle;
     }
@@ -82,10 +91,13 @@ public static unsafe class OnlineService {
 /// <summary>The remote storage interface; the service's state is kept in OnlineService.</summary>
 struct ISteamRemoteStorage {
     public ulong FileShare(string file) {
-        return Start(true, new CompletedCall { Id = Share(file).Handle });
+        bool found = File.Exists(file);
+        return Start(found, new CompletedCall { Id = found ? Share(file).Handle : 0 });
     }
 
     public ulong PublishWorkshopFile(string file, string preview, string title, string description, string[] tags, int visibility) {
+        if (!Found(file, preview))
+            return Start(false, new CompletedCall());
         PublishedItem item = new PublishedItem { Id = NewId(), TimeCreated = Now() };
         Items.Add(item);
         return UpdatePublishedFile(item.Id, file, preview, title, description, tags, visibility);
@@ -93,7 +105,8 @@ struct ISteamRemoteStorage {
 
     public ulong UpdatePublishedFile(ulong publishedFileId, string file, string preview, string title, string description, string[] tags, int visibility) {
         PublishedItem item = Find(publishedFileId);
-        if (item != null) {
+        bool ok = item != null && Found(file, preview);
+        if (ok) {
             item.File = Share(file);
             item.Preview = Share(preview);
             item.Title = title;
@@ -102,7 +115,7 @@ struct ISteamRemoteStorage {
             item.Visibility = visibility;
             item.TimeUpdated = Now();
         }
-        return Start(item != null, new CompletedCall { Id = publishedFileId });
+        return Start(ok, new CompletedCall { Id = publishedFileId });
     }
 
     public ulong DeletePublishedFile(ulong publishedFileId) {

@@ -90,6 +90,31 @@ namespace ValveTests {
         }
 
         [Fact]
+        public void MissingFileFailsTheCallAndMakesNoItem() {
+            string missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            ulong id = Publish();
+            using FileShareResponse shared = new FileShareResponse(storage.FileShare(missing));
+            using PublishWorkshopFileResponse published = new PublishWorkshopFileResponse(storage.PublishWorkshopFile(missing, preview, "Lost", "", tags, RemoteStoragePublishedFileVisibility.Public));
+            using UpdatePublishedFileResponse updated = new UpdatePublishedFileResponse(storage.UpdatePublishedFile(id, missing, preview, "Lost", "", tags, RemoteStoragePublishedFileVisibility.Public));
+            using EnumerateUserPublishedFilesResponse list = new EnumerateUserPublishedFilesResponse(storage.EnumerateUserPublishedFiles(0));
+            using GetPublishedFileDetailsResponse details = new GetPublishedFileDetailsResponse(storage.GetPublishedFileDetails(id));
+            RunCallbacks(shared.HasResponded, published.HasResponded, updated.HasResponded, list.HasResponded, details.HasResponded);
+            Assert.All(new[] { shared.GetResult(), published.GetResult(), updated.GetResult() }, r => Assert.Equal(Result.Fail, r));
+            Assert.Equal(id, list.GetPublisherFileIds().Last());
+            Assert.Equal((Result.OK, "Map"), (details.GetResult(), details.GetTitle()));
+        }
+
+        [Fact]
+        public void DisposedResponseIsNotWrittenLater() {
+            ulong id = Publish();
+            new DeletePublishedFileResponse(storage.DeletePublishedFile(id)).Dispose();
+            // Made right after, this response may take the freed buffer; its call never completes.
+            using DeletePublishedFileResponse pending = new DeletePublishedFileResponse(ulong.MaxValue);
+            OnlineService.RunCallbacks();
+            Assert.False(pending.HasResponded());
+        }
+
+        [Fact]
         public void EnumerationStartsAtTheStartIndex() {
             ulong first = Publish(), second = Publish();
             using EnumerateUserPublishedFilesResponse all = new EnumerateUserPublishedFilesResponse(storage.EnumerateUserPublishedFiles(0));
