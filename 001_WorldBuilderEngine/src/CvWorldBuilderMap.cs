@@ -18,6 +18,7 @@ public unsafe struct CvWorldBuilderMap
 	public const int MaxTeams = 96;
 	public const int MaxCities = 1024;
 	public const int MaxUnits = 4096;
+	public const int DiplomacyTables = 5;
 
 	// Diplomacy between teams: unordered pairs of the 96 teams, 4560 bits each.
 	[FieldOffset(0)] public DiplomacyTable m_inContact;
@@ -64,6 +65,14 @@ public unsafe struct CvWorldBuilderMap
 
 	// Major players first, then city states.
 	[FieldOffset(977920)] public Player m_akPlayers;
+
+	/// <summary>
+	/// True if a grid of that size fits in the plots the map holds.
+	/// </summary>
+	public static bool HoldsGrid(uint uiWidth, uint uiHeight)
+	{
+		return (ulong)uiWidth * uiHeight <= MaxPlots;
+	}
 
 	public PlotMapData* GetPlot(uint x, uint y)
 	{
@@ -165,6 +174,40 @@ public unsafe struct CvWorldBuilderMap
 				int iInfluence = *piFirst;
 				*piFirst = *piSecond;
 				*piSecond = iInfluence;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Exchanges with abDiplomacy and aiInfluence what a slot's next occupant must not inherit: the
+	/// team's relation with each other team in each diplomacy table (DiplomacyType's order), and the
+	/// player's influence, a major player's row or a city state's column. Exchanging with cleared
+	/// arrays clears the slot; exchanging again puts it back.
+	/// </summary>
+	public void ExchangeSlot(uint uiPlayer, uint uiTeam, bool[] abDiplomacy, int[] aiInfluence)
+	{
+		fixed (CvWorldBuilderMap* pkMap = &this)
+		{
+			DiplomacyTable*[] apkTables = { &pkMap->m_inContact, null, &pkMap->m_isPermanentWarOrPeace, &pkMap->m_openBorders, &pkMap->m_defensivePact };
+			for (uint ui = 0; ui < DiplomacyTables * MaxTeams; ++ui)
+			{
+				DiplomacyTable* pkTable = apkTables[ui / MaxTeams];
+				uint uiOther = ui % MaxTeams;
+				bool bOld = pkTable != null ? Module1.GetDiplomacyPairFlag(pkTable, uiTeam, uiOther) : Module1.GetTriangularPairFlag(&pkMap->m_isAtWar, uiTeam, uiOther);
+				if (pkTable != null)
+					Module1.SetTriangularBit(pkTable, uiTeam, uiOther, abDiplomacy[ui]);
+				else
+					Module1.SetTriangularBitAlt(&pkMap->m_isAtWar, uiTeam, uiOther, abDiplomacy[ui]);
+				abDiplomacy[ui] = bOld;
+			}
+
+			bool bMajor = uiPlayer < MaxPlayers;
+			for (uint ui = 0; ui < aiInfluence.Length; ++ui)
+			{
+				int* piInfluence = bMajor ? pkMap->m_iInfluenceOn + uiPlayer * MaxCityStates + ui : pkMap->m_iInfluenceOn + ui * MaxCityStates + uiPlayer - MaxPlayers;
+				int iOld = *piInfluence;
+				*piInfluence = aiInfluence[ui];
+				aiInfluence[ui] = iOld;
 			}
 		}
 	}

@@ -118,6 +118,11 @@ namespace WorldBuilderEngine
                 }
             }
         }
+        ~Map()
+        {
+            Dispose(false);
+        }
+
         public void Dispose()
         {
             // Suppressing finalization keeps the native map from being released a second time.
@@ -412,7 +417,10 @@ namespace WorldBuilderEngine
                     ReadBlock(kReader, &pkRead->m_uiNumCities, (int)Module1.MapBlockSize - 2904);
                     // A saved handle to a mod means nothing now; the map keeps its own.
                     pkRead->m_kModHandle = default(GCHandleModPtr);
-                    if (pkRead->m_uiNumCities > CvWorldBuilderMap.MaxCities || pkRead->m_uiNumUnits > CvWorldBuilderMap.MaxUnits)
+                    if (pkRead->m_uiNumCities > CvWorldBuilderMap.MaxCities || pkRead->m_uiNumUnits > CvWorldBuilderMap.MaxUnits
+                        || !CvWorldBuilderMap.HoldsGrid((uint)pkRead->m_iGridW, (uint)pkRead->m_iGridH)
+                        || pkRead->m_uiNumPlayers >= CvWorldBuilderMap.MaxPlayers || pkRead->m_uiNumCityStates >= CvWorldBuilderMap.MaxCityStates
+                        || pkRead->m_uiNumTeams >= CvWorldBuilderMap.MaxTeams)
                         return false;
 
                     ReadBlock(kReader, pkRead->m_akCities, (int)pkRead->m_uiNumCities * sizeof(CvWorldBuilderMap.City));
@@ -535,12 +543,13 @@ namespace WorldBuilderEngine
         }
 
         /// <summary>
-        /// A player: the major players, then the city states from MaxPlayers on.
+        /// A player: the major players, then the city states from MaxPlayers on. Past the count,
+        /// an info with no record.
         /// </summary>
         public PlayerInfo GetPlayer(uint uiPlayer)
         {
             PlayerInfo kInfo = new PlayerInfo();
-            kInfo.m_pkPlayer = m_pkMap->GetPlayer(uiPlayer);
+            kInfo.m_pkPlayer = m_pkMap->IsPlayer(uiPlayer) ? m_pkMap->GetPlayer(uiPlayer) : null;
             return kInfo;
         }
 
@@ -552,7 +561,7 @@ namespace WorldBuilderEngine
         public TeamInfo GetTeam(uint uiTeam)
         {
             TeamInfo kInfo = new TeamInfo();
-            kInfo.m_pkTeam = m_pkMap->GetTeam(uiTeam);
+            kInfo.m_pkTeam = uiTeam < m_pkMap->m_uiNumTeams ? m_pkMap->GetTeam(uiTeam) : null;
             return kInfo;
         }
 
@@ -568,13 +577,14 @@ namespace WorldBuilderEngine
         }
 
         /// <summary>
-        /// A unit by its index, as the unit commands address units.
+        /// A unit by its index, as the unit commands address units; past the count, an info with
+        /// no record.
         /// </summary>
         public UnitInfo GetUnit(uint uiUnit)
         {
             UnitInfo kInfo = new UnitInfo();
             kInfo.m_pmMap = this;
-            kInfo.m_pkUnit = m_pkMap->m_akUnits + uiUnit;
+            kInfo.m_pkUnit = uiUnit < m_pkMap->m_uiNumUnits ? m_pkMap->m_akUnits + uiUnit : null;
             return kInfo;
         }
 

@@ -89,7 +89,8 @@ namespace WorldBuilderEngine
         /// <summary>
         /// Makes the destination the source grown by the four expansions; a negative one cuts
         /// plots off its edge. Everything on the kept plots is copied, and units, cities and start
-        /// positions move with their plots (those on cut plots are dropped).
+        /// positions move with their plots (those on cut plots are dropped). A destination of more
+        /// plots than a map holds is refused, and the destination map stays as it was.
         /// </summary>
         private unsafe void DoResize()
         {
@@ -104,6 +105,10 @@ namespace WorldBuilderEngine
             int iTop = m_kOptions.TopExpansion;
             int iWidth = Math.Max(0, pkSource->m_iGridW + iLeft + m_kOptions.RightExpansion);
             int iHeight = Math.Max(0, pkSource->m_iGridH + iTop + m_kOptions.BottomExpansion);
+            if (!CvWorldBuilderMap.HoldsGrid((uint)iWidth, (uint)iHeight))
+            {
+                return;
+            }//if()
 
             m_pmDestinationMap.PlotModDataFormat = null;
             pkDest->CopyFrom(pkSource);

@@ -121,11 +121,13 @@ namespace WorldBuilderEngine
         /// DestinationWidth x DestinationHeight plots (MapResizer cuts it to none, dropping units,
         /// cities and start positions), each plot taken from the source plot at the same relative
         /// place. Heights, features (and natural wonders) and rivers come over only when the
-        /// options say so; otherwise plots are flat, without features and without rivers.
+        /// options say so; otherwise plots are flat, without features and without rivers. A
+        /// destination of more plots than a map holds is refused, and the destination map stays as
+        /// it was.
         /// </summary>
         private unsafe void DoScaling()
         {
-            if (m_pmSourceMap == null || m_pmDestinationMap == null)
+            if (m_pmSourceMap == null || m_pmDestinationMap == null || !CvWorldBuilderMap.HoldsGrid(m_uiDestinationWidth, m_uiDestinationHeight))
             {
                 return;
             }//if()

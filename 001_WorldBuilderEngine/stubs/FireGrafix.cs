@@ -256,7 +256,6 @@ internal unsafe partial class Module1
 	static bool s_bFGXInitialized;
 	static System.Collections.Generic.Dictionary<uint, System.IntPtr> s_kRenderWindows = new System.Collections.Generic.Dictionary<uint, System.IntPtr>();
 	static uint s_uiLastRenderWindow;
-	static uint s_uiCurrentRenderWindow;
 
 	internal static void FGX_Startup()
 	{
@@ -284,9 +283,11 @@ internal unsafe partial class Module1
 		return s_uiLastRenderWindow;
 	}
 
+	/// <summary>
+	/// No window draws anything, so which one is current changes nothing.
+	/// </summary>
 	internal static void FGX_MakeCurrent(uint hWindow)
 	{
-		s_uiCurrentRenderWindow = hWindow;
 	}
 
 	/// <summary>

@@ -42,7 +42,6 @@ public unsafe struct CvStrategicViewVis
 	[System.Runtime.InteropServices.FieldOffset(24)] public RenderableMap* m_pkMap;
 	[System.Runtime.InteropServices.FieldOffset(32)] public uint m_uiViewWidth;
 	[System.Runtime.InteropServices.FieldOffset(36)] public uint m_uiViewHeight;
-	[System.Runtime.InteropServices.FieldOffset(40)] public PlotDataCallback* m_pkPlotCallback;
 	[System.Runtime.InteropServices.FieldOffset(48)] public PlotVertexCallback* m_pkVertexCallback;
 	[System.Runtime.InteropServices.FieldOffset(56)] public Location* m_akSelection;
 	[System.Runtime.InteropServices.FieldOffset(64)] public uint m_uiNumSelected;
@@ -155,7 +154,7 @@ internal unsafe partial class Module1
 
 	/// <summary>
 	/// One frame: the viewport taken back through the camera to plots (222 by 192 world units
-	/// each, one plot of margin), and the registered callbacks asked for them.
+	/// each, one plot of margin), and the registered vertex callback asked for them.
 	/// </summary>
 	internal static void RenderStrategicView(CvStrategicViewRenderer* pkRenderer, CvStrategicViewVis* pkVis)
 	{
@@ -175,12 +174,6 @@ internal unsafe partial class Module1
 		if (iCount == 0)
 		{
 			return;
-		}
-		if (pkVis->m_pkPlotCallback != null)
-		{
-			System.IntPtr pData = System.Runtime.InteropServices.Marshal.AllocHGlobal(iCount * sizeof(CvStrategicViewPlotData));
-			InvokePlotDataCallback(pkVis->m_pkPlotCallback, &kRange, (CvStrategicViewPlotData*)pData);
-			System.Runtime.InteropServices.Marshal.FreeHGlobal(pData);
 		}
 		if (pkVis->m_pkVertexCallback != null)
 		{

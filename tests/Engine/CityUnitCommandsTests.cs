@@ -1,3 +1,4 @@
+using System.Linq;
 using WorldBuilderEngine;
 using WorldBuilderEngine.Commands;
 using Xunit;
@@ -83,6 +84,19 @@ public unsafe class CityUnitCommandsTests
 		Do(map, new AddUnit(Plot, 1, 0), new AddUnit(new MapLocation(0, 0), 2, 0));
 		DoUndoRedo(map, new ClearUnits(Plot), () => Assert.Equal((1u, 2u), (MapTests.Native(map)->m_uiNumUnits, (uint)MapTests.Native(map)->m_akUnits[0].m_usType)), "Clear Units");
 		DoUndoRedo(map, new EditRoute(Plot, 3, 0x22), () => Assert.Equal(((byte)3, (byte)0x22), (pkData->m_ucRoute, pkData->m_ucRouteOwner)), "Edit Route at (1, 2)");
+	}
+
+	[Fact]
+	public void PlotCommandsOffTheMapChangeNothing()
+	{
+		Map map = MapTests.Sized(8, 6);
+		byte[] abyBefore = Bytes(map);
+		// (8, 0) would be plot (0, 1); (0, 4096) would be past the plots, in team 0's name.
+		MapLocation kFar = new MapLocation(0, 4096);
+		Do(map, new EditRoute(new MapLocation(8, 0), 1, 0), new EditRoute(kFar, 1, 0), new ClearPlot(kFar), new AddCity(kFar, "Rome", 0), new ChangeStartPositionStatus(kFar, true, 0));
+		PaintUndoRedo(map, new PaintCulture(0, false), new[] { kFar }, () => Assert.True(abyBefore.SequenceEqual(Bytes(map)), "An off-map plot changed the map"), "Paint Culture Borders");
+		map.CommandManager.Undo(6);
+		Assert.True(abyBefore.SequenceEqual(Bytes(map)), "Undo changed the map");
 	}
 
 	[Fact]

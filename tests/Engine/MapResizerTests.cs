@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using WorldBuilderEngine;
 using Xunit;
 
@@ -31,6 +32,7 @@ public unsafe class MapResizerTests
 		pkSource->m_uiNumUnits = 2;
 		pkSource->m_akCities[0].m_usY = 2;
 		pkSource->m_uiNumCities = 1;
+		pkSource->m_uiNumPlayers = 2;
 		pkSource->GetPlayer(0)->m_iStartPosX = 1;
 		pkSource->GetPlayer(0)->m_iStartPosY = 1;
 		CustomType format = new CustomType(source.Mod.ModuleBuilder);
@@ -52,5 +54,19 @@ public unsafe class MapResizerTests
 		Assert.Equal((1u, 1, 1), (pkMap->m_uiNumCities, (int)pkMap->m_akCities[0].m_usX, (int)pkMap->m_akCities[0].m_usY));
 		Assert.Equal(new MapLocation(2, 0), map.GetPlayer(0).StartPosition);
 		Assert.Equal(new MapLocation(uint.MaxValue, uint.MaxValue), map.GetPlayer(1).StartPosition);
+	}
+
+	[Fact]
+	public void ADestinationOfMorePlotsThanAMapHoldsIsRefused()
+	{
+		Map source = MapTests.Sized(6, 5);
+		Map map = MapTests.Sized(6, 5);
+		byte[] abyBefore = CommandsTests.Bytes(map);
+
+		// 200 x 200 plots, by growing and by scaling.
+		new MapResizer { Options = new MapResizer.ResizeOptions { RightExpansion = 194, BottomExpansion = 195 }, SourceMap = source, DestinationMap = map };
+		new MapScaler { DestinationWidth = 200, DestinationHeight = 200, SourceMap = source, DestinationMap = map };
+
+		Assert.True(abyBefore.SequenceEqual(CommandsTests.Bytes(map)), "The destination changed");
 	}
 }

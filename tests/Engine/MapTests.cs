@@ -178,6 +178,26 @@ public unsafe class MapTests
 		File.Delete(sCut);
 	}
 
+	delegate void Patch(CvWorldBuilderMap* pkMap);
+
+	[Fact]
+	public void LoadRefusesAGridOrCountsPastTheMapsLimits()
+	{
+		string sPath = Path.GetTempFileName();
+		Map map = Filled();
+		Patch[] aPatches = { pkMap => pkMap->m_iGridW = pkMap->m_iGridH = 1000, pkMap => pkMap->m_uiNumPlayers = 32, pkMap => pkMap->m_uiNumCityStates = 64, pkMap => pkMap->m_uiNumTeams = 96 };
+		foreach (Patch patch in aPatches)
+		{
+			Map source = Sized(3, 2);
+			patch(Native(source));
+			Assert.True(source.Save(sPath, false));
+			Assert.False(map.Load(sPath));
+		}
+
+		Assert.Equal(("Islands", 6u, 4u, 2u, 1u, 2u), (map.MapName, map.MapWidth, map.MapHeight, map.PlayerCount, map.CityStateCount, map.TeamCount));
+		File.Delete(sPath);
+	}
+
 	[Fact]
 	public void RefreshTeamColorsTakesEachPlayersColoursFromTheMod()
 	{
@@ -203,5 +223,19 @@ public unsafe class MapTests
 		Assert.False(map.GetDiplomacy((DiplomacyType)99, 0, 1));
 		Assert.Equal(0, map.GetInfluence(2, 0));
 		Assert.Equal(0, map.GetInfluence(1, 1));
+	}
+
+	[Fact]
+	public void PlayersTeamsAndUnitsPastTheCountReadAsNone()
+	{
+		Map map = Filled();
+		CvWorldBuilderMap* pkMap = Native(map);
+		// Records past the counts, as a removed player, team or unit leaves them.
+		SetText(&pkMap->GetPlayer(2)->m_szLeaderName, "Cy");
+		SetText(&pkMap->GetPlayer(CvWorldBuilderMap.MaxPlayers + 1)->m_szCivName, "Isle");
+		SetText(&pkMap->GetTeam(2)->m_szName, "Red");
+		pkMap->m_akUnits[1].m_iHealth = 100000;
+
+		Assert.Equal((255u, "", "", "", 0f), (map.GetPlayer(2).Team, map.GetPlayer(2).LeaderName, map.GetCityState(1).CivName, map.GetTeam(2).Name, map.GetUnit(1).Health));
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using WorldBuilderEngine;
 using WorldBuilderEngine.Commands;
 using Xunit;
@@ -72,6 +73,31 @@ public unsafe class PlayerCommandsTests
 		// A player added into the freed place has nothing of the removed one.
 		map.CommandManager.Do(new AddPlayer(new PlayerCreationInfo(), false));
 		Assert.False(map.GetPlayer(2).HasPolicy(4));
+	}
+
+	[Fact]
+	public void AddPlayerInAFreedPlaceInheritsNoInfluenceOrDiplomacy()
+	{
+		Map map = WithPlayers("Ada", "Bo");
+		DiplomacyType[] aeTypes = { DiplomacyType.DIPLO_AT_WAR, DiplomacyType.DIPLO_IN_CONTACT, DiplomacyType.DIPLO_PERMANENT_WAR_OR_PEACE };
+		map.CommandManager.Do(new SetInfluence(1, 0, 50));
+		foreach (DiplomacyType eType in aeTypes)
+			map.CommandManager.Do(new ChangeDiplomacy(eType, 1, 0, true));
+		byte[] abyBefore = Bytes(map);
+
+		map.CommandManager.Do(new RemovePlayer(1, false));
+		map.CommandManager.Do(new AddPlayer(new PlayerCreationInfo { LeaderName = "Cy" }, false));
+		Assert.Equal(0, map.GetInfluence(1, 0));
+		map.CommandManager.Undo(2);
+
+		// Without the city state, Bo's team is the last one and goes with him; Dee takes it.
+		map.CommandManager.Do(new RemovePlayer(0, true));
+		map.CommandManager.Do(new RemovePlayer(1, false));
+		map.CommandManager.Do(new AddPlayer(new PlayerCreationInfo { LeaderName = "Dee" }, false));
+		Assert.Equal(1u, map.GetPlayer(1).Team);
+		Assert.DoesNotContain(aeTypes, eType => map.GetDiplomacy(eType, 0, 1));
+		map.CommandManager.Undo(3);
+		Assert.True(abyBefore.SequenceEqual(Bytes(map)), "Undo left a change");
 	}
 
 	[Fact]

@@ -14,6 +14,7 @@ namespace WorldBuilderEngine.Commands
         private uint m_uiOwner;
         private uint m_uiOldCulture;
         private RemoveCity m_pmRemovedCity;
+        private bool m_bOnMap;
 
         /// <summary>
         /// uiOwner is numbered as the map numbers owners: a major player, or 32 + a city state.
@@ -33,6 +34,11 @@ namespace WorldBuilderEngine.Commands
         {
             m_pmMap = pmMap;
             RenderableMap* pkMap = pmMap.GetUnmanaged();
+            m_bOnMap = PlotRules.IsOnMap(pkMap, m_kPlot);
+            if (!m_bOnMap)
+            {
+                return;
+            }
 
             m_pmRemovedCity = null;
             if (pkMap->GetCity(m_kPlot.X, m_kPlot.Y) != null)
@@ -61,6 +67,10 @@ namespace WorldBuilderEngine.Commands
         internal override unsafe void Undo()
         {
             RenderableMap* pkMap = m_pmMap.GetUnmanaged();
+            if (!m_bOnMap)
+            {
+                return;
+            }
 
             pkMap->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y)->m_ucCultureOwner = (byte)m_uiOldCulture;
             pkMap->RemoveCity(pkMap->GetCity(m_kPlot.X, m_kPlot.Y));

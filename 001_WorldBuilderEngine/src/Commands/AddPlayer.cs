@@ -14,6 +14,8 @@ namespace WorldBuilderEngine.Commands
         // still be there.
         CvWorldBuilderMap.Player m_kOldPlayer;
         CvWorldBuilderMap.Team m_kOldTeam;
+        bool[] m_abOldDiplomacy;
+        int[] m_aiOldInfluence;
 
         public AddPlayer(PlayerCreationInfo kPlayer, bool bCityState)
         {
@@ -23,8 +25,9 @@ namespace WorldBuilderEngine.Commands
 
         /// <summary>
         /// The player comes after the others of its kind, on a new team of its own; nothing is
-        /// added when the counts would reach 32 players, 64 city states or 96 teams. Both records
-        /// start cleared, so nothing of an earlier occupant (policies, techs) carries over.
+        /// added when the counts would reach 32 players, 64 city states or 96 teams. Both records,
+        /// the team's diplomacy and the player's influence start cleared, so nothing of an earlier
+        /// occupant (policies, techs, wars, influence) carries over.
         /// </summary>
         internal sealed override unsafe void Do(Map pmMap)
         {
@@ -40,6 +43,9 @@ namespace WorldBuilderEngine.Commands
                 m_kOldTeam = *pCvii->GetTeam(m_uiOldTeamCount);
                 *pkPlayer = default(CvWorldBuilderMap.Player);
                 *pCvii->GetTeam(m_uiOldTeamCount) = default(CvWorldBuilderMap.Team);
+                m_abOldDiplomacy = new bool[CvWorldBuilderMap.DiplomacyTables * CvWorldBuilderMap.MaxTeams];
+                m_aiOldInfluence = new int[m_bCityState ? CvWorldBuilderMap.MaxPlayers : CvWorldBuilderMap.MaxCityStates];
+                pCvii->ExchangeSlot((m_bCityState ? (uint)CvWorldBuilderMap.MaxPlayers : 0) + m_uiOldPlayerCount, m_uiOldTeamCount, m_abOldDiplomacy, m_aiOldInfluence);
                 m_kPlayer.ToUnmanaged(pkPlayer);
                 pkPlayer->m_ucTeam = (byte)m_uiOldTeamCount;
 
@@ -63,6 +69,7 @@ namespace WorldBuilderEngine.Commands
             {
                 *pCvii->GetPlayer(m_uiOldPlayerCount, m_bCityState) = m_kOldPlayer;
                 *pCvii->GetTeam(m_uiOldTeamCount) = m_kOldTeam;
+                pCvii->ExchangeSlot((m_bCityState ? (uint)CvWorldBuilderMap.MaxPlayers : 0) + m_uiOldPlayerCount, m_uiOldTeamCount, m_abOldDiplomacy, m_aiOldInfluence);
             }
 
             // Counts are restored only when the old value is in range: below 64 city states, 32

@@ -15,6 +15,7 @@ namespace WorldBuilderEngine.Commands
         bool m_bOldStartPosition;
         byte m_byOwner;
         byte m_byOldOwner;
+        bool m_bOnMap;
 
         /// <summary>
         /// Marks (or unmarks) the plot as the start position of a player, numbered as owners are
@@ -31,6 +32,11 @@ namespace WorldBuilderEngine.Commands
         {
             m_pmMap = pmMap;
             CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            m_bOnMap = PlotRules.IsOnMap(pCvii, m_kPlot);
+            if (!m_bOnMap)
+            {
+                return;
+            }
 
             CvWorldBuilderMap.PlotScenarioData* pkData = pCvii->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y);
             m_bOldStartPosition = (pkData->m_ucFlags & (byte)CvWorldBuilderMap.PlotScenarioData.Flags.StartPosition) != 0;
@@ -58,6 +64,10 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Undo()
         {
             CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            if (!m_bOnMap)
+            {
+                return;
+            }
 
             SetPlot(pCvii->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y), m_bOldStartPosition, m_byOldOwner);
             if (pCvii->IsPlayer(m_byOwner))

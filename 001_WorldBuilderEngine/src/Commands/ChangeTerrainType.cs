@@ -69,7 +69,6 @@ namespace WorldBuilderEngine.Commands
         ChangeTerrainTypeSubCommand m_kSubCommand;
         Map m_pmMap;
         bool m_bFirstTime;
-        byte m_byOldContinentType;
         byte m_byNewContinentType;
 
         ValidateCoastlines m_kCoastlineValidation;
@@ -105,7 +104,6 @@ namespace WorldBuilderEngine.Commands
 
             if (m_bFirstTime)
             {
-                m_byOldContinentType = pkMap->GetPlot(kPlot.X, kPlot.Y)->m_ucContinent;
                 m_kSubCommand.Do(pmMap.Mod, pkMap);
                 m_byNewContinentType = pkMap->GetPlot(kPlot.X, kPlot.Y)->m_ucContinent;
                 m_bFirstTime = false;

@@ -13,6 +13,7 @@ namespace WorldBuilderEngine.Commands
         private MapLocation m_kPlot;
         private PlotData m_kOldPlotData;
         private PlotData m_kOldScenarioData;
+        private bool m_bOnMap;
 
         public ClearPlot(MapLocation kPlot)
         {
@@ -29,6 +30,11 @@ namespace WorldBuilderEngine.Commands
         {
             m_pmMap = pmMap;
             RenderableMap* pkMap = pmMap.GetUnmanaged();
+            m_bOnMap = PlotRules.IsOnMap(pkMap, m_kPlot);
+            if (!m_bOnMap)
+            {
+                return;
+            }
 
             m_pmRemoveCity.Do(pmMap);
             m_pmClearUnits.Do(pmMap);
@@ -43,6 +49,10 @@ namespace WorldBuilderEngine.Commands
         internal override unsafe void Undo()
         {
             RenderableMap* pkMap = m_pmMap.GetUnmanaged();
+            if (!m_bOnMap)
+            {
+                return;
+            }
 
             m_kOldPlotData.ToUnmanaged(pkMap->GetPlot(m_kPlot.X, m_kPlot.Y));
             m_kOldScenarioData.ToUnmanaged(pkMap->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y));

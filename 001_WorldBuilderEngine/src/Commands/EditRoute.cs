@@ -13,6 +13,7 @@ namespace WorldBuilderEngine.Commands
         byte m_byNewRoute;
         byte m_byOldOwner;
         byte m_byNewOwner;
+        bool m_bOnMap;
 
         public EditRoute(MapLocation kPlot, byte byRoute, byte byOwner)
         {
@@ -24,6 +25,12 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
+            m_bOnMap = PlotRules.IsOnMap(pmMap.GetUnmanaged(), m_kPlot);
+            if (!m_bOnMap)
+            {
+                return;
+            }
+
             CvWorldBuilderMap.PlotScenarioData* pkData = pmMap.GetUnmanaged()->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y);
             m_byOldRoute = pkData->m_ucRoute;
             m_byOldOwner = pkData->m_ucRouteOwner;
@@ -33,6 +40,11 @@ namespace WorldBuilderEngine.Commands
 
         internal sealed override unsafe void Undo()
         {
+            if (!m_bOnMap)
+            {
+                return;
+            }
+
             CvWorldBuilderMap.PlotScenarioData* pkData = m_pmMap.GetUnmanaged()->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y);
             pkData->m_ucRoute = m_byOldRoute;
             pkData->m_ucRouteOwner = m_byOldOwner;

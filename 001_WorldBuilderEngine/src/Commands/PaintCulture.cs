@@ -83,6 +83,10 @@ namespace WorldBuilderEngine.Commands
         protected sealed override unsafe void AddPlot(MapLocation kPlot)
         {
             CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            if (!PlotRules.IsOnMap(pCvii, kPlot))
+            {
+                return;
+            }
 
             PlotPaintInfo kPlotPaintInfo = new PlotPaintInfo();
             kPlotPaintInfo.Plot = kPlot;

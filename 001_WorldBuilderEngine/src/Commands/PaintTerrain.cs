@@ -9,15 +9,6 @@ namespace WorldBuilderEngine.Commands
 public sealed class PaintTerrain : PaintCommand
 {
    /// <summary>
-   /// Pairs a plot with the continent type it had before painting.
-   /// </summary>
-   private struct ContinentTypeEntry
-   {
-      public MapLocation m_kLocation;
-      public uint        m_uiContinentType;
-   };
-
-   /// <summary>
    /// The new terrain type to paint the map
    /// </summary>
    private uint m_uiTerrainType;
@@ -37,11 +28,6 @@ public sealed class PaintTerrain : PaintCommand
    private CLIVector<MapLocation> m_pmToVisit;
 
    private bool[,] m_pmaVisitedPlots;
-
-   /// <summary>
-   /// Continent types that are overwritten are kept so they can be restored.
-   /// </summary>
-   private CLIVector<ContinentTypeEntry> m_pmOldContinentTypes;
 
    private ValidateCoastlines m_kCoastlineValidation;
    private ValidateRivers     m_kRiverValidation;
