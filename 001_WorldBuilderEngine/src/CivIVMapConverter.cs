@@ -272,7 +272,7 @@ public unsafe struct CivIVMapConverter
 				Playable = Number(kBlock, "PlayableCiv", 1) != 0
 			}.ToUnmanaged(pkPlayer);
 			pkPlayer->m_ucTeam = (byte)iTeam;
-			m_aiOwners.Add((int)(bCityState ? CvWorldBuilderMap.MaxPlayers + uiPlayer : uiPlayer));
+			m_aiOwners.Add((int)CvWorldBuilderMap.PlayerIndex(uiPlayer, bCityState));
 		}
 
 		CvWorldBuilderMap.PlotMapData* PlotOf(Dictionary<string, string> kPlot, out uint x, out uint y)

@@ -121,12 +121,32 @@ public unsafe struct CvWorldBuilderMap
 	}
 
 	/// <summary>
-	/// A major player, or with bCityState a city state; players are numbered as the owners of
-	/// cities, units and plots are: majors from 0, city states from MaxPlayers.
+	/// The number of a major player, or with bCityState a city state, as the owners of cities,
+	/// units and plots are numbered: majors from 0, city states from MaxPlayers.
+	/// </summary>
+	public static uint PlayerIndex(uint uiPlayer, bool bCityState)
+	{
+		return bCityState ? MaxPlayers + uiPlayer : uiPlayer;
+	}
+
+	/// <summary>
+	/// A major player, or with bCityState a city state.
 	/// </summary>
 	public Player* GetPlayer(uint uiPlayer, bool bCityState)
 	{
-		return GetPlayer(bCityState ? MaxPlayers + uiPlayer : uiPlayer);
+		return GetPlayer(PlayerIndex(uiPlayer, bCityState));
+	}
+
+	/// <summary>
+	/// Entry ui of a player's influence: a major player's row of the table (its influence on city
+	/// state ui), or a city state's column (the influence of major player ui on it).
+	/// </summary>
+	int* Influence(uint uiPlayer, uint ui)
+	{
+		fixed (int* aiInfluence = m_iInfluenceOn)
+		{
+			return uiPlayer < MaxPlayers ? aiInfluence + uiPlayer * MaxCityStates + ui : aiInfluence + ui * MaxCityStates + uiPlayer - MaxPlayers;
+		}
 	}
 
 	public uint GetPlayerCount(bool bCityState)
@@ -163,18 +183,13 @@ public unsafe struct CvWorldBuilderMap
 			}
 		}
 
-		// A major player's influence is a row of the table, a city state's a column.
-		bool bMajor = uiFirst < MaxPlayers;
-		fixed (int* aiInfluence = m_iInfluenceOn)
+		for (uint ui = 0; ui < (uiFirst < MaxPlayers ? MaxCityStates : MaxPlayers); ++ui)
 		{
-			for (uint ui = 0; ui < (bMajor ? MaxCityStates : MaxPlayers); ++ui)
-			{
-				int* piFirst = bMajor ? aiInfluence + uiFirst * MaxCityStates + ui : aiInfluence + ui * MaxCityStates + uiFirst - MaxPlayers;
-				int* piSecond = bMajor ? aiInfluence + uiSecond * MaxCityStates + ui : aiInfluence + ui * MaxCityStates + uiSecond - MaxPlayers;
-				int iInfluence = *piFirst;
-				*piFirst = *piSecond;
-				*piSecond = iInfluence;
-			}
+			int* piFirst = Influence(uiFirst, ui);
+			int* piSecond = Influence(uiSecond, ui);
+			int iInfluence = *piFirst;
+			*piFirst = *piSecond;
+			*piSecond = iInfluence;
 		}
 	}
 
@@ -201,10 +216,9 @@ public unsafe struct CvWorldBuilderMap
 				abDiplomacy[ui] = bOld;
 			}
 
-			bool bMajor = uiPlayer < MaxPlayers;
 			for (uint ui = 0; ui < aiInfluence.Length; ++ui)
 			{
-				int* piInfluence = bMajor ? pkMap->m_iInfluenceOn + uiPlayer * MaxCityStates + ui : pkMap->m_iInfluenceOn + ui * MaxCityStates + uiPlayer - MaxPlayers;
+				int* piInfluence = pkMap->Influence(uiPlayer, ui);
 				int iOld = *piInfluence;
 				*piInfluence = aiInfluence[ui];
 				aiInfluence[ui] = iOld;

@@ -45,7 +45,7 @@ namespace WorldBuilderEngine.Commands
                 *pCvii->GetTeam(m_uiOldTeamCount) = default(CvWorldBuilderMap.Team);
                 m_abOldDiplomacy = new bool[CvWorldBuilderMap.DiplomacyTables * CvWorldBuilderMap.MaxTeams];
                 m_aiOldInfluence = new int[m_bCityState ? CvWorldBuilderMap.MaxPlayers : CvWorldBuilderMap.MaxCityStates];
-                pCvii->ExchangeSlot((m_bCityState ? (uint)CvWorldBuilderMap.MaxPlayers : 0) + m_uiOldPlayerCount, m_uiOldTeamCount, m_abOldDiplomacy, m_aiOldInfluence);
+                pCvii->ExchangeSlot(CvWorldBuilderMap.PlayerIndex(m_uiOldPlayerCount, m_bCityState), m_uiOldTeamCount, m_abOldDiplomacy, m_aiOldInfluence);
                 m_kPlayer.ToUnmanaged(pkPlayer);
                 pkPlayer->m_ucTeam = (byte)m_uiOldTeamCount;
 
@@ -69,7 +69,7 @@ namespace WorldBuilderEngine.Commands
             {
                 *pCvii->GetPlayer(m_uiOldPlayerCount, m_bCityState) = m_kOldPlayer;
                 *pCvii->GetTeam(m_uiOldTeamCount) = m_kOldTeam;
-                pCvii->ExchangeSlot((m_bCityState ? (uint)CvWorldBuilderMap.MaxPlayers : 0) + m_uiOldPlayerCount, m_uiOldTeamCount, m_abOldDiplomacy, m_aiOldInfluence);
+                pCvii->ExchangeSlot(CvWorldBuilderMap.PlayerIndex(m_uiOldPlayerCount, m_bCityState), m_uiOldTeamCount, m_abOldDiplomacy, m_aiOldInfluence);
             }
 
             // Counts are restored only when the old value is in range: below 64 city states, 32

@@ -46,7 +46,7 @@ namespace WorldBuilderEngine.Commands
                 return;
             }
 
-            uint uiIndex = (m_bCityState ? (uint)CvWorldBuilderMap.MaxPlayers : 0) + m_uiPlayer;
+            uint uiIndex = CvWorldBuilderMap.PlayerIndex(m_uiPlayer, m_bCityState);
             m_kPlayer = *pCvii->GetPlayer(uiIndex);
             m_uiOldTeamCount = pCvii->m_uiNumTeams;
             m_pmCities = new List<RemoveCity>();
@@ -126,7 +126,7 @@ namespace WorldBuilderEngine.Commands
                 return;
             }
 
-            uint uiIndex = (m_bCityState ? (uint)CvWorldBuilderMap.MaxPlayers : 0) + m_uiPlayer;
+            uint uiIndex = CvWorldBuilderMap.PlayerIndex(m_uiPlayer, m_bCityState);
             pCvii->m_uiNumTeams = (byte)m_uiOldTeamCount;
             if (m_bCityState)
             {
