@@ -141,6 +141,7 @@ namespace WorldBuilderEngine
                 Module1.CivIVMapConverter_join(m_pkConverter);
 
                 Module1.DestroyCivIVMapConverter(m_pkConverter, 1u);
+                m_pkConverter = null;
             }//if()
 
             // A map that LoadComplete did not hand out goes with the loader.
@@ -150,6 +151,7 @@ namespace WorldBuilderEngine
             }//if()
 
             Module1.delete(m_pkListener);
+            m_pkListener = null;
 
             // The lock is released last, after the converter thread that may take it has been
             // joined.
@@ -161,6 +163,7 @@ namespace WorldBuilderEngine
                 Module1.DeleteSection(pkLock);
 
                 Module1.delete(pkLock);
+                m_pkUpdateLock = null;
             }//if()
         }//	Cleanup()
 

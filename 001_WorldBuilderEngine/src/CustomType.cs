@@ -182,9 +182,9 @@ namespace WorldBuilderEngine
                                 {
                                     object pmValue = pmSource.GetValue(pmFrom, null);
                                     
-                                    // A null source value throws here; values equal to the old
-                                    // default are not copied.
-                                    if(!pmValue.Equals(pmCurrentField.DefaultValue))
+                                    // Values equal to the old default, null included, are not
+                                    // copied.
+                                    if(!object.Equals(pmValue, pmCurrentField.DefaultValue))
                                     {
                                         PropertyInfo pmDestination = pmToType.GetProperty(pmField.Name);
 

@@ -105,6 +105,7 @@ namespace WorldBuilderEngine
                 {
                     Module1.DestroyRenderableMap(pkMap, 0u);
                     Module1.delete(pkMap);
+                    m_pkMap = null;
                 }
             }
             else

@@ -169,7 +169,7 @@ internal unsafe partial class Module1
 		if (nextIndex == FastListInvalidIndex)
 		{
 			*(uint*)node = FastListInvalidIndex;
-			*(uint*)(node + 4) = (*(uint*)(node + 4) & 0x8FFFFFFFu) | FastListInvalidIndex;
+			*(uint*)(node + 4) = (*(uint*)(node + 4) & 0x80000000u) | FastListInvalidIndex;
 		}
 		else
 		{
@@ -358,13 +358,13 @@ internal unsafe partial class Module1
 
 	internal static StdLib.VectorIterator* GetVectorBeginIterator(StdLib.IntVector* vector, StdLib.VectorIterator* result)
 	{
-		*(int*)result = *(int*)((byte*)vector + 8);
+		*(int*)result = *(int*)((byte*)vector + 4);
 		return result;
 	}
 
 	internal static StdLib.VectorIterator* GetVectorEndIterator(StdLib.IntVector* vector, StdLib.VectorIterator* result)
 	{
-		*(int*)result = *(int*)((byte*)vector + 4);
+		*(int*)result = *(int*)((byte*)vector + 8);
 		return result;
 	}
 
@@ -491,11 +491,11 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Stores the inverse of deleted in the top bit at offset 4 and keeps the 31-bit link below it.
+	/// Stores deleted in the top bit at offset 4 and keeps the 31-bit link below it.
 	/// </summary>
 	internal static void SetNodeDeleted(NullMultiListNodePolicy* policy, [MarshalAs(UnmanagedType.U1)] bool deleted)
 	{
-		uint bit = deleted ? 0u : 1u;
+		uint bit = deleted ? 1u : 0u;
 		*(uint*)((byte*)policy + 4) = (*(uint*)((byte*)policy + 4) & 0x7FFFFFFFu) | (bit << 31);
 	}
 

@@ -1061,10 +1061,9 @@ internal partial class Module1
 
 	internal unsafe static float DotVector2(FGXVector2* vector, FGXVector2* B)
 	{
-		*(float*)B = (float)((double)(*(float*)B) * (double)(*(float*)vector));
+		float productX = (float)((double)(*(float*)B) * (double)(*(float*)vector));
 		float product = (float)((double)(*(float*)((nint)vector + 4)) * (double)(*(float*)((nint)B + 4)));
-		*(float*)((nint)B + 4) = product;
-		return (float)((double)(*(float*)B) + (double)product);
+		return (float)((double)productX + (double)product);
 	}
 
 	internal unsafe static FGXVector2* ConstructVector2(FGXVector2* vector)

@@ -120,7 +120,7 @@ internal partial class Module1
       // marker, and the mask keeps bit 31 of word 1.
       if(j == 268435455) {
          *(int*)node = 268435455;
-         *(int*)((byte*)node + 4) = (*(int*)((byte*)node + 4) & -1879048193) | 268435455; }
+         *(int*)((byte*)node + 4) = (*(int*)((byte*)node + 4) & -2147483648) | 268435455; }
       else {
          ListNodeA* prev = (ListNodeA*)((j * 16) + nodeBase);
          // The old successor of j must be read before j's next link is overwritten at the end.

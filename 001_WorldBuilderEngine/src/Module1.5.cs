@@ -259,6 +259,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void InitLnBuffer(ListHeader* pList) {
         *(int*)pList = 268435455;
+        *(int*)((nint)pList + 8) = 0;
         *(int*)((nint)pList + 8 + 4) = 0;
         *(int*)((nint)pList + 4) = 0;
     }

@@ -103,8 +103,8 @@ public class SquareBrush : IMapBrush
       {
          uint uiMapWidth2 = uiMapWidth - 1;
          // The difference underflows as a uint, and adding the width wraps it back into range. For
-         // example, width 80, center 0 and size 2 starts at column 77.
-         uint uiX         = uiMapWidth + (uiCenterX - uiBrushSize) - 1;
+         // example, width 80, center 0 and size 2 starts at column 78.
+         uint uiX         = uiMapWidth + (uiCenterX - uiBrushSize);
 
          if (uiX <= uiMapWidth2)
          {

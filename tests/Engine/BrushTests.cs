@@ -38,6 +38,7 @@ public class BrushTests
 		Assert.Equal(new List<(uint, uint)> { (0, 0), (0, 1), (1, 0), (1, 1) }, Plots(brush, 0, 0, false));
 		Assert.Equal(new List<(uint, uint)> { (8, 6), (8, 7), (9, 6), (9, 7) }, Plots(brush, 9, 7, false));
 		Assert.Equal(new List<(uint, uint)> { (0, 6), (0, 7), (8, 6), (8, 7), (9, 6), (9, 7) }, Plots(brush, 9, 7, true));
+		Assert.Equal(new List<(uint, uint)> { (0, 0), (0, 1), (1, 0), (1, 1), (9, 0), (9, 1) }, Plots(brush, 0, 0, true));
 	}
 
 	[Fact]

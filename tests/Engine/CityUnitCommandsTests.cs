@@ -87,6 +87,20 @@ public unsafe class CityUnitCommandsTests
 	}
 
 	[Fact]
+	public void DisposingTwiceReleasesOnce()
+	{
+		Map map = MapTests.Sized(4, 3);
+		RemoveCity removeCity = new RemoveCity(Plot);
+		ClearUnits clearUnits = new ClearUnits(Plot);
+		Do(map, new AddCity(Plot, "Rome", 0), new AddUnit(Plot, 1, 0), removeCity, clearUnits);
+		foreach (System.IDisposable owner in new System.IDisposable[] { removeCity, clearUnits, map })
+		{
+			owner.Dispose();
+			owner.Dispose();
+		}
+	}
+
+	[Fact]
 	public void PlotCommandsOffTheMapChangeNothing()
 	{
 		Map map = MapTests.Sized(8, 6);

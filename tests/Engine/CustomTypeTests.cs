@@ -39,11 +39,14 @@ public class CustomTypeTests
 	public void ConvertCarriesChangedValuesIntoTheNewFormat()
 	{
 		CustomType oldFormat = new CustomType(s_module);
+		// A field that holds null, first, so that the fields after it are still converted.
+		oldFormat.AddField(new CustomField(typeof(string), "Note", "none"));
 		oldFormat.AddField(new CustomField(typeof(float), "Height", 1f));
 		oldFormat.AddField(new CustomField(typeof(string), "Label", "none"));
 		oldFormat.AddField(new CustomField(Enum("Low", "Mid", "High"), "Level", 0));
 		object oldInstance = Activator.CreateInstance(oldFormat.GenerateType());
 		oldFormat.Initialize(oldInstance);
+		MapTests.Set(oldInstance, "Note", null);
 		MapTests.Set(oldInstance, "Height", 7f);
 		MapTests.Set(oldInstance, "Level", System.Enum.Parse(oldInstance.GetType().GetProperty("Level").PropertyType, "High"));
 
@@ -57,6 +60,7 @@ public class CustomTypeTests
 
 		newFormat.Convert(oldFormat, oldInstance, newInstance);
 
+		Assert.Null(MapTests.Get(newInstance, "Note"));
 		Assert.Equal(7f, MapTests.Get(newInstance, "Height"));
 		Assert.Equal("High", MapTests.Get(newInstance, "Level").ToString());
 		Assert.Equal(true, MapTests.Get(newInstance, "Flooded"));

@@ -130,6 +130,7 @@ public unsafe class MapLoaderTests
 		loader.LoadComplete = (sender, args) => ++iEvents;
 		loader.Load(TempFile(Header), NewMod());
 		loader.Dispose();
+		loader.Dispose();
 
 		Thread.Sleep(300);
 		Assert.Equal(0, iEvents);

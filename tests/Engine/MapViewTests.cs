@@ -87,6 +87,15 @@ public unsafe class MapViewTests : IDisposable
 	}
 
 	[Fact]
+	public void DisposingTheViewStopsItsRedrawTimer()
+	{
+		System.Windows.Forms.Timer pmTimer = (System.Windows.Forms.Timer)typeof(FGXWinformsRendering.FGXControl).GetField("m_pmRedrawTimer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_pmView);
+		Assert.True(pmTimer.Enabled);
+		m_pmForm.Dispose();
+		Assert.False(pmTimer.Enabled);
+	}
+
+	[Fact]
 	public void ZoomIsClampedBetweenASixteenthAndOne()
 	{
 		m_pmView.Zoom = 4.0f;

@@ -94,6 +94,8 @@ namespace WorldBuilderEngine.Commands
                     // allocator.
                     Module1.delete(pkOldUnits);
                     Module1.delete(m_akOldUnitNames);
+                    m_akOldUnits = null;
+                    m_akOldUnitNames = null;
                 }
 
                 return;

@@ -66,6 +66,7 @@ namespace WorldBuilderEngine.Commands
             if (m_pkOldCity != null)
             {
                 Module1.delete(m_pkOldCity);
+                m_pkOldCity = null;
             }
         }
 

@@ -64,6 +64,7 @@ namespace FGXWinformsRendering
 
 		private void DestructorCode()
 		{
+			m_pmRedrawTimer.Dispose();
 			this.FinalizerCode();
 		}
 
@@ -85,11 +86,11 @@ namespace FGXWinformsRendering
 				if(!Module1.FGX_CheckRenderWindow(m_hRenderWindow))
 					m_hRenderWindow = Module1.FGX_CreateRenderWindow((HWND__*)this.Handle.ToPointer());
 
-				// Content is rendered before the window is made current, so RenderContent runs
-				// against whatever context was current before.
-				this.RenderContent();
-
+				// The window is made current before content is rendered, so RenderContent draws
+				// into this control's window.
 				Module1.FGX_MakeCurrent(m_hRenderWindow);
+
+				this.RenderContent();
 			}
 			else
 
