@@ -3,6 +3,7 @@ namespace Valve {
         private unsafe void ReleaseResponse() {
             // Stops the pending completion, then frees the buffer that the constructor allocated.
             Native.ReleaseResponse(m_Response);
+            m_Response = null;
         }
     }
 }

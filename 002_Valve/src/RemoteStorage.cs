@@ -207,6 +207,7 @@ namespace Valve {
                 // would leave the destructor working on released memory.
                 Native.DestroyEnumerateUserPublishedFilesResponse(m_r);
                 Marshal.FreeHGlobal(new IntPtr(m_r));
+                m_Response = null;
             }
         }
 
@@ -262,6 +263,7 @@ namespace Valve {
             if (m_r != null) {
                 Native.DestroyEnumerateUserSubscribedFilesResponse(m_r);
                 Marshal.FreeHGlobal(new IntPtr(m_r));
+                m_Response = null;
             }
         }
 
@@ -580,6 +582,7 @@ namespace Valve {
                 // responses.
                 Native.RemoteStorageHandlerDestructor(m_r);
                 Marshal.FreeHGlobal(new IntPtr(m_r));
+                m_unmanagedSubscriptionEventHandler = null;
             }
         }
 

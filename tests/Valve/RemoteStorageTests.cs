@@ -115,6 +115,19 @@ namespace ValveTests {
         }
 
         [Fact]
+        public void DisposingTwiceReleasesOnce() {
+            RemoteStorage other = new RemoteStorage();
+            EnumerateUserPublishedFilesResponse published = new EnumerateUserPublishedFilesResponse(storage.EnumerateUserPublishedFiles(0));
+            EnumerateUserSubscribedFilesResponse subscribed = new EnumerateUserSubscribedFilesResponse(storage.EnumerateUserSubscribedFiles(0));
+            FileShareResponse shared = new FileShareResponse(storage.FileShare(file));
+            RunCallbacks(published.HasResponded, subscribed.HasResponded, shared.HasResponded);
+            foreach (IDisposable owner in new IDisposable[] { published, subscribed, shared, other }) {
+                owner.Dispose();
+                owner.Dispose();
+            }
+        }
+
+        [Fact]
         public void EnumerationStartsAtTheStartIndex() {
             ulong first = Publish(), second = Publish();
             using EnumerateUserPublishedFilesResponse all = new EnumerateUserPublishedFilesResponse(storage.EnumerateUserPublishedFiles(0));
