@@ -1,5 +1,5 @@
 // Stand-in for the C runtime's start-up helpers of a mixed assembly. Only the unused start-up
-// functions at the end of Module1.7.cs reach them; they keep the states those functions set.
+// functions at the end of Module1.TerrainAndUnits.cs reach them; they keep the states those functions set.
 
 public enum __enative_startup_state
 {
