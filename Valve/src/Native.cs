@@ -4,49 +4,49 @@ using System.Text;
 using Valve;
 
 /// <summary>
-/// The native half of the wrapper. Each ...Thing zeroes its response buffer (flag down, vectors
-/// empty) and registers it for the call's completion; when the service completes the call, it
+/// The native half of the wrapper. Each Construct... function zeroes its response buffer (flag down,
+/// vectors empty) and registers it for the call's completion; when the service completes the call, it
 /// writes the fields and sets the flag. The event handler passes the service's notifications on to
 /// its RemoteStorage.
 /// </summary>
 static unsafe class Native {
-    public static UnmanagedFileShareResponse* FileSharePublishResponseThing(UnmanagedFileShareResponse* r, ulong hResult) {
+    public static UnmanagedFileShareResponse* ConstructFileShareResponse(UnmanagedFileShareResponse* r, ulong hResult) {
         *r = default;
         OnlineService.OnCompleted(hResult, r, c => { r->m_eResult = c.Result; r->m_hFile = c.Id; r->m_bResponded = true; });
         return r;
     }
 
-    public static UnmanagedPublishWorkshopFileResponse* PublishWorkshopFilePublishThing(UnmanagedPublishWorkshopFileResponse* r, ulong hResult) {
+    public static UnmanagedPublishWorkshopFileResponse* ConstructPublishWorkshopFileResponse(UnmanagedPublishWorkshopFileResponse* r, ulong hResult) {
         *r = default;
         OnlineService.OnCompleted(hResult, r, c => { r->m_eResult = c.Result; r->m_nPublishedFileId = c.Id; r->m_bResponded = true; });
         return r;
     }
 
-    public static UnmanagedDeletePublishedFileResponse* FileShareDeleteResponseThing(UnmanagedDeletePublishedFileResponse* r, ulong hResult) {
+    public static UnmanagedDeletePublishedFileResponse* ConstructDeletePublishedFileResponse(UnmanagedDeletePublishedFileResponse* r, ulong hResult) {
         *r = default;
         OnlineService.OnCompleted(hResult, r, c => { r->m_eResult = c.Result; r->m_nPublishedFileId = c.Id; r->m_bResponded = true; });
         return r;
     }
 
-    public static UnmanagedUpdatePublishedFileResponse* UpdatePublishedFileResponseThing(UnmanagedUpdatePublishedFileResponse* r, ulong hResult) {
+    public static UnmanagedUpdatePublishedFileResponse* ConstructUpdatePublishedFileResponse(UnmanagedUpdatePublishedFileResponse* r, ulong hResult) {
         *r = default;
         OnlineService.OnCompleted(hResult, r, c => { r->m_eResult = c.Result; r->m_nPublishedFileId = c.Id; r->m_bResponded = true; });
         return r;
     }
 
-    public static UnmanagedSubscribePublishedFileResponse* SubscribePublishedFileResponseThing(UnmanagedSubscribePublishedFileResponse* r, ulong hResult) {
+    public static UnmanagedSubscribePublishedFileResponse* ConstructSubscribePublishedFileResponse(UnmanagedSubscribePublishedFileResponse* r, ulong hResult) {
         *r = default;
         OnlineService.OnCompleted(hResult, r, c => { r->m_eResult = c.Result; r->m_bResponded = true; });
         return r;
     }
 
-    public static UnmanagedUnsubscribePublishedFileResponse* FileShareUnsubscribeThing(UnmanagedUnsubscribePublishedFileResponse* r, ulong hResult) {
+    public static UnmanagedUnsubscribePublishedFileResponse* ConstructUnsubscribePublishedFileResponse(UnmanagedUnsubscribePublishedFileResponse* r, ulong hResult) {
         *r = default;
         OnlineService.OnCompleted(hResult, r, c => { r->m_eResult = c.Result; r->m_bResponded = true; });
         return r;
     }
 
-    public static UnmanagedEnumerateUserPublishedFilesResponse* EnumerateUserPublishedFilesResponseThing(UnmanagedEnumerateUserPublishedFilesResponse* r, ulong hResult) {
+    public static UnmanagedEnumerateUserPublishedFilesResponse* ConstructEnumerateUserPublishedFilesResponse(UnmanagedEnumerateUserPublishedFilesResponse* r, ulong hResult) {
         *r = default;
         OnlineService.OnCompleted(hResult, r, c => {
             r->m_eResult = c.Result;
@@ -57,7 +57,7 @@ static unsafe class Native {
         return r;
     }
 
-    public static UnmanagedEnumerateUserSubscribedFilesResponse* EnumerateUserSubscribedFilesResponseThing(UnmanagedEnumerateUserSubscribedFilesResponse* r, ulong hResult) {
+    public static UnmanagedEnumerateUserSubscribedFilesResponse* ConstructEnumerateUserSubscribedFilesResponse(UnmanagedEnumerateUserSubscribedFilesResponse* r, ulong hResult) {
         *r = default;
         OnlineService.OnCompleted(hResult, r, c => {
             r->m_eResult = c.Result;
@@ -69,7 +69,7 @@ static unsafe class Native {
         return r;
     }
 
-    public static UnmanagedDownloadUGCResponse* FileShareDownloadThing(UnmanagedDownloadUGCResponse* r, ulong hResult) {
+    public static UnmanagedDownloadUGCResponse* ConstructDownloadUGCResponse(UnmanagedDownloadUGCResponse* r, ulong hResult) {
         *r = default;
         OnlineService.OnCompleted(hResult, r, c => {
             r->m_eResult = c.Result;
@@ -85,7 +85,7 @@ static unsafe class Native {
         return r;
     }
 
-    public static UnmanagedGetPublishedFileDetailsResponse* FileShareDetailsThing(UnmanagedGetPublishedFileDetailsResponse* r, ulong hResult) {
+    public static UnmanagedGetPublishedFileDetailsResponse* ConstructGetPublishedFileDetailsResponse(UnmanagedGetPublishedFileDetailsResponse* r, ulong hResult) {
         *r = default;
         OnlineService.OnCompleted(hResult, r, c => {
             r->m_eResult = c.Result;
@@ -151,7 +151,7 @@ static unsafe class Native {
     }
 
     /// <summary>Keeps a handle to remoteStorage in h and calls it back on the service's notifications.</summary>
-    public static UnmanagedRemoteStorageEventHandler* RemoteStorageEventHandlerHandler(UnmanagedRemoteStorageEventHandler* h, RemoteStorage remoteStorage) {
+    public static UnmanagedRemoteStorageEventHandler* ConstructRemoteStorageEventHandler(UnmanagedRemoteStorageEventHandler* h, RemoteStorage remoteStorage) {
         h->m_hRemoteStorage = GCHandle.ToIntPtr(GCHandle.Alloc(remoteStorage));
         OnlineService.Listen((nint)h,
             id => Owner(h).TriggerUserSubscribedToFile(id),

@@ -13,7 +13,7 @@ namespace Valve {
                 // throws, the buffer is freed and the exception rethrown. Otherwise this object
                 // owns the buffer until Dispose. The 48 bytes must be at least the size of the
                 // unmanaged response.
-                m_Response = pResponse != null ? (UnmanagedFileShareResponse*)Native.FileSharePublishResponseThing(pResponse, hResult) : null;
+                m_Response = pResponse != null ? Native.ConstructFileShareResponse(pResponse, hResult) : null;
             } catch (Exception) {
                 Marshal.FreeHGlobal(new IntPtr(pResponse));
 
@@ -39,10 +39,10 @@ namespace Valve {
         }
 
         /// <summary>
-        /// Native memory is released only when d is true, that is, through Dispose().
+        /// Native memory is released only when disposing is true, that is, through Dispose().
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool d) {
-            if (d)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+            if (disposing)
                 ReleaseResponse();
         }
 
@@ -60,7 +60,7 @@ namespace Valve {
             UnmanagedPublishWorkshopFileResponse* pResponse = (UnmanagedPublishWorkshopFileResponse*)Marshal.AllocHGlobal(48).ToPointer();
 
             try {
-                m_Response = pResponse != null ? (UnmanagedPublishWorkshopFileResponse*)Native.PublishWorkshopFilePublishThing(pResponse, hResult) : null;
+                m_Response = pResponse != null ? Native.ConstructPublishWorkshopFileResponse(pResponse, hResult) : null;
             } catch(Exception) {
                 Marshal.FreeHGlobal(new IntPtr(pResponse));
 
@@ -69,25 +69,21 @@ namespace Valve {
         }
 
         public unsafe Result GetResult() {
-            UnmanagedPublishWorkshopFileResponse* m_r = m_Response;
-
             // Unlike the other response types, both getters here throw instead of reading before
             // the completion flag is set.
-            if (*(byte*)m_r == 0) {
+            if (*(byte*)m_Response == 0) {
                 throw new InvalidOperationException("Response has not finished responding.");
             }
 
-            return (Result)(*(int*)((nint)m_r + 4));
+            return (Result)(*(int*)((nint)m_Response + 4));
         }
 
         public unsafe ulong GetPublishedFileId() {
-            UnmanagedPublishWorkshopFileResponse* m_r = m_Response;
-
-            if (*(byte*)m_r == 0) {
+            if (*(byte*)m_Response == 0) {
                 throw new InvalidOperationException("Response has not finished responding.");
             }
 
-            return (ulong)(*(long*)((nint)m_r + 8));
+            return (ulong)(*(long*)((nint)m_Response + 8));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -95,8 +91,8 @@ namespace Valve {
             return *(byte*)m_Response != 0;
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool d) {
-            if (d)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+            if (disposing)
                 ReleaseResponse();
         }
 
@@ -113,7 +109,7 @@ namespace Valve {
             UnmanagedDeletePublishedFileResponse* pResponse = (UnmanagedDeletePublishedFileResponse*)Marshal.AllocHGlobal(48).ToPointer();
 
             try {
-                m_Response = pResponse != null ? (UnmanagedDeletePublishedFileResponse*)Native.FileShareDeleteResponseThing(pResponse, hResult) : null;
+                m_Response = pResponse != null ? Native.ConstructDeletePublishedFileResponse(pResponse, hResult) : null;
             } catch (Exception) {
                 Marshal.FreeHGlobal(new IntPtr(pResponse));
 
@@ -134,8 +130,8 @@ namespace Valve {
             return (ulong)(*(long*)((nint)m_Response + 8));
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool d) {
-            if (d)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+            if (disposing)
                 ReleaseResponse();
         }
 
@@ -152,7 +148,7 @@ namespace Valve {
             UnmanagedSubscribePublishedFileResponse* pResponse = (UnmanagedSubscribePublishedFileResponse*)Marshal.AllocHGlobal(40).ToPointer();
 
             try {
-                m_Response = pResponse != null ? (UnmanagedSubscribePublishedFileResponse*)Native.SubscribePublishedFileResponseThing(pResponse, hResult) : null;
+                m_Response = pResponse != null ? Native.ConstructSubscribePublishedFileResponse(pResponse, hResult) : null;
             } catch (Exception) {
                 Marshal.FreeHGlobal(new IntPtr(pResponse));
 
@@ -169,8 +165,8 @@ namespace Valve {
             return (Result)(*(int*)((nint)m_Response + 4));
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool d) {
-            if (d)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+            if (disposing)
                 ReleaseResponse();
         }
 
@@ -191,7 +187,7 @@ namespace Valve {
             UnmanagedEnumerateUserPublishedFilesResponse* pResponse = (UnmanagedEnumerateUserPublishedFilesResponse*)Marshal.AllocHGlobal(64).ToPointer();
 
             try {
-                m_Response = pResponse != null ? (UnmanagedEnumerateUserPublishedFilesResponse*)Native.EnumerateUserPublishedFilesResponseThing(pResponse, hResult) : null;
+                m_Response = pResponse != null ? Native.ConstructEnumerateUserPublishedFilesResponse(pResponse, hResult) : null;
             } catch (Exception) {
                 Marshal.FreeHGlobal(new IntPtr(pResponse));
 
@@ -200,13 +196,13 @@ namespace Valve {
         }
 
         private unsafe void CleanUp() {
-            UnmanagedEnumerateUserPublishedFilesResponse* m_r = m_Response;
+            UnmanagedEnumerateUserPublishedFilesResponse* pResponse = m_Response;
 
-            if (m_r != null) {
+            if (pResponse != null) {
                 // The destructor must run while the buffer is still allocated. Freeing it first
                 // would leave the destructor working on released memory.
-                Native.DestroyEnumerateUserPublishedFilesResponse(m_r);
-                Marshal.FreeHGlobal(new IntPtr(m_r));
+                Native.DestroyEnumerateUserPublishedFilesResponse(pResponse);
+                Marshal.FreeHGlobal(new IntPtr(pResponse));
                 m_Response = null;
             }
         }
@@ -229,8 +225,8 @@ namespace Valve {
             return Native.ToUInt64Array((std.UInt64Vector*)((nint)m_Response + 12));
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool d) {
-            if (d)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+            if (disposing)
                 CleanUp();
         }
 
@@ -249,7 +245,7 @@ namespace Valve {
             UnmanagedEnumerateUserSubscribedFilesResponse* pResponse = (UnmanagedEnumerateUserSubscribedFilesResponse*)Marshal.AllocHGlobal(80).ToPointer();
 
             try {
-                m_Response = pResponse != null ? (UnmanagedEnumerateUserSubscribedFilesResponse*)Native.EnumerateUserSubscribedFilesResponseThing(pResponse, hResult) : null;
+                m_Response = pResponse != null ? Native.ConstructEnumerateUserSubscribedFilesResponse(pResponse, hResult) : null;
             } catch(Exception) {
                 Marshal.FreeHGlobal(new IntPtr(pResponse));
 
@@ -258,11 +254,11 @@ namespace Valve {
         }
 
         private unsafe void CleanUp() {
-            UnmanagedEnumerateUserSubscribedFilesResponse* m_r = m_Response;
+            UnmanagedEnumerateUserSubscribedFilesResponse* pResponse = m_Response;
 
-            if (m_r != null) {
-                Native.DestroyEnumerateUserSubscribedFilesResponse(m_r);
-                Marshal.FreeHGlobal(new IntPtr(m_r));
+            if (pResponse != null) {
+                Native.DestroyEnumerateUserSubscribedFilesResponse(pResponse);
+                Marshal.FreeHGlobal(new IntPtr(pResponse));
                 m_Response = null;
             }
         }
@@ -289,8 +285,8 @@ namespace Valve {
             return Native.ToUInt32Array((std.UInt32Vector*)((nint)m_Response + 28));
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool d) {
-            if (d)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+            if (disposing)
                 CleanUp();
         }
 
@@ -307,7 +303,7 @@ namespace Valve {
             UnmanagedUnsubscribePublishedFileResponse* pResponse = (UnmanagedUnsubscribePublishedFileResponse*)Marshal.AllocHGlobal(40).ToPointer();
 
             try {
-                m_Response = pResponse != null ? (UnmanagedUnsubscribePublishedFileResponse*)Native.FileShareUnsubscribeThing(pResponse, hResult) : null;
+                m_Response = pResponse != null ? Native.ConstructUnsubscribePublishedFileResponse(pResponse, hResult) : null;
             } catch(Exception) {
                 Marshal.FreeHGlobal(new IntPtr(pResponse));
 
@@ -324,8 +320,8 @@ namespace Valve {
             return (Result)(*(int*)((nint)m_Response + 4));
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool d) {
-            if (d)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+            if (disposing)
                 ReleaseResponse();
         }
 
@@ -342,7 +338,7 @@ namespace Valve {
             UnmanagedUpdatePublishedFileResponse* pResponse = (UnmanagedUpdatePublishedFileResponse*)Marshal.AllocHGlobal(48).ToPointer();
 
             try {
-                m_Response = pResponse != null ? (UnmanagedUpdatePublishedFileResponse*)Native.UpdatePublishedFileResponseThing(pResponse, hResult) : null;
+                m_Response = pResponse != null ? Native.ConstructUpdatePublishedFileResponse(pResponse, hResult) : null;
             } catch(Exception) {
                 Marshal.FreeHGlobal(new IntPtr(pResponse));
 
@@ -363,8 +359,8 @@ namespace Valve {
             return (ulong)(*(long*)((nint)m_Response + 8));
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool d) {
-            if (d)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+            if (disposing)
                 ReleaseResponse();
         }
 
@@ -382,7 +378,7 @@ namespace Valve {
             UnmanagedDownloadUGCResponse* pResponse = (UnmanagedDownloadUGCResponse*)Marshal.AllocHGlobal(328).ToPointer();
 
             try {
-                m_Response = pResponse != null ? (UnmanagedDownloadUGCResponse*)Native.FileShareDownloadThing(pResponse, hResult) : null;
+                m_Response = pResponse != null ? Native.ConstructDownloadUGCResponse(pResponse, hResult) : null;
             } catch(Exception) {
                 Marshal.FreeHGlobal(new IntPtr(pResponse));
 
@@ -421,8 +417,8 @@ namespace Valve {
             return (ulong)(*(long*)((nint)m_Response + 288));
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool d) {
-            if (d)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+            if (disposing)
                 ReleaseResponse();
         }
 
@@ -441,7 +437,7 @@ namespace Valve {
             UnmanagedGetPublishedFileDetailsResponse* pResponse = (UnmanagedGetPublishedFileDetailsResponse*)Marshal.AllocHGlobal(9784).ToPointer();
 
             try {
-                m_Response = pResponse != null ? (UnmanagedGetPublishedFileDetailsResponse*)Native.FileShareDetailsThing(pResponse, hResult) : null;
+                m_Response = pResponse != null ? Native.ConstructGetPublishedFileDetailsResponse(pResponse, hResult) : null;
             } catch (Exception) {
                 Marshal.FreeHGlobal(new IntPtr(pResponse));
 
@@ -542,8 +538,8 @@ namespace Valve {
             return new string((sbyte*)((nint)m_Response + 9492));
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool d) {
-            if (d)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+            if (disposing)
                 ReleaseResponse();
         }
 
@@ -566,7 +562,7 @@ namespace Valve {
             try {
                 // The handler receives this instance. It stays alive until CleanUp destroys it,
                 // and the buffer is freed only after that.
-                m_unmanagedSubscriptionEventHandler = pRemoteStorageEventHandler != null ? (UnmanagedRemoteStorageEventHandler*)Native.RemoteStorageEventHandlerHandler(pRemoteStorageEventHandler, this) : null;
+                m_unmanagedSubscriptionEventHandler = pRemoteStorageEventHandler != null ? Native.ConstructRemoteStorageEventHandler(pRemoteStorageEventHandler, this) : null;
             } catch (Exception) {
                 Marshal.FreeHGlobal(new IntPtr(pRemoteStorageEventHandler));
 
@@ -575,13 +571,13 @@ namespace Valve {
         }
 
         private unsafe void CleanUp() {
-            UnmanagedRemoteStorageEventHandler* m_r = m_unmanagedSubscriptionEventHandler;
+            UnmanagedRemoteStorageEventHandler* pHandler = m_unmanagedSubscriptionEventHandler;
 
-            if (m_r != null) {
+            if (pHandler != null) {
                 // The destructor runs before the free for the same reason as in the enumerate
                 // responses.
-                Native.RemoteStorageHandlerDestructor(m_r);
-                Marshal.FreeHGlobal(new IntPtr(m_r));
+                Native.RemoteStorageHandlerDestructor(pHandler);
+                Marshal.FreeHGlobal(new IntPtr(pHandler));
                 m_unmanagedSubscriptionEventHandler = null;
             }
         }
@@ -690,8 +686,8 @@ namespace Valve {
             return GetRemoteStorage()->GetPublishedFileDetails(publishedFileId);
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool d) {
-            if (d)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+            if (disposing)
                 CleanUp();
         }
 
