@@ -23,7 +23,7 @@ namespace WorldBuilderEngine
         private struct CachedData
         {
             public TerrainInfo[] m_pmaTerrainTypes;
-            public ContinentTypeInfo[] m_pmaContinentTyes;
+            public ContinentTypeInfo[] m_pmaContinentTypes;
             public FeatureInfo[] m_pmaFeatureTypes;
             public FeatureInfo[] m_pmaNaturalWonderTypes;
             public ResourceInfo[] m_pmaResourceTypes;
@@ -157,13 +157,13 @@ namespace WorldBuilderEngine
             {
                 uint uiCount = Module1.GetContinentCount(&m_pkModData->m_kContinentData);
 
-                ContinentTypeInfo[] tm = m_kCachedData.m_pmaContinentTyes;
+                ContinentTypeInfo[] tm = m_kCachedData.m_pmaContinentTypes;
                 // Only the count is compared, so native entries that change while the count stays
                 // the same keep their stale cached names.
                 if (tm == null || tm.Length != uiCount)
                 {
                     
-                    m_kCachedData.m_pmaContinentTyes = new ContinentTypeInfo[uiCount];
+                    m_kCachedData.m_pmaContinentTypes = new ContinentTypeInfo[uiCount];
 
                     
                     for (uint ui = 0; ui < uiCount; ++ui)
@@ -173,11 +173,11 @@ namespace WorldBuilderEngine
                         // Colour parts are floats from 0 to 1 scaled to bytes; 0.5 becomes 127.
                         // Values outside that range make Color.FromArgb throw.
                         Color kColor = Color.FromArgb((int)(pkType->m_kColor.m_fX * 255.0), (int)(pkType->m_kColor.m_fY * 255.0), (int)(pkType->m_kColor.m_fZ * 255.0));
-                        m_kCachedData.m_pmaContinentTyes[ui].Set(ui, sName, kColor);
+                        m_kCachedData.m_pmaContinentTypes[ui].Set(ui, sName, kColor);
                     }
                 }
 
-                return m_kCachedData.m_pmaContinentTyes;
+                return m_kCachedData.m_pmaContinentTypes;
             }
         }
 

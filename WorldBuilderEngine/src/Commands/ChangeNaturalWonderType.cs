@@ -31,7 +31,7 @@ public sealed class ChangeNaturalWonderType : Command
    /// <summary>
    /// Validators record the plots they alter while coastlines and rivers are fixed up.
    /// </summary>
-   private ValidateCoastlines m_kValidateCoastines;
+   private ValidateCoastlines m_kValidateCoastlines;
    private ValidateRivers m_kValidateRivers;
 
    private bool m_bForceCompatibility;
@@ -60,7 +60,7 @@ public sealed class ChangeNaturalWonderType : Command
       uint y = m_kPlot.Y;
 
       m_kValidateRivers.Reset();
-      m_kValidateCoastines.Reset();
+      m_kValidateCoastlines.Reset();
       m_bApplied = false;
       if (!PlotRules.IsOnMap(pkMap, m_kPlot))
       {
@@ -118,7 +118,7 @@ public sealed class ChangeNaturalWonderType : Command
          // A wonder takes no resource.
          PlotRules.RemoveMisfits(pmMod, pkMap, x, y);
          m_kValidateRivers.Validate(pmMod, pkMap, x, y);
-         m_kValidateCoastines.Validate(pmMod, pkMap, x, y);
+         m_kValidateCoastlines.Validate(pmMod, pkMap, x, y);
       }
    }
 
@@ -134,7 +134,7 @@ public sealed class ChangeNaturalWonderType : Command
       }
 
       RenderableMap* pkMap = m_pmMap.GetUnmanaged();
-      m_kValidateCoastines.Undo(pkMap);
+      m_kValidateCoastlines.Undo(pkMap);
       m_kValidateRivers.Undo(pkMap);
 
       for (int iDirection = 0; iDirection < PlotRules.NumDirections; ++iDirection)
