@@ -32,44 +32,44 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
 
-            m_uiOldPlayerCount = pCvii->GetPlayerCount(m_bCityState);
-            m_uiOldTeamCount = pCvii->m_uiNumTeams;
+            m_uiOldPlayerCount = pkMap->GetPlayerCount(m_bCityState);
+            m_uiOldTeamCount = pkMap->m_uiNumTeams;
             if (m_uiOldPlayerCount + 1 < (m_bCityState ? 64u : 32u) && m_uiOldTeamCount + 1 < 96)
             {
-                CvWorldBuilderMap.Player* pkPlayer = pCvii->GetPlayer(m_uiOldPlayerCount, m_bCityState);
+                CvWorldBuilderMap.Player* pkPlayer = pkMap->GetPlayer(m_uiOldPlayerCount, m_bCityState);
                 m_kOldPlayer = *pkPlayer;
-                m_kOldTeam = *pCvii->GetTeam(m_uiOldTeamCount);
+                m_kOldTeam = *pkMap->GetTeam(m_uiOldTeamCount);
                 *pkPlayer = default(CvWorldBuilderMap.Player);
-                *pCvii->GetTeam(m_uiOldTeamCount) = default(CvWorldBuilderMap.Team);
+                *pkMap->GetTeam(m_uiOldTeamCount) = default(CvWorldBuilderMap.Team);
                 m_abOldDiplomacy = new bool[CvWorldBuilderMap.DiplomacyTables * CvWorldBuilderMap.MaxTeams];
                 m_aiOldInfluence = new int[m_bCityState ? CvWorldBuilderMap.MaxPlayers : CvWorldBuilderMap.MaxCityStates];
-                pCvii->ExchangeSlot(CvWorldBuilderMap.PlayerIndex(m_uiOldPlayerCount, m_bCityState), m_uiOldTeamCount, m_abOldDiplomacy, m_aiOldInfluence);
+                pkMap->ExchangeSlot(CvWorldBuilderMap.PlayerIndex(m_uiOldPlayerCount, m_bCityState), m_uiOldTeamCount, m_abOldDiplomacy, m_aiOldInfluence);
                 m_kPlayer.ToUnmanaged(pkPlayer);
                 pkPlayer->m_ucTeam = (byte)m_uiOldTeamCount;
 
                 if (m_bCityState)
                 {
-                    Module1.SetMinorPlayerCount(pCvii, (byte)(m_uiOldPlayerCount + 1));
+                    Module1.SetMinorPlayerCount(pkMap, (byte)(m_uiOldPlayerCount + 1));
                 }
                 else
                 {
-                    Module1.SetMajorPlayerCount(pCvii, (byte)(m_uiOldPlayerCount + 1));
+                    Module1.SetMajorPlayerCount(pkMap, (byte)(m_uiOldPlayerCount + 1));
                 }
-                Module1.SetTeamCount(pCvii, (byte)(m_uiOldTeamCount + 1));
+                Module1.SetTeamCount(pkMap, (byte)(m_uiOldTeamCount + 1));
             }
         }
 
         internal sealed override unsafe void Undo()
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
 
-            if (pCvii->GetPlayerCount(m_bCityState) > m_uiOldPlayerCount)
+            if (pkMap->GetPlayerCount(m_bCityState) > m_uiOldPlayerCount)
             {
-                *pCvii->GetPlayer(m_uiOldPlayerCount, m_bCityState) = m_kOldPlayer;
-                *pCvii->GetTeam(m_uiOldTeamCount) = m_kOldTeam;
-                pCvii->ExchangeSlot(CvWorldBuilderMap.PlayerIndex(m_uiOldPlayerCount, m_bCityState), m_uiOldTeamCount, m_abOldDiplomacy, m_aiOldInfluence);
+                *pkMap->GetPlayer(m_uiOldPlayerCount, m_bCityState) = m_kOldPlayer;
+                *pkMap->GetTeam(m_uiOldTeamCount) = m_kOldTeam;
+                pkMap->ExchangeSlot(CvWorldBuilderMap.PlayerIndex(m_uiOldPlayerCount, m_bCityState), m_uiOldTeamCount, m_abOldDiplomacy, m_aiOldInfluence);
             }
 
             // Counts are restored only when the old value is in range: below 64 city states, 32
@@ -78,20 +78,20 @@ namespace WorldBuilderEngine.Commands
             {
                 if ((byte)m_uiOldPlayerCount < 64)
                 {
-                    pCvii->m_uiNumCityStates = (byte) m_uiOldPlayerCount;
+                    pkMap->m_uiNumCityStates = (byte) m_uiOldPlayerCount;
                 }
             }
             else
             {
                 if ((byte)m_uiOldPlayerCount < 32)
                 {  
-                    pCvii->m_uiNumPlayers = (byte)m_uiOldPlayerCount;
+                    pkMap->m_uiNumPlayers = (byte)m_uiOldPlayerCount;
                 }
             }
 
 			if ( (byte)m_uiOldTeamCount < 96 )
             {
-                pCvii->m_uiNumTeams = (byte)m_uiOldTeamCount;
+                pkMap->m_uiNumTeams = (byte)m_uiOldTeamCount;
             }
         }
 

@@ -33,16 +33,16 @@ namespace WorldBuilderEngine.Commands
             // Stash the map object for the next operation.
             m_pmMap = pmMap;
 
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
 
-            uint uiNumTeams = pCvii->m_uiNumTeams;
+            uint uiNumTeams = pkMap->m_uiNumTeams;
             if (m_uiTeam1 < uiNumTeams && m_uiTeam2 < uiNumTeams)
             {
                 switch (m_eDiploType)
                 {
                     case (DiplomacyType.DIPLO_IN_CONTACT):
                         {
-                            DiplomacyTable* abInContact_1 = &pCvii->m_inContact;
+                            DiplomacyTable* abInContact_1 = &pkMap->m_inContact;
                             m_bOldValue = Module1.GetDiplomacyPairFlag(abInContact_1, m_uiTeam1, m_uiTeam2);
                             Module1.SetTriangularBit(abInContact_1, m_uiTeam1, m_uiTeam2, m_bNewValue);
                             break;
@@ -51,7 +51,7 @@ namespace WorldBuilderEngine.Commands
                     // accessors; every other relation uses the plain ones.
                     case (DiplomacyType.DIPLO_AT_WAR):
                         {
-                            TriangularBitsB* abAtWar = &pCvii->m_isAtWar;
+                            TriangularBitsB* abAtWar = &pkMap->m_isAtWar;
                             m_bOldValue = Module1.GetTriangularPairFlag(abAtWar, m_uiTeam1, m_uiTeam2);
                             Module1.SetTriangularBitAlt(abAtWar, m_uiTeam1, m_uiTeam2, m_bNewValue);
 
@@ -61,8 +61,8 @@ namespace WorldBuilderEngine.Commands
                                 // Declaring war on a pair that was at peace clears open borders
                                 // and any defensive pact through sub-commands, which record their
                                 // own old values for undo.
-                                bool bOpenBorder = Module1.GetDiplomacyPairFlag(&pCvii->m_openBorders, m_uiTeam1, m_uiTeam2);
-                                bool bDefPact = Module1.GetDiplomacyPairFlag(&pCvii->m_defensivePact, m_uiTeam1, m_uiTeam2);
+                                bool bOpenBorder = Module1.GetDiplomacyPairFlag(&pkMap->m_openBorders, m_uiTeam1, m_uiTeam2);
+                                bool bDefPact = Module1.GetDiplomacyPairFlag(&pkMap->m_defensivePact, m_uiTeam1, m_uiTeam2);
                                 if (bOpenBorder == true || bDefPact == true)
                                 {
                                     // A fresh list is made on each Do that needs side effects.
@@ -88,19 +88,19 @@ namespace WorldBuilderEngine.Commands
                         }
                     case (DiplomacyType.DIPLO_PERMANENT_WAR_OR_PEACE):
                         {
-                            DiplomacyTable* abAtPermanentWar = &pCvii->m_isPermanentWarOrPeace;
+                            DiplomacyTable* abAtPermanentWar = &pkMap->m_isPermanentWarOrPeace;
                             m_bOldValue = Module1.GetDiplomacyPairFlag(abAtPermanentWar, m_uiTeam1, m_uiTeam2);
                             Module1.SetTriangularBit(abAtPermanentWar, m_uiTeam1, m_uiTeam2, m_bNewValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_OPEN_BORDERS):
                         {
-                            DiplomacyTable* abOpenBorders = &pCvii->m_openBorders;
+                            DiplomacyTable* abOpenBorders = &pkMap->m_openBorders;
                             m_bOldValue = Module1.GetDiplomacyPairFlag(abOpenBorders, m_uiTeam1, m_uiTeam2);
                             Module1.SetTriangularBit(abOpenBorders, m_uiTeam1, m_uiTeam2, m_bNewValue);
 
                             // Do not allow open borders and at war at the same time, so as to make map playable.
-                            if (m_bNewValue == true && m_bOldValue == false && Module1.GetTriangularPairFlag(&pCvii->m_isAtWar, m_uiTeam1, m_uiTeam2))
+                            if (m_bNewValue == true && m_bOldValue == false && Module1.GetTriangularPairFlag(&pkMap->m_isAtWar, m_uiTeam1, m_uiTeam2))
                             {
                                 // Peace is made through a sub-command so that undo brings the war
                                 // back.
@@ -113,12 +113,12 @@ namespace WorldBuilderEngine.Commands
                         }
                     case (DiplomacyType.DIPLO_DEFENSIVE_PACT):
                         {
-                            DiplomacyTable* abDefensivePacts = &pCvii->m_defensivePact;
+                            DiplomacyTable* abDefensivePacts = &pkMap->m_defensivePact;
                             m_bOldValue = Module1.GetDiplomacyPairFlag(abDefensivePacts, m_uiTeam1, m_uiTeam2);
                             Module1.SetTriangularBit(abDefensivePacts, m_uiTeam1, m_uiTeam2, m_bNewValue);
 
                             // Do not allow defensive pact and at war at the same time, so as to make map playable.
-                            if (m_bNewValue == true && m_bOldValue == false && Module1.GetTriangularPairFlag(&pCvii->m_isAtWar, m_uiTeam1, m_uiTeam2))
+                            if (m_bNewValue == true && m_bOldValue == false && Module1.GetTriangularPairFlag(&pkMap->m_isAtWar, m_uiTeam1, m_uiTeam2))
                             {
                                 // As with open borders, peace is made through a sub-command so
                                 // that undo brings the war back.
@@ -135,11 +135,11 @@ namespace WorldBuilderEngine.Commands
 
         internal sealed override unsafe void Undo()
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
 
             // The bounds check is repeated because the team count may have changed since Do; if it
             // fails, neither the bit nor the side effects are undone.
-            uint uiNumTeams = pCvii->m_uiNumTeams;
+            uint uiNumTeams = pkMap->m_uiNumTeams;
             if (m_uiTeam1 < uiNumTeams && m_uiTeam2 < uiNumTeams)
             {
                 uint uiTeam1 = m_uiTeam1;
@@ -148,27 +148,27 @@ namespace WorldBuilderEngine.Commands
                 {
                     case (DiplomacyType.DIPLO_IN_CONTACT):
                         {
-                            Module1.SetTriangularBit(&pCvii->m_inContact, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBit(&pkMap->m_inContact, uiTeam1, uiTeam2, m_bOldValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_AT_WAR):
                         {
-                            Module1.SetTriangularBitAlt(&pCvii->m_isAtWar, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBitAlt(&pkMap->m_isAtWar, uiTeam1, uiTeam2, m_bOldValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_PERMANENT_WAR_OR_PEACE):
                         {
-                            Module1.SetTriangularBit(&pCvii->m_isPermanentWarOrPeace, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBit(&pkMap->m_isPermanentWarOrPeace, uiTeam1, uiTeam2, m_bOldValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_OPEN_BORDERS):
                         {
-                            Module1.SetTriangularBit(&pCvii->m_openBorders, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBit(&pkMap->m_openBorders, uiTeam1, uiTeam2, m_bOldValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_DEFENSIVE_PACT):
                         {
-                            Module1.SetTriangularBit(&pCvii->m_defensivePact, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBit(&pkMap->m_defensivePact, uiTeam1, uiTeam2, m_bOldValue);
                             break;
                         }
                 }

@@ -154,11 +154,11 @@ namespace WorldBuilderEngine.Commands
             // Fix up our coastlines
             if (m_bForceCompatibility)
             {
-                RenderableMap* pCvii = m_pmMap.GetUnmanaged();
-                m_kCoastlineValidator.Undo(pCvii);
+                RenderableMap* pkMap = m_pmMap.GetUnmanaged();
+                m_kCoastlineValidator.Undo(pkMap);
 
                 // Fix up our rivers
-                m_kRiverValidator.Undo(pCvii);
+                m_kRiverValidator.Undo(pkMap);
             }
 
             // Undo the subcommand.

@@ -31,21 +31,21 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
-            m_bOnMap = PlotRules.IsOnMap(pCvii, m_kPlot);
+            CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
+            m_bOnMap = PlotRules.IsOnMap(pkMap, m_kPlot);
             if (!m_bOnMap)
             {
                 return;
             }
 
-            CvWorldBuilderMap.PlotScenarioData* pkData = pCvii->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y);
+            CvWorldBuilderMap.PlotScenarioData* pkData = pkMap->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y);
             m_bOldStartPosition = (pkData->m_ucFlags & (byte)CvWorldBuilderMap.PlotScenarioData.Flags.StartPosition) != 0;
             m_byOldOwner = pkData->m_ucCultureOwner;
             SetPlot(pkData, m_bStartPosition, m_byOwner);
 
-            if (pCvii->IsPlayer(m_byOwner))
+            if (pkMap->IsPlayer(m_byOwner))
             {
-                CvWorldBuilderMap.Player* pkPlayer = pCvii->GetPlayer(m_byOwner);
+                CvWorldBuilderMap.Player* pkPlayer = pkMap->GetPlayer(m_byOwner);
                 m_kOldPlayerStartPosition = new MapLocation((uint)pkPlayer->m_iStartPosX, (uint)pkPlayer->m_iStartPosY);
                 if (m_bStartPosition)
                 {
@@ -63,16 +63,16 @@ namespace WorldBuilderEngine.Commands
 
         internal sealed override unsafe void Undo()
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
             if (!m_bOnMap)
             {
                 return;
             }
 
-            SetPlot(pCvii->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y), m_bOldStartPosition, m_byOldOwner);
-            if (pCvii->IsPlayer(m_byOwner))
+            SetPlot(pkMap->GetPlotScenarioData(m_kPlot.X, m_kPlot.Y), m_bOldStartPosition, m_byOldOwner);
+            if (pkMap->IsPlayer(m_byOwner))
             {
-                CvWorldBuilderMap.Player* pkPlayer = pCvii->GetPlayer(m_byOwner);
+                CvWorldBuilderMap.Player* pkPlayer = pkMap->GetPlayer(m_byOwner);
                 pkPlayer->m_iStartPosX = (int)m_kOldPlayerStartPosition.X;
                 pkPlayer->m_iStartPosY = (int)m_kOldPlayerStartPosition.Y;
             }

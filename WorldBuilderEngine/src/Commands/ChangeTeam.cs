@@ -25,11 +25,11 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
 
-            if (m_uiPlayer < pCvii->GetPlayerCount(m_bCityState) && m_uiNewTeam < pCvii->m_uiNumTeams)
+            if (m_uiPlayer < pkMap->GetPlayerCount(m_bCityState) && m_uiNewTeam < pkMap->m_uiNumTeams)
             {
-                CvWorldBuilderMap.Player* pkPlayer = pCvii->GetPlayer(m_uiPlayer, m_bCityState);
+                CvWorldBuilderMap.Player* pkPlayer = pkMap->GetPlayer(m_uiPlayer, m_bCityState);
                 m_uiOldTeam = pkPlayer->m_ucTeam;
                 pkPlayer->m_ucTeam = (byte)m_uiNewTeam;
             }
@@ -37,11 +37,11 @@ namespace WorldBuilderEngine.Commands
 
         internal sealed override unsafe void Undo()
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
 
-            if (m_uiPlayer < pCvii->GetPlayerCount(m_bCityState) && m_uiNewTeam < pCvii->m_uiNumTeams)
+            if (m_uiPlayer < pkMap->GetPlayerCount(m_bCityState) && m_uiNewTeam < pkMap->m_uiNumTeams)
             {
-                pCvii->GetPlayer(m_uiPlayer, m_bCityState)->m_ucTeam = (byte)m_uiOldTeam;
+                pkMap->GetPlayer(m_uiPlayer, m_bCityState)->m_ucTeam = (byte)m_uiOldTeam;
             }
         }
 

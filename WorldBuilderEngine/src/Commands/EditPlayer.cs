@@ -29,11 +29,11 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
 
-            if (m_uiPlayer < pCvii->GetPlayerCount(m_bCityState))
+            if (m_uiPlayer < pkMap->GetPlayerCount(m_bCityState))
             {
-                CvWorldBuilderMap.Player* pkPlayer = pCvii->GetPlayer(m_uiPlayer, m_bCityState);
+                CvWorldBuilderMap.Player* pkPlayer = pkMap->GetPlayer(m_uiPlayer, m_bCityState);
                 m_kOld.FromUnmanaged(pkPlayer);
                 m_kNew.ToUnmanaged(pkPlayer);
             }
@@ -41,11 +41,11 @@ namespace WorldBuilderEngine.Commands
 
         internal sealed override unsafe void Undo()
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
 
-            if (m_uiPlayer < pCvii->GetPlayerCount(m_bCityState))
+            if (m_uiPlayer < pkMap->GetPlayerCount(m_bCityState))
             {
-                m_kOld.ToUnmanaged(pCvii->GetPlayer(m_uiPlayer, m_bCityState));
+                m_kOld.ToUnmanaged(pkMap->GetPlayer(m_uiPlayer, m_bCityState));
             }
         }
 

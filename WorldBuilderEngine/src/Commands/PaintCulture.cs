@@ -57,11 +57,11 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
             for (int i = 0; i < m_pmPlotPaintInfos.Count; ++i)
             {
                 MapLocation kPlot = m_pmPlotPaintInfos[i].Plot;
-                pCvii->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucCultureOwner = m_byCulture;
+                pkMap->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucCultureOwner = m_byCulture;
             }
         }
 
@@ -70,11 +70,11 @@ namespace WorldBuilderEngine.Commands
         /// </summary>
         internal sealed override unsafe void Undo()
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
             for (int i = m_pmPlotPaintInfos.Count - 1; i >= 0; --i)
             {
                 MapLocation kPlot = m_pmPlotPaintInfos[i].Plot;
-                pCvii->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucCultureOwner = m_pmPlotPaintInfos[i].byCulture;
+                pkMap->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucCultureOwner = m_pmPlotPaintInfos[i].byCulture;
             }
 
             base.Undo();
@@ -82,15 +82,15 @@ namespace WorldBuilderEngine.Commands
 
         protected sealed override unsafe void AddPlot(MapLocation kPlot)
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
-            if (!PlotRules.IsOnMap(pCvii, kPlot))
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
+            if (!PlotRules.IsOnMap(pkMap, kPlot))
             {
                 return;
             }
 
             PlotPaintInfo kPlotPaintInfo = new PlotPaintInfo();
             kPlotPaintInfo.Plot = kPlot;
-            CvWorldBuilderMap.PlotScenarioData* pkData = pCvii->GetPlotScenarioData(kPlot.X, kPlot.Y);
+            CvWorldBuilderMap.PlotScenarioData* pkData = pkMap->GetPlotScenarioData(kPlot.X, kPlot.Y);
             kPlotPaintInfo.byCulture = pkData->m_ucCultureOwner;
             pkData->m_ucCultureOwner = m_byCulture;
 

@@ -36,12 +36,12 @@ namespace WorldBuilderEngine.Commands
             // Stash the map object for the next operation.  We need it in AddPlot called by Paint after we've been redone.
             m_pmMap = pmMap;
             // Re-do all of our sub-commands.
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
             for (int i = 0; i < m_pmPlotPaintInfos.Count; ++i)
             {
                 PlotPaintInfo pkPlotPaintInfo = m_pmPlotPaintInfos[i];
                 MapLocation kPlot = pkPlotPaintInfo.Plot;
-                pCvii->setVisibility(kPlot.X, kPlot.Y, m_uiTeam, m_bVisible);
+                pkMap->setVisibility(kPlot.X, kPlot.Y, m_uiTeam, m_bVisible);
             }
         }
 
@@ -51,14 +51,14 @@ namespace WorldBuilderEngine.Commands
         /// </summary>
         internal sealed override unsafe void Undo()
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
 
             // Undo each (in reverse order)
             for (int i = m_pmPlotPaintInfos.Count - 1; i >= 0; --i)
             {
                 PlotPaintInfo pkPlotPaintInfo = m_pmPlotPaintInfos[i];
                 MapLocation kPlot = pkPlotPaintInfo.Plot;
-                pCvii->setVisibility(kPlot.X, kPlot.Y, m_uiTeam, pkPlotPaintInfo.bVisible);
+                pkMap->setVisibility(kPlot.X, kPlot.Y, m_uiTeam, pkPlotPaintInfo.bVisible);
             }
 
             base.Undo();
@@ -76,15 +76,15 @@ namespace WorldBuilderEngine.Commands
         /// </summary>
         protected sealed override unsafe void AddPlot(MapLocation kPlot)
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
 
             PlotPaintInfo kPlotPaintInfo = new PlotPaintInfo();
             kPlotPaintInfo.Plot = kPlot;
             uint uiX = kPlot.X;
             uint uiY = kPlot.Y;
             uint uiTeam = m_uiTeam;
-            kPlotPaintInfo.bVisible = pCvii->getVisibility(uiX, uiY, uiTeam);
-            pCvii->setVisibility(uiX, uiY, uiTeam, m_bVisible);
+            kPlotPaintInfo.bVisible = pkMap->getVisibility(uiX, uiY, uiTeam);
+            pkMap->setVisibility(uiX, uiY, uiTeam, m_bVisible);
 
             m_pmPlotPaintInfos.PushBack(kPlotPaintInfo);
         }

@@ -38,25 +38,25 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
 
-            uint uiCount = pCvii->GetPlayerCount(m_bCityState);
+            uint uiCount = pkMap->GetPlayerCount(m_bCityState);
             if (m_uiPlayer >= uiCount)
             {
                 return;
             }
 
             uint uiIndex = CvWorldBuilderMap.PlayerIndex(m_uiPlayer, m_bCityState);
-            m_kPlayer = *pCvii->GetPlayer(uiIndex);
-            m_uiOldTeamCount = pCvii->m_uiNumTeams;
+            m_kPlayer = *pkMap->GetPlayer(uiIndex);
+            m_uiOldTeamCount = pkMap->m_uiNumTeams;
             m_pmCities = new List<RemoveCity>();
             m_pmUnits = new List<RemoveUnit>();
             m_pmOwnedPlots = new List<MapLocation>();
             m_pmOwnedRoutes = new List<MapLocation>();
 
-            for (uint ui = pCvii->m_uiNumCities; ui-- > 0;)
+            for (uint ui = pkMap->m_uiNumCities; ui-- > 0;)
             {
-                CvWorldBuilderMap.City* pkCity = pCvii->m_akCities + ui;
+                CvWorldBuilderMap.City* pkCity = pkMap->m_akCities + ui;
                 if (pkCity->m_ucOwner == uiIndex)
                 {
                     RemoveCity pmCity = new RemoveCity(new MapLocation(pkCity->m_usX, pkCity->m_usY));
@@ -64,20 +64,20 @@ namespace WorldBuilderEngine.Commands
                     m_pmCities.Add(pmCity);
                 }
             }
-            for (uint ui = pCvii->m_uiNumUnits; ui-- > 0;)
+            for (uint ui = pkMap->m_uiNumUnits; ui-- > 0;)
             {
-                if (pCvii->m_akUnits[ui].m_ucOwner == uiIndex)
+                if (pkMap->m_akUnits[ui].m_ucOwner == uiIndex)
                 {
                     RemoveUnit pmUnit = new RemoveUnit(ui);
                     pmUnit.Do(pmMap);
                     m_pmUnits.Add(pmUnit);
                 }
             }
-            for (uint y = 0; y < pCvii->m_iGridH; ++y)
+            for (uint y = 0; y < pkMap->m_iGridH; ++y)
             {
-                for (uint x = 0; x < pCvii->m_iGridW; ++x)
+                for (uint x = 0; x < pkMap->m_iGridW; ++x)
                 {
-                    CvWorldBuilderMap.PlotScenarioData* pkData = pCvii->GetPlotScenarioData(x, y);
+                    CvWorldBuilderMap.PlotScenarioData* pkData = pkMap->GetPlotScenarioData(x, y);
                     if (pkData->m_ucCultureOwner == uiIndex)
                     {
                         pkData->m_ucCultureOwner = 0xFF;
@@ -95,31 +95,31 @@ namespace WorldBuilderEngine.Commands
             uint uiLast = uiIndex - m_uiPlayer + uiCount - 1;
             for (uint ui = uiIndex; ui < uiLast; ++ui)
             {
-                pCvii->SwapPlayers(ui, ui + 1);
+                pkMap->SwapPlayers(ui, ui + 1);
             }
             if (m_bCityState)
             {
-                pCvii->m_uiNumCityStates--;
+                pkMap->m_uiNumCityStates--;
             }
             else
             {
-                pCvii->m_uiNumPlayers--;
+                pkMap->m_uiNumPlayers--;
             }
 
             bool bTeamUsed = false;
             for (uint ui = 0; ui < CvWorldBuilderMap.MaxPlayers + CvWorldBuilderMap.MaxCityStates; ++ui)
             {
-                bTeamUsed |= pCvii->IsPlayer(ui) && pCvii->GetPlayer(ui)->m_ucTeam == m_kPlayer.m_ucTeam;
+                bTeamUsed |= pkMap->IsPlayer(ui) && pkMap->GetPlayer(ui)->m_ucTeam == m_kPlayer.m_ucTeam;
             }
-            if (!bTeamUsed && m_kPlayer.m_ucTeam + 1 == pCvii->m_uiNumTeams)
+            if (!bTeamUsed && m_kPlayer.m_ucTeam + 1 == pkMap->m_uiNumTeams)
             {
-                pCvii->m_uiNumTeams--;
+                pkMap->m_uiNumTeams--;
             }
         }
 
         internal sealed override unsafe void Undo()
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
 
             if (m_pmCities == null)
             {
@@ -127,29 +127,29 @@ namespace WorldBuilderEngine.Commands
             }
 
             uint uiIndex = CvWorldBuilderMap.PlayerIndex(m_uiPlayer, m_bCityState);
-            pCvii->m_uiNumTeams = (byte)m_uiOldTeamCount;
+            pkMap->m_uiNumTeams = (byte)m_uiOldTeamCount;
             if (m_bCityState)
             {
-                pCvii->m_uiNumCityStates++;
+                pkMap->m_uiNumCityStates++;
             }
             else
             {
-                pCvii->m_uiNumPlayers++;
+                pkMap->m_uiNumPlayers++;
             }
 
-            for (uint ui = uiIndex - m_uiPlayer + pCvii->GetPlayerCount(m_bCityState) - 1; ui > uiIndex; --ui)
+            for (uint ui = uiIndex - m_uiPlayer + pkMap->GetPlayerCount(m_bCityState) - 1; ui > uiIndex; --ui)
             {
-                pCvii->SwapPlayers(ui - 1, ui);
+                pkMap->SwapPlayers(ui - 1, ui);
             }
-            *pCvii->GetPlayer(uiIndex) = m_kPlayer;
+            *pkMap->GetPlayer(uiIndex) = m_kPlayer;
 
             foreach (MapLocation kPlot in m_pmOwnedPlots)
             {
-                pCvii->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucCultureOwner = (byte)uiIndex;
+                pkMap->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucCultureOwner = (byte)uiIndex;
             }
             foreach (MapLocation kPlot in m_pmOwnedRoutes)
             {
-                pCvii->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucRouteOwner = (byte)uiIndex;
+                pkMap->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucRouteOwner = (byte)uiIndex;
             }
             for (int i = m_pmUnits.Count - 1; i >= 0; --i)
             {

@@ -23,11 +23,11 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
 
-            if (m_uiTeam < pCvii->m_uiNumTeams)
+            if (m_uiTeam < pkMap->m_uiNumTeams)
             {
-                CvWorldBuilderMap.Team* pkTeam = pCvii->GetTeam(m_uiTeam);
+                CvWorldBuilderMap.Team* pkTeam = pkMap->GetTeam(m_uiTeam);
                 m_sOldName = new String((sbyte*)&pkTeam->m_szName);
                 pkTeam->m_szName.Set(m_sName);
             }
@@ -35,11 +35,11 @@ namespace WorldBuilderEngine.Commands
 
         internal sealed override unsafe void Undo()
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
 
-            if (m_uiTeam < pCvii->m_uiNumTeams)
+            if (m_uiTeam < pkMap->m_uiNumTeams)
             {
-                pCvii->GetTeam(m_uiTeam)->m_szName.Set(m_sOldName);
+                pkMap->GetTeam(m_uiTeam)->m_szName.Set(m_sOldName);
             }
         }
 

@@ -27,11 +27,11 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
 
-            if (m_uiPlayer < pCvii->m_uiNumPlayers)
+            if (m_uiPlayer < pkMap->m_uiNumPlayers)
             {
-                StdLib.BitSetNarrow* pkPolicies = &pCvii->GetPlayer(m_uiPlayer)->m_bitPolicies;
+                StdLib.BitSetNarrow* pkPolicies = &pkMap->GetPlayer(m_uiPlayer)->m_bitPolicies;
                 m_bHadPolicy = Module1.IsBitSetNarrow(pkPolicies, m_uiPolicy);
                 Module1.SetBitAt(pkPolicies, m_uiPolicy, m_bHasPolicy);
             }
@@ -39,11 +39,11 @@ namespace WorldBuilderEngine.Commands
 
         internal sealed override unsafe void Undo()
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
 
-            if (m_uiPlayer < pCvii->m_uiNumPlayers)
+            if (m_uiPlayer < pkMap->m_uiNumPlayers)
             {
-                Module1.SetBitAt(&pCvii->GetPlayer(m_uiPlayer)->m_bitPolicies, m_uiPolicy, m_bHadPolicy);
+                Module1.SetBitAt(&pkMap->GetPlayer(m_uiPlayer)->m_bitPolicies, m_uiPolicy, m_bHadPolicy);
             }
         }
 

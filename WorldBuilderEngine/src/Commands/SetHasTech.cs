@@ -27,11 +27,11 @@ namespace WorldBuilderEngine.Commands
         internal sealed override unsafe void Do(Map pmMap)
         {
             m_pmMap = pmMap;
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
 
-            if (m_uiTeam < pCvii->m_uiNumTeams)
+            if (m_uiTeam < pkMap->m_uiNumTeams)
             {
-                StdLib.BitSetNarrow* pkTechs = &pCvii->GetTeam(m_uiTeam)->m_bitTechs;
+                StdLib.BitSetNarrow* pkTechs = &pkMap->GetTeam(m_uiTeam)->m_bitTechs;
                 m_bHadTech = Module1.IsBitSetNarrow(pkTechs, m_uiTech);
                 Module1.SetBitAt(pkTechs, m_uiTech, m_bHasTech);
             }
@@ -39,11 +39,11 @@ namespace WorldBuilderEngine.Commands
 
         internal sealed override unsafe void Undo()
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
 
-            if (m_uiTeam < pCvii->m_uiNumTeams)
+            if (m_uiTeam < pkMap->m_uiNumTeams)
             {
-                Module1.SetBitAt(&pCvii->GetTeam(m_uiTeam)->m_bitTechs, m_uiTech, m_bHadTech);
+                Module1.SetBitAt(&pkMap->GetTeam(m_uiTeam)->m_bitTechs, m_uiTech, m_bHadTech);
             }
         }
 

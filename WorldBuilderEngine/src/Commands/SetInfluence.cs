@@ -26,11 +26,11 @@ namespace WorldBuilderEngine.Commands
             // Stash the map object for the next operation.
             m_pmMap = pmMap;
 
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
 
             // Make sure the indices are valid.
-            uint uiInfo = pCvii->m_uiNumPlayers;
-            uint uiInfCount = pCvii->m_uiNumCityStates;
+            uint uiInfo = pkMap->m_uiNumPlayers;
+            uint uiInfCount = pkMap->m_uiNumCityStates;
             // Both indices are checked against the current counts; if either is out of range,
             // nothing is written and m_iOldValue is unchanged.
             if ((m_uiPlayer < uiInfo) && (m_uiCityState < uiInfCount))
@@ -39,7 +39,7 @@ namespace WorldBuilderEngine.Commands
                 // city-state count; e.g. player 2 and city state 5 give index 133, byte offset
                 // 4064 + 532 = 4596.
                 int iIndex = (int)(m_uiPlayer * 64 + m_uiCityState);
-                int* piInfluence = (int*)((byte*)pCvii + 4064 + iIndex * 4);
+                int* piInfluence = (int*)((byte*)pkMap + 4064 + iIndex * 4);
 
                 // Fill in mpiOldInfluence, and set new influence
                 m_iOldValue = *piInfluence;
@@ -49,16 +49,16 @@ namespace WorldBuilderEngine.Commands
 
         internal sealed override unsafe void Undo()
         {
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)m_pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
 
             // Make sure the indices are valid.
-            uint uiInfo = pCvii->m_uiNumPlayers;
-            uint uiInfCount = pCvii->m_uiNumCityStates;
+            uint uiInfo = pkMap->m_uiNumPlayers;
+            uint uiInfCount = pkMap->m_uiNumCityStates;
             // Checked again because the counts may have changed between Do and Undo.
             if ((m_uiPlayer < uiInfo) && (m_uiCityState < uiInfCount))
             {
                 int iIndex = (int)(m_uiPlayer * 64 + m_uiCityState);
-                int* piInfluence = (int*)((byte*)pCvii + 4064 + iIndex * 4);
+                int* piInfluence = (int*)((byte*)pkMap + 4064 + iIndex * 4);
 
                 // Set the old value
                 *piInfluence = m_iOldValue;

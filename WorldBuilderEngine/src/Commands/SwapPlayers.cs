@@ -19,9 +19,9 @@ namespace WorldBuilderEngine.Commands
             // Stash the map object for the next operation.
             m_pmMap = pmMap;
 
-            CvWorldBuilderMap* pCvii = (CvWorldBuilderMap*)pmMap.GetUnmanaged();
+            CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
 
-            uint uiInfo = pCvii->m_uiNumPlayers;
+            uint uiInfo = pkMap->m_uiNumPlayers;
             // Only the player count is checked, not the city-state count; equal or out-of-range
             // indices leave the map as it is.
             if (m_uiPlayer1 < uiInfo && m_uiPlayer2 < uiInfo)
@@ -29,7 +29,7 @@ namespace WorldBuilderEngine.Commands
                 if (m_uiPlayer1 != m_uiPlayer2)
                 {
                     // Swap!
-                    pCvii->SwapPlayers(m_uiPlayer1, m_uiPlayer2);
+                    pkMap->SwapPlayers(m_uiPlayer1, m_uiPlayer2);
                     // Team colours are refreshed after the swap so the display follows the new
                     // order.
                     m_pmMap.RefreshTeamColors();
