@@ -54,7 +54,7 @@ namespace WorldBuilderEngine
 
             // Raw storage for the native map; the size must match what ConstructRenderableMap
             // expects to fill.
-            RenderableMap* pkAlloc = (RenderableMap*)Module1.AllocateMemory(1097972u);
+            RenderableMap* pkAlloc = (RenderableMap*)Module1.AllocateMemory(Module1.MapBlockSize);
             // Stays false if construction throws, so the finally block frees the raw block instead
             // of leaking it.
             bool bConstructed = false;
@@ -250,9 +250,9 @@ namespace WorldBuilderEngine
 
                 // Both buffers are freed after SetMapTag returns, so the native side must copy the
                 // bytes if it keeps them.
-                Module1.SetMapTag((CvWorldBuilderMap*)m_pkMap, fpOutData);
+                Module1.SetMapTag(m_pkMap, fpOutData);
 
-                Module1.FreeRawBlock2(fpOutData);
+                Module1.FreeRawBlock(fpOutData);
                 Marshal.FreeHGlobal(pInData);
 
             }
@@ -277,7 +277,7 @@ namespace WorldBuilderEngine
                 {
                     Type kType = m_pmPlotModDataFormat.GenerateType();
 
-                    CvWorldBuilderMap* pkMap = (CvWorldBuilderMap*)m_pkMap;
+                    CvWorldBuilderMap* pkMap = m_pkMap;
                     // One instance per plot; for example a 40 x 24 map gets 960 instances.
                     int iPlotCount = pkMap->m_iGridH * pkMap->m_iGridW;
                     object[] aPlotModData = new object[iPlotCount];
@@ -477,7 +477,7 @@ namespace WorldBuilderEngine
             {
                 // Multiplies as uint, so a negative native dimension gives a wrapped count instead
                 // of a negative one.
-                CvWorldBuilderMap* pkMap = (CvWorldBuilderMap*)m_pkMap;
+                CvWorldBuilderMap* pkMap = m_pkMap;
                 return (uint)pkMap->m_iGridH * (uint)pkMap->m_iGridW;
             }
         }

@@ -227,7 +227,7 @@ internal partial class Module1 {
     internal static unsafe void ResetContinentName(ContinentData.ContinentType* pContinent) {
         FStringA.FStringAData* pData = (FStringA.FStringAData*)(*(int*)pContinent - 12);
         if (pData != null && (nint)pData != (nint)FStringA_GetStringInitData() && *(ushort*)((nint)pData + 10) == 0) {
-            FreeRawBlock2((void*)pData);
+            FreeRawBlock((void*)pData);
         }
         *(int*)pContinent = 0;
         *(int*)pContinent = (int)((nint)FStringA_GetStringInitData() + 12);

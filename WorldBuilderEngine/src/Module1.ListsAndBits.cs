@@ -767,7 +767,7 @@ internal unsafe partial class Module1
 		FStringA.FStringAData* data = (FStringA.FStringAData*)(*(byte**)holder - 12);
 		if (data != null && (void*)data != (void*)FStringA_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
 		{
-			FreeRawBlock2((void*)data);
+			FreeRawBlock((void*)data);
 		}
 		*(byte**)holder = (byte*)FStringA_GetStringInitData() + 12;
 	}
@@ -823,7 +823,7 @@ internal unsafe partial class Module1
 		FStringA.FStringAData* data = (FStringA.FStringAData*)(*(byte**)holder - 12);
 		if (data != null && (void*)data != (void*)FStringA_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
 		{
-			FreeRawBlock2((void*)data);
+			FreeRawBlock((void*)data);
 		}
 		*(byte**)holder = (byte*)FStringA_GetStringInitData() + 12;
 	}

@@ -20,7 +20,7 @@ internal partial class Module1
 		return reference;
 	}
 
-	internal unsafe static FStringA.FStringAData* GetFixedStringData(FStringA.xb* buffer)
+	internal unsafe static FStringA.FStringAData* GetFixedStringData(FStringA.FixedBuffer128* buffer)
 	{
 		return (FStringA.FStringAData*)buffer;
 	}
@@ -44,7 +44,7 @@ internal partial class Module1
 		return (uiElementCount - 1u) * uiElementCount >> 1;
 	}
 
-	internal static unsafe void ResetAutoHandle(msclr.xa* autoHandle, Mod _new_ptr)
+	internal static unsafe void ResetAutoHandle(msclr.AutoModHandle* autoHandle, Mod _new_ptr)
 	{
 		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)autoHandle));
 		// Nothing happens when the same object is assigned again, so the current target is not
@@ -79,7 +79,7 @@ internal partial class Module1
 	/// an empty text byte at 12. With a nonzero value at offset 10, AttachStringData and
 	/// ReleaseStringText never free this block.
 	/// </summary>
-	internal unsafe static FStringA.xb* InitFixedString(FStringA.xb* buffer)
+	internal unsafe static FStringA.FixedBuffer128* InitFixedString(FStringA.FixedBuffer128* buffer)
 	{
 		*(short*)((nint)buffer + 8) = 0;
 		*(short*)((nint)buffer + 10) = 1;
@@ -92,7 +92,7 @@ internal partial class Module1
 	/// <summary>
 	/// Same layout as the 128-byte version, with a capacity of 260.
 	/// </summary>
-	internal unsafe static FStringA.dg* InitFixedString(FStringA.dg* buffer)
+	internal unsafe static FStringA.FixedBuffer260* InitFixedString(FStringA.FixedBuffer260* buffer)
 	{
 		*(short*)((nint)buffer + 8) = 0;
 		*(short*)((nint)buffer + 10) = 1;
@@ -133,7 +133,7 @@ internal partial class Module1
 			// header offset 10 is zero are released.
 			if (data != null && (nint)data != (nint)FStringA_GetStringInitData() && *(ushort*)((nint)data + 10) == 0)
 			{
-				FreeRawBlock2(data);
+				FreeRawBlock(data);
 			}
 			*(int*)text = 0;
 			FStringA_GetStringInitData();
@@ -361,7 +361,7 @@ internal partial class Module1
 
 	internal unsafe static sbyte* strstr(sbyte* _Str, sbyte* _SubStr)
 	{
-		return dpb(_Str, _SubStr);
+		return FindSubstring(_Str, _SubStr);
 	}
 
 	internal static float GetSecondsFromTicks(long offset)
@@ -471,7 +471,7 @@ internal partial class Module1
 
 	internal unsafe static void* DestroyRenderableMap(RenderableMap* map, uint flags)
 	{
-		cbh(map);
+		DestructRenderableMap(map);
 		// The map is always torn down. Its storage is freed only when bit 0 of flags is set, and
 		// the pointer is returned either way.
 		if ((flags & 1u) != 0)
@@ -481,14 +481,14 @@ internal partial class Module1
 		return map;
 	}
 
-	internal unsafe static void ReleaseStringText(xj* text)
+	internal unsafe static void ReleaseStringText(StringTextHolder* text)
 	{
 		// Same header rule as AttachStringData. Afterwards the text points at the shared empty
 		// string, never at null.
 		FStringA.FStringAData* data = (FStringA.FStringAData*)(*(int*)text - 12);
 		if (data != null && (nint)data != (nint)FStringA_GetStringInitData() && *(ushort*)((nint)data + 10) == 0)
 		{
-			FreeRawBlock2(data);
+			FreeRawBlock(data);
 		}
 		*(int*)text = 0;
 		*(int*)text = (int)((nint)FStringA_GetStringInitData() + 12);
@@ -501,11 +501,11 @@ internal partial class Module1
 
 	internal unsafe static bool TestBitNarrow(StdLib.BitSetNarrow* bitset, uint _Pos)
 	{
-		// Positions of 256 or more call brl before the read. The read below still runs with the
-		// same position.
+		// Positions of 256 or more call ThrowBitSetNarrowRange before the read. The read below still
+		// runs with the same position.
 		if (256 <= _Pos)
 		{
-			brl(bitset);
+			ThrowBitSetNarrowRange(bitset);
 		}
 		int result;
 		// A word index of _Pos / 32 selects the 32-bit word. The shift count 1 << _Pos uses only
@@ -521,7 +521,7 @@ internal partial class Module1
 		return (byte)result != 0;
 	}
 
-	internal unsafe static ws.Handle* ConstructEmptyHandle(ws.Handle* handle)
+	internal unsafe static QuaternaryHandleSet.Handle* ConstructEmptyHandle(QuaternaryHandleSet.Handle* handle)
 	{
 		*(short*)handle = unchecked((short)(-1));
 		return handle;
@@ -529,10 +529,10 @@ internal partial class Module1
 
 	internal unsafe static bool TestBitWide(StdLib.BitSetWide* bitset, uint _Pos)
 	{
-		// The wide set holds 512 bits. Positions from 512 up go to brm first.
+		// The wide set holds 512 bits. Positions from 512 up go to ThrowBitSetWideRange first.
 		if (512 <= _Pos)
 		{
-			brm(bitset);
+			ThrowBitSetWideRange(bitset);
 		}
 		int result;
 		if ((1 << (int)_Pos & *(int*)((_Pos >> 5) * 4 + (nint)bitset)) == 0)
@@ -546,13 +546,13 @@ internal partial class Module1
 		return (byte)result != 0;
 	}
 
-	internal unsafe static bool IsHandleValid(wq.Handle* handle)
+	internal unsafe static bool IsHandleValid(TertiaryHandleSet.Handle* handle)
 	{
 		// 65535 is the empty-handle marker set by ConstructEmptyHandle.
 		return *(ushort*)handle != 65535;
 	}
 
-	internal unsafe static int GetHandleIndex(wq.Handle* handle)
+	internal unsafe static int GetHandleIndex(TertiaryHandleSet.Handle* handle)
 	{
 		return *(ushort*)handle;
 	}
@@ -609,7 +609,7 @@ internal partial class Module1
 	/// <summary>
 	/// A null source becomes an empty string. The return value is the text's own buffer, not sz.
 	/// </summary>
-	internal unsafe static sbyte* AssignStringText(xj* text, sbyte* sz)
+	internal unsafe static sbyte* AssignStringText(StringTextHolder* text, sbyte* sz)
 	{
 		int length = 0;
 		if (sz != null)
@@ -670,7 +670,7 @@ internal partial class Module1
 		return (ImprovementData.ImprovementType*)((int)(_Pos * 192u) + *(int*)((nint)improvements + 4));
 	}
 
-	internal unsafe static bool LessThan(StdLib.up* comparer, uint* _Left, uint* _Right)
+	internal unsafe static bool LessThan(StdLib.UIntComparer* comparer, uint* _Left, uint* _Right)
 	{
 		return *_Left < *_Right;
 	}
@@ -679,7 +679,7 @@ internal partial class Module1
 	{
 		if (256 <= _Pos)
 		{
-			brl(bitset);
+			ThrowBitSetNarrowRange(bitset);
 		}
 		int result;
 		if ((1 << (int)_Pos & *(int*)((_Pos >> 5) * 4 + (nint)bitset)) == 0)
@@ -697,7 +697,7 @@ internal partial class Module1
 	{
 		if (512 <= _Pos)
 		{
-			brm(bitset);
+			ThrowBitSetWideRange(bitset);
 		}
 		int result;
 		if ((1 << (int)_Pos & *(int*)((_Pos >> 5) * 4 + (nint)bitset)) == 0)
@@ -711,13 +711,13 @@ internal partial class Module1
 		return (byte)result != 0;
 	}
 
-	internal unsafe static StdLib.uk* GetBufferBegin(StdLib.RawBuffer* buffer, StdLib.uk* result)
+	internal unsafe static StdLib.DescriptorStringIterator* GetBufferBegin(StdLib.RawBuffer* buffer, StdLib.DescriptorStringIterator* result)
 	{
 		*(int*)result = *(int*)((nint)buffer + 4);
 		return result;
 	}
 
-	internal unsafe static StdLib.uk* GetBufferEnd(StdLib.RawBuffer* buffer, StdLib.uk* result)
+	internal unsafe static StdLib.DescriptorStringIterator* GetBufferEnd(StdLib.RawBuffer* buffer, StdLib.DescriptorStringIterator* result)
 	{
 		*(int*)result = *(int*)((nint)buffer + 8);
 		return result;
@@ -727,12 +727,12 @@ internal partial class Module1
 	{
 	}
 
-	internal unsafe static FStringA.FStringAData* GetFixedStringData(FStringA.wk* buffer)
+	internal unsafe static FStringA.FStringAData* GetFixedStringData(FStringA.FixedBuffer64* buffer)
 	{
 		return (FStringA.FStringAData*)buffer;
 	}
 
-	internal unsafe static uint* GetNodeValue(StdLib.vk._Node* _Pnode)
+	internal unsafe static uint* GetNodeValue(StdLib.UIntTree._Node* _Pnode)
 	{
 		return (uint*)((nint)_Pnode + 12);
 	}
@@ -747,13 +747,13 @@ internal partial class Module1
 		return 1073741823u;
 	}
 
-	internal unsafe static StdLib.uk* ConstructIterator(StdLib.uk* iterator, CvWorldBuilderMapTypeDesc.String* _Ptr)
+	internal unsafe static StdLib.DescriptorStringIterator* ConstructIterator(StdLib.DescriptorStringIterator* iterator, CvWorldBuilderMapTypeDesc.String* _Ptr)
 	{
 		*(int*)iterator = (int)_Ptr;
 		return iterator;
 	}
 
-	internal unsafe static bool IteratorsDiffer(StdLib.ul* iterator, StdLib.ul* _Right)
+	internal unsafe static bool IteratorsDiffer(StdLib.DescriptorStringConstIterator* iterator, StdLib.DescriptorStringConstIterator* _Right)
 	{
 		// True when the two iterators point at different elements.
 		return (*(int*)iterator == *(int*)_Right) ^ true;
@@ -764,13 +764,13 @@ internal partial class Module1
 		return 1073741823u;
 	}
 
-	internal unsafe static StdLib.ul* ConstructConstIterator(StdLib.ul* iterator, CvWorldBuilderMapTypeDesc.String* _Ptr)
+	internal unsafe static StdLib.DescriptorStringConstIterator* ConstructConstIterator(StdLib.DescriptorStringConstIterator* iterator, CvWorldBuilderMapTypeDesc.String* _Ptr)
 	{
 		*(int*)iterator = (int)_Ptr;
 		return iterator;
 	}
 
-	internal unsafe static bool IteratorsEqual(StdLib.ul* iterator, StdLib.ul* _Right)
+	internal unsafe static bool IteratorsEqual(StdLib.DescriptorStringConstIterator* iterator, StdLib.DescriptorStringConstIterator* _Right)
 	{
 		return *(int*)iterator == *(int*)_Right;
 	}
@@ -778,7 +778,7 @@ internal partial class Module1
 	/// <summary>
 	/// Same layout as the 128-byte version, with a capacity of 64.
 	/// </summary>
-	internal unsafe static FStringA.wk* InitFixedString(FStringA.wk* buffer)
+	internal unsafe static FStringA.FixedBuffer64* InitFixedString(FStringA.FixedBuffer64* buffer)
 	{
 		*(short*)((nint)buffer + 8) = 0;
 		*(short*)((nint)buffer + 10) = 1;
@@ -972,13 +972,13 @@ internal partial class Module1
 		return (byte)result != 0;
 	}
 
-	internal unsafe static xh.Handle* ConstructEmptyHandle(xh.Handle* handle)
+	internal unsafe static QuinaryHandleSet.Handle* ConstructEmptyHandle(QuinaryHandleSet.Handle* handle)
 	{
 		*(short*)handle = unchecked((short)(-1));
 		return handle;
 	}
 
-	internal unsafe static xh.Handle* ConstructHandle(xh.Handle* handle, ushort wIndex)
+	internal unsafe static QuinaryHandleSet.Handle* ConstructHandle(QuinaryHandleSet.Handle* handle, ushort wIndex)
 	{
 		*(short*)handle = (short)wIndex;
 		return handle;

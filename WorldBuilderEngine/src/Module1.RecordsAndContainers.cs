@@ -51,28 +51,9 @@ internal partial class Module1
 	{
 	}
 
-	/// <summary>
-	/// Resource assign, as AssignResource.
-	/// </summary>
-	internal static unsafe void ctx(ResourceData.ResourceType* target, ResourceData.ResourceType* source)
-	{
-		AssignResource(target, source);
-	}
-
-	/// <summary>
-	/// Resource copy construction.
-	/// </summary>
-	internal static unsafe void buh(ResourceData.ResourceType* target, ResourceData.ResourceType* source)
+	internal static unsafe void CopyConstructResource(ResourceData.ResourceType* target, ResourceData.ResourceType* source)
 	{
 		*target = *source;
-	}
-
-	/// <summary>
-	/// Resource destruction, as DestructResource.
-	/// </summary>
-	internal static unsafe void bui(ResourceData.ResourceType* record)
-	{
-		DestructResource(record);
 	}
 
 	internal static unsafe void AssignImprovement(ImprovementData.ImprovementType* target, ImprovementData.ImprovementType* source)
@@ -94,49 +75,31 @@ internal partial class Module1
 		DestructImprovement(record);
 	}
 
-	/// <summary>
-	/// Terrain assign.
-	/// </summary>
-	internal static unsafe void cwm(TerrainData.TerrainType* target, TerrainData.TerrainType* source)
+	internal static unsafe void AssignTerrain(TerrainData.TerrainType* target, TerrainData.TerrainType* source)
 	{
 		*target = *source;
 	}
 
-	/// <summary>
-	/// Terrain copy construction.
-	/// </summary>
-	internal static unsafe void cyq(TerrainData.TerrainType* target, TerrainData.TerrainType* source)
+	internal static unsafe void CopyConstructTerrain(TerrainData.TerrainType* target, TerrainData.TerrainType* source)
 	{
 		*target = *source;
 	}
 
-	/// <summary>
-	/// Terrain destruction.
-	/// </summary>
-	internal static unsafe void bua(TerrainData.TerrainType* record)
+	internal static unsafe void DestructTerrain(TerrainData.TerrainType* record)
 	{
 	}
 
-	/// <summary>
-	/// Unit assign.
-	/// </summary>
-	internal static unsafe void cyz(UnitData.UnitType* target, UnitData.UnitType* source)
+	internal static unsafe void AssignUnit(UnitData.UnitType* target, UnitData.UnitType* source)
 	{
 		*target = *source;
 	}
 
-	/// <summary>
-	/// Unit copy construction.
-	/// </summary>
-	internal static unsafe void bul(UnitData.UnitType* target, UnitData.UnitType* source)
+	internal static unsafe void CopyConstructUnit(UnitData.UnitType* target, UnitData.UnitType* source)
 	{
 		*target = *source;
 	}
 
-	/// <summary>
-	/// Unit destruction.
-	/// </summary>
-	internal static unsafe void bum(UnitData.UnitType* record)
+	internal static unsafe void DestructUnit(UnitData.UnitType* record)
 	{
 	}
 
@@ -165,7 +128,7 @@ internal partial class Module1
 	/// <summary>
 	/// Terrain record storage.
 	/// </summary>
-	internal static unsafe TerrainData.TerrainType* cxi(CursorSwapper* allocator, uint count)
+	internal static unsafe TerrainData.TerrainType* AllocateTerrains(CursorSwapper* allocator, uint count)
 	{
 		return (TerrainData.TerrainType*)Marshal.AllocHGlobal((nint)count * sizeof(TerrainData.TerrainType));
 	}
@@ -173,7 +136,7 @@ internal partial class Module1
 	/// <summary>
 	/// Unit record storage.
 	/// </summary>
-	internal static unsafe UnitData.UnitType* czv(HandleSwapper* allocator, uint count)
+	internal static unsafe UnitData.UnitType* AllocateUnits(HandleSwapper* allocator, uint count)
 	{
 		return (UnitData.UnitType*)Marshal.AllocHGlobal((nint)count * sizeof(UnitData.UnitType));
 	}
@@ -203,7 +166,7 @@ internal partial class Module1
 	/// <summary>
 	/// The terrain vector's length error.
 	/// </summary>
-	internal static void cxf()
+	internal static void ThrowTerrainLengthError()
 	{
 		throw new ArgumentOutOfRangeException("_Count", "vector<TerrainType> too long");
 	}
@@ -211,7 +174,7 @@ internal partial class Module1
 	/// <summary>
 	/// The unit vector's length error.
 	/// </summary>
-	internal static void czs()
+	internal static void ThrowUnitLengthError()
 	{
 		throw new ArgumentOutOfRangeException("_Count", "vector<UnitType> too long");
 	}
@@ -261,11 +224,11 @@ internal partial class Module1
 	/// <summary>
 	/// Terrain vector resize.
 	/// </summary>
-	internal static unsafe void cws(uw* records, uint _Newsize)
+	internal static unsafe void ResizeTerrains(TerrainRecordVector* records, uint _Newsize)
 	{
 		if (_Newsize > GetTerrainMaxSize(records))
 		{
-			cxf();
+			ThrowTerrainLengthError();
 		}
 		ResizeRecordVector((byte**)records, (uint)sizeof(TerrainData.TerrainType), _Newsize);
 	}
@@ -273,11 +236,11 @@ internal partial class Module1
 	/// <summary>
 	/// Unit vector resize.
 	/// </summary>
-	internal static unsafe void czf(vc* records, uint _Newsize)
+	internal static unsafe void ResizeUnits(UnitRecordVector* records, uint _Newsize)
 	{
 		if (_Newsize > GetUnitMaxSize(records))
 		{
-			czs();
+			ThrowUnitLengthError();
 		}
 		ResizeRecordVector((byte**)records, (uint)sizeof(UnitData.UnitType), _Newsize);
 	}
@@ -306,14 +269,6 @@ internal partial class Module1
 	}
 
 	internal static unsafe void RaiseChangedEvent(MemberEvent0* memberEvent)
-	{
-		RaiseMemberEvent(memberEvent);
-	}
-
-	/// <summary>
-	/// Raises the terrain and unit data's change event.
-	/// </summary>
-	internal static unsafe void clc(MemberEvent0* memberEvent)
 	{
 		RaiseMemberEvent(memberEvent);
 	}
@@ -591,7 +546,7 @@ internal partial class Module1
 	/// hash_set::find: the node holding the key in its bucket, or the list's head (end) when there
 	/// is none. The buckets are kept ordered.
 	/// </summary>
-	internal static unsafe void house(stdext.HashMapTable* self, StdLib.ContainerBase.ContainerIterator* result, int* _Keyval)
+	internal static unsafe void FindHashSetNode(stdext.HashMapTable* self, StdLib.ContainerBase.ContainerIterator* result, int* _Keyval)
 	{
 		nuint* words = (nuint*)self;
 		nuint bucket = HashKey(_Keyval) & words[8];
@@ -633,7 +588,7 @@ internal partial class Module1
 	/// The map's destructor: frees the city, unit and unit-name blocks the map owns and clears
 	/// their pointers. The map's own block is freed by the caller.
 	/// </summary>
-	internal static unsafe void cbh(RenderableMap* map)
+	internal static unsafe void DestructRenderableMap(RenderableMap* map)
 	{
 		delete(map->m_akCities);
 		delete(map->m_akUnits);
@@ -652,7 +607,7 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe bool EdgeIsLand(RenderableMap* self, uint x, uint y)
 	{
-		return x < GetMapWidth((CvWorldBuilderMap*)self) && y < GetMapHeight((CvWorldBuilderMap*)self)
+		return x < GetMapWidth(self) && y < GetMapHeight(self)
 			&& !WorldBuilderEngine.Commands.PlotRules.IsWaterPlot(GetModFromHandle(&self->m_kModHandle), self, x, y);
 	}
 

@@ -16,7 +16,7 @@ internal partial class Module1
         {
             do
             {
-                ctx(_Dest, _First);
+                AssignResource(_Dest, _First);
                 // Stepping by raw bytes ties this loop to a resource record size of 204; a layout
                 // change must update every such step.
                 _Dest = (ResourceData.ResourceType*)((byte*)_Dest + 204);
@@ -36,20 +36,20 @@ internal partial class Module1
         {
             do
             {
-                bui(_First);
+                DestructResource(_First);
                 _First = (ResourceData.ResourceType*)((byte*)_First + 204);
             }
             while (_First != _Last);
         }
     }
 
-    internal static unsafe void FillResourceRange2(ResourceData.ResourceType* _First, ResourceData.ResourceType* _Last, ResourceData.ResourceType* _Val)
+    internal static unsafe void FillResourceValues(ResourceData.ResourceType* _First, ResourceData.ResourceType* _Last, ResourceData.ResourceType* _Val)
     {
         if (_First != _Last)
         {
             do
             {
-                ctx(_First, _Val);
+                AssignResource(_First, _Val);
                 _First = (ResourceData.ResourceType*)((byte*)_First + 204);
             }
             while (_First != _Last);
@@ -77,7 +77,7 @@ internal partial class Module1
             {
                 source = (ResourceData.ResourceType*)((byte*)source - 204);
                 target = (ResourceData.ResourceType*)((byte*)target - 204);
-                ctx(target, source);
+                AssignResource(target, source);
             }
             while (source != _First);
         }
@@ -100,7 +100,7 @@ internal partial class Module1
             }
             else
             {
-                buh(_Ptr, _Val);
+                CopyConstructResource(_Ptr, _Val);
                 constructed = true;
             }
         }
@@ -108,8 +108,8 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                // Runs only when buh threw, releasing the raw slot so the failure does not leave
-                // half-built memory.
+                // Runs only when CopyConstructResource threw, releasing the raw slot so the failure does
+                // not leave half-built memory.
                 delete((void*)target, storage);
             }
         }
@@ -117,7 +117,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyResource(StreamSwapper* allocator, ResourceData.ResourceType* _Ptr)
     {
-        bui(_Ptr);
+        DestructResource(_Ptr);
     }
 
     /// <summary>
@@ -132,7 +132,7 @@ internal partial class Module1
             {
                 _Last = (ResourceData.ResourceType*)((byte*)_Last - 204);
                 _Dest = (ResourceData.ResourceType*)((byte*)_Dest - 204);
-                ctx(_Dest, _Last);
+                AssignResource(_Dest, _Last);
             }
             while (_Last != _First);
         }
@@ -156,7 +156,7 @@ internal partial class Module1
             }
             else
             {
-                buh(_Ptr, _Val);
+                CopyConstructResource(_Ptr, _Val);
                 constructed = true;
             }
         }
@@ -171,7 +171,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyResourceAt(ResourceData.ResourceType* _Ptr)
     {
-        bui(_Ptr);
+        DestructResource(_Ptr);
     }
 
     /// <summary>
@@ -180,7 +180,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void* ReleaseResource(ResourceData.ResourceType* resource, uint flags)
     {
-        bui(resource);
+        DestructResource(resource);
         if ((flags & 1u) != 0u)
         {
             // Only bit 0 of flags is tested; other bits are ignored.
@@ -199,22 +199,22 @@ internal partial class Module1
 
     internal static unsafe void AddTerrainRecord(TerrainData* terrain, uint uiID, TerrainData.TerrainType* kType)
     {
-        uw* records = (uw*)((byte*)terrain + 40);
+        TerrainRecordVector* records = (TerrainRecordVector*)((byte*)terrain + 40);
         // Grows the vector to uiID + 1 records when uiID is past the last used one; the count is
         // (end - begin) / 168, so with begin 1000 and end 1336 there are 2 records and uiID 2
         // forces growth to 3.
         if (uiID >= (uint)((*(nint*)((byte*)records + 16) - *(nint*)((byte*)records + 8)) / 168))
         {
-            cws(records, uiID + 1u);
+            ResizeTerrains(records, uiID + 1u);
         }
         // The slot address is read from offset 48 of the terrain object, which is offset 8 of the
         // vector at 40, so it must be read after growth, since growth can move the storage.
-        cwm((TerrainData.TerrainType*)((nint)(uiID * 168u) + *(nint*)((byte*)terrain + 48)), kType);
+        AssignTerrain((TerrainData.TerrainType*)((nint)(uiID * 168u) + *(nint*)((byte*)terrain + 48)), kType);
         // Listeners are notified only while the ready flag at offset 72 is still zero; once marked
         // ready, adds are silent.
         if (*((byte*)terrain + 72) == 0)
         {
-            clc((MemberEvent0*)((byte*)terrain + 8));
+            RaiseChangedEvent((MemberEvent0*)((byte*)terrain + 8));
         }
     }
 
@@ -224,14 +224,14 @@ internal partial class Module1
     internal static unsafe void ResetTerrain(TerrainData* terrain)
     {
         *(sbyte*)((byte*)terrain + 52) = 0;
-        clc((MemberEvent0*)((byte*)terrain + 4));
+        RaiseChangedEvent((MemberEvent0*)((byte*)terrain + 4));
     }
 
     /// <summary>
     /// Only zeros the three pointers and frees nothing, so it is for fresh memory; on a filled
     /// vector the storage would stay allocated.
     /// </summary>
-    internal static unsafe uw* ResetTerrainVector(uw* records)
+    internal static unsafe TerrainRecordVector* ResetTerrainVector(TerrainRecordVector* records)
     {
         *(int*)((byte*)records + 4) = 0;
         *(int*)((byte*)records + 8) = 0;
@@ -239,7 +239,7 @@ internal partial class Module1
         return records;
     }
 
-    internal static unsafe void ClearTerrainVector(uw* records)
+    internal static unsafe void ClearTerrainVector(TerrainRecordVector* records)
     {
         FreeTerrainRecords(records);
     }
@@ -247,17 +247,17 @@ internal partial class Module1
     /// <summary>
     /// Position 0 is begin; each step adds 168 bytes, and there is no bounds check against end.
     /// </summary>
-    internal static unsafe TerrainData.TerrainType* GetTerrainRecordAt(uw* records, uint _Pos)
+    internal static unsafe TerrainData.TerrainType* GetTerrainRecordAt(TerrainRecordVector* records, uint _Pos)
     {
         return (TerrainData.TerrainType*)((int)(_Pos * 168u) + *(int*)((byte*)records + 4));
     }
 
-    internal static unsafe void DisposeTerrainAllocator(acc* allocator)
+    internal static unsafe void DisposeTerrainAllocator(TerrainAllocatorRef* allocator)
     {
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ReserveTerrainRecords(uw* records, uint _Capacity)
+    internal static unsafe bool ReserveTerrainRecords(TerrainRecordVector* records, uint _Capacity)
     {
         *(int*)((byte*)records + 4) = 0;
         *(int*)((byte*)records + 8) = 0;
@@ -267,22 +267,22 @@ internal partial class Module1
         {
             return false;
         }
-        // Requests above 25565281 records go to cxf before allocating; the same cap is what the
-        // max-size getters report, and 25565281 * 168 stays below 2^32.
+        // Requests above 25565281 records go to ThrowTerrainLengthError before allocating; the same
+        // cap is what the max-size getters report, and 25565281 * 168 stays below 2^32.
         if (25565281u < _Capacity)
         {
-            cxf();
+            ThrowTerrainLengthError();
         }
         // The vector fields are cleared first so an allocation failure leaves an empty vector, not
         // stale pointers.
-        TerrainData.TerrainType* storage = cxi((CursorSwapper*)records, _Capacity);
+        TerrainData.TerrainType* storage = AllocateTerrains((CursorSwapper*)records, _Capacity);
         *(int*)((byte*)records + 4) = (int)storage;
         *(int*)((byte*)records + 8) = (int)storage;
         *(int*)((byte*)records + 12) = (int)_Capacity * 168 + (int)storage;
         return true;
     }
 
-    internal static unsafe void FreeTerrainRecords(uw* records)
+    internal static unsafe void FreeTerrainRecords(TerrainRecordVector* records)
     {
         TerrainData.TerrainType* current;
         TerrainData.TerrainType* last;
@@ -296,7 +296,7 @@ internal partial class Module1
             {
                 do
                 {
-                    bua(current);
+                    DestructTerrain(current);
                     current = (TerrainData.TerrainType*)((byte*)current + 168);
                 }
                 while (current != last);
@@ -309,12 +309,12 @@ internal partial class Module1
         *(int*)((byte*)records + 12) = 0;
     }
 
-    internal static unsafe acc* GetTerrainAllocator(acc* allocator, CursorSwapper* _Al)
+    internal static unsafe TerrainAllocatorRef* GetTerrainAllocator(TerrainAllocatorRef* allocator, CursorSwapper* _Al)
     {
         return allocator;
     }
 
-    internal static unsafe void DisposeTerrainRange(acd* range)
+    internal static unsafe void DisposeTerrainRange(TerrainAllocatorBase* range)
     {
     }
 
@@ -329,38 +329,38 @@ internal partial class Module1
         return swapper;
     }
 
-    internal static unsafe ace* GetTerrainBeginPointer(uw* records, ace* _Dest)
+    internal static unsafe TerrainIteratorPtr* GetTerrainBeginPointer(TerrainRecordVector* records, TerrainIteratorPtr* _Dest)
     {
         *(int*)_Dest = *(int*)((byte*)records + 4);
         return _Dest;
     }
 
-    internal static unsafe ace* GetTerrainEndPointer(uw* records, ace* _Dest)
+    internal static unsafe TerrainIteratorPtr* GetTerrainEndPointer(TerrainRecordVector* records, TerrainIteratorPtr* _Dest)
     {
         *(int*)_Dest = *(int*)((byte*)records + 8);
         return _Dest;
     }
 
-    internal static unsafe uint GetTerrainMaxSize(uw* records)
+    internal static unsafe uint GetTerrainMaxSize(TerrainRecordVector* records)
     {
         return 25565281u;
     }
 
-    internal static unsafe void DestroyTerrainRange(uw* records, TerrainData.TerrainType* _First, TerrainData.TerrainType* _Last)
+    internal static unsafe void DestroyTerrainRange(TerrainRecordVector* records, TerrainData.TerrainType* _First, TerrainData.TerrainType* _Last)
     {
         TerrainData.TerrainType* current = _First;
         if (_First != _Last)
         {
             do
             {
-                bua(current);
+                DestructTerrain(current);
                 current = (TerrainData.TerrainType*)((byte*)current + 168);
             }
             while (current != _Last);
         }
     }
 
-    internal static unsafe acd* GetTerrainAllocatorRef(acd* range, CursorSwapper* allocator)
+    internal static unsafe TerrainAllocatorBase* GetTerrainAllocatorRef(TerrainAllocatorBase* range, CursorSwapper* allocator)
     {
         return range;
     }
@@ -373,7 +373,7 @@ internal partial class Module1
         delete((void*)_Ptr);
     }
 
-    internal static unsafe uint GetTerrainCount(uw* records)
+    internal static unsafe uint GetTerrainCount(TerrainRecordVector* records)
     {
         uint first = (uint)(*(int*)((byte*)records + 4));
         int count;
@@ -395,7 +395,7 @@ internal partial class Module1
         return 25565281u;
     }
 
-    internal static unsafe ace* SetTerrainPointer(ace* pointer, TerrainData.TerrainType* _Ptr)
+    internal static unsafe TerrainIteratorPtr* SetTerrainPointer(TerrainIteratorPtr* pointer, TerrainData.TerrainType* _Ptr)
     {
         *(int*)pointer = (int)_Ptr;
         return pointer;
@@ -404,32 +404,32 @@ internal partial class Module1
     /// <summary>
     /// The offset counts records, not bytes: an offset of 3 moves 504 bytes.
     /// </summary>
-    internal static unsafe ace* OffsetTerrainPointer(ace* pointer, int _Off)
+    internal static unsafe TerrainIteratorPtr* OffsetTerrainPointer(TerrainIteratorPtr* pointer, int _Off)
     {
         *(int*)pointer = *(int*)pointer + _Off * 168;
         return pointer;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsTerrainPointerNotEqual(abz* iterator, abz* _Right)
+    internal static unsafe bool IsTerrainPointerNotEqual(TerrainIterator* iterator, TerrainIterator* _Right)
     {
         return *(int*)iterator != *(int*)_Right;
     }
 
-    internal static unsafe abz* SetTerrainIterator(abz* iterator, TerrainData.TerrainType* _Ptr)
+    internal static unsafe TerrainIterator* SetTerrainIterator(TerrainIterator* iterator, TerrainData.TerrainType* _Ptr)
     {
         *(int*)iterator = (int)_Ptr;
         return iterator;
     }
 
-    internal static unsafe abz* OffsetTerrainIterator(abz* iterator, int _Off)
+    internal static unsafe TerrainIterator* OffsetTerrainIterator(TerrainIterator* iterator, int _Off)
     {
         *(int*)iterator = *(int*)iterator + _Off * 168;
         return iterator;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsTerrainIteratorEqual(abz* iterator, abz* _Right)
+    internal static unsafe bool IsTerrainIteratorEqual(TerrainIterator* iterator, TerrainIterator* _Right)
     {
         return *(int*)iterator == *(int*)_Right;
     }
@@ -443,7 +443,7 @@ internal partial class Module1
         {
             do
             {
-                cwm(target, source);
+                AssignTerrain(target, source);
                 target = (TerrainData.TerrainType*)((byte*)target + 168);
                 source = (TerrainData.TerrainType*)((byte*)source + 168);
             }
@@ -459,7 +459,7 @@ internal partial class Module1
         {
             do
             {
-                bua(current);
+                DestructTerrain(current);
                 current = (TerrainData.TerrainType*)((byte*)current + 168);
             }
             while (current != _Last);
@@ -473,7 +473,7 @@ internal partial class Module1
         {
             do
             {
-                cwm(current, _Val);
+                AssignTerrain(current, _Val);
                 current = (TerrainData.TerrainType*)((byte*)current + 168);
             }
             while (current != _Last);
@@ -495,7 +495,7 @@ internal partial class Module1
             {
                 source = (TerrainData.TerrainType*)((byte*)source - 168);
                 target = (TerrainData.TerrainType*)((byte*)target - 168);
-                cwm(target, source);
+                AssignTerrain(target, source);
             }
             while (source != _First);
         }
@@ -518,7 +518,7 @@ internal partial class Module1
         {
             do
             {
-                cwm(_Dest, _First);
+                AssignTerrain(_Dest, _First);
                 _Dest = (TerrainData.TerrainType*)((byte*)_Dest + 168);
                 _First = (TerrainData.TerrainType*)((byte*)_First + 168);
             }
@@ -533,7 +533,7 @@ internal partial class Module1
         {
             do
             {
-                bua(_First);
+                DestructTerrain(_First);
                 _First = (TerrainData.TerrainType*)((byte*)_First + 168);
             }
             while (_First != _Last);
@@ -546,7 +546,7 @@ internal partial class Module1
         {
             do
             {
-                cwm(_First, _Val);
+                AssignTerrain(_First, _Val);
                 _First = (TerrainData.TerrainType*)((byte*)_First + 168);
             }
             while (_First != _Last);
@@ -572,7 +572,7 @@ internal partial class Module1
             {
                 source = (TerrainData.TerrainType*)((byte*)source - 168);
                 target = (TerrainData.TerrainType*)((byte*)target - 168);
-                cwm(target, source);
+                AssignTerrain(target, source);
             }
             while (source != _First);
         }
@@ -581,12 +581,12 @@ internal partial class Module1
 
     internal static unsafe void ConstructTerrainAt(CursorSwapper* allocator, TerrainData.TerrainType* _Ptr, TerrainData.TerrainType* _Val)
     {
-        cyq(_Ptr, _Val);
+        CopyConstructTerrain(_Ptr, _Val);
     }
 
     internal static unsafe void DestroyTerrainAt(CursorSwapper* allocator, TerrainData.TerrainType* _Ptr)
     {
-        bua(_Ptr);
+        DestructTerrain(_Ptr);
     }
 
     internal static unsafe TerrainData.TerrainType* CopyTerrainBackward(TerrainData.TerrainType* _First, TerrainData.TerrainType* _Last, TerrainData.TerrainType* _Dest, random_access_iterator_tag iteratorCategory, _Nonscalar_ptr_iterator_tag pointerCategory, _Range_checked_iterator_tag rangeChecked)
@@ -597,7 +597,7 @@ internal partial class Module1
             {
                 _Last = (TerrainData.TerrainType*)((byte*)_Last - 168);
                 _Dest = (TerrainData.TerrainType*)((byte*)_Dest - 168);
-                cwm(_Dest, _Last);
+                AssignTerrain(_Dest, _Last);
             }
             while (_Last != _First);
         }
@@ -606,7 +606,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyTerrainRecord(TerrainData.TerrainType* _Ptr)
     {
-        bua(_Ptr);
+        DestructTerrain(_Ptr);
     }
 
     /// <summary>
@@ -614,7 +614,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void* ReleaseTerrainRecord(TerrainData.TerrainType* record, uint flags)
     {
-        bua(record);
+        DestructTerrain(record);
         if ((flags & 1u) != 0u)
         {
             delete((void*)record);
@@ -632,22 +632,22 @@ internal partial class Module1
 
     internal static unsafe void AddUnitRecord(UnitData* units, uint uiID, UnitData.UnitType* kType)
     {
-        vc* records = (vc*)((byte*)units + 32);
+        UnitRecordVector* records = (UnitRecordVector*)((byte*)units + 32);
         // Same growth rule as for terrain: uiID at or past (end - begin) / 168 grows the vector to
         // uiID + 1 records.
         if (uiID >= (uint)((*(nint*)((byte*)records + 16) - *(nint*)((byte*)records + 8)) / 168))
         {
-            czf(records, uiID + 1u);
+            ResizeUnits(records, uiID + 1u);
         }
         // Offset 40 of the unit object is offset 8 of the vector at 32, the storage begin, read
         // only after any growth so a moved buffer is used.
-        cyz((UnitData.UnitType*)((nint)(uiID * 168u) + *(nint*)((byte*)units + 40)), kType);
+        AssignUnit((UnitData.UnitType*)((nint)(uiID * 168u) + *(nint*)((byte*)units + 40)), kType);
         // Notification happens only before the ready flag at offset 64 is set.
         if (*((byte*)units + 64) == 0)
         {
             // The event sits at offset 0 of the unit object, unlike terrain where it sits at
             // offset 8.
-            clc((MemberEvent0*)units);
+            RaiseChangedEvent((MemberEvent0*)units);
         }
     }
 
@@ -657,13 +657,13 @@ internal partial class Module1
     internal static unsafe void ResetUnits(UnitData* units)
     {
         *(sbyte*)((byte*)units + 48) = 0;
-        clc((MemberEvent0*)units);
+        RaiseChangedEvent((MemberEvent0*)units);
     }
 
     /// <summary>
     /// Zeros the pointers without freeing; use ClearUnitVector for a vector that holds records.
     /// </summary>
-    internal static unsafe vc* ResetUnitVector(vc* records)
+    internal static unsafe UnitRecordVector* ResetUnitVector(UnitRecordVector* records)
     {
         *(int*)((byte*)records + 4) = 0;
         *(int*)((byte*)records + 8) = 0;
@@ -671,7 +671,7 @@ internal partial class Module1
         return records;
     }
 
-    internal static unsafe void ClearUnitVector(vc* records)
+    internal static unsafe void ClearUnitVector(UnitRecordVector* records)
     {
         FreeUnitRecords(records);
     }
@@ -679,17 +679,17 @@ internal partial class Module1
     /// <summary>
     /// No bounds check; position n is begin + n * 168.
     /// </summary>
-    internal static unsafe UnitData.UnitType* GetUnitRecordAt(vc* records, uint _Pos)
+    internal static unsafe UnitData.UnitType* GetUnitRecordAt(UnitRecordVector* records, uint _Pos)
     {
         return (UnitData.UnitType*)((int)(_Pos * 168u) + *(int*)((byte*)records + 4));
     }
 
-    internal static unsafe void DisposeUnitAllocator(acj* allocator)
+    internal static unsafe void DisposeUnitAllocator(UnitAllocatorRef* allocator)
     {
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ReserveUnitRecords(vc* records, uint _Capacity)
+    internal static unsafe bool ReserveUnitRecords(UnitRecordVector* records, uint _Capacity)
     {
         *(int*)((byte*)records + 4) = 0;
         *(int*)((byte*)records + 8) = 0;
@@ -701,16 +701,16 @@ internal partial class Module1
         // Same cap and ordering as for terrain: fields cleared, size checked, then storage set.
         if (25565281u < _Capacity)
         {
-            czs();
+            ThrowUnitLengthError();
         }
-        UnitData.UnitType* storage = czv((HandleSwapper*)records, _Capacity);
+        UnitData.UnitType* storage = AllocateUnits((HandleSwapper*)records, _Capacity);
         *(int*)((byte*)records + 4) = (int)storage;
         *(int*)((byte*)records + 8) = (int)storage;
         *(int*)((byte*)records + 12) = (int)_Capacity * 168 + (int)storage;
         return true;
     }
 
-    internal static unsafe void FreeUnitRecords(vc* records)
+    internal static unsafe void FreeUnitRecords(UnitRecordVector* records)
     {
         UnitData.UnitType* current;
         UnitData.UnitType* last;
@@ -723,7 +723,7 @@ internal partial class Module1
             {
                 do
                 {
-                    bum(current);
+                    DestructUnit(current);
                     current = (UnitData.UnitType*)((byte*)current + 168);
                 }
                 while (current != last);
@@ -737,12 +737,12 @@ internal partial class Module1
         *(int*)((byte*)records + 12) = 0;
     }
 
-    internal static unsafe acj* GetUnitAllocator(acj* allocator, HandleSwapper* _Al)
+    internal static unsafe UnitAllocatorRef* GetUnitAllocator(UnitAllocatorRef* allocator, HandleSwapper* _Al)
     {
         return allocator;
     }
 
-    internal static unsafe void DisposeUnitAllocatorBase(ack* allocator)
+    internal static unsafe void DisposeUnitAllocatorBase(UnitAllocatorBase* allocator)
     {
     }
 
@@ -757,38 +757,38 @@ internal partial class Module1
         return swapper;
     }
 
-    internal static unsafe acl* GetUnitBeginPointer(vc* records, acl* _Dest)
+    internal static unsafe UnitIteratorPtr* GetUnitBeginPointer(UnitRecordVector* records, UnitIteratorPtr* _Dest)
     {
         *(int*)_Dest = *(int*)((byte*)records + 4);
         return _Dest;
     }
 
-    internal static unsafe acl* GetUnitEndPointer(vc* records, acl* _Dest)
+    internal static unsafe UnitIteratorPtr* GetUnitEndPointer(UnitRecordVector* records, UnitIteratorPtr* _Dest)
     {
         *(int*)_Dest = *(int*)((byte*)records + 8);
         return _Dest;
     }
 
-    internal static unsafe uint GetUnitMaxSize(vc* records)
+    internal static unsafe uint GetUnitMaxSize(UnitRecordVector* records)
     {
         return 25565281u;
     }
 
-    internal static unsafe void DestroyUnitRange(vc* records, UnitData.UnitType* _First, UnitData.UnitType* _Last)
+    internal static unsafe void DestroyUnitRange(UnitRecordVector* records, UnitData.UnitType* _First, UnitData.UnitType* _Last)
     {
         UnitData.UnitType* current = _First;
         if (_First != _Last)
         {
             do
             {
-                bum(current);
+                DestructUnit(current);
                 current = (UnitData.UnitType*)((byte*)current + 168);
             }
             while (current != _Last);
         }
     }
 
-    internal static unsafe ack* GetUnitAllocatorRef(ack* allocator, HandleSwapper* other)
+    internal static unsafe UnitAllocatorBase* GetUnitAllocatorRef(UnitAllocatorBase* allocator, HandleSwapper* other)
     {
         return allocator;
     }
@@ -801,7 +801,7 @@ internal partial class Module1
         delete((void*)_Ptr);
     }
 
-    internal static unsafe uint GetUnitCount2(vc* records)
+    internal static unsafe uint GetUnitCapacity(UnitRecordVector* records)
     {
         uint first = (uint)(*(int*)((byte*)records + 4));
         int count;
@@ -823,7 +823,7 @@ internal partial class Module1
         return 25565281u;
     }
 
-    internal static unsafe acl* SetUnitPointer(acl* pointer, UnitData.UnitType* _Ptr)
+    internal static unsafe UnitIteratorPtr* SetUnitPointer(UnitIteratorPtr* pointer, UnitData.UnitType* _Ptr)
     {
         *(int*)pointer = (int)_Ptr;
         return pointer;
@@ -832,32 +832,32 @@ internal partial class Module1
     /// <summary>
     /// The offset counts records, so -1 moves back 168 bytes.
     /// </summary>
-    internal static unsafe acl* OffsetUnitPointer(acl* pointer, int _Off)
+    internal static unsafe UnitIteratorPtr* OffsetUnitPointer(UnitIteratorPtr* pointer, int _Off)
     {
         *(int*)pointer = *(int*)pointer + _Off * 168;
         return pointer;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsUnitPointerNotEqual(acg* iterator, acg* _Right)
+    internal static unsafe bool IsUnitPointerNotEqual(UnitIterator* iterator, UnitIterator* _Right)
     {
         return *(int*)iterator != *(int*)_Right;
     }
 
-    internal static unsafe acg* SetUnitIterator(acg* iterator, UnitData.UnitType* _Ptr)
+    internal static unsafe UnitIterator* SetUnitIterator(UnitIterator* iterator, UnitData.UnitType* _Ptr)
     {
         *(int*)iterator = (int)_Ptr;
         return iterator;
     }
 
-    internal static unsafe acg* OffsetUnitIterator(acg* iterator, int _Off)
+    internal static unsafe UnitIterator* OffsetUnitIterator(UnitIterator* iterator, int _Off)
     {
         *(int*)iterator = *(int*)iterator + _Off * 168;
         return iterator;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsUnitIteratorEqual(acg* iterator, acg* _Right)
+    internal static unsafe bool IsUnitIteratorEqual(UnitIterator* iterator, UnitIterator* _Right)
     {
         return *(int*)iterator == *(int*)_Right;
     }
@@ -874,7 +874,7 @@ internal partial class Module1
         {
             do
             {
-                cyz(target, source);
+                AssignUnit(target, source);
                 target = (UnitData.UnitType*)((byte*)target + 168);
                 source = (UnitData.UnitType*)((byte*)source + 168);
             }
@@ -890,7 +890,7 @@ internal partial class Module1
         {
             do
             {
-                bum(current);
+                DestructUnit(current);
                 current = (UnitData.UnitType*)((byte*)current + 168);
             }
             while (current != _Last);
@@ -904,7 +904,7 @@ internal partial class Module1
         {
             do
             {
-                cyz(current, _Val);
+                AssignUnit(current, _Val);
                 current = (UnitData.UnitType*)((byte*)current + 168);
             }
             while (current != _Last);
@@ -922,7 +922,7 @@ internal partial class Module1
             {
                 source = (UnitData.UnitType*)((byte*)source - 168);
                 target = (UnitData.UnitType*)((byte*)target - 168);
-                cyz(target, source);
+                AssignUnit(target, source);
             }
             while (source != _First);
         }
@@ -945,7 +945,7 @@ internal partial class Module1
         {
             do
             {
-                cyz(_Dest, _First);
+                AssignUnit(_Dest, _First);
                 _Dest = (UnitData.UnitType*)((byte*)_Dest + 168);
                 _First = (UnitData.UnitType*)((byte*)_First + 168);
             }
@@ -960,7 +960,7 @@ internal partial class Module1
         {
             do
             {
-                bum(_First);
+                DestructUnit(_First);
                 _First = (UnitData.UnitType*)((byte*)_First + 168);
             }
             while (_First != _Last);
@@ -973,7 +973,7 @@ internal partial class Module1
         {
             do
             {
-                cyz(_First, _Val);
+                AssignUnit(_First, _Val);
                 _First = (UnitData.UnitType*)((byte*)_First + 168);
             }
             while (_First != _Last);
@@ -999,7 +999,7 @@ internal partial class Module1
             {
                 source = (UnitData.UnitType*)((byte*)source - 168);
                 target = (UnitData.UnitType*)((byte*)target - 168);
-                cyz(target, source);
+                AssignUnit(target, source);
             }
             while (source != _First);
         }
@@ -1007,7 +1007,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// If bul throws, the finally block frees the slot; a null pointer skips construction.
+    /// If CopyConstructUnit throws, the finally block frees the slot; a null pointer skips construction.
     /// </summary>
     internal static unsafe void ConstructUnitGuarded(HandleSwapper* allocator, UnitData.UnitType* _Ptr, UnitData.UnitType* _Val)
     {
@@ -1023,7 +1023,7 @@ internal partial class Module1
             }
             else
             {
-                bul(_Ptr, _Val);
+                CopyConstructUnit(_Ptr, _Val);
                 constructed = true;
             }
         }
@@ -1038,7 +1038,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyUnitAt(HandleSwapper* allocator, UnitData.UnitType* _Ptr)
     {
-        bum(_Ptr);
+        DestructUnit(_Ptr);
     }
 
     internal static unsafe UnitData.UnitType* CopyUnitBackward(UnitData.UnitType* _First, UnitData.UnitType* _Last, UnitData.UnitType* _Dest, random_access_iterator_tag iteratorCategory, _Nonscalar_ptr_iterator_tag pointerCategory, _Range_checked_iterator_tag rangeChecked)
@@ -1049,7 +1049,7 @@ internal partial class Module1
             {
                 _Last = (UnitData.UnitType*)((byte*)_Last - 168);
                 _Dest = (UnitData.UnitType*)((byte*)_Dest - 168);
-                cyz(_Dest, _Last);
+                AssignUnit(_Dest, _Last);
             }
             while (_Last != _First);
         }
@@ -1073,7 +1073,7 @@ internal partial class Module1
             }
             else
             {
-                bul(_Ptr, _Val);
+                CopyConstructUnit(_Ptr, _Val);
                 constructed = true;
             }
         }
@@ -1088,7 +1088,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyUnitRecord(UnitData.UnitType* _Ptr)
     {
-        bum(_Ptr);
+        DestructUnit(_Ptr);
     }
 
     /// <summary>
@@ -1096,7 +1096,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void* ReleaseUnitRecord(UnitData.UnitType* record, uint flags)
     {
-        bum(record);
+        DestructUnit(record);
         if ((flags & 1u) != 0u)
         {
             delete((void*)record);
@@ -1162,13 +1162,13 @@ internal partial class Module1
         // second probe holds, nothing else has claimed it and the native state is still
         // uninitialized; && binds tighter than ||, so the state check applies only to the second
         // branch.
-        return dbo() && !avs || dbp() && !avu && __native_startup_state == __enative_startup_state.__uninitialized;
+        return HasPerProcessInitializers() && !IsPerProcessInitialized || HasNativeInitializers() && !IsNativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsNativeStartupComplete()
     {
-        return avt;
+        return IsNativeStartupDone;
     }
 
     internal static void ResetStartupCounter()
@@ -1188,37 +1188,37 @@ internal partial class Module1
 
     internal static void ResetStartupStateOne()
     {
-        ProgressStateC = d.Progress.State.Uninitialized;
+        ProgressStateC = CRuntimeStartup.Progress.State.Uninitialized;
     }
 
     internal static void ResetStartupStateTwo()
     {
-        ProgressStateB = d.Progress.State.Uninitialized;
+        ProgressStateB = CRuntimeStartup.Progress.State.Uninitialized;
     }
 
     internal static void ResetStartupStateThree()
     {
-        ProgressStateD = d.Progress.State.Uninitialized;
+        ProgressStateD = CRuntimeStartup.Progress.State.Uninitialized;
     }
 
     internal static void ResetStartupStateFour()
     {
-        ProgressStateA = d.Progress.State.Uninitialized;
+        ProgressStateA = CRuntimeStartup.Progress.State.Uninitialized;
     }
 
-    internal static unsafe void ReportAppDomainInitFailure(d.LanguageSupport* languageSupport)
+    internal static unsafe void ReportAppDomainInitFailure(CRuntimeStartup.LanguageSupport* languageSupport)
     {
-        // Reports the failure through the language support object before dbs runs.
-        dcr((acn*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        dbs();
+        // Reports the failure through the language support object before InitializeDefaultDomain runs.
+        SetLoadFailureMessage((LanguageSupportMessage*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        InitializeDefaultDomain();
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void ReportUnloadRegistrationFailure(d.LanguageSupport* languageSupport)
+    internal static unsafe void ReportUnloadRegistrationFailure(CRuntimeStartup.LanguageSupport* languageSupport)
     {
-        dcr((acn*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
-        // After reporting, dck is still registered as an exit handler so unload cleanup can run.
-        RegisterExitHandler(new EventHandler(dck));
+        SetLoadFailureMessage((LanguageSupportMessage*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
+        // After reporting, OnDomainUnload is still registered as an exit handler so unload cleanup can run.
+        RegisterExitHandler(new EventHandler(OnDomainUnload));
     }
 
     internal static void RunAppExitCallback()
@@ -1231,17 +1231,17 @@ internal partial class Module1
         // The exit callback runs before any flag is cleared, so it still sees the startup flags as
         // they were.
         _exit_callback();
-        avs = false;
+        IsPerProcessInitialized = false;
         // The C runtime is torn down and the state set back to uninitialized only when this path
         // owns it, so a second call skips _cexit.
-        if (awd)
+        if (OwnsNativeRuntime)
         {
             _cexit();
             __native_startup_state = __enative_startup_state.__uninitialized;
-            awd = false;
+            OwnsNativeRuntime = false;
         }
         // Cleared last, after teardown, so a later startup check will not see a half-reset state.
-        avu = false;
+        IsNativeInitialized = false;
         return 0;
     }
 }

@@ -376,7 +376,7 @@ internal partial class Module1
    internal static unsafe StdLib.ContainerBase.ContainerIterator* GetBeginIterator(stdext.HashMapTable* self, StdLib.ContainerBase.ContainerIterator* result) {
       *(int*)result = *(int*)((byte*)self + 8); return result; }
    internal static unsafe StdLib.ContainerBase.ContainerIterator* FindKeyIterator(stdext.HashMapTable* self, StdLib.ContainerBase.ContainerIterator* result, int* _Keyval) {
-      house(self, result, _Keyval); return result; }
+      FindHashSetNode(self, result, _Keyval); return result; }
    internal static unsafe void DecrementEdgeCount(EdgeList* self) {
       *(int*)((byte*)self + 4) += -1;
    }

@@ -120,7 +120,7 @@ internal partial class Module1
 		// drops this handle.
 		if (data != null && (FStringW.FStringWData*)((void*)data) != (FStringW.FStringWData*)FStringW_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
 		{
-			FreeRawBlock2((void*)data);
+			FreeRawBlock((void*)data);
 		}
 		*(int*)self = (int)((byte*)FStringW_GetStringInitData() + 12);
 	}
@@ -157,7 +157,7 @@ internal partial class Module1
 		FStringW.FStringWData* data = (FStringW.FStringWData*)(*(int*)self - 12);
 		if (data != null && (FStringW.FStringWData*)((void*)data) != (FStringW.FStringWData*)FStringW_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
 		{
-			FreeRawBlock2((void*)data);
+			FreeRawBlock((void*)data);
 		}
 		*(int*)self = (int)((byte*)FStringW_GetStringInitData() + 12);
 	}
@@ -170,7 +170,7 @@ internal partial class Module1
 	{
 		if (pkData != null && (FStringW.FStringWData*)((void*)pkData) != (FStringW.FStringWData*)FStringW_GetStringInitData() && *(ushort*)((byte*)pkData + 10) == 0)
 		{
-			FreeRawBlock2((void*)pkData);
+			FreeRawBlock((void*)pkData);
 		}
 	}
 
@@ -187,7 +187,7 @@ internal partial class Module1
 		FStringA.FStringAData* data = (FStringA.FStringAData*)(*(int*)self - 12);
 		if (data != null && (FStringA.FStringAData*)((void*)data) != (FStringA.FStringAData*)FStringA_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
 		{
-			FreeRawBlock2((void*)data);
+			FreeRawBlock((void*)data);
 		}
 		*(int*)self = 0;
 		*(int*)self = (int)((byte*)FStringA_GetStringInitData() + 12);
@@ -223,7 +223,7 @@ internal partial class Module1
 		FStringA.FStringAData* data = (FStringA.FStringAData*)(*(int*)self - 12);
 		if (data != null && (FStringA.FStringAData*)((void*)data) != (FStringA.FStringAData*)FStringA_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
 		{
-			FreeRawBlock2((void*)data);
+			FreeRawBlock((void*)data);
 		}
 		*(int*)self = 0;
 		*(int*)self = (int)((byte*)FStringA_GetStringInitData() + 12);
@@ -236,7 +236,7 @@ internal partial class Module1
 	{
 		if (pkData != null && (FStringA.FStringAData*)((void*)pkData) != (FStringA.FStringAData*)FStringA_GetStringInitData() && *(ushort*)((byte*)pkData + 10) == 0)
 		{
-			FreeRawBlock2((void*)pkData);
+			FreeRawBlock((void*)pkData);
 		}
 	}
 

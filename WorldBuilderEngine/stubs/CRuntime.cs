@@ -8,7 +8,7 @@ public enum __enative_startup_state
 	__initialized
 }
 
-namespace d
+namespace CRuntimeStartup
 {
 	public struct LanguageSupport { }
 
@@ -33,22 +33,22 @@ internal partial class Module1
 	internal static uint __native_dllmain_reason = uint.MaxValue;
 	internal static uint __native_vcclrit_reason = uint.MaxValue;
 	internal static __enative_startup_state __native_startup_state;
-	internal static bool avs;
-	internal static bool avt;
-	internal static bool avu;
-	internal static bool awd;
+	internal static bool IsPerProcessInitialized;
+	internal static bool IsNativeStartupDone;
+	internal static bool IsNativeInitialized;
+	internal static bool OwnsNativeRuntime;
 	internal static bool IsInitialized;
 	internal static int ExitCounter;
 	internal static int InitCounter;
-	internal static d.Progress.State ProgressStateA;
-	internal static d.Progress.State ProgressStateB;
-	internal static d.Progress.State ProgressStateC;
-	internal static d.Progress.State ProgressStateD;
+	internal static CRuntimeStartup.Progress.State ProgressStateA;
+	internal static CRuntimeStartup.Progress.State ProgressStateB;
+	internal static CRuntimeStartup.Progress.State ProgressStateC;
+	internal static CRuntimeStartup.Progress.State ProgressStateD;
 
 	/// <summary>
 	/// Whether the module has per-process initialisers: none.
 	/// </summary>
-	internal static bool dbo()
+	internal static bool HasPerProcessInitializers()
 	{
 		return false;
 	}
@@ -56,7 +56,7 @@ internal partial class Module1
 	/// <summary>
 	/// Whether the module has native initialisers: none.
 	/// </summary>
-	internal static bool dbp()
+	internal static bool HasNativeInitializers()
 	{
 		return false;
 	}
@@ -64,14 +64,14 @@ internal partial class Module1
 	/// <summary>
 	/// Initialises the default domain: there is nothing to initialise.
 	/// </summary>
-	internal static void dbs()
+	internal static void InitializeDefaultDomain()
 	{
 	}
 
 	/// <summary>
 	/// Sets the message the language support reports should loading fail; nothing reports it.
 	/// </summary>
-	internal static unsafe void dcr(acn* languageSupport, string message)
+	internal static unsafe void SetLoadFailureMessage(LanguageSupportMessage* languageSupport, string message)
 	{
 	}
 
@@ -87,7 +87,7 @@ internal partial class Module1
 	/// <summary>
 	/// The unload handler: runs the domain's exit callbacks.
 	/// </summary>
-	internal static void dck(object source, System.EventArgs arguments)
+	internal static void OnDomainUnload(object source, System.EventArgs arguments)
 	{
 		_app_exit_callback();
 	}

@@ -26,9 +26,9 @@ public struct FStringA
 {
 	public struct DataBlock { }
 	public struct FStringAData { }
-	public struct dg { }
-	public struct wk { }
-	public struct xb { }
+	public struct FixedBuffer260 { }
+	public struct FixedBuffer64 { }
+	public struct FixedBuffer128 { }
 }
 public struct FStringAHolder { }
 public struct FStringBHolder { }
@@ -78,7 +78,7 @@ namespace msclr
 {
 	public struct DelegateHandle { }
 	public struct ModHandle { }
-	public struct xa { }
+	public struct AutoModHandle { }
 }
 namespace tbb
 {
@@ -106,17 +106,6 @@ internal partial class Module1
 		if (pMemory != null)
 		{
 			System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)pMemory);
-		}
-	}
-
-	/// <summary>
-	/// Frees a raw block (a string's data block, a raw buffer); a null pointer is ignored.
-	/// </summary>
-	internal static unsafe void FreeRawBlock2(void* pBlock)
-	{
-		if (pBlock != null)
-		{
-			System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)pBlock);
 		}
 	}
 
@@ -175,7 +164,7 @@ internal partial class Module1
 		*(byte**)text = data + 12;
 		if (!reuse && old != null && old != empty && *(ushort*)(old + 10) == 0)
 		{
-			FreeRawBlock2(old);
+			FreeRawBlock(old);
 		}
 	}
 

@@ -82,30 +82,30 @@ public struct UIntAllocator { }
 public struct ValueHandle { }
 public struct ValueHandleAlt { }
 public struct Vector4Allocator { }
-public struct abz { }
-public struct acc { }
-public struct acd { }
-public struct ace { }
-public struct acg { }
-public struct acj { }
-public struct ack { }
-public struct acl { }
-public struct acn { }
-public struct uw { }
-public struct vc { }
-public struct wq
+public struct TerrainIterator { }
+public struct TerrainAllocatorRef { }
+public struct TerrainAllocatorBase { }
+public struct TerrainIteratorPtr { }
+public struct UnitIterator { }
+public struct UnitAllocatorRef { }
+public struct UnitAllocatorBase { }
+public struct UnitIteratorPtr { }
+public struct LanguageSupportMessage { }
+public struct TerrainRecordVector { }
+public struct UnitRecordVector { }
+public struct TertiaryHandleSet
 {
 	public struct Handle { }
 }
-public struct ws
+public struct QuaternaryHandleSet
 {
 	public struct Handle { }
 }
-public struct xh
+public struct QuinaryHandleSet
 {
 	public struct Handle { }
 }
-public struct xj { }
+public struct StringTextHolder { }
 namespace StdLib
 {
 	public struct AllocatorArg { }
@@ -237,10 +237,10 @@ namespace StdLib
 	public struct logic_error { }
 	public struct random_access_iterator_tag { }
 	public struct runtime_error { }
-	public struct uk { }
-	public struct ul { }
-	public struct up { }
-	public struct vk
+	public struct DescriptorStringIterator { }
+	public struct DescriptorStringConstIterator { }
+	public struct UIntComparer { }
+	public struct UIntTree
 	{
 		public struct _Node { }
 	}
@@ -292,7 +292,7 @@ internal partial class Module1
 	/// <summary>
 	/// strstr: the first place _SubStr occurs in _Str, _Str itself for an empty _SubStr, or null.
 	/// </summary>
-	internal static unsafe sbyte* dpb(sbyte* _Str, sbyte* _SubStr)
+	internal static unsafe sbyte* FindSubstring(sbyte* _Str, sbyte* _SubStr)
 	{
 		for (sbyte* start = _Str; ; start++)
 		{
@@ -346,21 +346,5 @@ internal partial class Module1
 	internal static unsafe void ThrowBitSetWideRange(StdLib.BitSetWide* bits)
 	{
 		throw new System.ArgumentOutOfRangeException("_Pos", "invalid bitset<512> position");
-	}
-
-	/// <summary>
-	/// The 256-bit set's range error, as ThrowBitSetNarrowRange.
-	/// </summary>
-	internal static unsafe void brl(StdLib.BitSetNarrow* bits)
-	{
-		ThrowBitSetNarrowRange(bits);
-	}
-
-	/// <summary>
-	/// The 512-bit set's range error, as ThrowBitSetWideRange.
-	/// </summary>
-	internal static unsafe void brm(StdLib.BitSetWide* bits)
-	{
-		ThrowBitSetWideRange(bits);
 	}
 }
