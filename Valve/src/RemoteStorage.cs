@@ -527,11 +527,11 @@ namespace Valve {
         }
 
         public unsafe int GetFileSize() {
-            return (int)(*(int*)((nint)m_Response + 9484));
+            return *(int*)((nint)m_Response + 9484);
         }
 
         public unsafe int GetPreviewImageFileSize() {
-            return (int)(*(int*)((nint)m_Response + 9488));
+            return *(int*)((nint)m_Response + 9488);
         }
 
         public unsafe string GetUrl() {
@@ -631,7 +631,7 @@ namespace Valve {
             EventHandler<RemoteStorageAppSyncProgressEventArgs> ev = AppSyncProgress;
 
             if (ev != null)
-                ev((object)this, args);
+                ev(this, args);
         }
 
         private unsafe ISteamRemoteStorage* GetRemoteStorage() {

@@ -279,7 +279,7 @@ namespace WorldBuilderEngine
 						// Health is stored as a fixed-point value scaled by 100000, so 50000 reads
 						// as 0.5. The uint cast turns a negative raw value into a large positive
 						// one.
-						return (float)(uint)iHealth / 100000.0f;
+						return (uint)iHealth / 100000.0f;
 					}
 					else
 					{
@@ -547,7 +547,7 @@ namespace WorldBuilderEngine
 					if(pkCity != null)
 					{
 						int iHealth = pkCity->m_iHealth;
-						return (float)(uint)iHealth / 100000.0f;
+						return (uint)iHealth / 100000.0f;
 					}
 					else
 					{

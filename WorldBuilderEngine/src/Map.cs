@@ -608,7 +608,7 @@ namespace WorldBuilderEngine
             // Row-major index; for example X 3, Y 2 on a width of 40 gives 83. Only the upper
             // bound is checked, so a coordinate whose index comes out negative makes the array
             // access throw.
-            int iIndex = (int)m_pkMap->m_iGridW * (int)plot.Y + (int)plot.X;
+            int iIndex = m_pkMap->m_iGridW * (int)plot.Y + (int)plot.X;
             object[] aModData = m_aPlotModData;
 
             if (aModData != null && iIndex < aModData.Length)

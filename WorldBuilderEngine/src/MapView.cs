@@ -945,7 +945,7 @@ namespace WorldBuilderEngine
 		{
 			if (!m_bFixedDisplay)
 			{
-				this.Zoom = 0.1f * ((float)pmEvent.Delta / 120.0f) + this.Zoom;
+				this.Zoom = 0.1f * (pmEvent.Delta / 120.0f) + this.Zoom;
 			}
 		}
 
@@ -1086,18 +1086,18 @@ namespace WorldBuilderEngine
 				uint uiMinX, uiMaxX;
 				uint uiMinY, uiMaxY;
 
-				uiX = (uint)m_kSelectedRiverPoint.X;
-				uiMinX = (uint)kRange->m_uiMinX;
+				uiX = m_kSelectedRiverPoint.X;
+				uiMinX = kRange->m_uiMinX;
 				if (uiX >= uiMinX)
 				{
-					uiMaxX = (uint)kRange->m_uiMaxX;
+					uiMaxX = kRange->m_uiMaxX;
 					if (uiX < uiMaxX)
 					{
-						uiY = (uint)m_kSelectedRiverPoint.Y;
-						uiMinY = (uint)kRange->m_uiMinY;
+						uiY = m_kSelectedRiverPoint.Y;
+						uiMinY = kRange->m_uiMinY;
 						if (uiY >= uiMinY)
 						{
-							uiMaxY = (uint)kRange->m_uiMaxY;
+							uiMaxY = kRange->m_uiMaxY;
 							if (uiY < uiMaxY)
 							{
 								akPlotVertexData[((uiY - uiMinY) * (uiMaxX - uiMinX)) + (uiX - uiMinX)].m_eHighlightStyle = CvStrategicViewPlotVertexData.HighlightStyle.HIGHLIGHT_Selected;

@@ -101,7 +101,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void FreeBufferIfHeap(BufferB* pBuffer, uint* pVal, uint uiNumElements) {
         if ((nint)pVal != (nint)pBuffer + 12) {
-            FireFreeAlignedNoTracking((void*)pVal);
+            FireFreeAlignedNoTracking(pVal);
         }
     }
     /// <summary>
@@ -227,7 +227,7 @@ internal partial class Module1 {
     internal static unsafe void ResetContinentName(ContinentData.ContinentType* pContinent) {
         FStringA.FStringAData* pData = (FStringA.FStringAData*)(*(int*)pContinent - 12);
         if (pData != null && (nint)pData != (nint)FStringA_GetStringInitData() && *(ushort*)((nint)pData + 10) == 0) {
-            FreeRawBlock((void*)pData);
+            FreeRawBlock(pData);
         }
         *(int*)pContinent = 0;
         *(int*)pContinent = (int)((nint)FStringA_GetStringInitData() + 12);
@@ -528,7 +528,7 @@ internal partial class Module1 {
         return pAllocator;
     }
     internal static unsafe void DeallocateFeatures(StdLib.PointerSwapper* pAllocator, FeatureData.FeatureType* _Ptr, uint uiCount) {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
     internal static unsafe uint GetFeatureCapacity(StdLib.FeatureVector* pVector) {
         uint uiFirst = (uint)(*(int*)((nint)pVector + 4));
@@ -666,7 +666,7 @@ internal partial class Module1 {
             bConstructed = true;
         } finally {
             if (!bConstructed) {
-                delete((void*)_Ptr, (void*)_Ptr);
+                delete(_Ptr, _Ptr);
             }
         }
     }
@@ -691,7 +691,7 @@ internal partial class Module1 {
             bConstructed = true;
         } finally {
             if (!bConstructed) {
-                delete((void*)_Ptr, (void*)_Ptr);
+                delete(_Ptr, _Ptr);
             }
         }
     }
@@ -705,9 +705,9 @@ internal partial class Module1 {
     internal static unsafe void* DeleteFeatureAt(FeatureData.FeatureType* pFeature, uint uiFlags) {
         DestroyFeatureType(pFeature);
         if ((uiFlags & 1u) != 0u) {
-            delete((void*)pFeature);
+            delete(pFeature);
         }
-        return (void*)pFeature;
+        return pFeature;
     }
     /// <summary>
     /// Sets byte 48 to 1, which holds back change events the same way it does for features.
@@ -817,7 +817,7 @@ internal partial class Module1 {
         return pAllocator;
     }
     internal static unsafe void DeallocateImprovements(StdLib.RangeSwapper* pAllocator, ImprovementData.ImprovementType* _Ptr, uint uiCount) {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
     internal static unsafe uint GetImprovementVectorCount(StdLib.ImprovementVector* pVector) {
         uint uiFirst = (uint)(*(int*)((nint)pVector + 4));

@@ -18,9 +18,9 @@ internal unsafe partial class Module1
 		DestructRenderWindowManager(manager);
 		if ((flags & 1u) != 0u)
 		{
-			delete((void*)manager);
+			delete(manager);
 		}
-		return (void*)manager;
+		return manager;
 	}
 
 	/// <summary>
@@ -254,7 +254,7 @@ internal unsafe partial class Module1
 
 	internal static void FreeAlignedSlot(VxBuffer* buffer, ListSlot* value, uint count)
 	{
-		FireFreeAlignedNoTracking((void*)value);
+		FireFreeAlignedNoTracking(value);
 	}
 
 	internal static StdLib.AllocatorRef* ReturnAllocatorRef(StdLib.AllocatorRef* allocator, StdLib.NativeObjectMover* source)
@@ -624,9 +624,9 @@ internal unsafe partial class Module1
 		DestroyDelegateHandle((msclr.DelegateHandle*)translator);
 		if ((flags & 1u) != 0u)
 		{
-			delete((void*)translator);
+			delete(translator);
 		}
-		return (void*)translator;
+		return translator;
 	}
 
 	internal static void ReleaseDelegateTranslator(DelegateTranslator* translator)
@@ -675,7 +675,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void FreeStringPointer(StdLib.CharPointerHolder* holder)
 	{
-		delete((void*)*(sbyte**)holder);
+		delete(*(sbyte**)holder);
 	}
 
 	internal static sbyte* GetStringPointer(StdLib.CharPointerHolder* holder)
@@ -692,7 +692,7 @@ internal unsafe partial class Module1
 		sbyte* current = *(sbyte**)holder;
 		if (pointer != current)
 		{
-			delete((void*)current);
+			delete(current);
 		}
 		*(sbyte**)holder = pointer;
 	}
@@ -705,7 +705,7 @@ internal unsafe partial class Module1
 
 	internal static void FreeWideStringPointer(StdLib.WideCharPointerHolder* holder)
 	{
-		delete((void*)*(char**)holder);
+		delete(*(char**)holder);
 	}
 
 	/// <summary>
@@ -716,7 +716,7 @@ internal unsafe partial class Module1
 		char* current = *(char**)holder;
 		if (pointer != current)
 		{
-			delete((void*)current);
+			delete(current);
 		}
 		*(char**)holder = pointer;
 	}
@@ -765,9 +765,9 @@ internal unsafe partial class Module1
 	internal static void ResetFStringA(FStringAHolder* holder)
 	{
 		FStringA.FStringAData* data = (FStringA.FStringAData*)(*(byte**)holder - 12);
-		if (data != null && (void*)data != (void*)FStringA_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
+		if (data != null && data != FStringA_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
 		{
-			FreeRawBlock((void*)data);
+			FreeRawBlock(data);
 		}
 		*(byte**)holder = (byte*)FStringA_GetStringInitData() + 12;
 	}
@@ -821,9 +821,9 @@ internal unsafe partial class Module1
 	internal static void ResetFStringB(FStringBHolder* holder)
 	{
 		FStringA.FStringAData* data = (FStringA.FStringAData*)(*(byte**)holder - 12);
-		if (data != null && (void*)data != (void*)FStringA_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
+		if (data != null && data != FStringA_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
 		{
-			FreeRawBlock((void*)data);
+			FreeRawBlock(data);
 		}
 		*(byte**)holder = (byte*)FStringA_GetStringInitData() + 12;
 	}
@@ -864,9 +864,9 @@ internal unsafe partial class Module1
 		DestructCivIVMapConverter(converter);
 		if ((flags & 1u) != 0u)
 		{
-			delete((void*)converter);
+			delete(converter);
 		}
-		return (void*)converter;
+		return converter;
 	}
 
 	internal static void* DestroyCriticalSection(FCriticalSection* section, uint flags)
@@ -874,9 +874,9 @@ internal unsafe partial class Module1
 		DeleteSection(section);
 		if ((flags & 1u) != 0u)
 		{
-			delete((void*)section);
+			delete(section);
 		}
-		return (void*)section;
+		return section;
 	}
 
 	internal static StdLib.BitSetNarrow.reference* InitBitReference(StdLib.BitSetNarrow* bits, StdLib.BitSetNarrow.reference* reference, uint position)
@@ -964,7 +964,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static msclr.ModHandle* InitGCHandleMod(msclr.ModHandle* handle, WorldBuilderEngine.Mod value)
 	{
-		IntPtr pointer = GCHandle.ToIntPtr(GCHandle.Alloc((object)value));
+		IntPtr pointer = GCHandle.ToIntPtr(GCHandle.Alloc(value));
 		*(void**)handle = pointer.ToPointer();
 		return handle;
 	}
@@ -1187,7 +1187,7 @@ internal unsafe partial class Module1
 
 	internal static GCHandleModPtr* InitGCHandleModPtr(GCHandleModPtr* handle, WorldBuilderEngine.Mod value)
 	{
-		IntPtr pointer = GCHandle.ToIntPtr(GCHandle.Alloc((object)value));
+		IntPtr pointer = GCHandle.ToIntPtr(GCHandle.Alloc(value));
 		*(void**)handle = pointer.ToPointer();
 		return handle;
 	}

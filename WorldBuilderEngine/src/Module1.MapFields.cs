@@ -49,7 +49,7 @@ internal partial class Module1
 		GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)autoHandle));
 		// Nothing happens when the same object is assigned again, so the current target is not
 		// disposed under itself.
-		if (handle.Target != (object)_new_ptr)
+		if (handle.Target != _new_ptr)
 		{
 			object current = handle.Target;
 			if (current != null)
@@ -523,7 +523,7 @@ internal partial class Module1
 
 	internal unsafe static QuaternaryHandleSet.Handle* ConstructEmptyHandle(QuaternaryHandleSet.Handle* handle)
 	{
-		*(short*)handle = unchecked((short)(-1));
+		*(short*)handle = -1;
 		return handle;
 	}
 
@@ -974,7 +974,7 @@ internal partial class Module1
 
 	internal unsafe static QuinaryHandleSet.Handle* ConstructEmptyHandle(QuinaryHandleSet.Handle* handle)
 	{
-		*(short*)handle = unchecked((short)(-1));
+		*(short*)handle = -1;
 		return handle;
 	}
 

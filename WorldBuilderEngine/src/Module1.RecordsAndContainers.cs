@@ -329,7 +329,7 @@ internal partial class Module1
 		return index;
 	}
 
-	internal static unsafe uint InsertNextPlot(ListNodeAView* self, ListNodeA* node)
+	internal static unsafe uint AllocateNodeSlot(ListNodeAView* self, ListNodeA* node)
 	{
 		return AllocateListSlot((ListHeader*)self, (ListSlot*)node);
 	}
@@ -337,7 +337,7 @@ internal partial class Module1
 	/// <summary>
 	/// Adds a listener delegate to the end of an event's list.
 	/// </summary>
-	internal static unsafe void InsertNextPlot(IteratorContainer* self, fastdelegate.DelegateStorage* kDelegate)
+	internal static unsafe void AddListener(IteratorContainer* self, fastdelegate.DelegateStorage* kDelegate)
 	{
 		InsertFastListNode((TeamIterators*)self, (ListSlot*)kDelegate);
 	}

@@ -87,7 +87,7 @@ internal partial class Module1
     internal static unsafe void ConstructResourceGuarded(StreamSwapper* allocator, ResourceData.ResourceType* _Ptr, ResourceData.ResourceType* _Val)
     {
         ResourceData.ResourceType* target;
-        void* storage = (void*)_Ptr;
+        void* storage = _Ptr;
         target = _Ptr;
         bool constructed = false;
         // If the copy throws, constructed stays false and the finally block frees the slot; a null
@@ -110,7 +110,7 @@ internal partial class Module1
             {
                 // Runs only when CopyConstructResource threw, releasing the raw slot so the failure does
                 // not leave half-built memory.
-                delete((void*)target, storage);
+                delete(target, storage);
             }
         }
     }
@@ -145,7 +145,7 @@ internal partial class Module1
     internal static unsafe void ConstructResourceAt(ResourceData.ResourceType* _Ptr, ResourceData.ResourceType* _Val)
     {
         ResourceData.ResourceType* target;
-        void* storage = (void*)_Ptr;
+        void* storage = _Ptr;
         target = _Ptr;
         bool constructed = false;
         try
@@ -164,7 +164,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete((void*)target, storage);
+                delete(target, storage);
             }
         }
     }
@@ -184,9 +184,9 @@ internal partial class Module1
         if ((flags & 1u) != 0u)
         {
             // Only bit 0 of flags is tested; other bits are ignored.
-            delete((void*)resource);
+            delete(resource);
         }
-        return (void*)resource;
+        return resource;
     }
 
     /// <summary>
@@ -370,10 +370,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void FreeTerrainStorage(CursorSwapper* allocator, TerrainData.TerrainType* _Ptr, uint count)
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
-    internal static unsafe uint GetTerrainCount(TerrainRecordVector* records)
+    internal static unsafe uint GetTerrainCapacity(TerrainRecordVector* records)
     {
         uint first = (uint)(*(int*)((byte*)records + 4));
         int count;
@@ -617,9 +617,9 @@ internal partial class Module1
         DestructTerrain(record);
         if ((flags & 1u) != 0u)
         {
-            delete((void*)record);
+            delete(record);
         }
-        return (void*)record;
+        return record;
     }
 
     /// <summary>
@@ -798,7 +798,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void FreeUnitStorage(HandleSwapper* allocator, UnitData.UnitType* _Ptr, uint count)
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
     internal static unsafe uint GetUnitCapacity(UnitRecordVector* records)
@@ -1012,7 +1012,7 @@ internal partial class Module1
     internal static unsafe void ConstructUnitGuarded(HandleSwapper* allocator, UnitData.UnitType* _Ptr, UnitData.UnitType* _Val)
     {
         UnitData.UnitType* target;
-        void* storage = (void*)_Ptr;
+        void* storage = _Ptr;
         target = _Ptr;
         bool constructed = false;
         try
@@ -1031,7 +1031,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete((void*)target, storage);
+                delete(target, storage);
             }
         }
     }
@@ -1062,7 +1062,7 @@ internal partial class Module1
     internal static unsafe void ConstructUnitAt(UnitData.UnitType* _Ptr, UnitData.UnitType* _Val)
     {
         UnitData.UnitType* target;
-        void* storage = (void*)_Ptr;
+        void* storage = _Ptr;
         target = _Ptr;
         bool constructed = false;
         try
@@ -1081,7 +1081,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete((void*)target, storage);
+                delete(target, storage);
             }
         }
     }
@@ -1099,9 +1099,9 @@ internal partial class Module1
         DestructUnit(record);
         if ((flags & 1u) != 0u)
         {
-            delete((void*)record);
+            delete(record);
         }
-        return (void*)record;
+        return record;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]

@@ -25,7 +25,7 @@ internal partial class Module1
    /// </summary>
    internal static unsafe void* DestroyVis(CvStrategicViewVis* self, uint flags) {
       UpdateStrategicView(self);
-      if(((uint)(flags & 1)) != 0) {
+      if((flags & 1) != 0) {
          delete(self); }
       return self; }
    internal static unsafe CvStrategicViewCamera* CopyCamera(CvStrategicViewCamera* self, CvStrategicViewCamera* other) {
@@ -33,7 +33,7 @@ internal partial class Module1
       *(float*)((byte*)self + 4) = *(float*)((byte*)other + 4);
       *(float*)((byte*)self + 8) = *(float*)((byte*)other + 8); return self; }
    internal static unsafe void BindDelegate(DelegateHolder* self, fastdelegate.DelegateStorage* kDelegate) {
-      InsertNextPlot((IteratorContainer*)self, kDelegate); }
+      AddListener((IteratorContainer*)self, kDelegate); }
    /// <summary>
    /// Starts at the node stored at offset 24 of the container.
    /// </summary>
@@ -64,7 +64,7 @@ internal partial class Module1
    /// 28 must be read before it is overwritten, because RelinkNode needs it as the predecessor.
    /// </summary>
    internal static unsafe uint InsertNode(IteratorContainerAlt* self, ListNodeA* node) {
-      uint index = InsertNextPlot((ListNodeAView*)self, node);
+      uint index = AllocateNodeSlot((ListNodeAView*)self, node);
       uint previous = (uint)*(int*)((byte*)self + 28);
       *(int*)((byte*)self + 28) = (int)index;
       *(int*)((byte*)self + 20) = *(int*)((byte*)self + 20) + 1;
@@ -351,7 +351,7 @@ internal partial class Module1
    /// </summary>
    internal static unsafe void* DestroyCityText(StrategicViewCityText* self, uint flags) {
       ClearCityText(self);
-      if(((uint)(flags & 1)) != 0) {
+      if((flags & 1) != 0) {
          delete(self); }
       return self; }
    /// <summary>
@@ -535,7 +535,7 @@ internal partial class Module1
    /// infinity or NaN rather than an exception.
    /// </summary>
    internal static unsafe float GetLoadFactor(stdext.HashMapTable* self) {
-      return (float)(((float)(uint)*(int*)((byte*)self + 12)) / ((float)(uint)*(int*)((byte*)self + 36))); }
+      return ((float)(uint)*(int*)((byte*)self + 12)) / ((float)(uint)*(int*)((byte*)self + 36)); }
    internal static unsafe float GetMaxLoadFactor(stdext.HashMapTable* self) {
       return *(float*)((byte*)self + 40); }
    internal static unsafe ValueHandle* AssignAllocator(ValueHandle* self, ValueHandle* rhs) {

@@ -147,7 +147,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void ConstructImprovement(StdLib.RangeSwapper* allocator, ImprovementData.ImprovementType* _Ptr, ImprovementData.ImprovementType* _Val) {
         ImprovementData.ImprovementType* target;
-        void* place = (void*)_Ptr;
+        void* place = _Ptr;
         target = _Ptr;
         bool constructed = false;
         try {
@@ -158,7 +158,7 @@ internal partial class Module1 {
             constructed = true;
         } finally {
             if (!constructed) {
-                delete((void*)target, place);
+                delete(target, place);
             }
         }
     }
@@ -189,7 +189,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void ConstructImprovementAt(ImprovementData.ImprovementType* _Ptr, ImprovementData.ImprovementType* _Val) {
         ImprovementData.ImprovementType* target;
-        void* place = (void*)_Ptr;
+        void* place = _Ptr;
         target = _Ptr;
         bool constructed = false;
         try {
@@ -200,7 +200,7 @@ internal partial class Module1 {
             constructed = true;
         } finally {
             if (!constructed) {
-                delete((void*)target, place);
+                delete(target, place);
             }
         }
     }
@@ -216,10 +216,10 @@ internal partial class Module1 {
     internal static unsafe void* ReleaseImprovement(ImprovementData.ImprovementType* improvement, uint flags) {
         DestructImprovement(improvement);
         if ((flags & 1u) != 0u) {
-            delete((void*)improvement);
+            delete(improvement);
         }
 
-        return (void*)improvement;
+        return improvement;
     }
 
     /// <summary>
@@ -372,7 +372,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void ReleaseNaturalWonderBlock(StdLib.BufferSwapper* allocator, NaturalWonderData.NaturalWonderType* _Ptr, uint count) {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
     /// <summary>
@@ -534,7 +534,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void ConstructNaturalWonder(StdLib.BufferSwapper* allocator, NaturalWonderData.NaturalWonderType* _Ptr, NaturalWonderData.NaturalWonderType* _Val) {
         NaturalWonderData.NaturalWonderType* target;
-        void* place = (void*)_Ptr;
+        void* place = _Ptr;
         target = _Ptr;
         bool constructed = false;
         try {
@@ -545,7 +545,7 @@ internal partial class Module1 {
             constructed = true;
         } finally {
             if (!constructed) {
-                delete((void*)target, place);
+                delete(target, place);
             }
         }
     }
@@ -572,7 +572,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void ConstructNaturalWonderAt(NaturalWonderData.NaturalWonderType* _Ptr, NaturalWonderData.NaturalWonderType* _Val) {
         NaturalWonderData.NaturalWonderType* target;
-        void* place = (void*)_Ptr;
+        void* place = _Ptr;
         target = _Ptr;
         bool constructed = false;
         try {
@@ -583,7 +583,7 @@ internal partial class Module1 {
             constructed = true;
         } finally {
             if (!constructed) {
-                delete((void*)target, place);
+                delete(target, place);
             }
         }
     }
@@ -598,10 +598,10 @@ internal partial class Module1 {
     internal static unsafe void* ReleaseNaturalWonder(NaturalWonderData.NaturalWonderType* wonder, uint flags) {
         DestructNaturalWonder(wonder);
         if ((flags & 1u) != 0u) {
-            delete((void*)wonder);
+            delete(wonder);
         }
 
-        return (void*)wonder;
+        return wonder;
     }
 
     /// <summary>
@@ -659,7 +659,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void ReleaseDescriptorString(StdLib.NativeFloatMover* allocator, CvWorldBuilderMapTypeDesc.String* _Ptr, uint count) {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
     /// <summary>
@@ -821,7 +821,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void ReleaseResourceBlock(StdLib.StreamSwapper* allocator, ResourceData.ResourceType* _Ptr, uint count) {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
     /// <summary>

@@ -48,7 +48,7 @@ internal partial class Module1
 		{
 			InterlockedIncrement((int*)(data + 8));
 		}
-		return (_bstr_t*)self;
+		return self;
 	}
 
 	internal static unsafe void AddRefBstr(_bstr_t* self)
@@ -83,31 +83,31 @@ internal partial class Module1
 		{
 			_com_issue_error(hr);
 		}
-		return (_variant_t*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe StdLib._Container_base_aux* AssignContainerBaseAux(StdLib._Container_base_aux* self, StdLib._Container_base_aux* other)
 	{
-		return (StdLib._Container_base_aux*)self;
+		return self;
 	}
 
 	internal static unsafe sbyte* GetLogicErrorMessage(StdLib.logic_error* self)
 	{
 		// The message string is held at offset 12 of the exception object. This depends on that
 		// layout staying the same.
-		return (sbyte*)GetStringData((StdLib.StringHandle*)((byte*)self + 12));
+		return GetStringData((StdLib.StringHandle*)((byte*)self + 12));
 	}
 
 	internal static unsafe sbyte* GetRuntimeErrorMessage(StdLib.runtime_error* self)
 	{
-		return (sbyte*)GetStringData((StdLib.StringHandle*)((byte*)self + 12));
+		return GetStringData((StdLib.StringHandle*)((byte*)self + 12));
 	}
 
 	internal static unsafe FStringW* InitFStringW(FStringW* self)
 	{
 		*(int*)self = (int)((byte*)FStringW_GetStringInitData() + 12);
-		return (FStringW*)self;
+		return self;
 	}
 
 	internal static unsafe void ClearFStringW(FStringW* self)
@@ -118,9 +118,9 @@ internal partial class Module1
 		// The shared empty-string block is never freed, and a block is freed only when the 16-bit
 		// field at header offset 10 is zero. Any other value leaves the block allocated and only
 		// drops this handle.
-		if (data != null && (FStringW.FStringWData*)((void*)data) != (FStringW.FStringWData*)FStringW_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
+		if (data != null && (FStringW.FStringWData*)((void*)data) != FStringW_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
 		{
-			FreeRawBlock((void*)data);
+			FreeRawBlock(data);
 		}
 		*(int*)self = (int)((byte*)FStringW_GetStringInitData() + 12);
 	}
@@ -155,9 +155,9 @@ internal partial class Module1
 		// Same release rule as ClearFStringW: the shared empty block and blocks whose header field
 		// at offset 10 is nonzero are left alone.
 		FStringW.FStringWData* data = (FStringW.FStringWData*)(*(int*)self - 12);
-		if (data != null && (FStringW.FStringWData*)((void*)data) != (FStringW.FStringWData*)FStringW_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
+		if (data != null && (FStringW.FStringWData*)((void*)data) != FStringW_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
 		{
-			FreeRawBlock((void*)data);
+			FreeRawBlock(data);
 		}
 		*(int*)self = (int)((byte*)FStringW_GetStringInitData() + 12);
 	}
@@ -168,16 +168,16 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReleaseFStringW(FStringW* self, FStringW.FStringWData* pkData)
 	{
-		if (pkData != null && (FStringW.FStringWData*)((void*)pkData) != (FStringW.FStringWData*)FStringW_GetStringInitData() && *(ushort*)((byte*)pkData + 10) == 0)
+		if (pkData != null && (FStringW.FStringWData*)((void*)pkData) != FStringW_GetStringInitData() && *(ushort*)((byte*)pkData + 10) == 0)
 		{
-			FreeRawBlock((void*)pkData);
+			FreeRawBlock(pkData);
 		}
 	}
 
 	internal static unsafe FStringA* InitFStringA(FStringA* self)
 	{
 		*(int*)self = (int)((byte*)FStringA_GetStringInitData() + 12);
-		return (FStringA*)self;
+		return self;
 	}
 
 	internal static unsafe void ClearFStringA(FStringA* self)
@@ -185,9 +185,9 @@ internal partial class Module1
 		// Narrow counterpart of ClearFStringW. It uses the same 12-byte header and the same free
 		// condition, but against the narrow shared empty block.
 		FStringA.FStringAData* data = (FStringA.FStringAData*)(*(int*)self - 12);
-		if (data != null && (FStringA.FStringAData*)((void*)data) != (FStringA.FStringAData*)FStringA_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
+		if (data != null && (FStringA.FStringAData*)((void*)data) != FStringA_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
 		{
-			FreeRawBlock((void*)data);
+			FreeRawBlock(data);
 		}
 		*(int*)self = 0;
 		*(int*)self = (int)((byte*)FStringA_GetStringInitData() + 12);
@@ -221,9 +221,9 @@ internal partial class Module1
 	internal static unsafe void ReleaseFStringA(FStringA* self)
 	{
 		FStringA.FStringAData* data = (FStringA.FStringAData*)(*(int*)self - 12);
-		if (data != null && (FStringA.FStringAData*)((void*)data) != (FStringA.FStringAData*)FStringA_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
+		if (data != null && (FStringA.FStringAData*)((void*)data) != FStringA_GetStringInitData() && *(ushort*)((byte*)data + 10) == 0)
 		{
-			FreeRawBlock((void*)data);
+			FreeRawBlock(data);
 		}
 		*(int*)self = 0;
 		*(int*)self = (int)((byte*)FStringA_GetStringInitData() + 12);
@@ -234,9 +234,9 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReleaseFStringA(FStringA* self, FStringA.FStringAData* pkData)
 	{
-		if (pkData != null && (FStringA.FStringAData*)((void*)pkData) != (FStringA.FStringAData*)FStringA_GetStringInitData() && *(ushort*)((byte*)pkData + 10) == 0)
+		if (pkData != null && (FStringA.FStringAData*)((void*)pkData) != FStringA_GetStringInitData() && *(ushort*)((byte*)pkData + 10) == 0)
 		{
-			FreeRawBlock((void*)pkData);
+			FreeRawBlock(pkData);
 		}
 	}
 
@@ -324,7 +324,7 @@ internal partial class Module1
 	{
 		// Assignment appends rhs as a child of self instead of overwriting it.
 		AppendXmlChild((FXmlElement*)self, (FXmlElement*)rhs);
-		return (FXmlElement.iterator*)self;
+		return self;
 	}
 
 	[SpecialName]
@@ -332,7 +332,7 @@ internal partial class Module1
 	{
 		*(float*)self = *(float*)rhs;
 		*(float*)((byte*)self + 4) = *(float*)((byte*)rhs + 4);
-		return (FGXVector2*)self;
+		return self;
 	}
 
 	[SpecialName]
@@ -341,7 +341,7 @@ internal partial class Module1
 		*(float*)self = *(float*)rhs;
 		*(float*)((byte*)self + 4) = *(float*)((byte*)rhs + 4);
 		*(float*)((byte*)self + 8) = *(float*)((byte*)rhs + 8);
-		return (FGXVector3*)self;
+		return self;
 	}
 
 	[SpecialName]
@@ -351,7 +351,7 @@ internal partial class Module1
 		*(float*)((byte*)self + 4) = *(float*)((byte*)rhs + 4);
 		*(float*)((byte*)self + 8) = *(float*)((byte*)rhs + 8);
 		*(float*)((byte*)self + 12) = *(float*)((byte*)rhs + 12);
-		return (FGXVector4*)self;
+		return self;
 	}
 
 	/// <summary>
@@ -368,14 +368,14 @@ internal partial class Module1
 		*(float*)((byte*)self + 12 + 4) = *(float*)((byte*)rhs + 12 + 4);
 		*(float*)((byte*)self + 12 + 8) = *(float*)((byte*)rhs + 12 + 8);
 		*(float*)((byte*)self + 24) = *(float*)((byte*)rhs + 24);
-		return (FGXTransform*)self;
+		return self;
 	}
 
 	internal static unsafe FireGrafix.FGXShaderPackageInstanceView* InitShaderPackageView(FireGrafix.FGXShaderPackageInstanceView* self)
 	{
 		*(int*)((byte*)self + 4) = 0;
 		*(int*)((byte*)self + 8) = 0;
-		return (FireGrafix.FGXShaderPackageInstanceView*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyGenericShaderView(FireGrafix.FGX_SPIV_GENERIC* self)
@@ -394,7 +394,7 @@ internal partial class Module1
 		*(int*)self = *(int*)kRhs;
 		*(int*)((byte*)self + 4) = *(int*)((byte*)kRhs + 4);
 		*(int*)((byte*)self + 8) = *(int*)((byte*)kRhs + 8);
-		return (CvStrategicViewVis.PlotLookupHelper*)self;
+		return self;
 	}
 
 	internal static unsafe Telterex.ItemList* CopyItemList(Telterex.ItemList* self, Telterex.ItemList* akItems)
@@ -404,7 +404,7 @@ internal partial class Module1
 		*(int*)((byte*)self + 8) = *(int*)((byte*)akItems + 8);
 		*(int*)((byte*)self + 12) = *(int*)((byte*)akItems + 12);
 		*(int*)((byte*)self + 16) = *(int*)((byte*)akItems + 16);
-		return (Telterex.ItemList*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyListIteratorSetIterator(ListIteratorSet.iterator* self)
@@ -416,7 +416,7 @@ internal partial class Module1
 		*(int*)((byte*)self + 4) = 0;
 		*(int*)((byte*)self + 8) = 0;
 		*(int*)((byte*)self + 12) = 0;
-		return (StdLib.UIntVector*)self;
+		return self;
 	}
 
 	/// <summary>
@@ -464,7 +464,7 @@ internal partial class Module1
 		*(int*)((byte*)self + 4) = 0;
 		*(int*)((byte*)self + 8) = 0;
 		*(int*)((byte*)self + 12) = 0;
-		return (StdLib.ModelNodeVector*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyModelNodeVector(StdLib.ModelNodeVector* self)
@@ -489,7 +489,7 @@ internal partial class Module1
 		*(int*)((byte*)self + 4) = 0;
 		*(int*)((byte*)self + 8) = 0;
 		*(int*)((byte*)self + 12) = 0;
-		return (StdLib.Vector4Vector*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyVector4Vector(StdLib.Vector4Vector* self)
@@ -519,7 +519,7 @@ internal partial class Module1
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyA* AssignAllocatorProxyA(StdLib.AllocatorProxyA* self, StdLib.AllocatorProxyA* other)
 	{
-		return (StdLib.AllocatorProxyA*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyAllocatorB(AllocatorB* self)
@@ -529,7 +529,7 @@ internal partial class Module1
 	[SpecialName]
 	internal static unsafe AllocatorA* AssignAllocatorA(AllocatorA* self, AllocatorA* rhs)
 	{
-		return (AllocatorA*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyAllocatorA(AllocatorA* self)
@@ -539,7 +539,7 @@ internal partial class Module1
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyB* AssignAllocatorProxyB(StdLib.AllocatorProxyB* self, StdLib.AllocatorProxyB* other)
 	{
-		return (StdLib.AllocatorProxyB*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyAllocatorC(AllocatorC* self)
@@ -549,25 +549,25 @@ internal partial class Module1
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyC* AssignAllocatorProxyC(StdLib.AllocatorProxyC* self, StdLib.AllocatorProxyC* other)
 	{
-		return (StdLib.AllocatorProxyC*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyD* AssignAllocatorProxyD(StdLib.AllocatorProxyD* self, StdLib.AllocatorProxyD* other)
 	{
-		return (StdLib.AllocatorProxyD*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyE* AssignAllocatorProxyE(StdLib.AllocatorProxyE* self, StdLib.AllocatorProxyE* other)
 	{
-		return (StdLib.AllocatorProxyE*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyF* AssignAllocatorProxyF(StdLib.AllocatorProxyF* self, StdLib.AllocatorProxyF* other)
 	{
-		return (StdLib.AllocatorProxyF*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyAllocatorD(AllocatorD* self)
@@ -587,7 +587,7 @@ internal partial class Module1
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
 		*(int*)((byte*)self + 8) = 0;
-		return (ShaderViewInlineArray*)self;
+		return self;
 	}
 
 	internal static unsafe void TidyUIntVector(StdLib.UIntVector* self)
@@ -604,7 +604,7 @@ internal partial class Module1
 
 	internal static unsafe StdLib.UIntVectorValue* InitUIntVectorValue(StdLib.UIntVectorValue* self, UIntAllocator* _Al)
 	{
-		return (StdLib.UIntVectorValue*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyUIntAllocatorWrapper(StdLib.UIntAllocatorWrapper* self)
@@ -613,13 +613,13 @@ internal partial class Module1
 
 	internal static unsafe UIntAllocator* InitUIntAllocator(UIntAllocator* self)
 	{
-		return (UIntAllocator*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe UIntAllocator* AssignUIntAllocator(UIntAllocator* self, UIntAllocator* rhs)
 	{
-		return (UIntAllocator*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyUIntAllocator(UIntAllocator* self)
@@ -644,7 +644,7 @@ internal partial class Module1
 			}
 			while (remaining > 0u);
 		}
-		FireFreeAlignedNoTracking((void*)pVal);
+		FireFreeAlignedNoTracking(pVal);
 	}
 
 	internal static unsafe void TidyModelNodeVector(StdLib.ModelNodeVector* self)
@@ -661,7 +661,7 @@ internal partial class Module1
 
 	internal static unsafe StdLib.ModelNodeVectorValue* InitModelNodeVectorValue(StdLib.ModelNodeVectorValue* self, ModelNodeAllocator* _Al)
 	{
-		return (StdLib.ModelNodeVectorValue*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyModelNodeAllocatorWrapper(StdLib.ModelNodeAllocatorWrapper* self)
@@ -670,13 +670,13 @@ internal partial class Module1
 
 	internal static unsafe ModelNodeAllocator* InitModelNodeAllocator(ModelNodeAllocator* self)
 	{
-		return (ModelNodeAllocator*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe ModelNodeAllocator* AssignModelNodeAllocator(ModelNodeAllocator* self, ModelNodeAllocator* rhs)
 	{
-		return (ModelNodeAllocator*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyModelNodeAllocator(ModelNodeAllocator* self)
@@ -695,7 +695,7 @@ internal partial class Module1
 		*(int*)((byte*)buffer + 4) = 0;
 		*(int*)((byte*)buffer + 8) = 0;
 		*(int*)buffer = 0;
-		return (ModelTreeNodePool*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyModelTreeNodePool(ModelTreeNodePool* self)
@@ -717,7 +717,7 @@ internal partial class Module1
 
 	internal static unsafe StdLib.Vector4VectorValue* InitVector4VectorValue(StdLib.Vector4VectorValue* self, Vector4Allocator* _Al)
 	{
-		return (StdLib.Vector4VectorValue*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyVector4AllocatorWrapper(StdLib.Vector4AllocatorWrapper* self)
@@ -726,13 +726,13 @@ internal partial class Module1
 
 	internal static unsafe Vector4Allocator* InitVector4Allocator(Vector4Allocator* self)
 	{
-		return (Vector4Allocator*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe Vector4Allocator* AssignVector4Allocator(Vector4Allocator* self, Vector4Allocator* rhs)
 	{
-		return (Vector4Allocator*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyVector4Allocator(Vector4Allocator* self)
@@ -742,13 +742,13 @@ internal partial class Module1
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyG* AssignAllocatorProxyG(StdLib.AllocatorProxyG* self, StdLib.AllocatorProxyG* other)
 	{
-		return (StdLib.AllocatorProxyG*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyH* AssignAllocatorProxyH(StdLib.AllocatorProxyH* self, StdLib.AllocatorProxyH* other)
 	{
-		return (StdLib.AllocatorProxyH*)self;
+		return self;
 	}
 
 	/// <summary>
@@ -786,12 +786,12 @@ internal partial class Module1
 
 	internal static unsafe StdLib.UIntAllocatorWrapper* InitUIntAllocatorWrapper(StdLib.UIntAllocatorWrapper* self, UIntAllocator* allocator)
 	{
-		return (StdLib.UIntAllocatorWrapper*)self;
+		return self;
 	}
 
 	internal static unsafe void DeallocateUInts(UIntAllocator* self, uint* pMemory, uint nCount)
 	{
-		FireFreeAlignedNoTracking((void*)pMemory);
+		FireFreeAlignedNoTracking(pMemory);
 	}
 
 	/// <summary>
@@ -808,12 +808,12 @@ internal partial class Module1
 
 	internal static unsafe StdLib.ModelNodeAllocatorWrapper* InitModelNodeAllocatorWrapper(StdLib.ModelNodeAllocatorWrapper* self, ModelNodeAllocator* allocator)
 	{
-		return (StdLib.ModelNodeAllocatorWrapper*)self;
+		return self;
 	}
 
 	internal static unsafe void DeallocateModelNodes(ModelNodeAllocator* self, FireGrafix.FGXModelNode* pMemory, uint nCount)
 	{
-		FireFreeAlignedNoTracking((void*)pMemory);
+		FireFreeAlignedNoTracking(pMemory);
 	}
 
 	internal static unsafe void DestroyModelTreeNodeBuffer(ModelTreeNodeBuffer* self)
@@ -835,12 +835,12 @@ internal partial class Module1
 
 	internal static unsafe StdLib.Vector4AllocatorWrapper* InitVector4AllocatorWrapper(StdLib.Vector4AllocatorWrapper* self, Vector4Allocator* allocator)
 	{
-		return (StdLib.Vector4AllocatorWrapper*)self;
+		return self;
 	}
 
 	internal static unsafe void DeallocateVector4s(Vector4Allocator* self, FGXVector4* pMemory, uint nCount)
 	{
-		FireFreeAlignedNoTracking((void*)pMemory);
+		FireFreeAlignedNoTracking(pMemory);
 	}
 
 	internal static unsafe void DestroyMapIteratorSetIterator(MapIteratorSet.iterator* self)
@@ -857,33 +857,33 @@ internal partial class Module1
 		ReleaseShaderPackage((FireGrafix.FGXShaderPackageInstanceView*)self);
 		if ((flags & 1u) != 0u)
 		{
-			delete((void*)self);
+			delete(self);
 		}
-		return (void*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyI* AssignAllocatorProxyI(StdLib.AllocatorProxyI* self, StdLib.AllocatorProxyI* other)
 	{
-		return (StdLib.AllocatorProxyI*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyJ* AssignAllocatorProxyJ(StdLib.AllocatorProxyJ* self, StdLib.AllocatorProxyJ* other)
 	{
-		return (StdLib.AllocatorProxyJ*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyK* AssignAllocatorProxyK(StdLib.AllocatorProxyK* self, StdLib.AllocatorProxyK* other)
 	{
-		return (StdLib.AllocatorProxyK*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyL* AssignAllocatorProxyL(StdLib.AllocatorProxyL* self, StdLib.AllocatorProxyL* other)
 	{
-		return (StdLib.AllocatorProxyL*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyModelTreeNodeInlineBuffer(ModelTreeNodeInlineBuffer* self)
@@ -895,7 +895,7 @@ internal partial class Module1
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
 		*(int*)((byte*)self + 8) = 0;
-		return (ModelTreeNodeInlineBuffer*)self;
+		return self;
 	}
 
 	internal static unsafe uint GetUIntAllocatorMaxSize(UIntAllocator* self)
@@ -910,7 +910,7 @@ internal partial class Module1
 
 	internal static unsafe void DeleteModelTreeNodes(ModelTreeNodeBuffer* self, FireGrafix.FGXModelTreeNode* pVal, uint uiNumElements)
 	{
-		FireFreeAlignedNoTracking((void*)pVal);
+		FireFreeAlignedNoTracking(pVal);
 	}
 
 	internal static unsafe uint GetVector4AllocatorMaxSize(Vector4Allocator* self)
@@ -946,7 +946,7 @@ internal partial class Module1
 	[SpecialName]
 	internal static unsafe AllocatorB* AssignAllocatorB(AllocatorB* self, AllocatorB* rhs)
 	{
-		return (AllocatorB*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyAllocatorE(AllocatorE* self)
@@ -956,25 +956,25 @@ internal partial class Module1
 	[SpecialName]
 	internal static unsafe AllocatorC* AssignAllocatorC(AllocatorC* self, AllocatorC* rhs)
 	{
-		return (AllocatorC*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe AllocatorD* AssignAllocatorD(AllocatorD* self, AllocatorD* rhs)
 	{
-		return (AllocatorD*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyM* AssignAllocatorProxyM(StdLib.AllocatorProxyM* self, StdLib.AllocatorProxyM* other)
 	{
-		return (StdLib.AllocatorProxyM*)self;
+		return self;
 	}
 
 	[SpecialName]
 	internal static unsafe StdLib.AllocatorProxyN* AssignAllocatorProxyN(StdLib.AllocatorProxyN* self, StdLib.AllocatorProxyN* other)
 	{
-		return (StdLib.AllocatorProxyN*)self;
+		return self;
 	}
 
 	internal static unsafe StdLib._Scalar_ptr_iterator_tag GetUIntPointerCategory(uint** first, uint** last)
@@ -1018,7 +1018,7 @@ internal partial class Module1
 	[SpecialName]
 	internal static unsafe AllocatorE* AssignAllocatorE(AllocatorE* self, AllocatorE* rhs)
 	{
-		return (AllocatorE*)self;
+		return self;
 	}
 
 	/// <summary>
@@ -1030,9 +1030,9 @@ internal partial class Module1
 		ShutdownViewRenderer(self);
 		if ((flags & 1u) != 0u)
 		{
-			delete((void*)self);
+			delete(self);
 		}
-		return (void*)self;
+		return self;
 	}
 
 	internal static unsafe void AttachNodeDelegate(NodeHeader* self, fastdelegate.PlotDelegate* kDelegate)
@@ -1050,7 +1050,7 @@ internal partial class Module1
 		{
 			RenderWindowManager* instance = renderWindowManagerInstance;
 			DestructRenderWindowManager(renderWindowManagerInstance);
-			delete((void*)instance);
+			delete(instance);
 			renderWindowManagerInstance = null;
 		}
 	}
@@ -1063,7 +1063,7 @@ internal partial class Module1
 	internal static unsafe StdLib.BufferRangeB.iterator* BeginFeatureMapIterator(StdLib.BufferRangeB* self, StdLib.BufferRangeB.iterator* result)
 	{
 		*(int*)result = *(int*)((byte*)self + 4);
-		return (StdLib.BufferRangeB.iterator*)result;
+		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -1107,7 +1107,7 @@ internal partial class Module1
 	{
 		*(int*)result = (int)self;
 		*(int*)((byte*)result + 4) = *(int*)((byte*)self + 24);
-		return (PlotIterators.iterator*)result;
+		return result;
 	}
 
 	/// <summary>
@@ -1118,7 +1118,7 @@ internal partial class Module1
 	{
 		*(int*)result = (int)self;
 		*(int*)((byte*)result + 4) = 268435455;
-		return (PlotIterators.iterator*)result;
+		return result;
 	}
 
 	/// <summary>
@@ -1147,7 +1147,7 @@ internal partial class Module1
 	[SpecialName]
 	internal static unsafe StdLib.NativeFloatMover* AssignNativeFloatMover(StdLib.NativeFloatMover* self, StdLib.NativeFloatMover* other)
 	{
-		return (StdLib.NativeFloatMover*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyTreeComparator(StdLib.TreeComparator* self)
@@ -1156,7 +1156,7 @@ internal partial class Module1
 
 	internal static unsafe StdLib.NativeObjectMover* InitNativeObjectMover(StdLib.NativeObjectMover* self)
 	{
-		return (StdLib.NativeObjectMover*)self;
+		return self;
 	}
 
 	/// <summary>
@@ -1197,7 +1197,7 @@ internal partial class Module1
 	internal static unsafe void EraseTreeNodes(StdLib.BufferRangeB* self, StdLib.TreeValue._Node* _Rootnode)
 	{
 		StdLib.TreeValue._Node* node = _Rootnode;
-		if (*(sbyte*)((sbyte*)_Rootnode + 17) == 0)
+		if (*((sbyte*)_Rootnode + 17) == 0)
 		{
 			do
 			{
@@ -1207,10 +1207,10 @@ internal partial class Module1
 				node = (StdLib.TreeValue._Node*)(*(int*)node);
 				// Frees the node just visited, which is still held in _Rootnode while node already
 				// points at its left child.
-				delete((void*)_Rootnode);
+				delete(_Rootnode);
 				_Rootnode = node;
 			}
-			while (*(sbyte*)((sbyte*)node + 17) == 0);
+			while (*((sbyte*)node + 17) == 0);
 		}
 	}
 
@@ -1235,7 +1235,7 @@ internal partial class Module1
 
 	internal static unsafe void DeallocateTreeNode(StdLib.TreeNodeAllocator* self, StdLib.TreeValue._Node* _Ptr, uint count)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
 	internal static unsafe void DestroyTreeNode(StdLib.TreeNodeAllocator* self, StdLib.TreeValue._Node* _Ptr)
@@ -1245,13 +1245,13 @@ internal partial class Module1
 	internal static unsafe StdLib.BufferRangeB.const_iterator* ConstructConstIterator(StdLib.BufferRangeB.const_iterator* self, StdLib.TreeValue._Node* _Pnode)
 	{
 		*(int*)self = (int)_Pnode;
-		return (StdLib.BufferRangeB.const_iterator*)self;
+		return self;
 	}
 
 	internal static unsafe StdLib.BufferRangeB.const_iterator* ConstructEmptyConstIterator(StdLib.BufferRangeB.const_iterator* self)
 	{
 		InitIteratorBase(self);
-		return (StdLib.BufferRangeB.const_iterator*)self;
+		return self;
 	}
 
 	internal static unsafe StdLib.TreeValue._Node* GetConstIteratorNode(StdLib.BufferRangeB.const_iterator* self)
@@ -1262,7 +1262,7 @@ internal partial class Module1
 	internal static unsafe StdLib.BufferRangeB.iterator* ConstructIterator(StdLib.BufferRangeB.iterator* self, StdLib.TreeValue._Node* _Pnode)
 	{
 		*(int*)self = (int)_Pnode;
-		return (StdLib.BufferRangeB.iterator*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyListIterator(PlotIterators.iterator* self)
@@ -1317,7 +1317,7 @@ internal partial class Module1
 		{
 			if (!constructed)
 			{
-				delete((void*)memory);
+				delete(memory);
 			}
 		}
 		return result;
@@ -1332,7 +1332,7 @@ internal partial class Module1
 		if (pkInstance != null)
 		{
 			DestructRenderWindowManager(pkInstance);
-			delete((void*)pkInstance);
+			delete(pkInstance);
 		}
 	}
 }

@@ -82,7 +82,7 @@ namespace WorldBuilderEngine.Commands
             internal unsafe void ToUnmanaged(CvWorldBuilderMap.City* pkCity)
             {
                 pkCity->m_szName.Set(Name);
-                pkCity->m_iHealth = (int)((double)Health * 100000.0);
+                pkCity->m_iHealth = (int)(Health * 100000.0);
                 pkCity->m_sPopulation = (short)Population;
                 // Bits 0 to 2 as FromUnmanaged reads them; the other bits stay as they were.
                 int iFlags = (NameLocalized ? 1 : 0) | (PuppetState ? 2 : 0) | (Occupied ? 4 : 0);
