@@ -184,16 +184,7 @@ internal partial class Module1
 
 	internal static unsafe bool HasPlotFlag(CvWorldBuilderMap.PlotMapData* plot, CvWorldBuilderMap.PlotMapData.PlotFlags eFlag)
 	{
-		int result;
-		if ((*(byte*)((nint)plot + 3) & (int)eFlag) == 0)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return (byte)result != 0;
+		return (*(byte*)((nint)plot + 3) & (int)eFlag) != 0;
 	}
 
 	internal static unsafe void SetPlotFlag(CvWorldBuilderMap.PlotMapData* plot, CvWorldBuilderMap.PlotMapData.PlotFlags eFlag, bool bValue)
@@ -430,16 +421,7 @@ internal partial class Module1
 
 	internal unsafe static bool IsFileOpen(FFileIO* file)
 	{
-		int result;
-		if (*(int*)((nint)file + 8) == 0)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return (byte)result != 0;
+		return *(int*)((nint)file + 8) != 0;
 	}
 
 	internal unsafe static bool IsFileEndReached(FFileIO* file)
@@ -507,18 +489,9 @@ internal partial class Module1
 		{
 			ThrowBitSetNarrowRange(bitset);
 		}
-		int result;
 		// A word index of _Pos / 32 selects the 32-bit word. The shift count 1 << _Pos uses only
 		// the low five bits, so position 37 tests bit 5 of word 1.
-		if ((1 << (int)_Pos & *(int*)((_Pos >> 5) * 4 + (nint)bitset)) == 0)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return (byte)result != 0;
+		return (1 << (int)_Pos & *(int*)((_Pos >> 5) * 4 + (nint)bitset)) != 0;
 	}
 
 	internal unsafe static QuaternaryHandleSet.Handle* ConstructEmptyHandle(QuaternaryHandleSet.Handle* handle)
@@ -534,16 +507,7 @@ internal partial class Module1
 		{
 			ThrowBitSetWideRange(bitset);
 		}
-		int result;
-		if ((1 << (int)_Pos & *(int*)((_Pos >> 5) * 4 + (nint)bitset)) == 0)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return (byte)result != 0;
+		return (1 << (int)_Pos & *(int*)((_Pos >> 5) * 4 + (nint)bitset)) != 0;
 	}
 
 	internal unsafe static bool IsHandleValid(TertiaryHandleSet.Handle* handle)
@@ -681,16 +645,7 @@ internal partial class Module1
 		{
 			ThrowBitSetNarrowRange(bitset);
 		}
-		int result;
-		if ((1 << (int)_Pos & *(int*)((_Pos >> 5) * 4 + (nint)bitset)) == 0)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return (byte)result != 0;
+		return (1 << (int)_Pos & *(int*)((_Pos >> 5) * 4 + (nint)bitset)) != 0;
 	}
 
 	internal unsafe static bool IsBitSetWide(StdLib.BitSetWide* bitset, uint _Pos)
@@ -699,16 +654,7 @@ internal partial class Module1
 		{
 			ThrowBitSetWideRange(bitset);
 		}
-		int result;
-		if ((1 << (int)_Pos & *(int*)((_Pos >> 5) * 4 + (nint)bitset)) == 0)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return (byte)result != 0;
+		return (1 << (int)_Pos & *(int*)((_Pos >> 5) * 4 + (nint)bitset)) != 0;
 	}
 
 	internal unsafe static StdLib.DescriptorStringIterator* GetBufferBegin(StdLib.RawBuffer* buffer, StdLib.DescriptorStringIterator* result)
@@ -828,16 +774,7 @@ internal partial class Module1
 
 	internal unsafe static bool HasUnitFlag(CvWorldBuilderMap.Unit* unit, CvWorldBuilderMap.Unit.Flags eFlag)
 	{
-		int result;
-		if ((*(byte*)((nint)unit + 18) & (int)eFlag) == 0)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return (byte)result != 0;
+		return (*(byte*)((nint)unit + 18) & (int)eFlag) != 0;
 	}
 
 	internal unsafe static float GetUnitHealth(CvWorldBuilderMap.Unit* unit)
@@ -847,16 +784,7 @@ internal partial class Module1
 
 	internal unsafe static bool HasCityFlag(CvWorldBuilderMap.City* city, CvWorldBuilderMap.City.Flags eFlag)
 	{
-		int result;
-		if ((*(byte*)((nint)city + 65) & (int)eFlag) == 0)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return (byte)result != 0;
+		return (*(byte*)((nint)city + 65) & (int)eFlag) != 0;
 	}
 
 	internal unsafe static D3DXVECTOR4* SetD3DVector4(D3DXVECTOR4* vector, float x, float y, float z, float w)
@@ -960,16 +888,7 @@ internal partial class Module1
 
 	internal unsafe static bool HasMapFlag(CvWorldBuilderMap* map, CvWorldBuilderMap.MapFlags eFlag)
 	{
-		int result;
-		if ((*(int*)((nint)map + 12256) & (int)eFlag) == 0)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return (byte)result != 0;
+		return (*(int*)((nint)map + 12256) & (int)eFlag) != 0;
 	}
 
 	internal unsafe static QuinaryHandleSet.Handle* ConstructEmptyHandle(QuinaryHandleSet.Handle* handle)
@@ -995,16 +914,7 @@ internal partial class Module1
 		uint byteIndex = uiBitIndex >> 3;
 		if (byteIndex < 393216)
 		{
-			int result;
-			if ((byte)(1 << (int)(uiBitIndex & 7u) & *(byte*)((int)byteIndex + (nint)bits)) == 0)
-			{
-				result = 0;
-			}
-			else
-			{
-				result = 1;
-			}
-			return (byte)result != 0;
+			return (byte)(1 << (int)(uiBitIndex & 7u) & *(byte*)((int)byteIndex + (nint)bits)) != 0;
 		}
 		return false;
 	}
@@ -1020,16 +930,7 @@ internal partial class Module1
 		// outside the map.
 		if (byteIndex < 393216)
 		{
-			int bit;
-			if ((byte)(1 << (int)(bitIndex & 7u) & *(byte*)((nint)map + (int)byteIndex + 584704)) == 0)
-			{
-				bit = 0;
-			}
-			else
-			{
-				bit = 1;
-			}
-			result = (byte)bit != 0;
+			result = (byte)(1 << (int)(bitIndex & 7u) & *(byte*)((nint)map + (int)byteIndex + 584704)) != 0;
 		}
 		else
 		{

@@ -1128,16 +1128,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool DelegatesEqual(fastdelegate.PlotDelegate* self, fastdelegate.PlotDelegate* x)
 	{
-		int equal;
-		if (*(int*)self == *(int*)x && *(int*)((byte*)self + 4) == *(int*)((byte*)x + 4))
-		{
-			equal = 1;
-		}
-		else
-		{
-			equal = 0;
-		}
-		return (byte)equal != 0;
+		return *(int*)self == *(int*)x && *(int*)((byte*)self + 4) == *(int*)((byte*)x + 4);
 	}
 
 	internal static void DoNothing()
@@ -1276,16 +1267,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool FastListNodesDiffer(TeamIterators.FastListNode* self, TeamIterators.FastListNode* rhs)
 	{
-		int differ;
-		if (*(int*)((byte*)self + 4) == *(int*)((byte*)rhs + 4))
-		{
-			differ = 0;
-		}
-		else
-		{
-			differ = 1;
-		}
-		return (byte)differ != 0;
+		return *(int*)((byte*)self + 4) != *(int*)((byte*)rhs + 4);
 	}
 
 	/// <summary>
