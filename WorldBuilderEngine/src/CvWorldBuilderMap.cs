@@ -61,7 +61,7 @@ public unsafe struct CvWorldBuilderMap
 	[FieldOffset(537664)] public Team m_akTeams;
 
 	// Visibility bits, (height * team + y) * width + x.
-	[FieldOffset(584704)] public gp m_kVisibility;
+	[FieldOffset(584704)] public VisibilityBits m_kVisibility;
 
 	// Major players first, then city states.
 	[FieldOffset(977920)] public Player m_akPlayers;
@@ -555,7 +555,7 @@ public unsafe struct CvWorldBuilderMap
 	}
 
 	[StructLayout(LayoutKind.Sequential, Size = 393216)]
-	public struct gp
+	public struct VisibilityBits
 	{
 	}
 }

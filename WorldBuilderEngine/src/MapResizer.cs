@@ -116,7 +116,7 @@ namespace WorldBuilderEngine
             pkDest->m_iGridH = iHeight;
             Module1.ClearBlock(&pkDest->m_akPlots, (uint)(CvWorldBuilderMap.MaxPlots * sizeof(CvWorldBuilderMap.PlotMapData)));
             Module1.ClearBlock(&pkDest->m_akPlotScenarioData, (uint)(CvWorldBuilderMap.MaxPlots * sizeof(CvWorldBuilderMap.PlotScenarioData)));
-            Module1.ClearBlock(&pkDest->m_kVisibility, (uint)sizeof(CvWorldBuilderMap.gp));
+            Module1.ClearBlock(&pkDest->m_kVisibility, (uint)sizeof(CvWorldBuilderMap.VisibilityBits));
 
             CustomType pmFormat = m_pmSourceMap.PlotModDataFormat;
             m_pmDestinationMap.PlotModDataFormat = pmFormat;

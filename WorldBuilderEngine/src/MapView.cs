@@ -84,7 +84,7 @@ namespace WorldBuilderEngine
 		{
 			m_pkMapVis = Module1.NewStrategicView();
 			m_pkMapVis->m_pkVertexCallback = (PlotVertexCallback*)m_kDelegateMarshaller.Register(new PlotVertexDataCallbacks.DelegateType(this.GetVertexRenderData));
-			Module1.SetSelectedPlot(m_pkMapVis, (uint)this.DisplayRectangle.Width, (uint)this.DisplayRectangle.Height);
+			Module1.SetViewSize(m_pkMapVis, (uint)this.DisplayRectangle.Width, (uint)this.DisplayRectangle.Height);
 
 			this.MapRenderFilter = m_kRenderFilter;
 			m_pkMapVis->m_lFlags |= (m_bWorldWrap ? 0x200000 : 0) | (m_bLargeIcons ? 0 : 0x400000) | (m_bShowRiverWidgets ? 0x4000 : 0);
@@ -716,7 +716,7 @@ namespace WorldBuilderEngine
 			{
 				Rectangle kDisplay;
 				kDisplay = this.DisplayRectangle;
-				Module1.SetSelectedPlot(m_pkMapVis, (uint)kDisplay.Width, (uint)this.DisplayRectangle.Height);
+				Module1.SetViewSize(m_pkMapVis, (uint)kDisplay.Width, (uint)this.DisplayRectangle.Height);
 
 				if (m_bWorldView && m_pmMap != null)
 				{

@@ -229,7 +229,7 @@ internal partial class Module1
 		*(sbyte*)((nint)plot + 4) = (sbyte)eHeight;
 	}
 
-	internal unsafe static void SetVisibilityBit(CvWorldBuilderMap.gp* bits, uint uiBitIndex, bool bVal)
+	internal unsafe static void SetVisibilityBit(CvWorldBuilderMap.VisibilityBits* bits, uint uiBitIndex, bool bVal)
 	{
 		// A bit index is split into byte (index / 8) and bit (index % 8). Index 19 is byte 2, mask
 		// 0x08.
@@ -909,7 +909,7 @@ internal partial class Module1
 		return name;
 	}
 
-	internal unsafe static bool IsVisibilityBitSet(CvWorldBuilderMap.gp* bits, uint uiBitIndex)
+	internal unsafe static bool IsVisibilityBitSet(CvWorldBuilderMap.VisibilityBits* bits, uint uiBitIndex)
 	{
 		uint byteIndex = uiBitIndex >> 3;
 		if (byteIndex < 393216)

@@ -124,7 +124,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Sets the viewport's size in pixels.
 	/// </summary>
-	internal static void SetSelectedPlot(CvStrategicViewVis* pkVis, uint uiWidth, uint uiHeight)
+	internal static void SetViewSize(CvStrategicViewVis* pkVis, uint uiWidth, uint uiHeight)
 	{
 		pkVis->m_uiViewWidth = uiWidth;
 		pkVis->m_uiViewHeight = uiHeight;
