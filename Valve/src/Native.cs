@@ -164,7 +164,7 @@ static unsafe class Native {
         return (RemoteStorage)GCHandle.FromIntPtr(h->m_hRemoteStorage).Target;
     }
 
-    public static void RemoteStorageHandlerDestructor(UnmanagedRemoteStorageEventHandler* h) {
+    public static void DestroyRemoteStorageEventHandler(UnmanagedRemoteStorageEventHandler* h) {
         OnlineService.Unlisten((nint)h);
         GCHandle.FromIntPtr(h->m_hRemoteStorage).Free();
     }

@@ -493,12 +493,12 @@ namespace Valve {
             // seconds from 1601 to 1970) and multiplying by 10,000,000 gives FILETIME ticks of 100
             // ns. For example, 0 becomes 116444736000000000, which is 1970-01-01 00:00 UTC. The
             // sum is a long, so even uint.MaxValue converts without overflow.
-            return DateTime.FromFileTimeUtc((((*(uint*)((nint)m_Response + 8184)) + 11644473600) * 10000000));
+            return DateTime.FromFileTimeUtc((((*(uint*)((nint)m_Response + 8184)) + 11644473600) * TimeSpan.TicksPerSecond));
         }
 
         public unsafe DateTime GetTimeUpdated() {
             // Same conversion as GetTimeCreated, applied to the 4 bytes that follow it.
-            return DateTime.FromFileTimeUtc((((*(uint*)((nint)m_Response + 8188)) + 11644473600) * 10000000));
+            return DateTime.FromFileTimeUtc((((*(uint*)((nint)m_Response + 8188)) + 11644473600) * TimeSpan.TicksPerSecond));
         }
 
         public unsafe RemoteStoragePublishedFileVisibility GetVisibility() {
@@ -576,7 +576,7 @@ namespace Valve {
             if (pHandler != null) {
                 // The destructor runs before the free for the same reason as in the enumerate
                 // responses.
-                Native.RemoteStorageHandlerDestructor(pHandler);
+                Native.DestroyRemoteStorageEventHandler(pHandler);
                 Marshal.FreeHGlobal(new IntPtr(pHandler));
                 m_unmanagedSubscriptionEventHandler = null;
             }

@@ -56,7 +56,7 @@ public static unsafe class OnlineService {
     internal static PublishedItem Find(ulong publishedFileId) => Items.Find(i => i.Id == publishedFileId);
 
     /// <summary>True if both files of an item are there to upload.</summary>
-    internal static bool Found(string file, string preview) => File.Exists(file) && File.Exists(preview);
+    internal static bool FilesExist(string file, string preview) => File.Exists(file) && File.Exists(preview);
 
     /// <summary>Returns a new call handle; the call completes with ResultOK if ok, else ResultFail.</summary>
     internal static ulong Start(bool ok, CompletedCall call) {
@@ -96,7 +96,7 @@ struct ISteamRemoteStorage {
     }
 
     public ulong PublishWorkshopFile(string file, string preview, string title, string description, string[] tags, int visibility) {
-        if (!Found(file, preview))
+        if (!FilesExist(file, preview))
             return Start(false, new CompletedCall());
         PublishedItem item = new PublishedItem { Id = NewId(), TimeCreated = Now() };
         Items.Add(item);
@@ -105,7 +105,7 @@ struct ISteamRemoteStorage {
 
     public ulong UpdatePublishedFile(ulong publishedFileId, string file, string preview, string title, string description, string[] tags, int visibility) {
         PublishedItem item = Find(publishedFileId);
-        bool ok = item != null && Found(file, preview);
+        bool ok = item != null && FilesExist(file, preview);
         if (ok) {
             item.File = Share(file);
             item.Preview = Share(preview);

@@ -61,7 +61,7 @@ public unsafe class MapTests
 		SetText(&pkMap->GetPlayer(CvWorldBuilderMap.MaxPlayers)->m_szCivName, "Port");
 		SetText(&pkMap->GetTeam(1)->m_szName, "Blue");
 		*(byte*)&pkMap->m_isAtWar = 1;
-		pkMap->m_iInfluenceOn[1 * 64] = 40;
+		pkMap->m_iInfluenceOn[1 * CvWorldBuilderMap.MaxCityStates] = 40;
 		SetText(&pkMap->m_akCities[0].m_szName, "Harbour");
 		pkMap->m_akCities[0].m_usX = 4;
 		pkMap->m_akCities[0].m_usY = 1;
@@ -185,7 +185,7 @@ public unsafe class MapTests
 	{
 		string sPath = Path.GetTempFileName();
 		Map map = Filled();
-		Patch[] aPatches = { pkMap => pkMap->m_iGridW = pkMap->m_iGridH = 1000, pkMap => pkMap->m_uiNumPlayers = 32, pkMap => pkMap->m_uiNumCityStates = 64, pkMap => pkMap->m_uiNumTeams = 96 };
+		Patch[] aPatches = { pkMap => pkMap->m_iGridW = pkMap->m_iGridH = 1000, pkMap => pkMap->m_uiNumPlayers = CvWorldBuilderMap.MaxPlayers, pkMap => pkMap->m_uiNumCityStates = CvWorldBuilderMap.MaxCityStates, pkMap => pkMap->m_uiNumTeams = CvWorldBuilderMap.MaxTeams };
 		foreach (Patch patch in aPatches)
 		{
 			Map source = Sized(3, 2);
@@ -217,8 +217,8 @@ public unsafe class MapTests
 	public void DiplomacyAndInfluenceOutOfRangeReadAsNone()
 	{
 		Map map = Filled();
-		Native(map)->m_iInfluenceOn[2 * 64] = 9;
-		Native(map)->m_iInfluenceOn[1 * 64 + 1] = 9;
+		Native(map)->m_iInfluenceOn[2 * CvWorldBuilderMap.MaxCityStates] = 9;
+		Native(map)->m_iInfluenceOn[1 * CvWorldBuilderMap.MaxCityStates + 1] = 9;
 
 		Assert.False(map.GetDiplomacy((DiplomacyType)99, 0, 1));
 		Assert.Equal(0, map.GetInfluence(2, 0));

@@ -181,7 +181,7 @@ public unsafe class PlacementTests
 			map.CommandManager.Do(new ChangeFeatureType(At(2, 4), Oasis, false));
 			Assert.Equal(Oasis, Plot(map, 2, 4)->m_ucFeature);
 			AssertUnchangedBy(map, new ChangeFeatureType(At(3, 4), Oasis, true));
-			DoUndoRedo(map, new ChangeFeatureType(At(2, 4), 255, false), () => Assert.Equal(None, Plot(map, 2, 4)->m_ucFeature), "Remove feature at (2, 4)");
+			DoUndoRedo(map, new ChangeFeatureType(At(2, 4), None, false), () => Assert.Equal(None, Plot(map, 2, 4)->m_ucFeature), "Remove feature at (2, 4)");
 		}
 	}
 
