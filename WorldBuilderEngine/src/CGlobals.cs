@@ -307,8 +307,8 @@ namespace WorldBuilderEngine
 			{
 				unsafe
 				{
-					CvWorldBuilderMap.Unit* pkCity = m_pkUnit;
-					return (pkCity != null) ? (uint)pkCity->m_iExperience : 0;
+					CvWorldBuilderMap.Unit* pkUnit = m_pkUnit;
+					return (pkUnit != null) ? (uint)pkUnit->m_iExperience : 0;
 				}
 			}
 		}
@@ -323,10 +323,10 @@ namespace WorldBuilderEngine
 					CvWorldBuilderMap.Unit* pkUnit = m_pkUnit;
 					if(pkUnit != null)
 					{
-						// Bit 0 of the base flags byte is fortified, bit 1 embarked, bit 2
+						// Bit 0 of the flags byte is fortified, bit 1 embarked, bit 2
 						// garrisoned.
-						byte bBase = pkUnit->m_ucBase;
-						return (bBase & 1) != 0;
+						byte ucFlags = pkUnit->m_ucFlags;
+						return (ucFlags & 1) != 0;
 					}
 					else
 					{
@@ -346,8 +346,8 @@ namespace WorldBuilderEngine
 					CvWorldBuilderMap.Unit* pkUnit = m_pkUnit;
 					if(pkUnit != null)
 					{
-						byte bBase = pkUnit->m_ucBase;
-						return ((bBase >> 1) & 1) != 0;
+						byte ucFlags = pkUnit->m_ucFlags;
+						return ((ucFlags >> 1) & 1) != 0;
 					}
 					else
 					{
@@ -367,8 +367,8 @@ namespace WorldBuilderEngine
 					CvWorldBuilderMap.Unit* pkUnit = m_pkUnit;
 					if(pkUnit != null)
 					{
-						byte bBase = pkUnit->m_ucBase;
-						return ((bBase >> 2) & 1) != 0;
+						byte ucFlags = pkUnit->m_ucFlags;
+						return ((ucFlags >> 2) & 1) != 0;
 					}
 					else
 					{

@@ -510,7 +510,7 @@ public unsafe struct CvWorldBuilderMap
 		[FieldOffset(6)] public ushort m_usY;
 		[FieldOffset(8)] public int m_iHealth;
 		[FieldOffset(12)] public int m_iExperience;
-		[FieldOffset(18)] public byte m_ucBase;
+		[FieldOffset(18)] public byte m_ucFlags;
 		[FieldOffset(24)] public StdLib.BitSetWide m_bitPromotions;
 
 		public enum Flags : byte

@@ -238,21 +238,21 @@ namespace WorldBuilderEngine
                 // Converts the managed string to null-terminated UTF-8 (code page 65001) before
                 // handing it to the native map.
                 IntPtr pInData = Marshal.StringToHGlobalUni(value);
-                char* fpInData = (char*)pInData.ToPointer();
+                char* pwzInData = (char*)pInData.ToPointer();
 
                 // Passing -1 as the length makes the count include the terminator, so the buffer
                 // allocated next has room for it.
-                int iCount = Module1.WideCharToMultiByte(65001u, 0u, fpInData, -1, null, 0, null, null);
+                int iCount = Module1.WideCharToMultiByte(65001u, 0u, pwzInData, -1, null, 0, null, null);
 
-                sbyte* fpOutData = (sbyte*)Module1.AllocateRawBuffer((uint)iCount);
+                sbyte* pszOutData = (sbyte*)Module1.AllocateRawBuffer((uint)iCount);
 
-                Module1.WideCharToMultiByte(65001u, 0u, fpInData, -1, fpOutData, iCount, null, null);
+                Module1.WideCharToMultiByte(65001u, 0u, pwzInData, -1, pszOutData, iCount, null, null);
 
                 // Both buffers are freed after SetMapTag returns, so the native side must copy the
                 // bytes if it keeps them.
-                Module1.SetMapTag(m_pkMap, fpOutData);
+                Module1.SetMapTag(m_pkMap, pszOutData);
 
-                Module1.FreeRawBlock(fpOutData);
+                Module1.FreeRawBlock(pszOutData);
                 Marshal.FreeHGlobal(pInData);
 
             }
@@ -629,38 +629,38 @@ namespace WorldBuilderEngine
         /// Builds a managed CustomType from a native mod type, one field per native entry and each
         /// with its native default.
         /// </summary>
-        CustomType ToManaged(ModType* kType)
+        CustomType ToManaged(ModType* pkType)
         {
             CustomType pmType = new CustomType(m_pmMod.ModuleBuilder);
 
-            Type bool_type = Type.GetType("System.Boolean");
-            Type float_type = Type.GetType("System.Single");
-            Type string_type = Type.GetType("System.String");
+            Type pmBoolType = Type.GetType("System.Boolean");
+            Type pmFloatType = Type.GetType("System.Single");
+            Type pmStringType = Type.GetType("System.String");
 
-            uint uiCount = Module1.GetModTypeSize(kType);
+            uint uiCount = Module1.GetModTypeSize(pkType);
             ModuleBuilder pmModuleBuilder = m_pmMod.ModuleBuilder;
 
             for (uint ui = 0; ui < uiCount; ++ui)
             {
-                string sName = new string(Module1.GetModTypeDescription(kType, ui));
+                string sName = new string(Module1.GetModTypeDescription(pkType, ui));
 
-                switch (Module1.GetModFieldType(kType, ui))
+                switch (Module1.GetModFieldType(pkType, ui))
                 {
                     case ModType.FieldType.FIELD_BOOL:
                         {
                             // For bool fields the native flag is the default value.
-                            bool bDefault = Module1.HasModTypeFlag(kType, ui);
+                            bool bDefault = Module1.HasModTypeFlag(pkType, ui);
 
-                            CustomField bpmField = new CustomField(bool_type, sName, bDefault);
+                            CustomField bpmField = new CustomField(pmBoolType, sName, bDefault);
                             pmType.AddField(bpmField);
                         }
                         break;
 
                     case ModType.FieldType.FIELD_FLOAT:
                         {
-                            float fDefault = Module1.GetModTypeFloat(kType, ui);
+                            float fDefault = Module1.GetModTypeFloat(pkType, ui);
 
-                            CustomField fpmField = new CustomField(float_type, sName, fDefault);
+                            CustomField fpmField = new CustomField(pmFloatType, sName, fDefault);
                             pmType.AddField(fpmField);
                         }
                         break;
@@ -668,16 +668,16 @@ namespace WorldBuilderEngine
                     case ModType.FieldType.FIELD_STRING:
                         {
                             // For string fields the native name is the default text.
-                            string sDefault = new string(Module1.GetModTypeName(kType, ui));
+                            string sDefault = new string(Module1.GetModTypeName(pkType, ui));
 
-                            CustomField spmField = new CustomField(string_type, sName, sDefault);
+                            CustomField spmField = new CustomField(pmStringType, sName, sDefault);
                             pmType.AddField(spmField);
                         }
                         break;
 
                     case ModType.FieldType.FIELD_ENUM:
                         {
-                            ModEnum* pkEnum = Module1.GetModEnum(kType, ui);
+                            ModEnum* pkEnum = Module1.GetModEnum(pkType, ui);
 
                             // Enum fields whose native enum is missing are left out, so the
                             // managed type can have fewer fields than the native one.
@@ -696,11 +696,11 @@ namespace WorldBuilderEngine
                                         pmEnum.Members.Add(new string(szValue));
                                 }
 
-                                Type enum_type = pmEnum.GenerateType();
+                                Type pmEnumType = pmEnum.GenerateType();
 
                                 // For enum fields the default is passed as a raw integer.
-                                int iDefaultValue = Module1.GetModTypeFlag(kType, ui);
-                                CustomField epmField = new CustomField(enum_type, sName, iDefaultValue);
+                                int iDefaultValue = Module1.GetModTypeFlag(pkType, ui);
+                                CustomField epmField = new CustomField(pmEnumType, sName, iDefaultValue);
                                 pmType.AddField(epmField);
                             }
                         }

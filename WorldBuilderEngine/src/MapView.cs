@@ -35,11 +35,11 @@ namespace WorldBuilderEngine
 			public float X;
 			public float Y;
 
-			public MapState(CvStrategicViewVis* kMapView)
+			public MapState(CvStrategicViewVis* pkMapVis)
 			{
-				this.Zoom = kMapView->m_fZoom;
-				this.X = kMapView->m_fX;
-				this.Y = kMapView->m_fY;
+				this.Zoom = pkMapVis->m_fZoom;
+				this.X = pkMapVis->m_fX;
+				this.Y = pkMapVis->m_fY;
 			}
 
 			public MapState(float fZoom, float fX, float fY)
@@ -49,11 +49,11 @@ namespace WorldBuilderEngine
 				this.Y = fY;
 			}
 
-			public void Enter(CvStrategicViewVis* kMapView)
+			public void Enter(CvStrategicViewVis* pkMapVis)
 			{
-				kMapView->m_fZoom = this.Zoom;
-				kMapView->m_fX = this.X;
-				kMapView->m_fY = this.Y;
+				pkMapVis->m_fZoom = this.Zoom;
+				pkMapVis->m_fX = this.X;
+				pkMapVis->m_fY = this.Y;
 			}
 		}
 
@@ -486,10 +486,10 @@ namespace WorldBuilderEngine
 		{
 			get
 			{
-				Map Map = m_pmMap;
-				if (Map != null)
+				Map pmMap = m_pmMap;
+				if (pmMap != null)
 				{
-					RenderableMap* pkMap = Map.GetUnmanaged();
+					RenderableMap* pkMap = pmMap.GetUnmanaged();
 					return new MapSize((uint)pkMap->m_iGridW, (uint)pkMap->m_iGridH);
 				}
 				else
@@ -1071,13 +1071,13 @@ namespace WorldBuilderEngine
 			}
 		}
 
-		void GetVertexRenderData(CvStrategicViewPlotRange* kRange, CvStrategicViewPlotVertexData* akPlotVertexData)
+		void GetVertexRenderData(CvStrategicViewPlotRange* pkRange, CvStrategicViewPlotVertexData* akPlotVertexData)
 		{
 			{
-				Map Map = m_pmMap;
-				if (Map != null)
+				Map pmMap = m_pmMap;
+				if (pmMap != null)
 				{
-					Module1.FillPlotEdgeFlags(Map.GetUnmanaged(), kRange, akPlotVertexData);
+					Module1.FillPlotEdgeFlags(pmMap.GetUnmanaged(), pkRange, akPlotVertexData);
 				}
 			}
 
@@ -1087,17 +1087,17 @@ namespace WorldBuilderEngine
 				uint uiMinY, uiMaxY;
 
 				uiX = m_kSelectedRiverPoint.X;
-				uiMinX = kRange->m_uiMinX;
+				uiMinX = pkRange->m_uiMinX;
 				if (uiX >= uiMinX)
 				{
-					uiMaxX = kRange->m_uiMaxX;
+					uiMaxX = pkRange->m_uiMaxX;
 					if (uiX < uiMaxX)
 					{
 						uiY = m_kSelectedRiverPoint.Y;
-						uiMinY = kRange->m_uiMinY;
+						uiMinY = pkRange->m_uiMinY;
 						if (uiY >= uiMinY)
 						{
-							uiMaxY = kRange->m_uiMaxY;
+							uiMaxY = pkRange->m_uiMaxY;
 							if (uiY < uiMaxY)
 							{
 								akPlotVertexData[((uiY - uiMinY) * (uiMaxX - uiMinX)) + (uiX - uiMinX)].m_eHighlightStyle = CvStrategicViewPlotVertexData.HighlightStyle.HIGHLIGHT_Selected;

@@ -134,9 +134,9 @@ namespace WorldBuilderEngine
             {
                 uint uiCount = Module1.GetTerrainCount(&m_pkModData->m_kTerrainData);
 
-                TerrainInfo[] tm = m_kCachedData.m_pmaTerrainTypes;
+                TerrainInfo[] pmaCached = m_kCachedData.m_pmaTerrainTypes;
 
-                if (tm == null || tm.Length != uiCount)
+                if (pmaCached == null || pmaCached.Length != uiCount)
                 {
                     m_kCachedData.m_pmaTerrainTypes = new TerrainInfo[uiCount];
 
@@ -157,10 +157,10 @@ namespace WorldBuilderEngine
             {
                 uint uiCount = Module1.GetContinentCount(&m_pkModData->m_kContinentData);
 
-                ContinentTypeInfo[] tm = m_kCachedData.m_pmaContinentTypes;
+                ContinentTypeInfo[] pmaCached = m_kCachedData.m_pmaContinentTypes;
                 // Only the count is compared, so native entries that change while the count stays
                 // the same keep their stale cached names.
-                if (tm == null || tm.Length != uiCount)
+                if (pmaCached == null || pmaCached.Length != uiCount)
                 {
                     
                     m_kCachedData.m_pmaContinentTypes = new ContinentTypeInfo[uiCount];
@@ -187,9 +187,9 @@ namespace WorldBuilderEngine
             {
                 uint uiCount = Module1.GetFeatureCount(&m_pkModData->m_kFeatureData);
 
-                FeatureInfo[] tm = m_kCachedData.m_pmaFeatureTypes;
+                FeatureInfo[] pmaCached = m_kCachedData.m_pmaFeatureTypes;
 
-                if (tm == null || tm.Length != uiCount)
+                if (pmaCached == null || pmaCached.Length != uiCount)
                 {
                     
                     m_kCachedData.m_pmaFeatureTypes = new FeatureInfo[uiCount];
@@ -213,9 +213,9 @@ namespace WorldBuilderEngine
             {
                 uint uiCount = Module1.GetNaturalWonderCount(&m_pkModData->m_kNaturalWonderData);
 
-                FeatureInfo[] tm = m_kCachedData.m_pmaNaturalWonderTypes;
+                FeatureInfo[] pmaCached = m_kCachedData.m_pmaNaturalWonderTypes;
 
-                if( tm == null || tm.Length != uiCount)
+                if( pmaCached == null || pmaCached.Length != uiCount)
                 {
 
                     m_kCachedData.m_pmaNaturalWonderTypes = new FeatureInfo[uiCount];
@@ -238,9 +238,9 @@ namespace WorldBuilderEngine
             {
                 uint uiCount = Module1.GetResourceCount(&m_pkModData->m_kResourceData);
 
-                ResourceInfo[] tm = m_kCachedData.m_pmaResourceTypes;
+                ResourceInfo[] pmaCached = m_kCachedData.m_pmaResourceTypes;
 
-                if (tm == null || tm.Length != uiCount)
+                if (pmaCached == null || pmaCached.Length != uiCount)
                 {
                     m_kCachedData.m_pmaResourceTypes = new ResourceInfo[uiCount];
 
@@ -261,9 +261,9 @@ namespace WorldBuilderEngine
             {
                 uint uiCount = Module1.GetImprovementTableCount(&m_pkModData->m_kImprovementData);
 
-                ImprovementInfo[] tm = m_kCachedData.m_pmaImprovementTypes;
+                ImprovementInfo[] pmaCached = m_kCachedData.m_pmaImprovementTypes;
 
-                if (tm == null || tm.Length != uiCount)
+                if (pmaCached == null || pmaCached.Length != uiCount)
                 {
                     m_kCachedData.m_pmaImprovementTypes = new ImprovementInfo[uiCount];
 
@@ -284,9 +284,9 @@ namespace WorldBuilderEngine
             {
                 uint uiCount = Module1.GetUnitCount(&m_pkModData->m_kUnitData);
 
-                UnitTypeInfo[] tm = m_kCachedData.m_pmaUnitTypes;
+                UnitTypeInfo[] pmaCached = m_kCachedData.m_pmaUnitTypes;
 
-                if (tm == null || tm.Length != uiCount)
+                if (pmaCached == null || pmaCached.Length != uiCount)
                 {
                     m_kCachedData.m_pmaUnitTypes = new UnitTypeInfo[uiCount];
 

@@ -6,17 +6,17 @@ namespace WorldBuilderEngine
         /// Copies the first two 32-bit words of the native record, so the record must be at least 8
         /// bytes.
         /// </summary>
-        public unsafe void FromUnmanaged(CvWorldBuilderMap.PlotScenarioData* kData)
+        public unsafe void FromUnmanaged(CvWorldBuilderMap.PlotScenarioData* pkData)
         {
-            uint* puiRaw = (uint*)kData;
+            uint* puiRaw = (uint*)pkData;
 
             m_FirstDWORD = puiRaw[0];
             m_SecondDWORD = puiRaw[1];
         }//	FromUnmanaged()
 
-        public unsafe void FromUnmanaged(CvWorldBuilderMap.PlotMapData* kData)
+        public unsafe void FromUnmanaged(CvWorldBuilderMap.PlotMapData* pkData)
         {
-            uint* puiRaw = (uint*)kData;
+            uint* puiRaw = (uint*)pkData;
 
             m_FirstDWORD = puiRaw[0];
             m_SecondDWORD = puiRaw[1];
@@ -25,17 +25,17 @@ namespace WorldBuilderEngine
         /// <summary>
         /// Writes back the same two words, overwriting the first 8 bytes of the native record.
         /// </summary>
-        public unsafe void ToUnmanaged(CvWorldBuilderMap.PlotScenarioData* kData)
+        public unsafe void ToUnmanaged(CvWorldBuilderMap.PlotScenarioData* pkData)
         {
-            uint* puiRaw = (uint*)kData;
+            uint* puiRaw = (uint*)pkData;
 
             puiRaw[0] = m_FirstDWORD;
             puiRaw[1] = m_SecondDWORD;
         }//	ToUnmanaged()
 
-        public unsafe void ToUnmanaged(CvWorldBuilderMap.PlotMapData* kData)
+        public unsafe void ToUnmanaged(CvWorldBuilderMap.PlotMapData* pkData)
         {
-            uint* puiRaw = (uint*)kData;
+            uint* puiRaw = (uint*)pkData;
 
             puiRaw[0] = m_FirstDWORD;
             puiRaw[1] = m_SecondDWORD;

@@ -69,7 +69,7 @@ public unsafe class MapTests
 		pkMap->m_uiNumCities = 1;
 		pkMap->m_akUnits[0].m_usX = 5;
 		pkMap->m_akUnits[0].m_iHealth = 50000;
-		pkMap->m_akUnits[0].m_ucBase = 2;
+		pkMap->m_akUnits[0].m_ucFlags = 2;
 		pkMap->m_uiNumUnits = 1;
 		pkMap->GetPlot(3, 2)->m_ucTerrain = 7;
 		pkMap->GetPlotScenarioData(3, 2)->m_ucRoute = 1;

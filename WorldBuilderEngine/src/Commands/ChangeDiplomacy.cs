@@ -42,18 +42,18 @@ namespace WorldBuilderEngine.Commands
                 {
                     case (DiplomacyType.DIPLO_IN_CONTACT):
                         {
-                            DiplomacyTable* abInContact_1 = &pkMap->m_inContact;
-                            m_bOldValue = Module1.GetDiplomacyPairFlag(abInContact_1, m_uiTeam1, m_uiTeam2);
-                            Module1.SetTriangularBit(abInContact_1, m_uiTeam1, m_uiTeam2, m_bNewValue);
+                            DiplomacyTable* pkInContact = &pkMap->m_inContact;
+                            m_bOldValue = Module1.GetDiplomacyPairFlag(pkInContact, m_uiTeam1, m_uiTeam2);
+                            Module1.SetTriangularBit(pkInContact, m_uiTeam1, m_uiTeam2, m_bNewValue);
                             break;
                         }
                     // The war table has its own type and is read and written only through the Alt
                     // accessors; every other relation uses the plain ones.
                     case (DiplomacyType.DIPLO_AT_WAR):
                         {
-                            TriangularBitsB* abAtWar = &pkMap->m_isAtWar;
-                            m_bOldValue = Module1.GetTriangularPairFlag(abAtWar, m_uiTeam1, m_uiTeam2);
-                            Module1.SetTriangularBitAlt(abAtWar, m_uiTeam1, m_uiTeam2, m_bNewValue);
+                            TriangularBitsB* pkAtWar = &pkMap->m_isAtWar;
+                            m_bOldValue = Module1.GetTriangularPairFlag(pkAtWar, m_uiTeam1, m_uiTeam2);
+                            Module1.SetTriangularBitAlt(pkAtWar, m_uiTeam1, m_uiTeam2, m_bNewValue);
 
                             // Set open borders and defensive pact to false.
                             if (m_bNewValue == true && m_bOldValue == false)
@@ -88,16 +88,16 @@ namespace WorldBuilderEngine.Commands
                         }
                     case (DiplomacyType.DIPLO_PERMANENT_WAR_OR_PEACE):
                         {
-                            DiplomacyTable* abAtPermanentWar = &pkMap->m_isPermanentWarOrPeace;
-                            m_bOldValue = Module1.GetDiplomacyPairFlag(abAtPermanentWar, m_uiTeam1, m_uiTeam2);
-                            Module1.SetTriangularBit(abAtPermanentWar, m_uiTeam1, m_uiTeam2, m_bNewValue);
+                            DiplomacyTable* pkPermanentWarOrPeace = &pkMap->m_isPermanentWarOrPeace;
+                            m_bOldValue = Module1.GetDiplomacyPairFlag(pkPermanentWarOrPeace, m_uiTeam1, m_uiTeam2);
+                            Module1.SetTriangularBit(pkPermanentWarOrPeace, m_uiTeam1, m_uiTeam2, m_bNewValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_OPEN_BORDERS):
                         {
-                            DiplomacyTable* abOpenBorders = &pkMap->m_openBorders;
-                            m_bOldValue = Module1.GetDiplomacyPairFlag(abOpenBorders, m_uiTeam1, m_uiTeam2);
-                            Module1.SetTriangularBit(abOpenBorders, m_uiTeam1, m_uiTeam2, m_bNewValue);
+                            DiplomacyTable* pkOpenBorders = &pkMap->m_openBorders;
+                            m_bOldValue = Module1.GetDiplomacyPairFlag(pkOpenBorders, m_uiTeam1, m_uiTeam2);
+                            Module1.SetTriangularBit(pkOpenBorders, m_uiTeam1, m_uiTeam2, m_bNewValue);
 
                             // Do not allow open borders and at war at the same time, so as to make map playable.
                             if (m_bNewValue == true && m_bOldValue == false && Module1.GetTriangularPairFlag(&pkMap->m_isAtWar, m_uiTeam1, m_uiTeam2))
@@ -113,9 +113,9 @@ namespace WorldBuilderEngine.Commands
                         }
                     case (DiplomacyType.DIPLO_DEFENSIVE_PACT):
                         {
-                            DiplomacyTable* abDefensivePacts = &pkMap->m_defensivePact;
-                            m_bOldValue = Module1.GetDiplomacyPairFlag(abDefensivePacts, m_uiTeam1, m_uiTeam2);
-                            Module1.SetTriangularBit(abDefensivePacts, m_uiTeam1, m_uiTeam2, m_bNewValue);
+                            DiplomacyTable* pkDefensivePacts = &pkMap->m_defensivePact;
+                            m_bOldValue = Module1.GetDiplomacyPairFlag(pkDefensivePacts, m_uiTeam1, m_uiTeam2);
+                            Module1.SetTriangularBit(pkDefensivePacts, m_uiTeam1, m_uiTeam2, m_bNewValue);
 
                             // Do not allow defensive pact and at war at the same time, so as to make map playable.
                             if (m_bNewValue == true && m_bOldValue == false && Module1.GetTriangularPairFlag(&pkMap->m_isAtWar, m_uiTeam1, m_uiTeam2))

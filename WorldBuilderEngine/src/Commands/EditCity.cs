@@ -64,19 +64,19 @@ namespace WorldBuilderEngine.Commands
                 }
             }
 
-            internal unsafe void FromUnmanaged(CvWorldBuilderMap.City* kUnit)
+            internal unsafe void FromUnmanaged(CvWorldBuilderMap.City* pkCity)
             {
                 // Reads the name as a null-terminated 8-bit string at the very start of the native
                 // record.
-                Name = new string((sbyte*)kUnit);
+                Name = new string((sbyte*)pkCity);
                 // Health uses the same 100000 fixed-point scale as units: 50000 reads as 0.5.
-                float fCityHealth = kUnit->m_iHealth / 100000.0f;
+                float fCityHealth = pkCity->m_iHealth / 100000.0f;
                 Health = fCityHealth;
-                Population = (uint)kUnit->m_sPopulation;
+                Population = (uint)pkCity->m_sPopulation;
                 // Bit 0 NameLocalized, bit 1 PuppetState, bit 2 Occupied.
-                NameLocalized = ((kUnit->m_ucFlags & 1) != 0);
-                PuppetState = (((uint)kUnit->m_ucFlags >> 1 & 1) != 0);
-                Occupied = (((uint)kUnit->m_ucFlags >> 2 & 1) != 0);
+                NameLocalized = ((pkCity->m_ucFlags & 1) != 0);
+                PuppetState = (((uint)pkCity->m_ucFlags >> 1 & 1) != 0);
+                Occupied = (((uint)pkCity->m_ucFlags >> 2 & 1) != 0);
             }
 
             internal unsafe void ToUnmanaged(CvWorldBuilderMap.City* pkCity)

@@ -67,19 +67,19 @@ namespace WorldBuilderEngine.Commands
                 }
             }
 
-            internal unsafe void ToUnmanaged(CvWorldBuilderMap.Unit* kUnit)
+            internal unsafe void ToUnmanaged(CvWorldBuilderMap.Unit* pkUnit)
             {
                 float fHealth = Health;
                 // Health is kept natively as a fixed-point integer scaled by 100000; 0.75 becomes
                 // 75000. The cast truncates toward zero.
-                kUnit->m_iHealth = (int)((double)fHealth * 100000.0);
+                pkUnit->m_iHealth = (int)((double)fHealth * 100000.0);
                 // Only the low byte survives, so facing values above 255 wrap.
-                kUnit->m_ucFacingDirection = (byte)FacingDirection;
-                kUnit->m_iExperience = (int)Experience;
+                pkUnit->m_ucFacingDirection = (byte)FacingDirection;
+                pkUnit->m_iExperience = (int)Experience;
 
                 // Each flag is set or cleared individually so the other bits of this byte stay as
                 // they were.
-                byte* ptr = &kUnit->m_ucBase;
+                byte* ptr = &pkUnit->m_ucFlags;
                 if (Fortified)
                 {
                     *ptr |= 1;
@@ -110,19 +110,19 @@ namespace WorldBuilderEngine.Commands
                 }
             }
 
-            internal unsafe void FromUnmanaged(CvWorldBuilderMap.Unit* kUnit)
+            internal unsafe void FromUnmanaged(CvWorldBuilderMap.Unit* pkUnit)
             {
                 // Reverses the fixed-point scaling: 75000 becomes 0.75.
-                float fUnitHealth = kUnit->m_iHealth / 100000.0f;
+                float fUnitHealth = pkUnit->m_iHealth / 100000.0f;
                 Health = fUnitHealth;
-                FacingDirection = kUnit->m_ucFacingDirection;
+                FacingDirection = pkUnit->m_ucFacingDirection;
                 // A negative native experience turns into a large unsigned value here.
-                Experience = (uint)kUnit->m_iExperience;
-                Fortified = ((kUnit->m_ucBase & 1) != 0);
+                Experience = (uint)pkUnit->m_iExperience;
+                Fortified = ((pkUnit->m_ucFlags & 1) != 0);
                 // Bit layout must match ToUnmanaged: bit 0 Fortified, bit 1 Embarked, bit 2
                 // Garrisoned.
-                Embarked = (((uint)kUnit->m_ucBase >> 1 & 1) != 0);
-                Garrisoned = (((uint)kUnit->m_ucBase >> 2 & 1) != 0);
+                Embarked = (((uint)pkUnit->m_ucFlags >> 1 & 1) != 0);
+                Garrisoned = (((uint)pkUnit->m_ucFlags >> 2 & 1) != 0);
             }
         }
     }

@@ -11,7 +11,7 @@ namespace WorldBuilderEngine.Commands
         private struct PlotPaintInfo
         {
             public MapLocation Plot;
-            public byte byCulture;
+            public byte byOldCulture;
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace WorldBuilderEngine.Commands
             for (int i = m_pmPlotPaintInfos.Count - 1; i >= 0; --i)
             {
                 MapLocation kPlot = m_pmPlotPaintInfos[i].Plot;
-                pkMap->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucCultureOwner = m_pmPlotPaintInfos[i].byCulture;
+                pkMap->GetPlotScenarioData(kPlot.X, kPlot.Y)->m_ucCultureOwner = m_pmPlotPaintInfos[i].byOldCulture;
             }
 
             base.Undo();
@@ -91,7 +91,7 @@ namespace WorldBuilderEngine.Commands
             PlotPaintInfo kPlotPaintInfo = new PlotPaintInfo();
             kPlotPaintInfo.Plot = kPlot;
             CvWorldBuilderMap.PlotScenarioData* pkData = pkMap->GetPlotScenarioData(kPlot.X, kPlot.Y);
-            kPlotPaintInfo.byCulture = pkData->m_ucCultureOwner;
+            kPlotPaintInfo.byOldCulture = pkData->m_ucCultureOwner;
             pkData->m_ucCultureOwner = m_byCulture;
 
             m_pmPlotPaintInfos.PushBack(kPlotPaintInfo);

@@ -9,7 +9,7 @@ namespace WorldBuilderEngine.Commands
         struct PlotPaintInfo
         {
             public MapLocation Plot;
-            public bool bVisible;
+            public bool bOldVisible;
         };
 
         uint m_uiTeam;
@@ -39,8 +39,8 @@ namespace WorldBuilderEngine.Commands
             CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
             for (int i = 0; i < m_pmPlotPaintInfos.Count; ++i)
             {
-                PlotPaintInfo pkPlotPaintInfo = m_pmPlotPaintInfos[i];
-                MapLocation kPlot = pkPlotPaintInfo.Plot;
+                PlotPaintInfo kPlotPaintInfo = m_pmPlotPaintInfos[i];
+                MapLocation kPlot = kPlotPaintInfo.Plot;
                 pkMap->setVisibility(kPlot.X, kPlot.Y, m_uiTeam, m_bVisible);
             }
         }
@@ -56,9 +56,9 @@ namespace WorldBuilderEngine.Commands
             // Undo each (in reverse order)
             for (int i = m_pmPlotPaintInfos.Count - 1; i >= 0; --i)
             {
-                PlotPaintInfo pkPlotPaintInfo = m_pmPlotPaintInfos[i];
-                MapLocation kPlot = pkPlotPaintInfo.Plot;
-                pkMap->setVisibility(kPlot.X, kPlot.Y, m_uiTeam, pkPlotPaintInfo.bVisible);
+                PlotPaintInfo kPlotPaintInfo = m_pmPlotPaintInfos[i];
+                MapLocation kPlot = kPlotPaintInfo.Plot;
+                pkMap->setVisibility(kPlot.X, kPlot.Y, m_uiTeam, kPlotPaintInfo.bOldVisible);
             }
 
             base.Undo();
@@ -83,7 +83,7 @@ namespace WorldBuilderEngine.Commands
             uint uiX = kPlot.X;
             uint uiY = kPlot.Y;
             uint uiTeam = m_uiTeam;
-            kPlotPaintInfo.bVisible = pkMap->getVisibility(uiX, uiY, uiTeam);
+            kPlotPaintInfo.bOldVisible = pkMap->getVisibility(uiX, uiY, uiTeam);
             pkMap->setVisibility(uiX, uiY, uiTeam, m_bVisible);
 
             m_pmPlotPaintInfos.PushBack(kPlotPaintInfo);

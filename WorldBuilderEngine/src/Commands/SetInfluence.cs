@@ -29,11 +29,11 @@ namespace WorldBuilderEngine.Commands
             CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
 
             // Make sure the indices are valid.
-            uint uiInfo = pkMap->m_uiNumPlayers;
-            uint uiInfCount = pkMap->m_uiNumCityStates;
+            uint uiNumPlayers = pkMap->m_uiNumPlayers;
+            uint uiNumCityStates = pkMap->m_uiNumCityStates;
             // Both indices are checked against the current counts; if either is out of range,
             // nothing is written and m_iOldValue is unchanged.
-            if ((m_uiPlayer < uiInfo) && (m_uiCityState < uiInfCount))
+            if ((m_uiPlayer < uiNumPlayers) && (m_uiCityState < uiNumCityStates))
             {
                 // Each player owns a row of 64 ints, one per city state, whatever the current
                 // city-state count; e.g. player 2 and city state 5 give index 133, byte offset
@@ -52,10 +52,10 @@ namespace WorldBuilderEngine.Commands
             CvWorldBuilderMap* pkMap = m_pmMap.GetUnmanaged();
 
             // Make sure the indices are valid.
-            uint uiInfo = pkMap->m_uiNumPlayers;
-            uint uiInfCount = pkMap->m_uiNumCityStates;
+            uint uiNumPlayers = pkMap->m_uiNumPlayers;
+            uint uiNumCityStates = pkMap->m_uiNumCityStates;
             // Checked again because the counts may have changed between Do and Undo.
-            if ((m_uiPlayer < uiInfo) && (m_uiCityState < uiInfCount))
+            if ((m_uiPlayer < uiNumPlayers) && (m_uiCityState < uiNumCityStates))
             {
                 int iIndex = (int)(m_uiPlayer * 64 + m_uiCityState);
                 int* piInfluence = (int*)((byte*)pkMap + 4064 + iIndex * 4);

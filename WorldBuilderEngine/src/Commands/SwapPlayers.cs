@@ -21,10 +21,10 @@ namespace WorldBuilderEngine.Commands
 
             CvWorldBuilderMap* pkMap = pmMap.GetUnmanaged();
 
-            uint uiInfo = pkMap->m_uiNumPlayers;
+            uint uiNumPlayers = pkMap->m_uiNumPlayers;
             // Only the player count is checked, not the city-state count; equal or out-of-range
             // indices leave the map as it is.
-            if (m_uiPlayer1 < uiInfo && m_uiPlayer2 < uiInfo)
+            if (m_uiPlayer1 < uiNumPlayers && m_uiPlayer2 < uiNumPlayers)
             {
                 if (m_uiPlayer1 != m_uiPlayer2)
                 {
