@@ -392,7 +392,7 @@ namespace WorldBuilderEngine
 					int iPromotion = 1 << (int)uiPromotion;
 					// uiPromotion >> 5 picks the int and 1 << n picks the bit, since C# masks
 					// shift counts to the low 5 bits. Example: promotion 37 reads int 1, bit 5.
-					int iBitField = piBitFields[uiPromotion >> (5)];
+					int iBitField = piBitFields[uiPromotion >> 5];
 					return (iPromotion & iBitField) != 0;
 				}
 				else
@@ -468,7 +468,7 @@ namespace WorldBuilderEngine
 				unsafe
 				{
 					CvWorldBuilderMap.City* pkCity = m_pkCity;
-					return (pkCity != null) ? ((pkCity->m_ucFlags >> (1)) & 1) != 0 : false;
+					return (pkCity != null) ? ((pkCity->m_ucFlags >> 1) & 1) != 0 : false;
 				}
 			}
 		}
@@ -481,7 +481,7 @@ namespace WorldBuilderEngine
 				unsafe
 				{
 					CvWorldBuilderMap.City* pkCity = m_pkCity;
-					return (pkCity != null) ? ((pkCity->m_ucFlags >> (2)) & 1) != 0 : false;
+					return (pkCity != null) ? ((pkCity->m_ucFlags >> 2) & 1) != 0 : false;
 				}
 			}
 		}
@@ -567,7 +567,7 @@ namespace WorldBuilderEngine
 				{
 					int* piBitFields = (int*)&pkCity->m_bitBuildings;
 					int iBuilding = 1 << (int)uiBuilding;
-					int iBitField = piBitFields[uiBuilding >> (5)];
+					int iBitField = piBitFields[uiBuilding >> 5];
 					return (iBuilding & iBitField) != 0;
 				}
 				else
@@ -715,8 +715,7 @@ namespace WorldBuilderEngine
 					CvWorldBuilderMap.Player* pkPlayer = m_pkPlayer;
 					if(pkPlayer != null)
 					{
-						MapLocation startPosition = new MapLocation((uint)pkPlayer->m_iStartPosX, (uint)pkPlayer->m_iStartPosY);
-						return startPosition;
+						return new MapLocation((uint)pkPlayer->m_iStartPosX, (uint)pkPlayer->m_iStartPosY);
 					}
 					else
 					{
@@ -743,7 +742,7 @@ namespace WorldBuilderEngine
 
 					int* piBitFields = (int*)&pkPlayer->m_bitPolicies;
 					int iPolicy = 1 << (int)uiPolicy;
-					int iBitField = piBitFields[uiPolicy >> (5)];
+					int iBitField = piBitFields[uiPolicy >> 5];
 					return (iPolicy & iBitField) != 0;
 				}
 				else
@@ -785,7 +784,7 @@ namespace WorldBuilderEngine
 
 					int* piBitFields = (int*)&pkTeam->m_bitTechs;
 					int iTech = 1 << (int)uiTech;
-					int iBitField = piBitFields[uiTech >> (5)];
+					int iBitField = piBitFields[uiTech >> 5];
 					return (iTech & iBitField) != 0;
 				}
 				else

@@ -10,7 +10,7 @@ namespace WorldBuilderEngine
         public class ProgressMessageArgs : EventArgs
         {
             public string ProgressMessage;
-        }//}
+        }
 
         public delegate void ProgressMessageHandler(CivIVWorldBuilderMapLoader pmSender, ProgressMessageArgs pmArgs);
 
@@ -19,7 +19,7 @@ namespace WorldBuilderEngine
         public class ProgressArgs : EventArgs
         {
             public float Progress;
-        };//};
+        }
 
         public delegate void ProgressHandler(CivIVWorldBuilderMapLoader pmSender, ProgressArgs pmArgs);
 
@@ -30,7 +30,7 @@ namespace WorldBuilderEngine
             public bool Success;
             public Map Map;
             public string Error;
-        };//}
+        }
 
         public delegate void LoadCompleteHandler(CivIVWorldBuilderMapLoader pmSender, LoadCompleteArgs pmArgs);
 

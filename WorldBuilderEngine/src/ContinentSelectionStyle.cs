@@ -44,15 +44,13 @@ namespace WorldBuilderEngine
 
         private void OnMouseMove(object pmSender, MouseEventArgs pmEvent)
         {
-            Point kPosition = pmEvent.Location;
-            Update(kPosition);
+            Update(pmEvent.Location);
         }
 
         private void OnCameraMove(object pmSender, EventArgs pmEvent)
         {
             // Camera moves carry no mouse position, so the view's current cursor position is used.
-            Point kPosition = m_pmMapView.CursorPosition;
-            Update(kPosition);
+            Update(m_pmMapView.CursorPosition);
         }
 
         /// <summary>

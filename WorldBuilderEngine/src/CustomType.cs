@@ -139,12 +139,10 @@ namespace WorldBuilderEngine
 
                     if (pmOldFormat.m_pmFields.TryGetValue(sFieldName, out pmOldField))
                     {
-                        CustomField pmCurrentField = pmOldField;
-
-                        if (pmCurrentField != null)
+                        if (pmOldField != null)
                         {
                             //	Enum conversion
-                            if (pmField.FieldType.IsEnum && pmCurrentField.FieldType.IsEnum)
+                            if (pmField.FieldType.IsEnum && pmOldField.FieldType.IsEnum)
                             {
                                 PropertyInfo pmDestination = pmToType.GetProperty(pmField.Name);
                                 PropertyInfo pmSource = pmFromType.GetProperty(pmField.Name);
@@ -155,7 +153,7 @@ namespace WorldBuilderEngine
 
                                     // A value equal to the old default is skipped, leaving the
                                     // destination at its own default.
-                                    if (sOldValue != System.Enum.GetName(pmSource.PropertyType, pmCurrentField.DefaultValue))
+                                    if (sOldValue != System.Enum.GetName(pmSource.PropertyType, pmOldField.DefaultValue))
                                     {
                                         string[] asNames = System.Enum.GetNames(pmDestination.PropertyType);
 
@@ -173,8 +171,8 @@ namespace WorldBuilderEngine
                                         }//for()
                                     }//if()
                                 }//if()
-                            }//	Copy value
-                            else if (pmCurrentField.FieldType == pmField.FieldType)
+                            }
+                            else if (pmOldField.FieldType == pmField.FieldType)
                             {
                                 PropertyInfo pmSource = pmFromType.GetProperty(pmField.Name);
 
@@ -184,7 +182,7 @@ namespace WorldBuilderEngine
                                     
                                     // Values equal to the old default, null included, are not
                                     // copied.
-                                    if(!object.Equals(pmValue, pmCurrentField.DefaultValue))
+                                    if(!object.Equals(pmValue, pmOldField.DefaultValue))
                                     {
                                         PropertyInfo pmDestination = pmToType.GetProperty(pmField.Name);
 
@@ -197,7 +195,7 @@ namespace WorldBuilderEngine
                             }//if()
                            }//if()
                     }//if()
-                }//for(i)
+                }
             }//if()
         }//	Convert()
         private Dictionary<string,CustomField> m_pmFields;

@@ -651,8 +651,7 @@ namespace WorldBuilderEngine
                             // For bool fields the native flag is the default value.
                             bool bDefault = Module1.HasModTypeFlag(pkType, ui);
 
-                            CustomField bpmField = new CustomField(pmBoolType, sName, bDefault);
-                            pmType.AddField(bpmField);
+                            pmType.AddField(new CustomField(pmBoolType, sName, bDefault));
                         }
                         break;
 
@@ -660,8 +659,7 @@ namespace WorldBuilderEngine
                         {
                             float fDefault = Module1.GetModTypeFloat(pkType, ui);
 
-                            CustomField fpmField = new CustomField(pmFloatType, sName, fDefault);
-                            pmType.AddField(fpmField);
+                            pmType.AddField(new CustomField(pmFloatType, sName, fDefault));
                         }
                         break;
 
@@ -670,8 +668,7 @@ namespace WorldBuilderEngine
                             // For string fields the native name is the default text.
                             string sDefault = new string(Module1.GetModTypeName(pkType, ui));
 
-                            CustomField spmField = new CustomField(pmStringType, sName, sDefault);
-                            pmType.AddField(spmField);
+                            pmType.AddField(new CustomField(pmStringType, sName, sDefault));
                         }
                         break;
 
@@ -700,8 +697,7 @@ namespace WorldBuilderEngine
 
                                 // For enum fields the default is passed as a raw integer.
                                 int iDefaultValue = Module1.GetModTypeFlag(pkType, ui);
-                                CustomField epmField = new CustomField(pmEnumType, sName, iDefaultValue);
-                                pmType.AddField(epmField);
+                                pmType.AddField(new CustomField(pmEnumType, sName, iDefaultValue));
                             }
                         }
                         break;

@@ -99,8 +99,7 @@ namespace WorldBuilderEngine
 
         private void OnMouseMove(object pmSender, MouseEventArgs pmEvent)
         {
-            Point kPosition = pmEvent.Location;
-            Update(kPosition);
+            Update(pmEvent.Location);
         }
 
         private void OnMouseLeave(object pmSender, EventArgs pmEvent)
@@ -121,8 +120,7 @@ namespace WorldBuilderEngine
         private void OnCameraMove(object pmSender, EventArgs pmEvent)
         {
             // Camera events have no location, so the cursor position is taken from the view.
-            Point kPosition = m_pmMapView.CursorPosition;
-            Update(kPosition);
+            Update(m_pmMapView.CursorPosition);
         }
 
         /// <summary>

@@ -88,8 +88,7 @@ public class SquareBrush : IMapBrush
       {
          for (uint uiY2 = uiBottom; uiY2 <= uiTop; ++uiY2)
          {
-            MapLocation loc = new MapLocation(uiX, uiY2);
-            pmPlots.Add(loc);
+            pmPlots.Add(new MapLocation(uiX, uiY2));
          }
       }
 
@@ -112,8 +111,7 @@ public class SquareBrush : IMapBrush
             {
                for (uint uiY2 = uiBottom; uiY2 <= uiTop; ++uiY2)
                {
-                  MapLocation kTempLoc = new MapLocation(uiX, uiY2);
-                  pmPlots.Add(kTempLoc);
+                  pmPlots.Add(new MapLocation(uiX, uiY2));
                }
             }
          }
@@ -130,8 +128,7 @@ public class SquareBrush : IMapBrush
          {
             for (uint uiY2 = uiBottom; uiY2 <= uiTop; uiY2++)
             {
-               MapLocation loc = new MapLocation(x, uiY2);
-               pmPlots.Add(loc);
+               pmPlots.Add(new MapLocation(x, uiY2));
             }
          }
       }

@@ -142,33 +142,31 @@ namespace WorldBuilderEngine.Commands
             uint uiNumTeams = pkMap->m_uiNumTeams;
             if (m_uiTeam1 < uiNumTeams && m_uiTeam2 < uiNumTeams)
             {
-                uint uiTeam1 = m_uiTeam1;
-                uint uiTeam2 = m_uiTeam2;
                 switch (m_eDiploType)
                 {
                     case (DiplomacyType.DIPLO_IN_CONTACT):
                         {
-                            Module1.SetTriangularBit(&pkMap->m_inContact, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBit(&pkMap->m_inContact, m_uiTeam1, m_uiTeam2, m_bOldValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_AT_WAR):
                         {
-                            Module1.SetTriangularBitAlt(&pkMap->m_isAtWar, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBitAlt(&pkMap->m_isAtWar, m_uiTeam1, m_uiTeam2, m_bOldValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_PERMANENT_WAR_OR_PEACE):
                         {
-                            Module1.SetTriangularBit(&pkMap->m_isPermanentWarOrPeace, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBit(&pkMap->m_isPermanentWarOrPeace, m_uiTeam1, m_uiTeam2, m_bOldValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_OPEN_BORDERS):
                         {
-                            Module1.SetTriangularBit(&pkMap->m_openBorders, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBit(&pkMap->m_openBorders, m_uiTeam1, m_uiTeam2, m_bOldValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_DEFENSIVE_PACT):
                         {
-                            Module1.SetTriangularBit(&pkMap->m_defensivePact, uiTeam1, uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBit(&pkMap->m_defensivePact, m_uiTeam1, m_uiTeam2, m_bOldValue);
                             break;
                         }
                 }

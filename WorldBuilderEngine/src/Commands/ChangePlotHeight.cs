@@ -52,9 +52,8 @@ namespace WorldBuilderEngine.Commands
 
         protected override string GenerateDescription()
         {
-            uint uiNewHeight = m_uiNewHeight;
             // 0 is flat and 1 is hills; any larger value, not just 2, is labelled as mountains.
-            switch (uiNewHeight)
+            switch (m_uiNewHeight)
             {
                 case 0u:
                     return String.Format("Flat terrain at {0}", m_kPlot.ToString());

@@ -88,7 +88,7 @@ namespace WorldBuilderEngine.Commands
             if (bDisposing)
             {
                 CvWorldBuilderMap.Unit* pkOldUnits = m_akOldUnits;
-                if (pkOldUnits != (CvWorldBuilderMap.Unit*)0)
+                if (pkOldUnits != null)
                 {
                     // Native memory is released with the matching native free, not the managed
                     // allocator.

@@ -58,7 +58,7 @@ namespace WorldBuilderEngine.Commands
                 // A null source city leaves every field at its default.
                 this = default(Data);
                 CvWorldBuilderMap.City* pkCity = kSource.m_pkCity;
-                if (pkCity != (CvWorldBuilderMap.City*)0)
+                if (pkCity != null)
                 {
                     FromUnmanaged(pkCity);
                 }
@@ -70,8 +70,7 @@ namespace WorldBuilderEngine.Commands
                 // record.
                 Name = new string((sbyte*)pkCity);
                 // Health uses the same 100000 fixed-point scale as units: 50000 reads as 0.5.
-                float fCityHealth = pkCity->m_iHealth / 100000.0f;
-                Health = fCityHealth;
+                Health = pkCity->m_iHealth / 100000.0f;
                 Population = (uint)pkCity->m_sPopulation;
                 // Bit 0 NameLocalized, bit 1 PuppetState, bit 2 Occupied.
                 NameLocalized = ((pkCity->m_ucFlags & 1) != 0);

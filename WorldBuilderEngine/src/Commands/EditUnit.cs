@@ -61,7 +61,7 @@ namespace WorldBuilderEngine.Commands
                 // snapshot.
                 this = default(Data);
                 CvWorldBuilderMap.Unit* pkUnit = kSource.m_pkUnit;
-                if (pkUnit != (CvWorldBuilderMap.Unit*)0)
+                if (pkUnit != null)
                 {
                     FromUnmanaged(pkUnit);
                 }
@@ -69,10 +69,9 @@ namespace WorldBuilderEngine.Commands
 
             internal unsafe void ToUnmanaged(CvWorldBuilderMap.Unit* pkUnit)
             {
-                float fHealth = Health;
                 // Health is kept natively as a fixed-point integer scaled by 100000; 0.75 becomes
                 // 75000. The cast truncates toward zero.
-                pkUnit->m_iHealth = (int)((double)fHealth * 100000.0);
+                pkUnit->m_iHealth = (int)((double)Health * 100000.0);
                 // Only the low byte survives, so facing values above 255 wrap.
                 pkUnit->m_ucFacingDirection = (byte)FacingDirection;
                 pkUnit->m_iExperience = (int)Experience;
@@ -101,20 +100,17 @@ namespace WorldBuilderEngine.Commands
                 if (Garrisoned)
                 {
                     *ptr |= 4;
-                    return;
                 }
                 else
                 {
                     *ptr &= 251;
-                    return;
                 }
             }
 
             internal unsafe void FromUnmanaged(CvWorldBuilderMap.Unit* pkUnit)
             {
                 // Reverses the fixed-point scaling: 75000 becomes 0.75.
-                float fUnitHealth = pkUnit->m_iHealth / 100000.0f;
-                Health = fUnitHealth;
+                Health = pkUnit->m_iHealth / 100000.0f;
                 FacingDirection = pkUnit->m_ucFacingDirection;
                 // A negative native experience turns into a large unsigned value here.
                 Experience = (uint)pkUnit->m_iExperience;

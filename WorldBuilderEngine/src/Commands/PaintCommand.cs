@@ -21,8 +21,7 @@ namespace WorldBuilderEngine.Commands
             {
                 for (int i = 0; i < pmPlots.Size; ++i)
                 {
-                    MapLocation kPlot = pmPlots[i];
-                    AddPlot(kPlot);
+                    AddPlot(pmPlots[i]);
                 }
             }
         }

@@ -21,8 +21,7 @@ namespace WorldBuilderEngine.Commands
             // Re-do all of our sub-commands.
             for (int i = 0; i < m_pmSubCommands.Count; ++i)
             {
-                ChangeContinentTypeSubCommand pmSubCommand = m_pmSubCommands[i];
-                pmSubCommand.Do(pmMap);
+                m_pmSubCommands[i].Do(pmMap);
             }
         }
 
@@ -36,8 +35,7 @@ namespace WorldBuilderEngine.Commands
             // Undo each (in reverse order)
             for (int i = m_pmSubCommands.Count - 1; i >= 0; --i)
             {
-                ChangeContinentTypeSubCommand pmSubCommand = m_pmSubCommands[i];
-                pmSubCommand.Undo(m_pmMap);
+                m_pmSubCommands[i].Undo(m_pmMap);
             }
 
             // Clean up.

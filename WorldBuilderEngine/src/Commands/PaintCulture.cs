@@ -99,8 +99,7 @@ namespace WorldBuilderEngine.Commands
 
         protected sealed override string GenerateDescription()
         {
-            // The format string has no placeholders, so the empty argument array changes nothing.
-            return string.Format("Paint Culture Borders", new object[] {  });
+            return "Paint Culture Borders";
         }
     }
 }

@@ -1,6 +1,6 @@
 namespace WorldBuilderEngine.Commands
 {
-    public sealed class PaintFeatures : Commands.PaintCommand
+    public sealed class PaintFeatures : PaintCommand
     {
         // Change variables. 
         uint m_uiFeatureType;
@@ -8,12 +8,12 @@ namespace WorldBuilderEngine.Commands
         /// Each painted plot is kept as a full ChangeFeatureType command, so its own Undo reverts
         /// any coastline and river fixes.
         /// </summary>
-        CLIVector<Commands.ChangeFeatureType> m_pmSubCommands;
+        CLIVector<ChangeFeatureType> m_pmSubCommands;
 
         public PaintFeatures(uint uiFeatureType)
         {
             m_uiFeatureType = uiFeatureType;
-            m_pmSubCommands = new CLIVector<Commands.ChangeFeatureType>(1024);
+            m_pmSubCommands = new CLIVector<ChangeFeatureType>(1024);
         }
 
         internal sealed override void Do(Map pmMap)
@@ -23,8 +23,7 @@ namespace WorldBuilderEngine.Commands
             // Re-do all of our sub-commands.
             for (int i = 0; i < m_pmSubCommands.Count; ++i)
             {
-                Commands.ChangeFeatureType pmSubCommand = m_pmSubCommands[i];
-                pmSubCommand.Do(pmMap);
+                m_pmSubCommands[i].Do(pmMap);
             }
         }
 
@@ -37,8 +36,7 @@ namespace WorldBuilderEngine.Commands
             // Undo each (in reverse order)
             for (int i = m_pmSubCommands.Count - 1; i >= 0; --i)
             {
-                Commands.ChangeFeatureType pmSubCommand = m_pmSubCommands[i];
-                pmSubCommand.Undo();
+                m_pmSubCommands[i].Undo();
             }
 
             base.Undo();
@@ -50,7 +48,7 @@ namespace WorldBuilderEngine.Commands
         /// </summary>
         protected sealed override void AddPlot(MapLocation kPlot)
         {
-            Commands.ChangeFeatureType pmSubCommand = new Commands.ChangeFeatureType(kPlot, m_uiFeatureType, false);
+            ChangeFeatureType pmSubCommand = new ChangeFeatureType(kPlot, m_uiFeatureType, false);
             pmSubCommand.Do(m_pmMap);
             if (pmSubCommand.Applied)
             {

@@ -80,11 +80,8 @@ namespace WorldBuilderEngine.Commands
 
             PlotPaintInfo kPlotPaintInfo = new PlotPaintInfo();
             kPlotPaintInfo.Plot = kPlot;
-            uint uiX = kPlot.X;
-            uint uiY = kPlot.Y;
-            uint uiTeam = m_uiTeam;
-            kPlotPaintInfo.bOldVisible = pkMap->getVisibility(uiX, uiY, uiTeam);
-            pkMap->setVisibility(uiX, uiY, uiTeam, m_bVisible);
+            kPlotPaintInfo.bOldVisible = pkMap->getVisibility(kPlot.X, kPlot.Y, m_uiTeam);
+            pkMap->setVisibility(kPlot.X, kPlot.Y, m_uiTeam, m_bVisible);
 
             m_pmPlotPaintInfos.PushBack(kPlotPaintInfo);
         }

@@ -49,9 +49,8 @@ namespace WorldBuilderEngine.Commands
 
         protected sealed override string GenerateDescription()
         {
-            // Fixed text; the empty array fills no placeholder, and neither player nor policy
-            // appears.
-            return string.Format("Set Policy", new Object[] { });
+            // Fixed text; neither player nor policy appears.
+            return "Set Policy";
         }
     }
 }

@@ -50,7 +50,7 @@ namespace WorldBuilderEngine.Commands
         protected sealed override string GenerateDescription()
         {
             // Fixed text; neither team nor tech appears in the entry.
-            return string.Format("Set tech", new Object[] { });
+            return "Set tech";
         }
     }
 }

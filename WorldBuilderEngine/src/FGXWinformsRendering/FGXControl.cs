@@ -114,7 +114,7 @@ namespace FGXWinformsRendering
 			try
 			{this.FinalizerCode();}
 			finally
-			{base.Dispose(false);};
+			{base.Dispose(false);}
 		}
 
 		private void OnForceRedraw(System.Object sender, System.EventArgs e)
