@@ -211,9 +211,9 @@ namespace WorldBuilderEngine
 						// Owner bytes from 0x20 up mark city-state owners and are shifted down by
 						// 0x20, except 0x60, which is kept as is and flags a barbarian. Example:
 						// 0x25 gives 5, 0x60 gives 96.
-						if(bOwner >= 0x20 && bOwner != 0x60)
+						if(bOwner >= CvWorldBuilderMap.MaxPlayers && bOwner != 0x60)
 						{
-							uiOwner -= 0x20;
+							uiOwner -= CvWorldBuilderMap.MaxPlayers;
 						}
 						return uiOwner;
 					}
@@ -236,7 +236,7 @@ namespace WorldBuilderEngine
 					if(pkUnit != null)
 					{
 						byte bOwner = pkUnit->m_ucOwner;
-						return bOwner >= 0x20 && bOwner != 0x60;
+						return bOwner >= CvWorldBuilderMap.MaxPlayers && bOwner != 0x60;
 					}
 					else
 					{
@@ -498,9 +498,9 @@ namespace WorldBuilderEngine
 						uint uiOwner = pkCity->m_ucOwner;
 						// Unlike units, every owner byte from 0x20 up is treated as a city-state
 						// and shifted, with no barbarian exception.
-						if(uiOwner >= 0x20)
+						if(uiOwner >= CvWorldBuilderMap.MaxPlayers)
 						{
-							uiOwner -= 0x20;
+							uiOwner -= CvWorldBuilderMap.MaxPlayers;
 						}
 						return uiOwner;
 					}
@@ -520,7 +520,7 @@ namespace WorldBuilderEngine
 				unsafe
 				{
 					CvWorldBuilderMap.City* pkCity = m_pkCity;
-					return pkCity != null ? (pkCity->m_ucOwner >= 0x20) : false;
+					return pkCity != null ? (pkCity->m_ucOwner >= CvWorldBuilderMap.MaxPlayers) : false;
 				}
 			}
 		}
@@ -590,9 +590,8 @@ namespace WorldBuilderEngine
 				unsafe
 				{
 					CvWorldBuilderMap.Player* pkPlayer = m_pkPlayer;
-					// 255 matches PlayerCreationInfo.InvalidTeam and stands for no team when there
-					// is no player.
-					return (pkPlayer != null) ? pkPlayer->m_ucTeam : 255u;
+					// PlayerCreationInfo.InvalidTeam stands for no team when there is no player.
+					return (pkPlayer != null) ? pkPlayer->m_ucTeam : PlayerCreationInfo.InvalidTeam;
 				}
 			}
 		}

@@ -247,7 +247,7 @@ public unsafe struct CivIVMapConverter
 			int iTeam;
 			if (!m_kTeams.TryGetValue(sTeam, out iTeam))
 				iTeam = m_pkMap->m_uiNumTeams;
-			if (iCiv < 0 || uiPlayer + 1 >= (bCityState ? 64u : 32u) || iTeam + 1 >= 96)
+			if (iCiv < 0 || uiPlayer + 1 >= (bCityState ? CvWorldBuilderMap.MaxCityStates : CvWorldBuilderMap.MaxPlayers) || iTeam + 1 >= CvWorldBuilderMap.MaxTeams)
 			{
 				m_aiOwners.Add(-1);
 				return;

@@ -181,8 +181,7 @@ namespace WorldBuilderEngine
         {
             get
             {
-                // Option bits: 1 is world wrap, 2 random resources, 4 random goodies.
-                return (m_pkMap->m_uiFlags & 1) != 0;
+                return (m_pkMap->m_uiFlags & (uint)CvWorldBuilderMap.MapFlags.WorldWrap) != 0;
             }
         }
 
@@ -190,7 +189,7 @@ namespace WorldBuilderEngine
         {
             get
             {
-                return (m_pkMap->m_uiFlags & 2) != 0;
+                return (m_pkMap->m_uiFlags & (uint)CvWorldBuilderMap.MapFlags.RandomResources) != 0;
             }
         }
 
@@ -198,7 +197,7 @@ namespace WorldBuilderEngine
         {
             get
             {
-                return (m_pkMap->m_uiFlags & 4) != 0;
+                return (m_pkMap->m_uiFlags & (uint)CvWorldBuilderMap.MapFlags.RandomGoodies) != 0;
             }
         }
 
@@ -538,7 +537,7 @@ namespace WorldBuilderEngine
 
             // Out-of-range indices return 0 instead of reading outside the table.
             if (uiPlayer < pkMap->m_uiNumPlayers && uiCityState < pkMap->m_uiNumCityStates)
-                return pkMap->m_iInfluenceOn[uiPlayer * 64u + uiCityState];
+                return pkMap->m_iInfluenceOn[uiPlayer * CvWorldBuilderMap.MaxCityStates + uiCityState];
             else
                 return 0;
         }

@@ -36,7 +36,7 @@ namespace WorldBuilderEngine.Commands
 
             m_uiOldPlayerCount = pkMap->GetPlayerCount(m_bCityState);
             m_uiOldTeamCount = pkMap->m_uiNumTeams;
-            if (m_uiOldPlayerCount + 1 < (m_bCityState ? 64u : 32u) && m_uiOldTeamCount + 1 < 96)
+            if (m_uiOldPlayerCount + 1 < (m_bCityState ? CvWorldBuilderMap.MaxCityStates : CvWorldBuilderMap.MaxPlayers) && m_uiOldTeamCount + 1 < CvWorldBuilderMap.MaxTeams)
             {
                 CvWorldBuilderMap.Player* pkPlayer = pkMap->GetPlayer(m_uiOldPlayerCount, m_bCityState);
                 m_kOldPlayer = *pkPlayer;
@@ -76,20 +76,20 @@ namespace WorldBuilderEngine.Commands
             // players or 96 teams; otherwise the current count stays.
             if (m_bCityState)
             {
-                if ((byte)m_uiOldPlayerCount < 64)
+                if ((byte)m_uiOldPlayerCount < CvWorldBuilderMap.MaxCityStates)
                 {
                     pkMap->m_uiNumCityStates = (byte) m_uiOldPlayerCount;
                 }
             }
             else
             {
-                if ((byte)m_uiOldPlayerCount < 32)
+                if ((byte)m_uiOldPlayerCount < CvWorldBuilderMap.MaxPlayers)
                 {  
                     pkMap->m_uiNumPlayers = (byte)m_uiOldPlayerCount;
                 }
             }
 
-			if ( (byte)m_uiOldTeamCount < 96 )
+			if ( (byte)m_uiOldTeamCount < CvWorldBuilderMap.MaxTeams )
             {
                 pkMap->m_uiNumTeams = (byte)m_uiOldTeamCount;
             }

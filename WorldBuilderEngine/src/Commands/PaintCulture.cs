@@ -18,7 +18,7 @@ namespace WorldBuilderEngine.Commands
         /// 255 is used for any culture index outside the allowed range, and by the parameterless
         /// constructor.
         /// </summary>
-        byte m_byCulture = 255;
+        byte m_byCulture = PlotRules.NoType;
         CLIVector<PlotPaintInfo> m_pmPlotPaintInfos = new CLIVector<PlotPaintInfo>(1024);
 
         public PaintCulture() { }
@@ -31,22 +31,22 @@ namespace WorldBuilderEngine.Commands
             // 95; larger ones become 255.
             if (bCityState)
             {
-                if (m_byCulture < 64)
+                if (m_byCulture < CvWorldBuilderMap.MaxCityStates)
                 {
-                    m_byCulture += 32;
+                    m_byCulture += CvWorldBuilderMap.MaxPlayers;
                 }
                 else
                 {
-                    m_byCulture = 255;
+                    m_byCulture = PlotRules.NoType;
                 }
             }
             else
             {
                 // Player indices must be below 32, e.g. 40 becomes 255, which keeps them clear of
                 // the shifted city-state range.
-                if (m_byCulture >= 32)
+                if (m_byCulture >= CvWorldBuilderMap.MaxPlayers)
                 {
-                    m_byCulture = 255;
+                    m_byCulture = PlotRules.NoType;
                 }
             }
         }

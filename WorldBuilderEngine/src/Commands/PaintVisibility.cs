@@ -21,7 +21,7 @@ namespace WorldBuilderEngine.Commands
             m_bVisible = bVisible;
             m_pmPlotPaintInfos = new CLIVector<PlotPaintInfo>(1024);
             // Team indices above 96 fall back to team 0.
-            if (m_uiTeam > 96)
+            if (m_uiTeam > CvWorldBuilderMap.MaxTeams)
             {
                 m_uiTeam = 0;
             }

@@ -80,12 +80,12 @@ namespace WorldBuilderEngine.Commands
                     CvWorldBuilderMap.PlotScenarioData* pkData = pkMap->GetPlotScenarioData(x, y);
                     if (pkData->m_ucCultureOwner == uiIndex)
                     {
-                        pkData->m_ucCultureOwner = 0xFF;
+                        pkData->m_ucCultureOwner = PlotRules.NoType;
                         m_pmOwnedPlots.Add(new MapLocation(x, y));
                     }
                     if (pkData->m_ucRouteOwner == uiIndex)
                     {
-                        pkData->m_ucRouteOwner = 0xFF;
+                        pkData->m_ucRouteOwner = PlotRules.NoType;
                         m_pmOwnedRoutes.Add(new MapLocation(x, y));
                     }
                 }

@@ -38,7 +38,7 @@ namespace WorldBuilderEngine.Commands
                 // Each player owns a row of 64 ints, one per city state, whatever the current
                 // city-state count; e.g. player 2 and city state 5 give index 133, byte offset
                 // 4064 + 532 = 4596.
-                int iIndex = (int)(m_uiPlayer * 64 + m_uiCityState);
+                int iIndex = (int)(m_uiPlayer * CvWorldBuilderMap.MaxCityStates + m_uiCityState);
                 int* piInfluence = (int*)((byte*)pkMap + 4064 + iIndex * 4);
 
                 // Fill in mpiOldInfluence, and set new influence
@@ -57,7 +57,7 @@ namespace WorldBuilderEngine.Commands
             // Checked again because the counts may have changed between Do and Undo.
             if ((m_uiPlayer < uiNumPlayers) && (m_uiCityState < uiNumCityStates))
             {
-                int iIndex = (int)(m_uiPlayer * 64 + m_uiCityState);
+                int iIndex = (int)(m_uiPlayer * CvWorldBuilderMap.MaxCityStates + m_uiCityState);
                 int* piInfluence = (int*)((byte*)pkMap + 4064 + iIndex * 4);
 
                 // Set the old value

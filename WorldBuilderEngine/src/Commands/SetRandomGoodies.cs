@@ -25,12 +25,11 @@ namespace WorldBuilderEngine.Commands
             m_bHadRandomGoodies = ((pkMap->m_uiFlags >> 2 & 1) != 0);
             if (m_bRandomGoodies)
             {
-                pkMap->m_uiFlags = pkMap->m_uiFlags | 4u;
+                pkMap->m_uiFlags = pkMap->m_uiFlags | (uint)CvWorldBuilderMap.MapFlags.RandomGoodies;
             }
             else
             {
-                // 4294967291 is all ones except bit 2, clearing only that bit.
-                pkMap->m_uiFlags = pkMap->m_uiFlags & 4294967291u;
+                pkMap->m_uiFlags = pkMap->m_uiFlags & ~(uint)CvWorldBuilderMap.MapFlags.RandomGoodies;
             }
             // Do also always clears bit 3 (mask with only bit 3 cleared), whatever was requested.
             pkMap->m_uiFlags = pkMap->m_uiFlags & 4294967287u;
@@ -42,11 +41,11 @@ namespace WorldBuilderEngine.Commands
             RenderableMap* pkMap = m_pmMap.GetUnmanaged();
             if (m_bHadRandomGoodies)
             {
-                pkMap->m_uiFlags = pkMap->m_uiFlags | 4u;
+                pkMap->m_uiFlags = pkMap->m_uiFlags | (uint)CvWorldBuilderMap.MapFlags.RandomGoodies;
             }
             else
             {
-                pkMap->m_uiFlags = pkMap->m_uiFlags & 4294967291u;
+                pkMap->m_uiFlags = pkMap->m_uiFlags & ~(uint)CvWorldBuilderMap.MapFlags.RandomGoodies;
             }
         }
 

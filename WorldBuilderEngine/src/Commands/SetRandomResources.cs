@@ -25,12 +25,11 @@ namespace WorldBuilderEngine.Commands
             m_bHadRandomResources = ((pkMap->m_uiFlags >> 1 & 1) != 0);
             if (m_bRandomResources)
             {
-                pkMap->m_uiFlags = pkMap->m_uiFlags | 2u;
+                pkMap->m_uiFlags = pkMap->m_uiFlags | (uint)CvWorldBuilderMap.MapFlags.RandomResources;
             }
             else
             {
-                // 4294967293 is all ones except bit 1, leaving the other flags intact.
-                pkMap->m_uiFlags = pkMap->m_uiFlags & 4294967293u;
+                pkMap->m_uiFlags = pkMap->m_uiFlags & ~(uint)CvWorldBuilderMap.MapFlags.RandomResources;
             }
         }
 
@@ -39,11 +38,11 @@ namespace WorldBuilderEngine.Commands
             RenderableMap* pkMap = m_pmMap.GetUnmanaged();
             if (m_bHadRandomResources)
             {
-                pkMap->m_uiFlags = pkMap->m_uiFlags | 2u;
+                pkMap->m_uiFlags = pkMap->m_uiFlags | (uint)CvWorldBuilderMap.MapFlags.RandomResources;
             }
             else
             {
-                pkMap->m_uiFlags = pkMap->m_uiFlags & 4294967293u;
+                pkMap->m_uiFlags = pkMap->m_uiFlags & ~(uint)CvWorldBuilderMap.MapFlags.RandomResources;
             }
         }
 

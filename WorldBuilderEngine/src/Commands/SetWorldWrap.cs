@@ -20,15 +20,14 @@ namespace WorldBuilderEngine.Commands
             RenderableMap* pkMap = pmMap.GetUnmanaged();
 
             // The old state is read first so Undo can restore it.
-            m_bHadWorldWrap = ((pkMap->m_uiFlags & 1) != 0);
+            m_bHadWorldWrap = ((pkMap->m_uiFlags & (uint)CvWorldBuilderMap.MapFlags.WorldWrap) != 0);
             if (m_bWorldWrap)
             {
-                pkMap->m_uiFlags = pkMap->m_uiFlags | 1u;
+                pkMap->m_uiFlags = pkMap->m_uiFlags | (uint)CvWorldBuilderMap.MapFlags.WorldWrap;
             }
             else
             {
-                // 4294967294 clears only bit 0.
-                pkMap->m_uiFlags = pkMap->m_uiFlags & 4294967294u;
+                pkMap->m_uiFlags = pkMap->m_uiFlags & ~(uint)CvWorldBuilderMap.MapFlags.WorldWrap;
             }
             // Wrap-dependent state is rebuilt after every change to the flag, in both Do and Undo,
             // so it always matches bit 0.
@@ -41,11 +40,11 @@ namespace WorldBuilderEngine.Commands
 
             if (m_bHadWorldWrap)
             {
-                pkMap->m_uiFlags = pkMap->m_uiFlags | 1u;
+                pkMap->m_uiFlags = pkMap->m_uiFlags | (uint)CvWorldBuilderMap.MapFlags.WorldWrap;
             }
             else
             {
-                pkMap->m_uiFlags = pkMap->m_uiFlags & 4294967294u;
+                pkMap->m_uiFlags = pkMap->m_uiFlags & ~(uint)CvWorldBuilderMap.MapFlags.WorldWrap;
             }
             pkMap->InitWorldWrap();
         }
