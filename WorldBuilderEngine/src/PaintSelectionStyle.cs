@@ -7,8 +7,8 @@ namespace WorldBuilderEngine
     public partial class PaintSelectionStyle : SelectionStyle
     {
         /// <summary>
-        /// Hover-and-drag selection that shapes the plots with a brush and raises begin, paint and
-        /// end events around a left-button stroke.
+        /// The view whose mouse and camera events drive this hover-and-drag brush selection, and
+        /// whose selection is refilled with the brush's plots.
         /// </summary>
         private MapView m_pmMapView;
         private IMapBrush m_pmMapBrush;

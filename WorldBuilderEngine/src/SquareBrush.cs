@@ -30,12 +30,12 @@ public class SquareBrush : IMapBrush
    public virtual uint DefaultSize { get { return 0; } }
 
    /// <summary>
-   /// Generates the specified plots.
+   /// Adds the plots of the brush square around kCenter to pmPlots.
    /// </summary>
    /// <param name="kMapSize">Size of the map.</param>
    /// <param name="kCenter">The center.</param>
-   /// <param name="bWorldWrap">if set to <c>true</c> [b world wrap].</param>
-   /// <param name="pmPlots">The pm plots.</param>
+   /// <param name="bWorldWrap">Whether columns past the east or west edge wrap to the other side.</param>
+   /// <param name="pmPlots">The set the plots are added to.</param>
    public virtual void GetPlots(MapSize kMapSize, MapLocation kCenter, bool bWorldWrap, PlotSet pmPlots)
    {
       uint uiMapWidth  = kMapSize.Width;

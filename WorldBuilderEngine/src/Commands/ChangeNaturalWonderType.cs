@@ -15,7 +15,7 @@ public sealed class ChangeNaturalWonderType : Command
    private MapLocation m_kPlot;
 
    /// <summary>
-   /// The new feature type
+   /// The new natural wonder type
    /// </summary>
    private uint m_uiNewType;
 

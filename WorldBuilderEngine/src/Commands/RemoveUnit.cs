@@ -62,7 +62,7 @@ namespace WorldBuilderEngine.Commands
             UninitializeMemory();
         }
 
-        // Clears out unit and unit name - used for dispose and to revert changes after error
+        // Clears out unit and unit name - used by both dispose paths
         private unsafe void UninitializeMemory()
         {
             // Pointers are set to null after delete, so later calls find null and skip the delete.

@@ -41,7 +41,7 @@ namespace WorldBuilderEngine.Commands
                 int iIndex = (int)(m_uiPlayer * CvWorldBuilderMap.MaxCityStates + m_uiCityState);
                 int* piInfluence = (int*)((byte*)pkMap + 4064 + iIndex * 4);
 
-                // Fill in mpiOldInfluence, and set new influence
+                // Fill in m_iOldValue, and set new influence
                 m_iOldValue = *piInfluence;
                 *piInfluence = m_iNewValue;
             }

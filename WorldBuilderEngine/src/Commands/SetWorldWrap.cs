@@ -29,8 +29,8 @@ namespace WorldBuilderEngine.Commands
             {
                 pkMap->m_uiFlags = pkMap->m_uiFlags & ~(uint)CvWorldBuilderMap.MapFlags.WorldWrap;
             }
-            // Wrap-dependent state is rebuilt after every change to the flag, in both Do and Undo,
-            // so it always matches bit 0.
+            // InitWorldWrap does nothing, as the map keeps no wrap-dependent state; it is still
+            // called after every change to the flag, in both Do and Undo.
             pkMap->InitWorldWrap();
         }
 
