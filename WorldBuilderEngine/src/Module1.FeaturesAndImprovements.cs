@@ -51,7 +51,7 @@ internal partial class Module1 {
         *(int*)pEdge = (*(int*)((nint)kPlot + 4) & 255 | byRiverFlag << 8) << 8 | *(int*)kPlot & 255;
         return pEdge;
     }
-    internal static unsafe byte GetPlotEdgeByte(RenderableMap.PlotEdge* pEdge) {
+    internal static unsafe byte GetPlotEdgeRiverFlag(RenderableMap.PlotEdge* pEdge) {
         return *(byte*)((nint)pEdge + 2);
     }
     /// <summary>
@@ -125,7 +125,7 @@ internal partial class Module1 {
         *(int*)((nint)pBuffer + 4) = (int)uiIndex + 1;
         return uiIndex;
     }
-    internal static unsafe void SetPlotMapType(CvWorldBuilderMap.PlotMapData* pData, byte byType) {
+    internal static unsafe void SetPlotNaturalWonderType(CvWorldBuilderMap.PlotMapData* pData, byte byType) {
         *(byte*)((nint)pData + 6) = byType;
     }
     internal static unsafe FGXVector3* SetVector3(FGXVector3* pVector, float X, float Y, float Z) {
@@ -250,50 +250,50 @@ internal partial class Module1 {
         InitFastList((TeamIterators*)pHeader);
         return pHeader;
     }
-    internal static unsafe void FreeLnBuffer(ListHeader* pList) {
+    internal static unsafe void FreeListSlots(ListHeader* pList) {
         FireFreeAlignedNoTracking((void*)(*(int*)((nint)pList + 8)));
     }
     /// <summary>
     /// The first field gets 268435455, the same value EndListConstIterator stores as its end
     /// position, and the size and buffer fields start at zero.
     /// </summary>
-    internal static unsafe void InitLnBuffer(ListHeader* pList) {
+    internal static unsafe void ClearListHeader(ListHeader* pList) {
         *(int*)pList = 268435455;
         *(int*)((nint)pList + 8) = 0;
         *(int*)((nint)pList + 8 + 4) = 0;
         *(int*)((nint)pList + 4) = 0;
     }
-    internal static unsafe void ClearNaSize(NaContainer* pContainer) {
+    internal static unsafe void ClearPoolCount(SlotPool* pContainer) {
         *(int*)((nint)pContainer + 4) = 0;
     }
-    internal static unsafe void FreeVxBuffer(VxBuffer* pBuffer) {
+    internal static unsafe void FreeSlotBuffer(SlotBuffer* pBuffer) {
         FireFreeAlignedNoTracking((void*)(*(int*)pBuffer));
     }
-    internal static unsafe void DestroyNaContainer(NaContainer* pContainer) {
+    internal static unsafe void DestroySlotPool(SlotPool* pContainer) {
     }
     /// <summary>
-    /// Sets the same header sentinel and zero count as InitLnContainer and clears the embedded
-    /// buffer at offset 8. This shared layout is why LmAsLn can reinterpret the handle directly.
+    /// Sets the same header sentinel and zero count as InitListHeader and clears the embedded
+    /// buffer at offset 8. This shared layout is why ToListHeader can reinterpret the handle directly.
     /// </summary>
-    internal static unsafe ListHandle* InitLmContainer(ListHandle* pHandle) {
+    internal static unsafe ListHandle* InitListHandle(ListHandle* pHandle) {
         *(int*)pHandle = 268435455;
         *(int*)((nint)pHandle + 4) = 0;
-        VxBuffer* pBuffer = (VxBuffer*)((nint)pHandle + 8);
+        SlotBuffer* pBuffer = (SlotBuffer*)((nint)pHandle + 8);
         *(int*)((nint)pBuffer + 4) = 0;
         *(int*)((nint)pBuffer + 8) = 0;
         *(int*)pBuffer = 0;
         return pHandle;
     }
-    internal static unsafe ListHeader* InitLnContainer(ListHeader* pList) {
+    internal static unsafe ListHeader* InitListHeader(ListHeader* pList) {
         *(int*)pList = 268435455;
         *(int*)((nint)pList + 4) = 0;
-        VxBuffer* pBuffer = (VxBuffer*)((nint)pList + 8);
+        SlotBuffer* pBuffer = (SlotBuffer*)((nint)pList + 8);
         *(int*)((nint)pBuffer + 4) = 0;
         *(int*)((nint)pBuffer + 8) = 0;
         *(int*)pBuffer = 0;
         return pList;
     }
-    internal static unsafe NaContainer* InitNaContainer(NaContainer* pContainer) {
+    internal static unsafe SlotPool* InitSlotPool(SlotPool* pContainer) {
         *(int*)pContainer = 0;
         *(int*)((nint)pContainer + 4) = 0;
         *(int*)((nint)pContainer + 8) = 0;
@@ -347,26 +347,6 @@ internal partial class Module1 {
     internal static unsafe fastdelegate.detail.GenericClass* GetGenericDelegateClass(fastdelegate.detail.DelegateHolder* pHolder) {
         return (fastdelegate.detail.GenericClass*)(*(int*)pHolder);
     }
-    /// <summary>
-    /// Items are 16-byte slots reached from the data pointer at offset 0, and no bounds check is
-    /// made.
-    /// </summary>
-    internal static unsafe ListSlot* GetNaItem(NaContainer* pContainer, uint ui) {
-        return (ListSlot*)((int)(ui * 16u) + *(int*)pContainer);
-    }
-    /// <summary>
-    /// Same 16-byte slot math, but the data pointer is at offset 8.
-    /// </summary>
-    internal static unsafe ListSlot* GetLnItem(ListHeader* pList, uint ui) {
-        return (ListSlot*)((int)(ui * 16u) + *(int*)((nint)pList + 8));
-    }
-    /// <summary>
-    /// Relies on ListHandle and ListHeader having the same layout, as the two Init methods above
-    /// set up.
-    /// </summary>
-    internal static unsafe ListHeader* LmAsLn(ListHandle* pHandle) {
-        return (ListHeader*)pHandle;
-    }
     internal static unsafe CvWorldBuilderMapTypeDesc.String* ResetDescriptorString(CvWorldBuilderMapTypeDesc.String* pString) {
         *(int*)pString = 0;
         return pString;
@@ -379,7 +359,7 @@ internal partial class Module1 {
     /// entries.
     /// </summary>
     internal static unsafe uint GetTerrainCount(TerrainData* pData) {
-        return (uint)((*(nint*)((nint)pData + 40 + 16) - *(nint*)((nint)pData + 40 + 8)) / 168);
+        return (uint)((*(nint*)((nint)pData + 40 + 16) - *(nint*)((nint)pData + 40 + 8)) / TypeRecordSize);
     }
     internal static unsafe uint GetResourceCount(ResourceData* pData) {
         return (uint)((*(nint*)((nint)pData + 32 + 16) - *(nint*)((nint)pData + 32 + 8)) / 204);
@@ -615,8 +595,7 @@ internal partial class Module1 {
         return pTag;
     }
     internal static unsafe StdLib._Nonscalar_ptr_iterator_tag SelectNonscalarPtrTag(FeatureData.FeatureType** pFirst, FeatureData.FeatureType** pLast) {
-        StdLib._Nonscalar_ptr_iterator_tag kTag = default(StdLib._Nonscalar_ptr_iterator_tag);
-        return kTag;
+        return default(StdLib._Nonscalar_ptr_iterator_tag);
     }
     internal static unsafe FeatureData.FeatureType* CopyFeatureRangeTagged(FeatureData.FeatureType* _First, FeatureData.FeatureType* _Last, FeatureData.FeatureType* _Dest, StdLib.random_access_iterator_tag kIteratorTag, StdLib._Nonscalar_ptr_iterator_tag kPtrTag, StdLib._Range_checked_iterator_tag kRangeTag) {
         while ((nint)_First != (nint)_Last) {
@@ -639,8 +618,7 @@ internal partial class Module1 {
         }
     }
     internal static unsafe StdLib._Undefined_move_tag SelectUndefinedMoveTag(FeatureData.FeatureType** pFirst) {
-        StdLib._Undefined_move_tag kTag = default(StdLib._Undefined_move_tag);
-        return kTag;
+        return default(StdLib._Undefined_move_tag);
     }
     internal static unsafe FeatureData.FeatureType* CopyFeatureRangeBackwardTagged(FeatureData.FeatureType* _First, FeatureData.FeatureType* _Last, FeatureData.FeatureType* _Dest, StdLib.random_access_iterator_tag _First_dest_cat, StdLib._Undefined_move_tag kMoveTag, StdLib._Range_checked_iterator_tag kRangeTag) {
         FeatureData.FeatureType* pSource = _Last;
@@ -819,7 +797,7 @@ internal partial class Module1 {
     internal static unsafe void DeallocateImprovements(StdLib.RangeSwapper* pAllocator, ImprovementData.ImprovementType* _Ptr, uint uiCount) {
         delete(_Ptr);
     }
-    internal static unsafe uint GetImprovementVectorCount(StdLib.ImprovementVector* pVector) {
+    internal static unsafe uint GetImprovementCapacity(StdLib.ImprovementVector* pVector) {
         uint uiFirst = (uint)(*(int*)((nint)pVector + 4));
         if (uiFirst == 0u) {
             return 0u;

@@ -57,7 +57,7 @@ internal unsafe partial class Module1
 	}
 
 	[SpecialName]
-	internal static StdLib.NativeObjectMover* ReturnFirstAllocator(StdLib.NativeObjectMover* first, StdLib.NativeObjectMover* second)
+	internal static StdLib.NativeObjectMover* AssignNativeObjectMover(StdLib.NativeObjectMover* first, StdLib.NativeObjectMover* second)
 	{
 		return first;
 	}
@@ -100,7 +100,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Like GetSlotAt, but the pool keeps its array pointer at offset 0.
 	/// </summary>
-	internal static ListSlot* GetPoolSlot(NaContainer* pool, uint index)
+	internal static ListSlot* GetPoolSlot(SlotPool* pool, uint index)
 	{
 		return (ListSlot*)(*(byte**)pool + index * FastListSlotSize);
 	}
@@ -121,7 +121,7 @@ internal unsafe partial class Module1
 		RelinkFastListNode(list, newIndex, previousHead);
 	}
 
-	internal static StdLib.TreeAllocator* ConstructAllocatorJ(StdLib.TreeAllocator* allocator, StdLib.AllocatorArg* argument, StdLib.NativeObjectMover* source)
+	internal static StdLib.TreeAllocator* ConstructTreeAllocator(StdLib.TreeAllocator* allocator, StdLib.AllocatorArg* argument, StdLib.NativeObjectMover* source)
 	{
 		return allocator;
 	}
@@ -152,7 +152,7 @@ internal unsafe partial class Module1
 		return node;
 	}
 
-	internal static uint GetPoolCount(NaContainer* pool)
+	internal static uint GetPoolCount(SlotPool* pool)
 	{
 		return *(uint*)((byte*)pool + 4);
 	}
@@ -252,7 +252,7 @@ internal unsafe partial class Module1
 		return tail;
 	}
 
-	internal static void FreeAlignedSlot(VxBuffer* buffer, ListSlot* value, uint count)
+	internal static void FreeAlignedSlot(SlotBuffer* buffer, ListSlot* value, uint count)
 	{
 		FireFreeAlignedNoTracking(value);
 	}
@@ -262,7 +262,7 @@ internal unsafe partial class Module1
 		return allocator;
 	}
 
-	internal static void ReleasePoolSlot(NaContainer* pool, ListSlot* value, uint count)
+	internal static void ReleasePoolSlot(SlotPool* pool, ListSlot* value, uint count)
 	{
 	}
 
@@ -279,12 +279,12 @@ internal unsafe partial class Module1
 	{
 	}
 
-	internal static StdLib.NodePointerAllocator* ReturnWVAllocator(StdLib.NodePointerAllocator* allocator, StdLib.NativeObjectMover* source)
+	internal static StdLib.NodePointerAllocator* ReturnNodePointerAllocator(StdLib.NodePointerAllocator* allocator, StdLib.NativeObjectMover* source)
 	{
 		return allocator;
 	}
 
-	internal static StdLib.ValueAllocator* ReturnVtAllocator(StdLib.ValueAllocator* allocator, StdLib.NativeObjectMover* source)
+	internal static StdLib.ValueAllocator* ReturnValueAllocator(StdLib.ValueAllocator* allocator, StdLib.NativeObjectMover* source)
 	{
 		return allocator;
 	}
@@ -346,7 +346,7 @@ internal unsafe partial class Module1
 	/// Returns 0 when the begin pointer at offset 4 is null. Otherwise it divides the byte span to
 	/// offset 12 by 4-byte elements.
 	/// </summary>
-	internal static uint GetVectorCount(StdLib.IntVector* vector)
+	internal static uint GetVectorCapacity(StdLib.IntVector* vector)
 	{
 		uint begin = *(uint*)((byte*)vector + 4);
 		if (begin == 0u)
@@ -990,15 +990,15 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Each record is 168 bytes. For example, a 504-byte span holds 3 records.
 	/// </summary>
-	internal static uint GetStructCount(StdLib.TerrainTypeVector* vector)
+	internal static uint GetTerrainCount(StdLib.TerrainTypeVector* vector)
 	{
 		return (uint)((*(int*)((byte*)vector + 8) - *(int*)((byte*)vector + 4)) / (int)TypeRecordSize);
 	}
 
 	/// <summary>
-	/// No bounds check; position must be less than GetStructCount.
+	/// No bounds check; position must be less than GetTerrainCount.
 	/// </summary>
-	internal static TerrainData.TerrainType* GetStructAt(StdLib.TerrainTypeVector* vector, uint position)
+	internal static TerrainData.TerrainType* GetTerrainTypeAt(StdLib.TerrainTypeVector* vector, uint position)
 	{
 		return (TerrainData.TerrainType*)(*(byte**)((byte*)vector + 4) + position * TypeRecordSize);
 	}
@@ -1115,13 +1115,13 @@ internal unsafe partial class Module1
 		return bits;
 	}
 
-	internal static SecondaryHandleSet.Handle* ResetHandleAlt(SecondaryHandleSet.Handle* handle)
+	internal static SecondaryHandleSet.Handle* ResetHandle(SecondaryHandleSet.Handle* handle)
 	{
 		*(ushort*)handle = 0xFFFF;
 		return handle;
 	}
 
-	internal static SecondaryHandleSet.Handle* InitHandleIndexAlt(SecondaryHandleSet.Handle* handle, ushort index)
+	internal static SecondaryHandleSet.Handle* InitHandleIndex(SecondaryHandleSet.Handle* handle, ushort index)
 	{
 		*(ushort*)handle = index;
 		return handle;

@@ -287,7 +287,7 @@ internal partial class Module1
 	internal unsafe static void SetMajorPlayerCount(CvWorldBuilderMap* map, byte byCount)
 	{
 		// Counts of 32 or more leave the stored value unchanged with no error.
-		if (byCount < 32)
+		if (byCount < CvWorldBuilderMap.MaxPlayers)
 		{
 			*(sbyte*)((nint)map + 12348) = (sbyte)byCount;
 		}
@@ -301,7 +301,7 @@ internal partial class Module1
 	internal unsafe static void SetTeamCount(CvWorldBuilderMap* map, byte byCount)
 	{
 		// Counts of 96 or more leave the stored value unchanged with no error.
-		if (byCount < 96)
+		if (byCount < CvWorldBuilderMap.MaxTeams)
 		{
 			*(sbyte*)((nint)map + 12350) = (sbyte)byCount;
 		}
@@ -355,9 +355,9 @@ internal partial class Module1
 		return FindSubstring(_Str, _SubStr);
 	}
 
-	internal static float GetSecondsFromTicks(long offset)
+	internal static float GetSecondsFromTicks(long ticks)
 	{
-		return (float)ConvertTicksToSeconds(offset);
+		return (float)ConvertTicksToSeconds(ticks);
 	}
 
 	internal unsafe static float GetTimerSeconds(FTimer* timer)
@@ -702,7 +702,7 @@ internal partial class Module1
 	internal unsafe static bool IteratorsDiffer(StdLib.DescriptorStringConstIterator* iterator, StdLib.DescriptorStringConstIterator* _Right)
 	{
 		// True when the two iterators point at different elements.
-		return (*(int*)iterator == *(int*)_Right) ^ true;
+		return *(int*)iterator != *(int*)_Right;
 	}
 
 	internal unsafe static uint GetMaxSize(StdLib.NativeObjectMover* mover)
@@ -745,8 +745,7 @@ internal partial class Module1
 
 	internal unsafe static StdLib._Nonscalar_ptr_iterator_tag GetPointerCategory(CvWorldBuilderMapTypeDesc.String** first, CvWorldBuilderMapTypeDesc.String** last)
 	{
-		StdLib._Nonscalar_ptr_iterator_tag result = default(StdLib._Nonscalar_ptr_iterator_tag);
-		return result;
+		return default(StdLib._Nonscalar_ptr_iterator_tag);
 	}
 
 	internal unsafe static void DestroyStringRange(CvWorldBuilderMapTypeDesc.String* _First, CvWorldBuilderMapTypeDesc.String* _Last, StdLib.NativeFloatMover* _Al, StdLib._Nonscalar_ptr_iterator_tag tag)
@@ -942,7 +941,7 @@ internal partial class Module1
 	internal unsafe static void SetMinorPlayerCount(CvWorldBuilderMap* map, byte byCount)
 	{
 		// Counts of 64 or more leave the stored value unchanged with no error.
-		if (byCount < 64)
+		if (byCount < CvWorldBuilderMap.MaxCityStates)
 		{
 			*(sbyte*)((nint)map + 12349) = (sbyte)byCount;
 		}
@@ -960,11 +959,11 @@ internal partial class Module1
 		return vector;
 	}
 
-	internal unsafe static float DotVector2(FGXVector2* vector, FGXVector2* B)
+	internal unsafe static float DotVector2(FGXVector2* vector, FGXVector2* rhs)
 	{
-		float productX = (float)((double)(*(float*)B) * (double)(*(float*)vector));
-		float product = (float)((double)(*(float*)((nint)vector + 4)) * (double)(*(float*)((nint)B + 4)));
-		return (float)((double)productX + (double)product);
+		float productX = (float)((double)(*(float*)rhs) * (double)(*(float*)vector));
+		float productY = (float)((double)(*(float*)((nint)vector + 4)) * (double)(*(float*)((nint)rhs + 4)));
+		return (float)((double)productX + (double)productY);
 	}
 
 	internal unsafe static FGXVector2* ConstructVector2(FGXVector2* vector)

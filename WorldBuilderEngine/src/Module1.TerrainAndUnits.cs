@@ -86,9 +86,6 @@ internal partial class Module1
 
     internal static unsafe void ConstructResourceGuarded(StreamSwapper* allocator, ResourceData.ResourceType* _Ptr, ResourceData.ResourceType* _Val)
     {
-        ResourceData.ResourceType* target;
-        void* storage = _Ptr;
-        target = _Ptr;
         bool constructed = false;
         // If the copy throws, constructed stays false and the finally block frees the slot; a null
         // slot counts as done and nothing is built.
@@ -110,7 +107,7 @@ internal partial class Module1
             {
                 // Runs only when CopyConstructResource threw, releasing the raw slot so the failure does
                 // not leave half-built memory.
-                delete(target, storage);
+                delete(_Ptr, _Ptr);
             }
         }
     }
@@ -144,9 +141,6 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void ConstructResourceAt(ResourceData.ResourceType* _Ptr, ResourceData.ResourceType* _Val)
     {
-        ResourceData.ResourceType* target;
-        void* storage = _Ptr;
-        target = _Ptr;
         bool constructed = false;
         try
         {
@@ -164,7 +158,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(target, storage);
+                delete(_Ptr, _Ptr);
             }
         }
     }
@@ -203,7 +197,7 @@ internal partial class Module1
         // Grows the vector to uiID + 1 records when uiID is past the last used one; the count is
         // (end - begin) / 168, so with begin 1000 and end 1336 there are 2 records and uiID 2
         // forces growth to 3.
-        if (uiID >= (uint)((*(nint*)((byte*)records + 16) - *(nint*)((byte*)records + 8)) / 168))
+        if (uiID >= (uint)((*(nint*)((byte*)records + 16) - *(nint*)((byte*)records + 8)) / TypeRecordSize))
         {
             ResizeTerrains(records, uiID + 1u);
         }
@@ -297,7 +291,7 @@ internal partial class Module1
                 do
                 {
                     DestructTerrain(current);
-                    current = (TerrainData.TerrainType*)((byte*)current + 168);
+                    current = (TerrainData.TerrainType*)((byte*)current + TypeRecordSize);
                 }
                 while (current != last);
             }
@@ -324,7 +318,7 @@ internal partial class Module1
     }
 
     [SpecialName]
-    internal static unsafe CursorSwapper* InitCursorSwapper(CursorSwapper* swapper, CursorSwapper* other)
+    internal static unsafe CursorSwapper* AssignCursorSwapper(CursorSwapper* swapper, CursorSwapper* other)
     {
         return swapper;
     }
@@ -354,7 +348,7 @@ internal partial class Module1
             do
             {
                 DestructTerrain(current);
-                current = (TerrainData.TerrainType*)((byte*)current + 168);
+                current = (TerrainData.TerrainType*)((byte*)current + TypeRecordSize);
             }
             while (current != _Last);
         }
@@ -444,8 +438,8 @@ internal partial class Module1
             do
             {
                 AssignTerrain(target, source);
-                target = (TerrainData.TerrainType*)((byte*)target + 168);
-                source = (TerrainData.TerrainType*)((byte*)source + 168);
+                target = (TerrainData.TerrainType*)((byte*)target + TypeRecordSize);
+                source = (TerrainData.TerrainType*)((byte*)source + TypeRecordSize);
             }
             while (source != _Last);
         }
@@ -460,7 +454,7 @@ internal partial class Module1
             do
             {
                 DestructTerrain(current);
-                current = (TerrainData.TerrainType*)((byte*)current + 168);
+                current = (TerrainData.TerrainType*)((byte*)current + TypeRecordSize);
             }
             while (current != _Last);
         }
@@ -474,7 +468,7 @@ internal partial class Module1
             do
             {
                 AssignTerrain(current, _Val);
-                current = (TerrainData.TerrainType*)((byte*)current + 168);
+                current = (TerrainData.TerrainType*)((byte*)current + TypeRecordSize);
             }
             while (current != _Last);
         }
@@ -493,8 +487,8 @@ internal partial class Module1
         {
             do
             {
-                source = (TerrainData.TerrainType*)((byte*)source - 168);
-                target = (TerrainData.TerrainType*)((byte*)target - 168);
+                source = (TerrainData.TerrainType*)((byte*)source - TypeRecordSize);
+                target = (TerrainData.TerrainType*)((byte*)target - TypeRecordSize);
                 AssignTerrain(target, source);
             }
             while (source != _First);
@@ -519,8 +513,8 @@ internal partial class Module1
             do
             {
                 AssignTerrain(_Dest, _First);
-                _Dest = (TerrainData.TerrainType*)((byte*)_Dest + 168);
-                _First = (TerrainData.TerrainType*)((byte*)_First + 168);
+                _Dest = (TerrainData.TerrainType*)((byte*)_Dest + TypeRecordSize);
+                _First = (TerrainData.TerrainType*)((byte*)_First + TypeRecordSize);
             }
             while (_First != _Last);
         }
@@ -534,7 +528,7 @@ internal partial class Module1
             do
             {
                 DestructTerrain(_First);
-                _First = (TerrainData.TerrainType*)((byte*)_First + 168);
+                _First = (TerrainData.TerrainType*)((byte*)_First + TypeRecordSize);
             }
             while (_First != _Last);
         }
@@ -547,7 +541,7 @@ internal partial class Module1
             do
             {
                 AssignTerrain(_First, _Val);
-                _First = (TerrainData.TerrainType*)((byte*)_First + 168);
+                _First = (TerrainData.TerrainType*)((byte*)_First + TypeRecordSize);
             }
             while (_First != _Last);
         }
@@ -570,8 +564,8 @@ internal partial class Module1
         {
             do
             {
-                source = (TerrainData.TerrainType*)((byte*)source - 168);
-                target = (TerrainData.TerrainType*)((byte*)target - 168);
+                source = (TerrainData.TerrainType*)((byte*)source - TypeRecordSize);
+                target = (TerrainData.TerrainType*)((byte*)target - TypeRecordSize);
                 AssignTerrain(target, source);
             }
             while (source != _First);
@@ -595,8 +589,8 @@ internal partial class Module1
         {
             do
             {
-                _Last = (TerrainData.TerrainType*)((byte*)_Last - 168);
-                _Dest = (TerrainData.TerrainType*)((byte*)_Dest - 168);
+                _Last = (TerrainData.TerrainType*)((byte*)_Last - TypeRecordSize);
+                _Dest = (TerrainData.TerrainType*)((byte*)_Dest - TypeRecordSize);
                 AssignTerrain(_Dest, _Last);
             }
             while (_Last != _First);
@@ -635,7 +629,7 @@ internal partial class Module1
         UnitRecordVector* records = (UnitRecordVector*)((byte*)units + 32);
         // Same growth rule as for terrain: uiID at or past (end - begin) / 168 grows the vector to
         // uiID + 1 records.
-        if (uiID >= (uint)((*(nint*)((byte*)records + 16) - *(nint*)((byte*)records + 8)) / 168))
+        if (uiID >= (uint)((*(nint*)((byte*)records + 16) - *(nint*)((byte*)records + 8)) / TypeRecordSize))
         {
             ResizeUnits(records, uiID + 1u);
         }
@@ -724,7 +718,7 @@ internal partial class Module1
                 do
                 {
                     DestructUnit(current);
-                    current = (UnitData.UnitType*)((byte*)current + 168);
+                    current = (UnitData.UnitType*)((byte*)current + TypeRecordSize);
                 }
                 while (current != last);
             }
@@ -752,7 +746,7 @@ internal partial class Module1
     }
 
     [SpecialName]
-    internal static unsafe HandleSwapper* InitHandleSwapper(HandleSwapper* swapper, HandleSwapper* other)
+    internal static unsafe HandleSwapper* AssignHandleSwapper(HandleSwapper* swapper, HandleSwapper* other)
     {
         return swapper;
     }
@@ -782,7 +776,7 @@ internal partial class Module1
             do
             {
                 DestructUnit(current);
-                current = (UnitData.UnitType*)((byte*)current + 168);
+                current = (UnitData.UnitType*)((byte*)current + TypeRecordSize);
             }
             while (current != _Last);
         }
@@ -875,8 +869,8 @@ internal partial class Module1
             do
             {
                 AssignUnit(target, source);
-                target = (UnitData.UnitType*)((byte*)target + 168);
-                source = (UnitData.UnitType*)((byte*)source + 168);
+                target = (UnitData.UnitType*)((byte*)target + TypeRecordSize);
+                source = (UnitData.UnitType*)((byte*)source + TypeRecordSize);
             }
             while (source != _Last);
         }
@@ -891,7 +885,7 @@ internal partial class Module1
             do
             {
                 DestructUnit(current);
-                current = (UnitData.UnitType*)((byte*)current + 168);
+                current = (UnitData.UnitType*)((byte*)current + TypeRecordSize);
             }
             while (current != _Last);
         }
@@ -905,7 +899,7 @@ internal partial class Module1
             do
             {
                 AssignUnit(current, _Val);
-                current = (UnitData.UnitType*)((byte*)current + 168);
+                current = (UnitData.UnitType*)((byte*)current + TypeRecordSize);
             }
             while (current != _Last);
         }
@@ -920,8 +914,8 @@ internal partial class Module1
         {
             do
             {
-                source = (UnitData.UnitType*)((byte*)source - 168);
-                target = (UnitData.UnitType*)((byte*)target - 168);
+                source = (UnitData.UnitType*)((byte*)source - TypeRecordSize);
+                target = (UnitData.UnitType*)((byte*)target - TypeRecordSize);
                 AssignUnit(target, source);
             }
             while (source != _First);
@@ -946,8 +940,8 @@ internal partial class Module1
             do
             {
                 AssignUnit(_Dest, _First);
-                _Dest = (UnitData.UnitType*)((byte*)_Dest + 168);
-                _First = (UnitData.UnitType*)((byte*)_First + 168);
+                _Dest = (UnitData.UnitType*)((byte*)_Dest + TypeRecordSize);
+                _First = (UnitData.UnitType*)((byte*)_First + TypeRecordSize);
             }
             while (_First != _Last);
         }
@@ -961,7 +955,7 @@ internal partial class Module1
             do
             {
                 DestructUnit(_First);
-                _First = (UnitData.UnitType*)((byte*)_First + 168);
+                _First = (UnitData.UnitType*)((byte*)_First + TypeRecordSize);
             }
             while (_First != _Last);
         }
@@ -974,7 +968,7 @@ internal partial class Module1
             do
             {
                 AssignUnit(_First, _Val);
-                _First = (UnitData.UnitType*)((byte*)_First + 168);
+                _First = (UnitData.UnitType*)((byte*)_First + TypeRecordSize);
             }
             while (_First != _Last);
         }
@@ -997,8 +991,8 @@ internal partial class Module1
         {
             do
             {
-                source = (UnitData.UnitType*)((byte*)source - 168);
-                target = (UnitData.UnitType*)((byte*)target - 168);
+                source = (UnitData.UnitType*)((byte*)source - TypeRecordSize);
+                target = (UnitData.UnitType*)((byte*)target - TypeRecordSize);
                 AssignUnit(target, source);
             }
             while (source != _First);
@@ -1011,9 +1005,6 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void ConstructUnitGuarded(HandleSwapper* allocator, UnitData.UnitType* _Ptr, UnitData.UnitType* _Val)
     {
-        UnitData.UnitType* target;
-        void* storage = _Ptr;
-        target = _Ptr;
         bool constructed = false;
         try
         {
@@ -1031,7 +1022,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(target, storage);
+                delete(_Ptr, _Ptr);
             }
         }
     }
@@ -1047,8 +1038,8 @@ internal partial class Module1
         {
             do
             {
-                _Last = (UnitData.UnitType*)((byte*)_Last - 168);
-                _Dest = (UnitData.UnitType*)((byte*)_Dest - 168);
+                _Last = (UnitData.UnitType*)((byte*)_Last - TypeRecordSize);
+                _Dest = (UnitData.UnitType*)((byte*)_Dest - TypeRecordSize);
                 AssignUnit(_Dest, _Last);
             }
             while (_Last != _First);
@@ -1061,9 +1052,6 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void ConstructUnitAt(UnitData.UnitType* _Ptr, UnitData.UnitType* _Val)
     {
-        UnitData.UnitType* target;
-        void* storage = _Ptr;
-        target = _Ptr;
         bool constructed = false;
         try
         {
@@ -1081,7 +1069,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(target, storage);
+                delete(_Ptr, _Ptr);
             }
         }
     }
@@ -1171,12 +1159,12 @@ internal partial class Module1
         return IsNativeStartupDone;
     }
 
-    internal static void ResetStartupCounter()
+    internal static void ResetExitCounter()
     {
         ExitCounter = 0;
     }
 
-    internal static void ResetStartupIndex()
+    internal static void ResetInitCounter()
     {
         InitCounter = 0;
     }
@@ -1186,22 +1174,22 @@ internal partial class Module1
         IsInitialized = false;
     }
 
-    internal static void ResetStartupStateOne()
+    internal static void ResetProgressStateC()
     {
         ProgressStateC = CRuntimeStartup.Progress.State.Uninitialized;
     }
 
-    internal static void ResetStartupStateTwo()
+    internal static void ResetProgressStateB()
     {
         ProgressStateB = CRuntimeStartup.Progress.State.Uninitialized;
     }
 
-    internal static void ResetStartupStateThree()
+    internal static void ResetProgressStateD()
     {
         ProgressStateD = CRuntimeStartup.Progress.State.Uninitialized;
     }
 
-    internal static void ResetStartupStateFour()
+    internal static void ResetProgressStateA()
     {
         ProgressStateA = CRuntimeStartup.Progress.State.Uninitialized;
     }

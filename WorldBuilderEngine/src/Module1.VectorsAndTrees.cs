@@ -51,14 +51,14 @@ internal partial class Module1
    /// Equal only when both 4-byte words of the storage match.
    /// </summary>
    internal static unsafe bool DelegatesEqual(fastdelegate.DelegateStorage* self, fastdelegate.DelegateStorage* other) {
-      return (((*(int*)self == *(int*)other) && (*(int*)((byte*)self + 4) == *(int*)((byte*)other + 4))) ? 1 : 0) != 0; }
+      return *(int*)self == *(int*)other && *(int*)((byte*)self + 4) == *(int*)((byte*)other + 4); }
    internal static unsafe void DisposeIterator(IteratorContainer.iterator* self) {
    }
    /// <summary>
    /// Compares only the index word. The container pointer is ignored.
    /// </summary>
    internal static unsafe bool IsNotEqualNodeRef(IteratorContainerAlt.FastListBNodeRef* self, IteratorContainerAlt.FastListBNodeRef* rhs) {
-      return (((*(int*)((byte*)self + 4) == *(int*)((byte*)rhs + 4)) ? 0 : 1) != 0); }
+      return *(int*)((byte*)self + 4) != *(int*)((byte*)rhs + 4); }
    /// <summary>
    /// Takes a slot, then appends it after the node recorded at offset 28. The old value at offset
    /// 28 must be read before it is overwritten, because RelinkNode needs it as the predecessor.
@@ -80,7 +80,7 @@ internal partial class Module1
    /// Slots are 16 bytes from the base at offset 8. For example, index 3 lies 48 bytes in.
    /// </summary>
    internal static unsafe ListNodeA* NodeAt(ListNodeAView* self, uint ui) {
-      return (ListNodeA*)((ui * 16) + *(int*)((byte*)self + 8)); }
+      return (ListNodeA*)((ui * FastListSlotSize) + *(int*)((byte*)self + 8)); }
    internal static unsafe IteratorContainer.iterator* InitIterator(IteratorContainer.iterator* self, uint uiPos, IteratorContainer* pVec) {
       *(int*)self = (int)pVec;
       *(int*)((byte*)self + 4) = (int)uiPos; return self; }
@@ -89,7 +89,7 @@ internal partial class Module1
    internal static unsafe uint GetNodeRefIndex(IteratorContainerAlt.FastListBNodeRef* self) {
       return (uint)*(int*)((byte*)self + 4); }
    internal static unsafe ListNodeA* GetNodeAddress(ListNodeBView* self, uint ui) {
-      return (ListNodeA*)((ui * 16) + *(int*)self); }
+      return (ListNodeA*)((ui * FastListSlotSize) + *(int*)self); }
    /// <summary>
    /// Does the same bookkeeping as InsertNode for a slot the caller already holds. The same order
    /// of reads and writes matters here.
@@ -115,14 +115,14 @@ internal partial class Module1
    /// </summary>
    internal static unsafe void RelinkNode(IteratorContainerAlt* self, uint i, uint j) {
       int nodeBase = *(int*)((byte*)self + 8);
-      ListNodeA* node = (ListNodeA*)((i * 16) + nodeBase);
+      ListNodeA* node = (ListNodeA*)((i * FastListSlotSize) + nodeBase);
       // With no predecessor, slot i becomes the only node. Both its links are set to the no-node
       // marker, and the mask keeps bit 31 of word 1.
       if(j == 268435455) {
          *(int*)node = 268435455;
          *(int*)((byte*)node + 4) = (*(int*)((byte*)node + 4) & -2147483648) | 268435455; }
       else {
-         ListNodeA* prev = (ListNodeA*)((j * 16) + nodeBase);
+         ListNodeA* prev = (ListNodeA*)((j * FastListSlotSize) + nodeBase);
          // The old successor of j must be read before j's next link is overwritten at the end.
          // Otherwise the successor's back link could not be updated.
          uint next = (uint)*(int*)prev;
@@ -131,7 +131,7 @@ internal partial class Module1
          // The successor's back link is updated only when j had a successor. When j was last, i
          // becomes the new last node.
          if(next != 268435455) {
-            NullMultiListNodePolicy* nextNode = (NullMultiListNodePolicy*)((next * 16) + *(int*)((byte*)self + 8));
+            NullMultiListNodePolicy* nextNode = (NullMultiListNodePolicy*)((next * FastListSlotSize) + *(int*)((byte*)self + 8));
             *(int*)((byte*)nextNode + 4) ^= (*(int*)((byte*)nextNode + 4) ^ (int)i) & 2147483647; }
          *(int*)prev = (int)i; } }
    /// <summary>
@@ -140,7 +140,7 @@ internal partial class Module1
    /// </summary>
    internal static unsafe bool RemoveNodeAt(ListNodeAView* self, uint uiIndex) {
       int nodeBase = *(int*)((byte*)self + 8);
-      ListNodeA* node = (ListNodeA*)((uiIndex * 16) + nodeBase);
+      ListNodeA* node = (ListNodeA*)((uiIndex * FastListSlotSize) + nodeBase);
       if((byte)((((uint)~*(int*)((byte*)node + 4)) >> 31) & 1) == 0) {
          return false; }
       uint freeHead = (uint)*(int*)self;
@@ -150,7 +150,7 @@ internal partial class Module1
          *(int*)node = (int)freeHead;
          *(int*)self = (int)uiIndex; }
       else {
-         ListNodeA* head = (ListNodeA*)((freeHead * 16) + nodeBase);
+         ListNodeA* head = (ListNodeA*)((freeHead * FastListSlotSize) + nodeBase);
          *(int*)node = *(int*)head;
          *(int*)head = (int)uiIndex; }
       *(int*)((byte*)self + 4) += -1;
@@ -281,7 +281,7 @@ internal partial class Module1
    /// True if any bit of eFlag is set, so a mask with several bits tests for at least one of them.
    /// </summary>
    internal static unsafe bool HasRenderFlag(CvStrategicViewVis* self, CvStrategicViewVis.RenderFlag eFlag) {
-      return (((*(int*)self & (int)eFlag) == 0) ? 0 : 1) != 0; }
+      return (*(int*)self & (int)eFlag) != 0; }
    /// <summary>
    /// Adds component by component. The sum is written into rhs as well as result.
    /// </summary>
@@ -324,8 +324,8 @@ internal partial class Module1
    /// address instead of failing.
    /// </summary>
    internal static unsafe TerrainData.TerrainType* GetTerrainType(TerrainData* self, uint uiID) {
-      if(uiID < (uint)((*(nint*)((byte*)self + 40 + 16) - *(nint*)((byte*)self + 40 + 8)) / 168)) {
-         return (TerrainData.TerrainType*)((uiID * 168) + *(nint*)((byte*)self + 48)); }
+      if(uiID < (uint)((*(nint*)((byte*)self + 40 + 16) - *(nint*)((byte*)self + 40 + 8)) / TypeRecordSize)) {
+         return (TerrainData.TerrainType*)((uiID * TypeRecordSize) + *(nint*)((byte*)self + 48)); }
       return (TerrainData.TerrainType*)*(nint*)((byte*)self + 48); }
    internal static unsafe void ReleaseBufferRangeA(StdLib.BufferRangeA* self) {
       ReleaseBufferRangeB((StdLib.BufferRangeB*)self);
@@ -334,14 +334,14 @@ internal partial class Module1
    /// For example, a span of 504 bytes gives 3 units.
    /// </summary>
    internal static unsafe uint GetUnitCount(UnitData* self) {
-      return (uint)((*(nint*)((byte*)self + 32 + 16) - *(nint*)((byte*)self + 32 + 8)) / 168); }
+      return (uint)((*(nint*)((byte*)self + 32 + 16) - *(nint*)((byte*)self + 32 + 8)) / TypeRecordSize); }
    /// <summary>
    /// Same rule as GetTerrainType: elements are 168 bytes and an out-of-range ID yields the first
    /// element.
    /// </summary>
    internal static unsafe UnitData.UnitType* GetUnitType(UnitData* self, uint uiID) {
-      if(uiID < (uint)((*(nint*)((byte*)self + 32 + 16) - *(nint*)((byte*)self + 32 + 8)) / 168)) {
-         return (UnitData.UnitType*)((uiID * 168) + *(nint*)((byte*)self + 40)); }
+      if(uiID < (uint)((*(nint*)((byte*)self + 32 + 16) - *(nint*)((byte*)self + 32 + 8)) / TypeRecordSize)) {
+         return (UnitData.UnitType*)((uiID * TypeRecordSize) + *(nint*)((byte*)self + 40)); }
       return (UnitData.UnitType*)*(nint*)((byte*)self + 40); }
    internal static unsafe void ReleaseMapNodeRange(stdext.MapNodeRange* self) {
       ReleaseHashMapTable((stdext.HashMapTable*)self);
@@ -396,7 +396,7 @@ internal partial class Module1
       // The value sits 8 bytes into a node, past its two link pointers.
       return (StdLib.ContainerValuePointer*)(*(int*)self + 8); }
    internal static unsafe bool IsNotEqualConstIterator(StdLib.ContainerBase.ContainerConstIterator* self, StdLib.ContainerBase.ContainerConstIterator* _Right) {
-      return (((*(int*)self == *(int*)_Right) ? 0 : 1) != 0); }
+      return *(int*)self != *(int*)_Right; }
    internal static unsafe void FreeLocationBuffer(LocationBuffer* self) {
       FireFreeAlignedNoTracking(*(void**)self); }
    internal static unsafe void DecrementLocationCount(LocationList* self) {
@@ -445,7 +445,7 @@ internal partial class Module1
    internal static unsafe StdLib.ContainerValuePointer* GetIteratorValueNode(StdLib.ContainerBase.ContainerIterator* self) {
       return (StdLib.ContainerValuePointer*)(*(int*)self + 8); }
    internal static unsafe bool IsEqualConstIterator(StdLib.ContainerBase.ContainerConstIterator* self, StdLib.ContainerBase.ContainerConstIterator* _Right) {
-      return (((*(int*)self == *(int*)_Right) ? 1 : 0) != 0); }
+      return *(int*)self == *(int*)_Right; }
    internal static unsafe void FreeEdgeBuffer(LocationBuffer* self, RenderableMap.PlotEdge* pVal, uint uiNumElements) {
       FireFreeAlignedNoTracking(pVal); }
    internal static unsafe void DisposeLocationList(LocationList* self) {
@@ -470,7 +470,7 @@ internal partial class Module1
    internal static unsafe void DisposeTailAllocatorD(StdLib.TailAllocatorD* self) {
    }
    internal static unsafe bool LessThanKey(stdext.KeyComparer* self, int* _Keyval1, int* _Keyval2) {
-      return (((*_Keyval1 < *_Keyval2) ? 1 : 0) != 0); }
+      return *_Keyval1 < *_Keyval2; }
    internal static unsafe int* GetValuePointerAddress(StdLib.ContainerValuePointer* _Val) {
       return (int*)_Val; }
    internal static unsafe StdLib.TailAllocatorD._Node** NodeLeftPointer(StdLib.TailAllocatorD._Node* _Pnode) {
@@ -527,8 +527,8 @@ internal partial class Module1
    internal static unsafe void FreeRawBlock(void* pBlock) {
       FireFreeAlignedNoTracking(pBlock); }
    internal static unsafe bool LessThanInts(StdLib.IntComparer* self, int* _Left, int* _Right) {
-      return (((*_Left < *_Right) ? 1 : 0) != 0); }
-   internal static unsafe uint GetMapCapacity(stdext.HashMapTable* self) {
+      return *_Left < *_Right; }
+   internal static unsafe uint GetBucketCount(stdext.HashMapTable* self) {
       return (uint)*(int*)((byte*)self + 36); }
    /// <summary>
    /// Load factor is count / bucket count, for example 6 / 8 = 0.75. Zero buckets gives a float
@@ -590,23 +590,23 @@ internal partial class Module1
    internal static unsafe StdLib.VectorIterator* InitVectorIteratorPointer(StdLib.VectorIterator* self, StdLib.ContainerBase.ContainerIterator* _Ptr) {
       *(int*)self = (int)_Ptr; return self; }
    internal static unsafe bool IsNotEqualIteratorWrapper(StdLib.ContainerIteratorWrapper* self, StdLib.ContainerIteratorWrapper* _Right) {
-      return (((*(int*)self == *(int*)_Right) ? 0 : 1) != 0); }
-   internal static unsafe uint GetContainerMagic(StdLib.ContainerBase* self) {
+      return *(int*)self != *(int*)_Right; }
+   internal static unsafe uint GetContainerMaxSize(StdLib.ContainerBase* self) {
       return 153391689; }
    internal static unsafe StdLib.AllocatorM* InitAllocatorM(StdLib.AllocatorM* self, ValueHandle* other) {
       return self; }
-   internal static unsafe uint GetVectorFreeCount(StdLib.VectorStorage* self) {
+   internal static unsafe uint GetVectorCapacity(StdLib.VectorStorage* self) {
       // Counts the 4-byte slots from begin (offset 4) to capacity end (offset 12). It is 0 when no
       // buffer is held.
       return (uint)(((((*(int*)((byte*)self + 4) == 0) ? 0 : *(int*)((byte*)self + 12)) - *(int*)((byte*)self + 4)) >> 2)); }
-   internal static unsafe uint GetVectorCapacity(StdLib.VectorStorage* self) {
+   internal static unsafe uint GetVectorSize(StdLib.VectorStorage* self) {
       // Counts the 4-byte elements from begin to end (offset 8). For example, 40 bytes gives 10.
       return (uint)((*(int*)((byte*)self + 8) - *(int*)((byte*)self + 4)) >> 2); }
    internal static unsafe StdLib.ContainerIteratorWrapper* InitIteratorWrapper(StdLib.ContainerIteratorWrapper* self, StdLib.ContainerBase.ContainerIterator* _Ptr) {
       *(int*)self = (int)_Ptr; return self; }
    internal static unsafe bool IsEqualIteratorWrapper(StdLib.ContainerIteratorWrapper* self, StdLib.ContainerIteratorWrapper* _Right) {
-      return (((*(int*)self == *(int*)_Right) ? 1 : 0) != 0); }
-   internal static unsafe uint GetAllocatorMagic(ValueHandle* self) {
+      return *(int*)self == *(int*)_Right; }
+   internal static unsafe uint GetAllocatorMaxSize(ValueHandle* self) {
       return 153391689; }
    internal static unsafe ValueHandleAlt* InitElementAllocator(ValueHandleAlt* self, ValueHandle* rhs) {
       return self; }
@@ -617,24 +617,21 @@ internal partial class Module1
    internal static unsafe bool AllocatorsEqual(ValueHandle* lhs, ValueHandle* rhs) {
       return true; }
    internal static unsafe void InsertIteratorRange(StdLib.ContainerBase* self, StdLib.ContainerBase.ContainerConstIterator _Where, StdLib.ContainerBase.ContainerConstIterator _First, StdLib.ContainerBase.ContainerConstIterator _Last) {
-      StdLib.forward_iterator_tag kTag = default(StdLib.forward_iterator_tag);
-      insert(self, _Where, _First, _Last, kTag); }
+      insert(self, _Where, _First, _Last, default(StdLib.forward_iterator_tag)); }
    internal static unsafe NodePointerAllocator* InitNodePointerAllocator(NodePointerAllocator* self, ValueHandle* rhs) {
       return self; }
    internal static unsafe NodeAllocator* InitNodeAllocator(NodeAllocator* self, ValueHandle* rhs) {
       return self; }
    internal static unsafe StdLib._Nonscalar_ptr_iterator_tag GetIteratorCategoryTag(StdLib.ContainerBase.ContainerIterator** first, StdLib.ContainerBase.ContainerIterator** last) {
-      StdLib._Nonscalar_ptr_iterator_tag kTag = default(StdLib._Nonscalar_ptr_iterator_tag);
-      return kTag; }
-   internal static unsafe void DestroyRangeTagged(StdLib.ContainerBase.ContainerIterator* _First, StdLib.ContainerBase.ContainerIterator* _Last, ValueHandleAlt* _Al, StdLib._Nonscalar_ptr_iterator_tag unnamed_param_3) {
+      return default(StdLib._Nonscalar_ptr_iterator_tag); }
+   internal static unsafe void DestroyRangeTagged(StdLib.ContainerBase.ContainerIterator* _First, StdLib.ContainerBase.ContainerIterator* _Last, ValueHandleAlt* _Al, StdLib._Nonscalar_ptr_iterator_tag pointerTag) {
    }
    internal static unsafe StdLib.bidirectional_iterator_tag* ToBidirectionalTag(StdLib.bidirectional_iterator_tag* self, StdLib.ContainerBase.ContainerConstIterator* iterator) {
       return self; }
    internal static unsafe StdLib.random_access_iterator_tag* ToRandomAccessTag(StdLib.random_access_iterator_tag* self, StdLib.ContainerBase.ContainerIterator** first, StdLib.ContainerBase.ContainerIterator** last) {
       return self; }
    internal static unsafe StdLib._Undefined_move_tag GetUndefinedMoveTag(StdLib.ContainerBase.ContainerIterator** iterator) {
-      StdLib._Undefined_move_tag kTag = default(StdLib._Undefined_move_tag);
-      return kTag; }
+      return default(StdLib._Undefined_move_tag); }
    internal static unsafe void DeallocateElement(ValueHandleAlt* self, StdLib.ContainerBase.ContainerIterator* pObject) {
    }
 }

@@ -5,7 +5,7 @@ internal partial class Module1 {
     internal static unsafe bool ImprovementIteratorNotEqual(StdLib.ImprovementIterator* iterator, StdLib.ImprovementIterator* _Right) {
         // Iterators compare by the address they hold, so two iterators are equal only when they
         // point into the same slot.
-        return (byte)((byte)(*(int*)iterator == *(int*)_Right ? 1 : 0) == 0 ? 1 : 0) != 0;
+        return *(int*)iterator != *(int*)_Right;
     }
 
     internal static unsafe StdLib.ImprovementIterator* SetImprovementIterator(StdLib.ImprovementIterator* iterator, ImprovementData.ImprovementType* _Ptr) {
@@ -20,7 +20,7 @@ internal partial class Module1 {
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool ImprovementIteratorEqual(StdLib.ImprovementIterator* iterator, StdLib.ImprovementIterator* _Right) {
-        return (byte)(*(int*)iterator == *(int*)_Right ? 1 : 0) != 0;
+        return *(int*)iterator == *(int*)_Right;
     }
 
     /// <summary>
@@ -29,7 +29,6 @@ internal partial class Module1 {
     /// the last slot written, or _Dest for an empty range.
     /// </summary>
     internal static unsafe ImprovementData.ImprovementType* CopyImprovementRange(ImprovementData.ImprovementType* _First, ImprovementData.ImprovementType* _Last, ImprovementData.ImprovementType* _Dest) {
-        ImprovementData.ImprovementType* result;
         ImprovementData.ImprovementType* _Val;
         ImprovementData.ImprovementType* _Next;
         _Val = _Dest;
@@ -37,8 +36,7 @@ internal partial class Module1 {
             AssignImprovement(_Val, _Next);
             _Val = (ImprovementData.ImprovementType*)((nint)_Val + 192);
         }
-        result = _Val;
-        return result;
+        return _Val;
     }
 
     internal static unsafe void DestroyImprovementRange(ImprovementData.ImprovementType* _First, ImprovementData.ImprovementType* _Last, StdLib.RangeSwapper* _Al) {
@@ -64,7 +62,6 @@ internal partial class Module1 {
     /// yet read. The return value is the lowest slot written.
     /// </summary>
     internal static unsafe ImprovementData.ImprovementType* CopyImprovementRangeBackward(ImprovementData.ImprovementType* _First, ImprovementData.ImprovementType* _Last, ImprovementData.ImprovementType* _Dest) {
-        ImprovementData.ImprovementType* result;
         ImprovementData.ImprovementType* _Next;
         ImprovementData.ImprovementType* _Val;
         _Next = _Last;
@@ -76,8 +73,7 @@ internal partial class Module1 {
             _Val = (ImprovementData.ImprovementType*)((nint)_Val - 192);
         }
 
-        result = _Val;
-        return result;
+        return _Val;
     }
 
     internal static unsafe StdLib.random_access_iterator_tag* GetRandomAccessTag(StdLib.random_access_iterator_tag* tag, ImprovementData.ImprovementType** first, ImprovementData.ImprovementType** last) {
@@ -85,8 +81,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe StdLib._Nonscalar_ptr_iterator_tag GetNonscalarTag(ImprovementData.ImprovementType** first, ImprovementData.ImprovementType** last) {
-        StdLib._Nonscalar_ptr_iterator_tag tag = default(StdLib._Nonscalar_ptr_iterator_tag);
-        return tag;
+        return default(StdLib._Nonscalar_ptr_iterator_tag);
     }
 
     /// <summary>
@@ -94,14 +89,12 @@ internal partial class Module1 {
     /// overload and are not read.
     /// </summary>
     internal static unsafe ImprovementData.ImprovementType* CopyImprovementRangeTagged(ImprovementData.ImprovementType* _First, ImprovementData.ImprovementType* _Last, ImprovementData.ImprovementType* _Dest, StdLib.random_access_iterator_tag iteratorTag, StdLib._Nonscalar_ptr_iterator_tag pointerTag, StdLib._Range_checked_iterator_tag checkedTag) {
-        ImprovementData.ImprovementType* result;
         for (; (nint)_First != (nint)_Last; _First = (ImprovementData.ImprovementType*)((nint)_First + 192)) {
             AssignImprovement(_Dest, _First);
             _Dest = (ImprovementData.ImprovementType*)((nint)_Dest + 192);
         }
 
-        result = _Dest;
-        return result;
+        return _Dest;
     }
 
     internal static unsafe void DestroyImprovementRange(ImprovementData.ImprovementType* _First, ImprovementData.ImprovementType* _Last, StdLib.RangeSwapper* _Al, StdLib._Nonscalar_ptr_iterator_tag pointerTag) {
@@ -117,8 +110,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe StdLib._Undefined_move_tag GetUndefinedMoveTag(ImprovementData.ImprovementType** first) {
-        StdLib._Undefined_move_tag tag = default(StdLib._Undefined_move_tag);
-        return tag;
+        return default(StdLib._Undefined_move_tag);
     }
 
     /// <summary>
@@ -126,7 +118,6 @@ internal partial class Module1 {
     /// afterwards.
     /// </summary>
     internal static unsafe ImprovementData.ImprovementType* MoveImprovementRangeBackward(ImprovementData.ImprovementType* _First, ImprovementData.ImprovementType* _Last, ImprovementData.ImprovementType* _Dest, StdLib.random_access_iterator_tag _First_dest_cat, StdLib._Undefined_move_tag moveTag, StdLib._Range_checked_iterator_tag checkedTag) {
-        ImprovementData.ImprovementType* result;
         ImprovementData.ImprovementType* _Next;
         ImprovementData.ImprovementType* _Val;
         _Next = _Last;
@@ -136,8 +127,7 @@ internal partial class Module1 {
             _Val = (ImprovementData.ImprovementType*)((nint)_Val - 192);
         }
 
-        result = _Val;
-        return result;
+        return _Val;
     }
 
     /// <summary>
@@ -146,9 +136,6 @@ internal partial class Module1 {
     /// continues.
     /// </summary>
     internal static unsafe void ConstructImprovement(StdLib.RangeSwapper* allocator, ImprovementData.ImprovementType* _Ptr, ImprovementData.ImprovementType* _Val) {
-        ImprovementData.ImprovementType* target;
-        void* place = _Ptr;
-        target = _Ptr;
         bool constructed = false;
         try {
             if (_Ptr != null) {
@@ -158,7 +145,7 @@ internal partial class Module1 {
             constructed = true;
         } finally {
             if (!constructed) {
-                delete(target, place);
+                delete(_Ptr, _Ptr);
             }
         }
     }
@@ -172,7 +159,6 @@ internal partial class Module1 {
     /// one loop body. It returns the new start of the destination.
     /// </summary>
     internal static unsafe ImprovementData.ImprovementType* CopyImprovementRangeBackwardTagged(ImprovementData.ImprovementType* _First, ImprovementData.ImprovementType* _Last, ImprovementData.ImprovementType* _Dest, StdLib.random_access_iterator_tag iteratorTag, StdLib._Nonscalar_ptr_iterator_tag pointerTag, StdLib._Range_checked_iterator_tag checkedTag) {
-        ImprovementData.ImprovementType* result;
         ImprovementData.ImprovementType* _Next;
         for (_Next = _Last; (nint)_Next != (nint)_First;) {
             _Next = (ImprovementData.ImprovementType*)((nint)_Next - 192);
@@ -180,17 +166,13 @@ internal partial class Module1 {
             AssignImprovement(_Dest, _Next);
         }
 
-        result = _Dest;
-        return result;
+        return _Dest;
     }
 
     /// <summary>
     /// Allocator-free form of ConstructImprovement with the same null and exception rules.
     /// </summary>
     internal static unsafe void ConstructImprovementAt(ImprovementData.ImprovementType* _Ptr, ImprovementData.ImprovementType* _Val) {
-        ImprovementData.ImprovementType* target;
-        void* place = _Ptr;
-        target = _Ptr;
         bool constructed = false;
         try {
             if (_Ptr != null) {
@@ -200,7 +182,7 @@ internal partial class Module1 {
             constructed = true;
         } finally {
             if (!constructed) {
-                delete(target, place);
+                delete(_Ptr, _Ptr);
             }
         }
     }
@@ -210,7 +192,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Always runs the destructor. Bit 1 of flags also frees the memory, and without it the storage
+    /// Always runs the destructor. Bit 0 of flags also frees the memory, and without it the storage
     /// stays with the caller. The same pointer is returned either way.
     /// </summary>
     internal static unsafe void* ReleaseImprovement(ImprovementData.ImprovementType* improvement, uint flags) {
@@ -342,7 +324,7 @@ internal partial class Module1 {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal static unsafe StdLib.BufferSwapper* GetNaturalWonderAllocator(StdLib.BufferSwapper* allocator, StdLib.BufferSwapper* other) {
+    internal static unsafe StdLib.BufferSwapper* AssignNaturalWonderAllocator(StdLib.BufferSwapper* allocator, StdLib.BufferSwapper* other) {
         return allocator;
     }
 
@@ -407,7 +389,7 @@ internal partial class Module1 {
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool NaturalWonderCursorNotEqual(StdLib.NaturalWonderCursor* cursor, StdLib.NaturalWonderCursor* _Right) {
-        return (byte)((byte)(*(int*)cursor == *(int*)_Right ? 1 : 0) == 0 ? 1 : 0) != 0;
+        return *(int*)cursor != *(int*)_Right;
     }
 
     internal static unsafe StdLib.NaturalWonderCursor* SetNaturalWonderCursor(StdLib.NaturalWonderCursor* cursor, NaturalWonderData.NaturalWonderType* _Ptr) {
@@ -422,11 +404,10 @@ internal partial class Module1 {
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool NaturalWonderCursorEqual(StdLib.NaturalWonderCursor* cursor, StdLib.NaturalWonderCursor* _Right) {
-        return (byte)(*(int*)cursor == *(int*)_Right ? 1 : 0) != 0;
+        return *(int*)cursor == *(int*)_Right;
     }
 
     internal static unsafe NaturalWonderData.NaturalWonderType* CopyNaturalWonderRange(NaturalWonderData.NaturalWonderType* _First, NaturalWonderData.NaturalWonderType* _Last, NaturalWonderData.NaturalWonderType* _Dest) {
-        NaturalWonderData.NaturalWonderType* result;
         NaturalWonderData.NaturalWonderType* _Val;
         NaturalWonderData.NaturalWonderType* _Next;
         _Val = _Dest;
@@ -435,8 +416,7 @@ internal partial class Module1 {
             _Val = (NaturalWonderData.NaturalWonderType*)((nint)_Val + 180);
         }
 
-        result = _Val;
-        return result;
+        return _Val;
     }
 
     internal static unsafe void DestroyNaturalWonderRange(NaturalWonderData.NaturalWonderType* _First, NaturalWonderData.NaturalWonderType* _Last, StdLib.BufferSwapper* _Al) {
@@ -458,7 +438,6 @@ internal partial class Module1 {
     /// before its assign.
     /// </summary>
     internal static unsafe NaturalWonderData.NaturalWonderType* CopyNaturalWonderRangeBackward(NaturalWonderData.NaturalWonderType* _First, NaturalWonderData.NaturalWonderType* _Last, NaturalWonderData.NaturalWonderType* _Dest) {
-        NaturalWonderData.NaturalWonderType* result;
         NaturalWonderData.NaturalWonderType* _Next;
         NaturalWonderData.NaturalWonderType* _Val;
         _Next = _Last;
@@ -468,8 +447,7 @@ internal partial class Module1 {
             _Val = (NaturalWonderData.NaturalWonderType*)((nint)_Val - 180);
         }
 
-        result = _Val;
-        return result;
+        return _Val;
     }
 
     internal static unsafe StdLib.random_access_iterator_tag* GetNaturalWonderRandomAccessTag(StdLib.random_access_iterator_tag* tag, NaturalWonderData.NaturalWonderType** first, NaturalWonderData.NaturalWonderType** last) {
@@ -477,8 +455,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe StdLib._Nonscalar_ptr_iterator_tag GetNaturalWonderNonscalarTag(NaturalWonderData.NaturalWonderType** first, NaturalWonderData.NaturalWonderType** last) {
-        StdLib._Nonscalar_ptr_iterator_tag tag = default(StdLib._Nonscalar_ptr_iterator_tag);
-        return tag;
+        return default(StdLib._Nonscalar_ptr_iterator_tag);
     }
 
     /// <summary>
@@ -486,14 +463,12 @@ internal partial class Module1 {
     /// destination slot.
     /// </summary>
     internal static unsafe NaturalWonderData.NaturalWonderType* CopyNaturalWonderRangeTagged(NaturalWonderData.NaturalWonderType* _First, NaturalWonderData.NaturalWonderType* _Last, NaturalWonderData.NaturalWonderType* _Dest, StdLib.random_access_iterator_tag iteratorTag, StdLib._Nonscalar_ptr_iterator_tag pointerTag, StdLib._Range_checked_iterator_tag checkedTag) {
-        NaturalWonderData.NaturalWonderType* result;
         for (; (nint)_First != (nint)_Last; _First = (NaturalWonderData.NaturalWonderType*)((nint)_First + 180)) {
             AssignNaturalWonder(_Dest, _First);
             _Dest = (NaturalWonderData.NaturalWonderType*)((nint)_Dest + 180);
         }
 
-        result = _Dest;
-        return result;
+        return _Dest;
     }
 
     internal static unsafe void DestroyNaturalWonderRange(NaturalWonderData.NaturalWonderType* _First, NaturalWonderData.NaturalWonderType* _Last, StdLib.BufferSwapper* _Al, StdLib._Nonscalar_ptr_iterator_tag pointerTag) {
@@ -509,12 +484,10 @@ internal partial class Module1 {
     }
 
     internal static unsafe StdLib._Undefined_move_tag GetNaturalWonderUndefinedMoveTag(NaturalWonderData.NaturalWonderType** first) {
-        StdLib._Undefined_move_tag tag = default(StdLib._Undefined_move_tag);
-        return tag;
+        return default(StdLib._Undefined_move_tag);
     }
 
     internal static unsafe NaturalWonderData.NaturalWonderType* MoveNaturalWonderRangeBackward(NaturalWonderData.NaturalWonderType* _First, NaturalWonderData.NaturalWonderType* _Last, NaturalWonderData.NaturalWonderType* _Dest, StdLib.random_access_iterator_tag _First_dest_cat, StdLib._Undefined_move_tag moveTag, StdLib._Range_checked_iterator_tag checkedTag) {
-        NaturalWonderData.NaturalWonderType* result;
         NaturalWonderData.NaturalWonderType* _Next;
         NaturalWonderData.NaturalWonderType* _Val;
         _Next = _Last;
@@ -524,8 +497,7 @@ internal partial class Module1 {
             _Val = (NaturalWonderData.NaturalWonderType*)((nint)_Val - 180);
         }
 
-        result = _Val;
-        return result;
+        return _Val;
     }
 
     /// <summary>
@@ -533,9 +505,6 @@ internal partial class Module1 {
     /// matching placement delete.
     /// </summary>
     internal static unsafe void ConstructNaturalWonder(StdLib.BufferSwapper* allocator, NaturalWonderData.NaturalWonderType* _Ptr, NaturalWonderData.NaturalWonderType* _Val) {
-        NaturalWonderData.NaturalWonderType* target;
-        void* place = _Ptr;
-        target = _Ptr;
         bool constructed = false;
         try {
             if (_Ptr != null) {
@@ -545,7 +514,7 @@ internal partial class Module1 {
             constructed = true;
         } finally {
             if (!constructed) {
-                delete(target, place);
+                delete(_Ptr, _Ptr);
             }
         }
     }
@@ -555,7 +524,6 @@ internal partial class Module1 {
     }
 
     internal static unsafe NaturalWonderData.NaturalWonderType* CopyNaturalWonderRangeBackwardTagged(NaturalWonderData.NaturalWonderType* _First, NaturalWonderData.NaturalWonderType* _Last, NaturalWonderData.NaturalWonderType* _Dest, StdLib.random_access_iterator_tag iteratorTag, StdLib._Nonscalar_ptr_iterator_tag pointerTag, StdLib._Range_checked_iterator_tag checkedTag) {
-        NaturalWonderData.NaturalWonderType* result;
         NaturalWonderData.NaturalWonderType* _Next;
         for (_Next = _Last; (nint)_Next != (nint)_First;) {
             _Next = (NaturalWonderData.NaturalWonderType*)((nint)_Next - 180);
@@ -563,17 +531,13 @@ internal partial class Module1 {
             AssignNaturalWonder(_Dest, _Next);
         }
 
-        result = _Dest;
-        return result;
+        return _Dest;
     }
 
     /// <summary>
     /// Allocator-free form of ConstructNaturalWonder with the same rules.
     /// </summary>
     internal static unsafe void ConstructNaturalWonderAt(NaturalWonderData.NaturalWonderType* _Ptr, NaturalWonderData.NaturalWonderType* _Val) {
-        NaturalWonderData.NaturalWonderType* target;
-        void* place = _Ptr;
-        target = _Ptr;
         bool constructed = false;
         try {
             if (_Ptr != null) {
@@ -583,7 +547,7 @@ internal partial class Module1 {
             constructed = true;
         } finally {
             if (!constructed) {
-                delete(target, place);
+                delete(_Ptr, _Ptr);
             }
         }
     }
@@ -593,7 +557,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Destructor always runs. Only when bit 1 of flags is set is the storage freed too.
+    /// Destructor always runs. Only when bit 0 of flags is set is the storage freed too.
     /// </summary>
     internal static unsafe void* ReleaseNaturalWonder(NaturalWonderData.NaturalWonderType* wonder, uint flags) {
         DestructNaturalWonder(wonder);
@@ -711,7 +675,7 @@ internal partial class Module1 {
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool CanPlaceResource(ResourceData.ResourceType* resource, CvWorldBuilderMap* kMap, uint x, uint y) {
-        return 1 != 0;
+        return true;
     }
 
     internal static unsafe void ApplyResource(ResourceData.ResourceType* resource, CvWorldBuilderMap* kMap, uint x, uint y) {
@@ -791,7 +755,7 @@ internal partial class Module1 {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal static unsafe StdLib.StreamSwapper* GetResourceAllocator(StdLib.StreamSwapper* allocator, StdLib.StreamSwapper* other) {
+    internal static unsafe StdLib.StreamSwapper* AssignResourceAllocator(StdLib.StreamSwapper* allocator, StdLib.StreamSwapper* other) {
         return allocator;
     }
 
@@ -856,7 +820,7 @@ internal partial class Module1 {
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool ResourceCursorNotEqual(StdLib.ResourceCursor* cursor, StdLib.ResourceCursor* _Right) {
-        return (byte)((byte)(*(int*)cursor == *(int*)_Right ? 1 : 0) == 0 ? 1 : 0) != 0;
+        return *(int*)cursor != *(int*)_Right;
     }
 
     internal static unsafe StdLib.ResourceCursor* SetResourceCursor(StdLib.ResourceCursor* cursor, ResourceData.ResourceType* _Ptr) {
@@ -871,14 +835,13 @@ internal partial class Module1 {
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool ResourceCursorEqual(StdLib.ResourceCursor* cursor, StdLib.ResourceCursor* _Right) {
-        return (byte)(*(int*)cursor == *(int*)_Right ? 1 : 0) != 0;
+        return *(int*)cursor == *(int*)_Right;
     }
 
     /// <summary>
     /// Forward copy of 204-byte resources. It returns one past the last slot written.
     /// </summary>
     internal static unsafe ResourceData.ResourceType* CopyResourceRange(ResourceData.ResourceType* _First, ResourceData.ResourceType* _Last, ResourceData.ResourceType* _Dest) {
-        ResourceData.ResourceType* result;
         ResourceData.ResourceType* _Val;
         ResourceData.ResourceType* _Next;
         _Val = _Dest;
@@ -887,8 +850,7 @@ internal partial class Module1 {
             _Val = (ResourceData.ResourceType*)((nint)_Val + 204);
         }
 
-        result = _Val;
-        return result;
+        return _Val;
     }
 
     internal static unsafe void DestroyResourceRangeWithAllocator(ResourceData.ResourceType* _First, ResourceData.ResourceType* _Last, StdLib.StreamSwapper* _Al) {
@@ -910,7 +872,6 @@ internal partial class Module1 {
     /// lowest slot written.
     /// </summary>
     internal static unsafe ResourceData.ResourceType* CopyResourceRangeBackward(ResourceData.ResourceType* _First, ResourceData.ResourceType* _Last, ResourceData.ResourceType* _Dest) {
-        ResourceData.ResourceType* result;
         ResourceData.ResourceType* _Next;
         ResourceData.ResourceType* _Val;
         _Next = _Last;
@@ -920,8 +881,7 @@ internal partial class Module1 {
             _Val = (ResourceData.ResourceType*)((nint)_Val - 204);
         }
 
-        result = _Val;
-        return result;
+        return _Val;
     }
 
     internal static unsafe StdLib.random_access_iterator_tag* GetResourceRandomAccessTag(StdLib.random_access_iterator_tag* tag, ResourceData.ResourceType** first, ResourceData.ResourceType** last) {
@@ -929,7 +889,6 @@ internal partial class Module1 {
     }
 
     internal static unsafe StdLib._Nonscalar_ptr_iterator_tag GetResourceNonscalarTag(ResourceData.ResourceType** first, ResourceData.ResourceType** last) {
-        StdLib._Nonscalar_ptr_iterator_tag tag = default(StdLib._Nonscalar_ptr_iterator_tag);
-        return tag;
+        return default(StdLib._Nonscalar_ptr_iterator_tag);
     }
 }

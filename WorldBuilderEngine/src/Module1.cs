@@ -684,7 +684,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The first word starts at 268435455, the same value reported as the Vector4 maximum size. The
+	/// The first word starts at 268435455, the "no node" index InitListHeader stores too. The
 	/// buffer at offset 8 starts with null data and zero extents.
 	/// </summary>
 	internal static unsafe ModelTreeNodePool* InitModelTreeNodePool(ModelTreeNodePool* self)
@@ -979,8 +979,7 @@ internal partial class Module1
 
 	internal static unsafe StdLib._Scalar_ptr_iterator_tag GetUIntPointerCategory(uint** first, uint** last)
 	{
-		StdLib._Scalar_ptr_iterator_tag result = default(StdLib._Scalar_ptr_iterator_tag);
-		return result;
+		return default(StdLib._Scalar_ptr_iterator_tag);
 	}
 
 	internal static unsafe void DestroyUIntElements(uint* _First, uint* _Last, UIntAllocator* _Al, StdLib._Scalar_ptr_iterator_tag tag)
@@ -989,8 +988,7 @@ internal partial class Module1
 
 	internal static unsafe StdLib._Nonscalar_ptr_iterator_tag GetModelNodePointerCategory(FireGrafix.FGXModelNode** first, FireGrafix.FGXModelNode** last)
 	{
-		StdLib._Nonscalar_ptr_iterator_tag result = default(StdLib._Nonscalar_ptr_iterator_tag);
-		return result;
+		return default(StdLib._Nonscalar_ptr_iterator_tag);
 	}
 
 	internal static unsafe void DestroyModelNodeElements(FireGrafix.FGXModelNode* _First, FireGrafix.FGXModelNode* _Last, ModelNodeAllocator* _Al, StdLib._Nonscalar_ptr_iterator_tag tag)
@@ -999,8 +997,7 @@ internal partial class Module1
 
 	internal static unsafe StdLib._Nonscalar_ptr_iterator_tag GetVector4PointerCategory(FGXVector4** first, FGXVector4** last)
 	{
-		StdLib._Nonscalar_ptr_iterator_tag result = default(StdLib._Nonscalar_ptr_iterator_tag);
-		return result;
+		return default(StdLib._Nonscalar_ptr_iterator_tag);
 	}
 
 	internal static unsafe void DestroyVector4Elements(FGXVector4* _First, FGXVector4* _Last, Vector4Allocator* _Al, StdLib._Nonscalar_ptr_iterator_tag tag)
@@ -1041,16 +1038,14 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Clears the single global instance. The pointer is copied before destruction so the same
-	/// address is freed, and the field is reset to null so a second call does nothing.
+	/// Clears the single global instance. The field is reset to null so a second call does nothing.
 	/// </summary>
 	internal static unsafe void DestroyRenderWindowManagerInstance()
 	{
 		if (renderWindowManagerInstance != null)
 		{
-			RenderWindowManager* instance = renderWindowManagerInstance;
 			DestructRenderWindowManager(renderWindowManagerInstance);
-			delete(instance);
+			delete(renderWindowManagerInstance);
 			renderWindowManagerInstance = null;
 		}
 	}
@@ -1126,9 +1121,9 @@ internal partial class Module1
 	/// word. Matching on one word alone is not enough.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool DelegatesEqual(fastdelegate.PlotDelegate* self, fastdelegate.PlotDelegate* x)
+	internal static unsafe bool DelegatesEqual(fastdelegate.PlotDelegate* self, fastdelegate.PlotDelegate* other)
 	{
-		return *(int*)self == *(int*)x && *(int*)((byte*)self + 4) == *(int*)((byte*)x + 4);
+		return *(int*)self == *(int*)other && *(int*)((byte*)self + 4) == *(int*)((byte*)other + 4);
 	}
 
 	internal static void DoNothing()

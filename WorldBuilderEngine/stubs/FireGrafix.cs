@@ -54,7 +54,7 @@ public struct ModelTreeNodePool { }
 public struct ShaderViewArray { }
 public struct ShaderViewInlineArray { }
 public struct TempHeap { }
-public struct VxBuffer { }
+public struct SlotBuffer { }
 namespace FireGrafix
 {
 	public struct FGXModelNode { }

@@ -48,7 +48,7 @@ public struct MapIteratorSet
 	public struct iterator { }
 }
 public struct MemberEvent0 { }
-public struct NaContainer { }
+public struct SlotPool { }
 public struct NodeAllocator { }
 public struct NodeHeader { }
 public struct NodePointerAllocator { }
