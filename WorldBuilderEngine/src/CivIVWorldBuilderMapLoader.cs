@@ -138,7 +138,7 @@ namespace WorldBuilderEngine
             // listener and lock it may use are freed.
             if(m_pkConverter != null)
             {
-                Module1.CivIVMapConverter_join(m_pkConverter);
+                Module1.JoinCivIVMapConverter(m_pkConverter);
 
                 Module1.DestroyCivIVMapConverter(m_pkConverter, 1u);
                 m_pkConverter = null;

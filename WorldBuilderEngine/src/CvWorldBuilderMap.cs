@@ -212,7 +212,7 @@ public unsafe struct CvWorldBuilderMap
 				if (pkTable != null)
 					Module1.SetTriangularBit(pkTable, uiTeam, uiOther, abDiplomacy[ui]);
 				else
-					Module1.SetTriangularBitAlt(&pkMap->m_isAtWar, uiTeam, uiOther, abDiplomacy[ui]);
+					Module1.SetTriangularBit(&pkMap->m_isAtWar, uiTeam, uiOther, abDiplomacy[ui]);
 				abDiplomacy[ui] = bOld;
 			}
 

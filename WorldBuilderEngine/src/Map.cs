@@ -247,9 +247,9 @@ namespace WorldBuilderEngine
 
                 Module1.WideCharToMultiByte(65001u, 0u, pwzInData, -1, pszOutData, iCount, null, null);
 
-                // Both buffers are freed after SetMapTag returns, so the native side must copy the
-                // bytes if it keeps them.
-                Module1.SetMapTag(m_pkMap, pszOutData);
+                // Both buffers are freed after SetMapWorldType returns, so the native side must copy
+                // the bytes if it keeps them.
+                Module1.SetMapWorldType(m_pkMap, pszOutData);
 
                 Module1.FreeRawBlock(pszOutData);
                 Marshal.FreeHGlobal(pInData);

@@ -665,7 +665,7 @@ namespace WorldBuilderEngine
 				Module1.DisposeStrategicView(m_pkMapVis);
 				if (m_pkMapVis != null)
 				{
-					Module1.UpdateStrategicView(m_pkMapVis);
+					Module1.DestructStrategicView(m_pkMapVis);
 					Module1.delete(m_pkMapVis);
 				}
 				m_pkMapVis = null;

@@ -931,15 +931,15 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Same as SetTriangularBit, for the second table type, through TriangularIndexAlt.
+	/// SetTriangularBit for the second table type.
 	/// </summary>
-	internal static void SetTriangularBitAlt(TriangularBitsB* table, uint first, uint second, [MarshalAs(UnmanagedType.U1)] bool value)
+	internal static void SetTriangularBit(TriangularBitsB* table, uint first, uint second, [MarshalAs(UnmanagedType.U1)] bool value)
 	{
 		if (first == second)
 		{
 			return;
 		}
-		uint bitIndex = TriangularIndexAlt(first, second);
+		uint bitIndex = TriangularIndex(first, second);
 		byte* cell = (byte*)table + (int)(bitIndex >> 3);
 		byte mask = (byte)(1u << (int)(bitIndex & 7u));
 		if (value)
@@ -976,12 +976,6 @@ internal unsafe partial class Module1
 	}
 
 	internal static WorldBuilderEngine.Mod GetGCHandleMod(msclr.ModHandle* handle)
-	{
-		GCHandle gcHandle = (GCHandle)new IntPtr(*(void**)handle);
-		return (WorldBuilderEngine.Mod)gcHandle.Target;
-	}
-
-	internal static WorldBuilderEngine.Mod GetGCHandleModAlt(msclr.ModHandle* handle)
 	{
 		GCHandle gcHandle = (GCHandle)new IntPtr(*(void**)handle);
 		return (WorldBuilderEngine.Mod)gcHandle.Target;
@@ -1150,32 +1144,6 @@ internal unsafe partial class Module1
 		// The row start is larger*(larger-1)/2, the number of pairs whose larger id is lower. For
 		// ids of 92682 or more, that product overflows uint.
 		return ((larger - 1u) * larger >> 1) + smaller;
-	}
-
-	/// <summary>
-	/// Same pair-to-bit mapping as TriangularIndex, used by the other table type. Keep the two in
-	/// step so equal pairs land on the same bit layout.
-	/// </summary>
-	internal static uint TriangularIndexAlt(uint first, uint second)
-	{
-		uint larger, smaller;
-		if (first > second)
-		{
-			larger = first;
-			smaller = second;
-		}
-		else
-		{
-			larger = second;
-			smaller = first;
-		}
-		return ((larger - 1u) * larger >> 1) + smaller;
-	}
-
-	internal static msclr.ModHandle* AssignGCHandleModAlt(msclr.ModHandle* handle, WorldBuilderEngine.Mod value)
-	{
-		AssignGCHandleTarget(handle, value);
-		return handle;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]

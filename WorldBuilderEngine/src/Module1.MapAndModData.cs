@@ -58,9 +58,9 @@ internal partial class Module1
 	/// <summary>
 	/// The map's world type.
 	/// </summary>
-	internal static unsafe void SetMapTag(CvWorldBuilderMap* map, sbyte* szTag)
+	internal static unsafe void SetMapWorldType(CvWorldBuilderMap* map, sbyte* szWorldType)
 	{
-		CopyCString(map->m_szWorldTypeType, 64, szTag);
+		CopyCString(map->m_szWorldTypeType, 64, szWorldType);
 	}
 
 	internal static unsafe int WideCharToMultiByte(uint uiCodePage, uint uiFlags, char* szWide, int iWideCount, sbyte* szMultiByte, int iMultiByteCount, sbyte* szDefault, int* pbUsedDefault)

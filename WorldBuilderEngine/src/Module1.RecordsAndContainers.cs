@@ -622,7 +622,7 @@ internal partial class Module1
 	/// <summary>
 	/// Waits for the converter's thread to finish its file and lets its handle go.
 	/// </summary>
-	internal static unsafe void CivIVMapConverter_join(CivIVMapConverter* converter)
+	internal static unsafe void JoinCivIVMapConverter(CivIVMapConverter* converter)
 	{
 		GCHandle kThread = GCHandle.FromIntPtr(converter->m_hThread);
 		((Thread)kThread.Target).Join();

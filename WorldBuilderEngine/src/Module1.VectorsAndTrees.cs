@@ -20,11 +20,11 @@ internal partial class Module1
       *(float*)self = X;
       *(float*)((byte*)self + 4) = Y; return self; }
    /// <summary>
-   /// Bit 0 of flags decides whether the object's memory is also freed. UpdateStrategicView always
+   /// Bit 0 of flags decides whether the object's memory is also freed. DestructStrategicView always
    /// runs first, and self is returned either way.
    /// </summary>
    internal static unsafe void* DestroyVis(CvStrategicViewVis* self, uint flags) {
-      UpdateStrategicView(self);
+      DestructStrategicView(self);
       if((flags & 1) != 0) {
          delete(self); }
       return self; }

@@ -85,7 +85,7 @@ internal partial class Module1
 	/// <summary>
 	/// The view's tear-down (DestroyVis runs it as the destructor).
 	/// </summary>
-	internal static unsafe void UpdateStrategicView(CvStrategicViewVis* self)
+	internal static unsafe void DestructStrategicView(CvStrategicViewVis* self)
 	{
 	}
 

@@ -53,7 +53,7 @@ namespace WorldBuilderEngine.Commands
                         {
                             TriangularBitsB* pkAtWar = &pkMap->m_isAtWar;
                             m_bOldValue = Module1.GetTriangularPairFlag(pkAtWar, m_uiTeam1, m_uiTeam2);
-                            Module1.SetTriangularBitAlt(pkAtWar, m_uiTeam1, m_uiTeam2, m_bNewValue);
+                            Module1.SetTriangularBit(pkAtWar, m_uiTeam1, m_uiTeam2, m_bNewValue);
 
                             // Set open borders and defensive pact to false.
                             if (m_bNewValue == true && m_bOldValue == false)
@@ -151,7 +151,7 @@ namespace WorldBuilderEngine.Commands
                         }
                     case (DiplomacyType.DIPLO_AT_WAR):
                         {
-                            Module1.SetTriangularBitAlt(&pkMap->m_isAtWar, m_uiTeam1, m_uiTeam2, m_bOldValue);
+                            Module1.SetTriangularBit(&pkMap->m_isAtWar, m_uiTeam1, m_uiTeam2, m_bOldValue);
                             break;
                         }
                     case (DiplomacyType.DIPLO_PERMANENT_WAR_OR_PEACE):
