@@ -389,7 +389,7 @@ internal partial class Module1 {
     /// <summary>
     /// Sets the byte at offset 48 to 1, which stops SetFeatureType from raising change events.
     /// </summary>
-    internal static unsafe void ClearFeatureDataFlag(FeatureData* pData) {
+    internal static unsafe void HoldFeatureEvents(FeatureData* pData) {
         *(sbyte*)((nint)pData + 48) = 1;
     }
     /// <summary>
@@ -410,7 +410,7 @@ internal partial class Module1 {
     /// Re-enables change events and raises one event to cover any changes made while events were
     /// held back.
     /// </summary>
-    internal static unsafe void ResetFeatureData(FeatureData* pData) {
+    internal static unsafe void ReleaseFeatureEvents(FeatureData* pData) {
         *(sbyte*)((nint)pData + 48) = 0;
         RaiseChangedEvent((MemberEvent0*)pData);
     }
@@ -690,13 +690,13 @@ internal partial class Module1 {
     /// <summary>
     /// Sets byte 48 to 1, which holds back change events the same way it does for features.
     /// </summary>
-    internal static unsafe void SetImprovementFlag(ImprovementData* pData) {
+    internal static unsafe void HoldImprovementEvents(ImprovementData* pData) {
         *(sbyte*)((nint)pData + 48) = 1;
     }
     /// <summary>
     /// Clears the hold and raises one changed event.
     /// </summary>
-    internal static unsafe void ResetImprovementData(ImprovementData* pData) {
+    internal static unsafe void ReleaseImprovementEvents(ImprovementData* pData) {
         *(sbyte*)((nint)pData + 48) = 0;
         RaiseChangedEvent((MemberEvent0*)pData);
     }

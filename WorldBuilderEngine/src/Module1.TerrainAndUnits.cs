@@ -186,7 +186,7 @@ internal partial class Module1
     /// <summary>
     /// Setting the byte at offset 52 to 1 stops AddTerrainRecord from notifying.
     /// </summary>
-    internal static unsafe void MarkTerrainReady(TerrainData* terrain)
+    internal static unsafe void HoldTerrainEvents(TerrainData* terrain)
     {
         *(sbyte*)((byte*)terrain + 52) = 1;
     }
@@ -203,9 +203,9 @@ internal partial class Module1
         }
         // The slot address is read from offset 48 of the terrain object, which is offset 8 of the
         // vector at 40, so it must be read after growth, since growth can move the storage.
-        AssignTerrain((TerrainData.TerrainType*)((nint)(uiID * 168u) + *(nint*)((byte*)terrain + 48)), kType);
-        // Listeners are notified only while the ready flag at offset 72 is still zero; once marked
-        // ready, adds are silent.
+        AssignTerrain((TerrainData.TerrainType*)((nint)(uiID * TypeRecordSize) + *(nint*)((byte*)terrain + 48)), kType);
+        // Listeners are notified only while the hold flag at offset 72 is still zero; while it is
+        // set, adds are silent.
         if (*((byte*)terrain + 72) == 0)
         {
             RaiseChangedEvent((MemberEvent0*)((byte*)terrain + 8));
@@ -213,9 +213,9 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Clears the ready flag and then fires the event, so listeners run with the flag already down.
+    /// Clears the hold flag and then fires the event, so listeners run with the flag already down.
     /// </summary>
-    internal static unsafe void ResetTerrain(TerrainData* terrain)
+    internal static unsafe void ReleaseTerrainEvents(TerrainData* terrain)
     {
         *(sbyte*)((byte*)terrain + 52) = 0;
         RaiseChangedEvent((MemberEvent0*)((byte*)terrain + 4));
@@ -243,7 +243,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe TerrainData.TerrainType* GetTerrainRecordAt(TerrainRecordVector* records, uint _Pos)
     {
-        return (TerrainData.TerrainType*)((int)(_Pos * 168u) + *(int*)((byte*)records + 4));
+        return (TerrainData.TerrainType*)((int)(_Pos * TypeRecordSize) + *(int*)((byte*)records + 4));
     }
 
     internal static unsafe void DisposeTerrainAllocator(TerrainAllocatorRef* allocator)
@@ -619,7 +619,7 @@ internal partial class Module1
     /// <summary>
     /// Setting the byte at offset 48 to 1 stops AddUnitRecord from notifying.
     /// </summary>
-    internal static unsafe void MarkUnitReady(UnitData* units)
+    internal static unsafe void HoldUnitEvents(UnitData* units)
     {
         *(sbyte*)((byte*)units + 48) = 1;
     }
@@ -635,8 +635,8 @@ internal partial class Module1
         }
         // Offset 40 of the unit object is offset 8 of the vector at 32, the storage begin, read
         // only after any growth so a moved buffer is used.
-        AssignUnit((UnitData.UnitType*)((nint)(uiID * 168u) + *(nint*)((byte*)units + 40)), kType);
-        // Notification happens only before the ready flag at offset 64 is set.
+        AssignUnit((UnitData.UnitType*)((nint)(uiID * TypeRecordSize) + *(nint*)((byte*)units + 40)), kType);
+        // Notification happens only while the hold flag at offset 64 is clear.
         if (*((byte*)units + 64) == 0)
         {
             // The event sits at offset 0 of the unit object, unlike terrain where it sits at
@@ -646,9 +646,9 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Clears the ready flag before firing, matching the terrain reset order.
+    /// Clears the hold flag before firing, matching the terrain order.
     /// </summary>
-    internal static unsafe void ResetUnits(UnitData* units)
+    internal static unsafe void ReleaseUnitEvents(UnitData* units)
     {
         *(sbyte*)((byte*)units + 48) = 0;
         RaiseChangedEvent((MemberEvent0*)units);
@@ -675,7 +675,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe UnitData.UnitType* GetUnitRecordAt(UnitRecordVector* records, uint _Pos)
     {
-        return (UnitData.UnitType*)((int)(_Pos * 168u) + *(int*)((byte*)records + 4));
+        return (UnitData.UnitType*)((int)(_Pos * TypeRecordSize) + *(int*)((byte*)records + 4));
     }
 
     internal static unsafe void DisposeUnitAllocator(UnitAllocatorRef* allocator)

@@ -208,7 +208,7 @@ internal partial class Module1 {
     /// Setting the byte at offset 48 holds back the change event that AddNaturalWonder would
     /// otherwise raise on each write, so a batch of edits can be made quietly and announced once.
     /// </summary>
-    internal static unsafe void MarkNaturalWondersDirty(NaturalWonderData* data) {
+    internal static unsafe void HoldNaturalWonderEvents(NaturalWonderData* data) {
         *(sbyte*)((nint)data + 48) = 1;
     }
 
@@ -233,7 +233,7 @@ internal partial class Module1 {
         // can move the storage and the first pointer has to be read again.
         AssignNaturalWonder((NaturalWonderData.NaturalWonderType*)((nint)(uiID * 180u) + *(nint*)wondersFirst), kType);
         // Listeners are told only while the flag at offset 64 is zero. While
-        // MarkNaturalWondersDirty is in effect, the add happens without an event.
+        // HoldNaturalWonderEvents is in effect, the add happens without an event.
         if (*(byte*)((nint)data + 64) == 0) {
             RaiseMemberEvent((MemberEvent0*)data);
         }
@@ -243,7 +243,7 @@ internal partial class Module1 {
     /// Clears the hold-back flag first and then raises the change event, so listeners see the list
     /// only after the batch is finished and further adds notify again.
     /// </summary>
-    internal static unsafe void ClearNaturalWonderDirty(NaturalWonderData* data) {
+    internal static unsafe void ReleaseNaturalWonderEvents(NaturalWonderData* data) {
         *(sbyte*)((nint)data + 48) = 0;
         RaiseMemberEvent((MemberEvent0*)data);
     }
@@ -657,10 +657,10 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Sets the flag at offset 48 to 1, and ClearResourcesDirty later clears it and raises the
+    /// Sets the flag at offset 48 to 1, and ReleaseResourceEvents later clears it and raises the
     /// change event.
     /// </summary>
-    internal static unsafe void MarkResourcesDirty(ResourceData* data) {
+    internal static unsafe void HoldResourceEvents(ResourceData* data) {
         *(sbyte*)((nint)data + 48) = 1;
     }
 
@@ -668,7 +668,7 @@ internal partial class Module1 {
     /// The flag is cleared before the event is raised, so handlers already see the resource data as
     /// settled.
     /// </summary>
-    internal static unsafe void ClearResourcesDirty(ResourceData* data) {
+    internal static unsafe void ReleaseResourceEvents(ResourceData* data) {
         *(sbyte*)((nint)data + 48) = 0;
         RaiseMemberEvent((MemberEvent0*)data);
     }
