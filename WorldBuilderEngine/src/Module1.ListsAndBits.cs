@@ -24,21 +24,21 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Allocates a slot and makes it the new head at offset 28. The count at offset 20 goes up, and
-	/// the first inserted node also becomes the tail at offset 24. Head and tail must be set before
-	/// relinking, because RelinkFastListNode only touches slots.
+	/// Allocates a slot and makes it the new last node at offset 28. The count at offset 20 goes up,
+	/// and the first inserted node also becomes the first node at offset 24. First and last must be
+	/// set before relinking, because RelinkFastListNode only touches slots.
 	/// </summary>
 	internal static uint InsertFastListNode(TeamIterators* list, ListSlot* slot)
 	{
 		uint index = AllocateListSlot((ListHeader*)list, slot);
-		uint previousHead = *(uint*)((byte*)list + 28);
+		uint previousLast = *(uint*)((byte*)list + 28);
 		*(uint*)((byte*)list + 28) = index;
 		*(int*)((byte*)list + 20) += 1;
 		if (*(uint*)((byte*)list + 24) == FastListInvalidIndex)
 		{
 			*(uint*)((byte*)list + 24) = index;
 		}
-		RelinkFastListNode(list, index, previousHead);
+		RelinkFastListNode(list, index, previousLast);
 		return index;
 	}
 
@@ -106,19 +106,19 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Same head update as InsertFastListNode, for a slot the caller already owns; no allocation
+	/// Same append as InsertFastListNode, for a slot the caller already owns; no allocation
 	/// happens here.
 	/// </summary>
-	internal static void SetFastListHead(TeamIterators* list, uint newIndex)
+	internal static void AppendFastListIndex(TeamIterators* list, uint newIndex)
 	{
-		uint previousHead = *(uint*)((byte*)list + 28);
+		uint previousLast = *(uint*)((byte*)list + 28);
 		*(uint*)((byte*)list + 28) = newIndex;
 		*(int*)((byte*)list + 20) += 1;
 		if (*(uint*)((byte*)list + 24) == FastListInvalidIndex)
 		{
 			*(uint*)((byte*)list + 24) = newIndex;
 		}
-		RelinkFastListNode(list, newIndex, previousHead);
+		RelinkFastListNode(list, newIndex, previousLast);
 	}
 
 	internal static StdLib.TreeAllocator* ConstructTreeAllocator(StdLib.TreeAllocator* allocator, StdLib.AllocatorArg* argument, StdLib.NativeObjectMover* source)
@@ -158,35 +158,35 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Links slot index in front of nextIndex in the doubly linked slot chain. The word at offset 0
-	/// is the previous link. The low 31 bits at offset 4 are the next link, and the top bit there
-	/// is the slot's state flag, so every write masks to keep that bit.
+	/// Links slot index right after previousIndex in the doubly linked slot chain. The word at
+	/// offset 0 is the next link. The low 31 bits at offset 4 are the previous link, and the top
+	/// bit there is the slot's state flag, so every write masks to keep that bit.
 	/// </summary>
-	internal static void RelinkFastListNode(TeamIterators* list, uint index, uint nextIndex)
+	internal static void RelinkFastListNode(TeamIterators* list, uint index, uint previousIndex)
 	{
 		byte* slots = *(byte**)((byte*)list + 8);
 		byte* node = slots + index * FastListSlotSize;
-		if (nextIndex == FastListInvalidIndex)
+		if (previousIndex == FastListInvalidIndex)
 		{
 			*(uint*)node = FastListInvalidIndex;
 			*(uint*)(node + 4) = (*(uint*)(node + 4) & 0x80000000u) | FastListInvalidIndex;
 		}
 		else
 		{
-			// Splices the node between next and next's old predecessor. Both neighbours are
+			// Splices the node between previous and previous's old successor. Both neighbours are
 			// updated, so walks in either direction see the new node.
-			byte* next = slots + nextIndex * FastListSlotSize;
-			uint previous = *(uint*)next;
-			*(uint*)(node + 4) = (*(uint*)(node + 4) & 0x80000000u) | (nextIndex & 0x7FFFFFFFu);
-			*(uint*)node = previous;
-			// When next had no predecessor, the new node becomes the first in the chain and no
+			byte* previousNode = slots + previousIndex * FastListSlotSize;
+			uint nextIndex = *(uint*)previousNode;
+			*(uint*)(node + 4) = (*(uint*)(node + 4) & 0x80000000u) | (previousIndex & 0x7FFFFFFFu);
+			*(uint*)node = nextIndex;
+			// When previous had no successor, the new node becomes the last in the chain and no
 			// back-patch is needed.
-			if (previous != FastListInvalidIndex)
+			if (nextIndex != FastListInvalidIndex)
 			{
-				byte* previousNode = slots + previous * FastListSlotSize;
-				*(uint*)(previousNode + 4) = (*(uint*)(previousNode + 4) & 0x80000000u) | (index & 0x7FFFFFFFu);
+				byte* nextNode = slots + nextIndex * FastListSlotSize;
+				*(uint*)(nextNode + 4) = (*(uint*)(nextNode + 4) & 0x80000000u) | (index & 0x7FFFFFFFu);
 			}
-			*(uint*)next = index;
+			*(uint*)previousNode = index;
 		}
 	}
 
@@ -485,7 +485,7 @@ internal unsafe partial class Module1
 		return (*(uint*)((byte*)policy + 4) >> 31) == 0u;
 	}
 
-	internal static uint GetNodePrevIndex(NullMultiListNodePolicy* policy)
+	internal static uint GetNodeNextIndex(NullMultiListNodePolicy* policy)
 	{
 		return *(uint*)policy;
 	}
@@ -499,26 +499,21 @@ internal unsafe partial class Module1
 		*(uint*)((byte*)policy + 4) = (*(uint*)((byte*)policy + 4) & 0x7FFFFFFFu) | (bit << 31);
 	}
 
-	internal static void SetNodeActiveFlag(NullMultiListNodePolicy* policy, [MarshalAs(UnmanagedType.U1)] bool deleted)
+	internal static void SetNodeActiveFlag(NullMultiListNodePolicy* policy, [MarshalAs(UnmanagedType.U1)] bool active)
 	{
-		uint bit = deleted ? 0u : 1u;
+		uint bit = active ? 0u : 1u;
 		*(uint*)((byte*)policy + 4) = (*(uint*)((byte*)policy + 4) & 0x7FFFFFFFu) | (bit << 31);
-	}
-
-	internal static void SetNodePrevIndex(NullMultiListNodePolicy* policy, uint nodeIndex)
-	{
-		*(uint*)policy = nodeIndex;
 	}
 
 	/// <summary>
 	/// Replaces the low 31 bits only; the top flag bit is kept.
 	/// </summary>
-	internal static void SetNodeParentIndex(NullMultiListNodePolicy* policy, uint nodeIndex)
+	internal static void SetNodePrevIndex(NullMultiListNodePolicy* policy, uint nodeIndex)
 	{
 		*(uint*)((byte*)policy + 4) = (*(uint*)((byte*)policy + 4) & 0x80000000u) | (nodeIndex & 0x7FFFFFFFu);
 	}
 
-	internal static uint GetNodeNextIndex(NullMultiListNodePolicy* policy)
+	internal static uint GetNodePrevIndex(NullMultiListNodePolicy* policy)
 	{
 		return *(uint*)((byte*)policy + 4) & 0x7FFFFFFFu;
 	}

@@ -94,7 +94,7 @@ internal partial class Module1
    /// Does the same bookkeeping as InsertNode for a slot the caller already holds. The same order
    /// of reads and writes matters here.
    /// </summary>
-   internal static unsafe void SetHeadIndex(IteratorContainerAlt* self, uint uiNewIndex) {
+   internal static unsafe void AppendNodeIndex(IteratorContainerAlt* self, uint uiNewIndex) {
       uint previous = (uint)*(int*)((byte*)self + 28);
       *(int*)((byte*)self + 28) = (int)uiNewIndex;
       *(int*)((byte*)self + 20) = *(int*)((byte*)self + 20) + 1;
@@ -109,31 +109,32 @@ internal partial class Module1
    internal static unsafe uint GetNodeCount(ListNodeBView* self) {
       return (uint)*(int*)((byte*)self + 4); }
    /// <summary>
-   /// Links slot i into the list right after slot j. Each slot is 16 bytes: word 0 holds the next
-   /// index and the low 31 bits of word 1 hold the previous index. Bit 31 of word 1 is kept through
-   /// every write here. An index of 268435455 marks "no node" on either side.
+   /// Links slot index into the list right after slot previousIndex. Each slot is 16 bytes: word 0
+   /// holds the next index and the low 31 bits of word 1 hold the previous index. Bit 31 of word 1
+   /// is kept through every write here. An index of 268435455 marks "no node" on either side.
    /// </summary>
-   internal static unsafe void RelinkNode(IteratorContainerAlt* self, uint i, uint j) {
+   internal static unsafe void RelinkNode(IteratorContainerAlt* self, uint index, uint previousIndex) {
       int nodeBase = *(int*)((byte*)self + 8);
-      ListNodeA* node = (ListNodeA*)((i * FastListSlotSize) + nodeBase);
-      // With no predecessor, slot i becomes the only node. Both its links are set to the no-node
+      ListNodeA* node = (ListNodeA*)((index * FastListSlotSize) + nodeBase);
+      // With no predecessor, the slot becomes the only node. Both its links are set to the no-node
       // marker, and the mask keeps bit 31 of word 1.
-      if(j == 268435455) {
+      if(previousIndex == 268435455) {
          *(int*)node = 268435455;
          *(int*)((byte*)node + 4) = (*(int*)((byte*)node + 4) & -2147483648) | 268435455; }
       else {
-         ListNodeA* prev = (ListNodeA*)((j * FastListSlotSize) + nodeBase);
-         // The old successor of j must be read before j's next link is overwritten at the end.
+         ListNodeA* prev = (ListNodeA*)((previousIndex * FastListSlotSize) + nodeBase);
+         // The old successor of the previous slot must be read before its next link is
+         // overwritten at the end.
          // Otherwise the successor's back link could not be updated.
          uint next = (uint)*(int*)prev;
-         *(int*)((byte*)node + 4) ^= (*(int*)((byte*)node + 4) ^ (int)j) & 2147483647;
+         *(int*)((byte*)node + 4) ^= (*(int*)((byte*)node + 4) ^ (int)previousIndex) & 2147483647;
          *(int*)node = (int)next;
-         // The successor's back link is updated only when j had a successor. When j was last, i
-         // becomes the new last node.
+         // The successor's back link is updated only when the previous slot had a successor. When
+         // it was last, the new slot becomes the last node.
          if(next != 268435455) {
             NullMultiListNodePolicy* nextNode = (NullMultiListNodePolicy*)((next * FastListSlotSize) + *(int*)((byte*)self + 8));
-            *(int*)((byte*)nextNode + 4) ^= (*(int*)((byte*)nextNode + 4) ^ (int)i) & 2147483647; }
-         *(int*)prev = (int)i; } }
+            *(int*)((byte*)nextNode + 4) ^= (*(int*)((byte*)nextNode + 4) ^ (int)index) & 2147483647; }
+         *(int*)prev = (int)index; } }
    /// <summary>
    /// Returns slot uiIndex to the free list. A slot whose bit 31 in word 1 is set is left alone and
    /// false is returned. The count at offset 4 drops only on success.
